@@ -1,0 +1,10 @@
+using UnityEngine;
+namespace JALRODEX
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class StateController {
+	
+    }
+}
