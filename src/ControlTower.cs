@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Linq;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi.Multiplayer;
 using JALRODEX;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using JALRODEX;
-using STensor;
 
 /// <summary>
 /// Converts the mission table received from the server into mission records.

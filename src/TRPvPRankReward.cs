@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 
-using _Def = DownloadTable;
 
 /// <summary>
 /// Reward row keyed by rank type and grade. The three arrays are read as parallel lists, but each

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 
-using _DefProtocol = DownloadTable.Protocol;
 
 /// <summary>
 /// Builds quest rows from a server table. The argument must really be a ServerTableQuest; any other

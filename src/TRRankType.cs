@@ -2,7 +2,6 @@ using System.IO;
 using UnityEngine;
 
 
-using _Def = DownloadTable;
 
 /// <summary>
 /// Rank tier row: display name index, point threshold value, win and lose changes for rank and

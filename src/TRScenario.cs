@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine;
 
 
-using _Def = DownloadTable;
 
 /// <summary>
 /// Speaker or listener of a dialogue line: character kind, index and face, always read as three

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using _DefProtocol = DownloadTable.Protocol;
 
 /// <summary>
 /// Builds shop rows from a server table; the argument must be a ServerTableShop. An empty list

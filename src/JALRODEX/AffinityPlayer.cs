@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using JALRODEX;
-using ProtocolBuffer;
-using JALRODEX.CDTO;
 
 namespace JALRODEX
 {

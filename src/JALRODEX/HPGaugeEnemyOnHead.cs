@@ -1,4 +1,3 @@
-using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using UnityEngine;
 
 namespace JALRODEX

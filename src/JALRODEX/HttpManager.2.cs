@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Text;
-using SampleCommon;
 
-using P31;
 
 
 namespace JALRODEX

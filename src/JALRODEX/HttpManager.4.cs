@@ -6,10 +6,8 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
-using ELLENO;
 
 #if NEW_ANALYTICS
-using Adbrix;
 #endif
 
 namespace JALRODEX

@@ -1,11 +1,6 @@
 using UnityEngine;
-using NetMessages;
-using SockNet;
-using ServerConstants;
 using System;
 using Newtonsoft.Json;
-using GooglePlayGames;
-using NotL8.Client.Game;
 
 namespace JALRODEX
 {

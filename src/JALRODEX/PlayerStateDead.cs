@@ -1,4 +1,3 @@
-using CommonEnum;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
-using ServerModels;
 
 namespace JALRODEX
 {

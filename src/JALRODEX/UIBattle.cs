@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using P31;
-using UI;
 using UnityEngine.UI;
 
 namespace JALRODEX

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JALRODEX.Enum;
 
 namespace JALRODEX
 {

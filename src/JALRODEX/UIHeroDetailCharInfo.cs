@@ -2,7 +2,6 @@ namespace JALRODEX
 {
     #region Namespaces
 
-    using E;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -2,8 +2,6 @@ namespace JALRODEX
 {
     #region Namespaces
 
-    using E;
-    using velnenex.Data;
     using UnityEngine;
     using UnityEngine.UI;
 

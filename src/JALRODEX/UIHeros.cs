@@ -1,4 +1,3 @@
-using JALRODEX.Define;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClientCommon;
-using SimpleStateMachine;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pelterex.Doc.Api;
 using UnityEngine.UI;
 using System;
 

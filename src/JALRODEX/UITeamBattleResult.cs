@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using DefaultTable;
-using JALRODEX.GameCore;
-using JALRODEX.GameCore.Net;
 
 namespace JALRODEX
 {

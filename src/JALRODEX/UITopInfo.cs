@@ -1,4 +1,3 @@
-using GameDataEnum;
 using System;
 using System.Collections;
 using UnityEngine;

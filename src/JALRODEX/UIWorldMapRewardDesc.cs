@@ -6,7 +6,6 @@ namespace JALRODEX
 	using UnityEngine;
 	using UnityEngine.UI;
 	using UnityEngine.EventSystems;
-	using UnityEngine.SocialPlatforms;
 
 	public class UIWorldMapRewardDesc : MonoBehaviour
 	{

@@ -1,0 +1,1 @@
+// Stand-in for the Unity engine: see README.
