@@ -1,1 +1,0 @@
-// Stand-in for the Unity engine: see README.
