@@ -63,6 +63,18 @@ namespace UnityEngine
 		{
 		}
 
+		// A blank texture of an image's size (read from a PNG header, else 2x2): nothing is drawn.
+		internal static Texture2D Blank(byte[] image)
+		{
+			bool png = image.Length >= 24 && image[1] == 'P' && image[2] == 'N' && image[3] == 'G';
+			return png ? new Texture2D(BigEndian(image, 16), BigEndian(image, 20)) : new Texture2D(2, 2);
+		}
+
+		private static int BigEndian(byte[] b, int i)
+		{
+			return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+		}
+
 		public Color32[] GetPixels32()
 		{
 			return (Color32[])_pixels.Clone();

@@ -120,7 +120,6 @@ namespace UnityEngine
 			return ext == ".png" || ext == ".jpg" || ext == ".jpeg" || ext == ".tga" || ext == ".psd";
 		}
 
-		// A blank texture of the image's size (read from a PNG header, else 2x2).
 		private static Texture2D BlankTexture(string file)
 		{
 			byte[] head = new byte[24];
@@ -128,15 +127,7 @@ namespace UnityEngine
 			{
 				stream.Read(head, 0, head.Length);
 			}
-			bool png = head[1] == 'P' && head[2] == 'N' && head[3] == 'G';
-			Texture2D texture = png ? new Texture2D(ReadBigEndian(head, 16), ReadBigEndian(head, 20)) : new Texture2D(2, 2);
-			texture.name = Path.GetFileNameWithoutExtension(file);
-			return texture;
-		}
-
-		private static int ReadBigEndian(byte[] b, int i)
-		{
-			return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+			return Texture2D.Blank(head);
 		}
 
 		private static Object FromFile(string file, Type type)
@@ -149,6 +140,7 @@ namespace UnityEngine
 			else if (type == typeof(Sprite))
 			{
 				Texture2D texture = BlankTexture(file);
+				texture.name = Path.GetFileNameWithoutExtension(file);
 				asset = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 			}
 			else

@@ -1,0 +1,178 @@
+// Part of the stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke).
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		[NonSerialized]
+		internal GameObject _gameObject;
+
+		public GameObject gameObject { get { return _gameObject; } }
+		public Transform transform { get { return _gameObject.transform; } }
+
+		public override string name
+		{
+			get { return _gameObject.name; }
+			set { _gameObject.name = value; }
+		}
+
+		public string tag
+		{
+			get { return _gameObject.tag; }
+			set { _gameObject.tag = value; }
+		}
+
+		public bool CompareTag(string tag) { return _gameObject.tag == tag; }
+		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
+		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
+		public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
+		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type) { return _gameObject.GetComponentsInChildren(type); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return _gameObject.GetComponentsInChildren(type, includeInactive); }
+		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
+		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { _gameObject.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object value) { _gameObject.BroadcastMessage(methodName, value); }
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, value, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		private bool _enabled = true;
+		[NonSerialized]
+		internal bool _awoken;
+		[NonSerialized]
+		internal bool _enabledState;
+		[NonSerialized]
+		internal bool _started;
+
+		public bool enabled
+		{
+			get { return _enabled; }
+			set
+			{
+				if (_enabled != value)
+				{
+					_enabled = value;
+					if (_gameObject != null)
+					{
+						Frame.Refresh(_gameObject, this);
+					}
+				}
+			}
+		}
+
+		public bool isActiveAndEnabled { get { return _enabledState; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		public bool useGUILayout { get; set; } = true;
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return StartCoroutine(routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			MethodInfo method = Frame.FindMethod(GetType(), methodName);
+			if (method == null)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			object[] args = method.GetParameters().Length == 1 ? new[] { value } : null;
+			return StartCoroutine((IEnumerator)method.Invoke(this, args), methodName);
+		}
+
+		private Coroutine StartCoroutine(IEnumerator routine, string methodName)
+		{
+			if (routine == null)
+			{
+				throw new NullReferenceException("routine is null");
+			}
+			if (!_gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			Coroutine coroutine = new Coroutine(this, routine, methodName);
+			Frame._coroutines.Add(coroutine);
+			coroutine.Advance();
+			return coroutine;
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			Frame.StopCoroutines(c => c._owner == this && c._routine == routine);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			Frame.StopCoroutines(c => c == routine);
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			Frame.StopCoroutines(c => c._owner == this && c._methodName == methodName);
+		}
+
+		public void StopAllCoroutines()
+		{
+			Frame.StopCoroutines(c => c._owner == this);
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			Frame._invokes.Add(new Frame.Invocation { Owner = this, Method = methodName, Due = Time.time + time, Rate = -1f });
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			Frame._invokes.Add(new Frame.Invocation { Owner = this, Method = methodName, Due = Time.time + time, Rate = repeatRate });
+		}
+
+		public void CancelInvoke()
+		{
+			Frame._invokes.RemoveAll(i => i.Owner == this);
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Frame._invokes.RemoveAll(i => i.Owner == this && i.Method == methodName);
+		}
+
+		public bool IsInvoking()
+		{
+			return Frame._invokes.Any(i => i.Owner == this);
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return Frame._invokes.Any(i => i.Owner == this && i.Method == methodName);
+		}
+	}
+}
