@@ -10,6 +10,8 @@ namespace UnityEngine
 	{
 		[NonSerialized]
 		internal GameObject _gameObject;
+		[NonSerialized]
+		internal bool _awoken;
 
 		public GameObject gameObject { get { return _gameObject; } }
 		public Transform transform { get { return _gameObject.transform; } }
@@ -52,8 +54,6 @@ namespace UnityEngine
 	{
 		private bool _enabled = true;
 		[NonSerialized]
-		internal bool _awoken;
-		[NonSerialized]
 		internal bool _enabledState;
 		[NonSerialized]
 		internal bool _started;
@@ -80,6 +80,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public bool useGUILayout { get; set; } = true;
+		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public static void print(object message)
 		{

@@ -33,3 +33,17 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine.Assertions
+{
+	public static class Assert
+	{
+		public static void IsTrue(bool condition)
+		{
+			if (!condition)
+			{
+				Debug.LogError("Assertion failed. Value was False");
+			}
+		}
+	}
+}

@@ -22,6 +22,11 @@ namespace UnityEngine
 		}
 	}
 
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get { return true; } }
+	}
+
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
 	}
@@ -178,6 +183,19 @@ namespace UnityEngine
 				}
 			}
 			Broadcast("Update");
+			foreach (GameObject go in _gameObjects.ToArray())
+			{
+				if (!go._destroyed && !go._isAsset && go.activeInHierarchy)
+				{
+					foreach (ITicked t in go._components.OfType<ITicked>().ToArray())
+					{
+						if (!(t is Behaviour b) || b._enabledState)
+						{
+							t.Tick(Time.deltaTime);
+						}
+					}
+				}
+			}
 			foreach (Invocation i in _invokes.ToArray())
 			{
 				if (!i.Owner)
@@ -325,14 +343,14 @@ namespace UnityEngine
 			}
 			foreach (Component c in only != null ? new[] { only } : go._components.ToArray())
 			{
+				if (!c._awoken && go.activeInHierarchy && !c._destroyed)
+				{
+					c._awoken = true;
+					Send(c, "Awake", null, false);
+				}
 				if (!(c is Behaviour b) || b._destroyed)
 				{
 					continue;
-				}
-				if (!b._awoken && go.activeInHierarchy)
-				{
-					b._awoken = true;
-					Send(b, "Awake", null, false);
 				}
 				bool want = go.activeInHierarchy && b.enabled && !b._destroyed;
 				if (want && !b._enabledState)
@@ -418,9 +436,9 @@ namespace UnityEngine
 
 		private static void DestroyComponent(Component c)
 		{
-			if (c is Behaviour b && b._awoken && !c._destroyed)
+			if (c._awoken && !c._destroyed)
 			{
-				Send(b, "OnDestroy", null, false);
+				Send(c, "OnDestroy", null, false);
 			}
 			if (c is MonoBehaviour mb)
 			{

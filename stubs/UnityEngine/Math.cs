@@ -476,6 +476,7 @@ namespace UnityEngine
 		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
 		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
 		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
 		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
 		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
@@ -511,5 +512,33 @@ namespace UnityEngine
 		}
 
 		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+	}
+
+	public static class Random
+	{
+		private static System.Random _random = new System.Random();
+		private static int _seed;
+
+		public static int seed
+		{
+			get { return _seed; }
+			set
+			{
+				_seed = value;
+				_random = new System.Random(value);
+			}
+		}
+
+		public static float value { get { return Range(0f, 1f); } }
+
+		public static float Range(float min, float max)
+		{
+			return min + (max - min) * (float)(_random.Next(0, 0x1000001) / (double)0x1000000);
+		}
+
+		public static int Range(int min, int max)
+		{
+			return min < max ? _random.Next(min, max) : min;
+		}
 	}
 }

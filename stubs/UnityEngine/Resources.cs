@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -78,6 +79,30 @@ namespace UnityEngine
 				_loaded[key] = asset;
 			}
 			return asset;
+		}
+
+		public static Object[] LoadAll(string path)
+		{
+			List<Object> found = new List<Object>();
+			string dir = _root == null ? null : Path.Combine(_root, path);
+			if (dir != null && Directory.Exists(dir))
+			{
+				foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+				{
+					if (FromFileType(file) != null)
+					{
+						string relative = Path.GetRelativePath(_root, file).Replace('\\', '/');
+						found.Add(Load(relative.Substring(0, relative.Length - Path.GetExtension(file).Length)));
+					}
+				}
+			}
+			found.AddRange(_registered.Where(p => p.Key.StartsWith(path.TrimEnd('/') + "/") && p.Value).Select(p => p.Value));
+			return found.Where(o => o != null).Distinct().ToArray();
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation();
 		}
 
 		private static string FindFile(string path, Type type)
