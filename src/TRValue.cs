@@ -1,0 +1,8 @@
+public static class TRValue
+{
+	public enum TR_MINMAX
+	{
+		MIN = 0,
+		MAX = 1,
+	}
+}
