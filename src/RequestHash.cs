@@ -30,6 +30,12 @@ public class RequestHash {
 
 	private static string ExtractKey() {
 		string keySource = "REQUEST_HASH_KEY_SOURCE_PLACEHOLDER";
+		if (_keySourceAsset == null) {
+			_keySourceAsset = Resources.Load(KEY_FILENAME) as TextAsset;
+		}
+		if (_keySourceAsset != null) {
+			keySource = _keySourceAsset.text;
+		}
 		int keyIndex = GetKeyIndex(keySource);
 
 		return GetKey(keySource, keyIndex, KEY_LENGTH);
