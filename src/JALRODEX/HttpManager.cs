@@ -218,7 +218,7 @@ namespace JALRODEX
         /// registered handler. The form argument is not sent with the request; it is only handed to
         /// onNetworkErrorCallback after a connection failure.
         /// </summary>
-        private IEnumerator CallAPI(REST_API api, string url, WWWForm form, OnNetworkErrorDelegate onNetworkErrorCallback)
+        private IEnumerator CallAPI(REST_API api, string url, WWWForm form = null, OnNetworkErrorDelegate onNetworkErrorCallback = null)
         {
             // Only one request runs at a time: a new call spins here frame by frame until the
             // previous one clears IsRequest. Nothing in this method sets IsRequest to true, so the

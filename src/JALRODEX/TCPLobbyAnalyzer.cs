@@ -220,7 +220,7 @@ namespace JALRODEX
 			int bsonLength = BitConverterEx.ToUInt16( _buffer, 0 );
 			// The BSON body starts one byte past the header to skip the result byte, so its length
 			// is also reduced by one.
-			NetworkPlayerInfo people = BsonHelper.Deserialize<NetworkPlayerInfo>( _buffer, TCPLobbyProtocol.HEADER_LENGTH + 1, bsonLength - TCPLobbyProtocol.HEADER_LENGTH - 1 );
+			NetworkPlayerInfo people = BsonHelper.Deserialize<NetworkPlayerInfo>( _buffer, TCPProtocol.HEADER_LENGTH + 1, bsonLength - TCPProtocol.HEADER_LENGTH - 1 );
 			UITeamBattleRoomPopup.Instance.OnEvtShareCharacterChanged( people );
 		}
 	}
