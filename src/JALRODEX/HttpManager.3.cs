@@ -198,6 +198,13 @@ namespace JALRODEX
 
 		private static void OnLoginInternal(Login login)
 		{
+			// The session starts here: the inventory and friend lists are made anew for the account.
+			if (!Items.Instance.Initialize() || !Friends.Instance.Initialize())
+			{
+				AppHelper.Quit("Failed: Items/Friends Initialize");
+				return;
+			}
+
 			UserGoodsInfo.SetServerInfo(login.data.user);
 
 			Sharing.SetStagesFromServer(login.data.stages);

@@ -206,7 +206,7 @@ namespace JALRODEX
         }
 
         // 필요 경험치 (특정 레벨에서 다음 레벨로 가는 경험치)
-        public int GetMaxExp(TRItemDef itemDef)
+        public int GetMaxExp(TRItemDef itemDef = null)
         {
             if (itemDef == null)
             {

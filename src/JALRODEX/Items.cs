@@ -596,7 +596,7 @@ namespace JALRODEX
             return Sort(localList, order, isSamePreType);
         }
 
-        public List<Item> GetItemList(ItemType filter, int order, bool bEquipped, bool bOrderBy = false)
+        public List<Item> GetItemList(ItemType filter, int order = 0, bool bEquipped = false, bool bOrderBy = false)
         {
             List<Item> localList = new List<Item>();
 
@@ -983,7 +983,7 @@ namespace JALRODEX
         /// Item rewards return an empty name. Gacha and character icon names come from the tables
         /// and need a valid itemIndex.
         /// </summary>
-        public static string GetIconSpriteName(CommonRewardType rewardType, int itemIndex)
+        public static string GetIconSpriteName(CommonRewardType rewardType, int itemIndex = 0)
         {
             switch (rewardType)
             {
@@ -1005,7 +1005,7 @@ namespace JALRODEX
             }
         }
 
-        public static string GetIconSpriteNameForMail(CommonRewardType rewardType, int itemIndex)
+        public static string GetIconSpriteNameForMail(CommonRewardType rewardType, int itemIndex = 0)
         {
             switch (rewardType)
             {

@@ -175,7 +175,7 @@ namespace JALRODEX
             playRecords[(int)periodType].SetCharacterCount(characterIndex, type, point);
         }
 
-        public void SetStageRecordCount(PlayRecordType type, int stageIndex, int difficulty, int achievement, long value )
+        public void SetStageRecordCount(PlayRecordType type, int stageIndex, int difficulty, int achievement, long value = 1)
         {
             
             playRecords[(int)PeriodType.Accumulated].SetStageCount(type, stageIndex, difficulty, achievement, value);

@@ -8,7 +8,7 @@ namespace JALRODEX
 	/// </summary>
 	public static class JALRODEXLocation
 	{
-		public static void Locate( LocateType locate, bool isClearFrame, int clearValue = 0 )
+		public static void Locate( LocateType locate, bool isClearFrame = true, int clearValue = 0 )
 		{
 			// Frames are cleared before the move, so an area opened by the move is never closed by
 			// the clear.

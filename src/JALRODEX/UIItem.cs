@@ -179,7 +179,7 @@ namespace JALRODEX
         /// </summary>
         /// <param name="item"></param>
         /// <param name="isEquip"></param>
-        public void SetItem(Item item, bool isEquip)
+        public void SetItem(Item item, bool isEquip = false)
         {
             _item = item;
             _isEquip = isEquip;
