@@ -92,13 +92,19 @@ public enum CommonRewardType
     Gold = 0,
     Crystal = 1,
     HonorPoint = 2,
+    Honor = HonorPoint,
     StagePotion = 3,
+    Stamina = StagePotion,
     PvpPotion = 4,
+    Vitality = PvpPotion,
     AffinityPotion = 5,
     Item = 6,
     Gacha = 7,
+    BossStagePotion = 8,
+    RaidPotion = 9,
     CharacterIcon = 10,
     SweepTicket = 11,
+    EquipPotion = SweepTicket,
     Exp = 12,
     Package = 13,
     Length = 14,
@@ -117,10 +123,21 @@ public enum EffectSkillValueType
     OrganicResist = 1,
 }
 
+public enum eSoundCategory
+{
+    UI = 0,
+}
+
 public enum eTeamMarkOptionValueType
 {
     INT = 0,
     FLOAT = 1,
+}
+
+public enum eUISound
+{
+    Button_Confirm = 0,
+    Button_Cancel = 1,
 }
 
 public enum GamePlayMode
@@ -147,6 +164,16 @@ public enum ImageTransformType
     Size = 1,
     ChangeColor = 2,
     Activate = 3,
+}
+
+// Show(Length) hides the indicator; the others index the strings 120003 and on.
+public enum IndicatorState
+{
+    Receiving = 0,
+    Loading = 1,
+    Waiting = 2,
+    Fail = 3,
+    Length = 4,
 }
 
 // Bit flags: TRItemOption turns an option value n into 1 << n.
@@ -251,6 +278,14 @@ public enum OFCameraType
     BossView = 2,
     Lobby = 3,
     Start = 4,
+}
+
+// Saved as an int in PlayerPrefs (StageControlType, TeamBattleControlType, RaidControlType).
+public enum PlayControlType
+{
+    AutoMove = 0,
+    AutoSkill = 1,
+    Manual = 2,
 }
 
 // Names are the SoundType texts of the PlayerSound table.
@@ -439,6 +474,16 @@ public enum TableType
     InfinityDungeon = 56,
     Event = 57,
     Max = 58,
+}
+
+// Saved as an int in PlayerPrefs; Length stands for none.
+public enum TacticsType
+{
+    None = 0,
+    IsCooperative = 1,
+    Individual = 2,
+    IsEveryAttack = 3,
+    Length = 4,
 }
 
 // Names are the option type texts of the TeamMark table; the code names none of them.
