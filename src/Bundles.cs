@@ -110,6 +110,7 @@ public static class Bundles
     public static readonly string BgmSound = "Sounds/BGM/";
     public static readonly string PlayerSound = "Sounds/SE/Player/";
     public static readonly string UISound = "Sounds/SE/UI/";
+    public static readonly string Audio = "Sounds/SE/UI/";
     public static readonly string SoundObjectPath = "Prefabs/Sounds/";
 
     //블랙 스미스 리소스

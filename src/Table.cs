@@ -9,6 +9,27 @@ using System.IO;
 /// </summary>
 public class Table
 {
+	/// <summary>
+	/// String table ids of the item screen's fixed texts.
+	/// </summary>
+	public enum IndexString
+	{
+		Item_Option_Effect,
+		Item_Option,
+		Equip,
+		Get_Item,
+		Craft_Item,
+		Sell,
+		MessageCommon_ItemInfo_NoEquip,
+		Item_Evolution_Item,
+		Item_Reinforce_Button,
+		MessageCommon_ItemInfo_CanNotEquipment,
+		Item_Selling_Yell,
+		SelectToItemSell_01,
+		OK,
+		Cancel,
+	}
+
 	public static string Password
 	{
 		get

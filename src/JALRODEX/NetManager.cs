@@ -21,6 +21,7 @@ namespace JALRODEX
 						ReqJoin = 0,
 						ReqReady = 3,
 						ReqTeamJoin = 7,
+						ReqOpenBattleRoomPopup,
 
 				}
 

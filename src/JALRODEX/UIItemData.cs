@@ -87,13 +87,13 @@ namespace JALRODEX
 		public void SetLocalizing()
 		{
 			// Option title slot 0 is assumed to be assigned, while slot 1 may be null.
-			_optionTitleText[0].text = GetStringFromTable((int)JALRODEX.Table.IndexString.Item_Option_Effect);
-            if (_optionTitleText[1] != null) _optionTitleText[1].text = GetStringFromTable((int)JALRODEX.Table.IndexString.Item_Option);
+			_optionTitleText[0].text = GetStringFromTable((int)Table.IndexString.Item_Option_Effect);
+            if (_optionTitleText[1] != null) _optionTitleText[1].text = GetStringFromTable((int)Table.IndexString.Item_Option);
 
-            if (EquipButton != null) EquipButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)JALRODEX.Table.IndexString.Equip);
-            if (GetInfoButton != null) GetInfoButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)JALRODEX.Table.IndexString.Get_Item);
-		    if (CreateButton != null) CreateButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)JALRODEX.Table.IndexString.Craft_Item);
-            if (SellButton != null) SellButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)JALRODEX.Table.IndexString.Sell);
+            if (EquipButton != null) EquipButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)Table.IndexString.Equip);
+            if (GetInfoButton != null) GetInfoButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)Table.IndexString.Get_Item);
+		    if (CreateButton != null) CreateButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)Table.IndexString.Craft_Item);
+            if (SellButton != null) SellButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)Table.IndexString.Sell);
 		}
 
 		public void Activate(Item selectItem, bool isEquip)
@@ -101,7 +101,7 @@ namespace JALRODEX
 			SelectItem = selectItem;
 			IsEquip = isEquip;
 
-			TitleText.text = Tables.Instance.GetString((int)JALRODEX.Table.IndexString.MessageCommon_ItemInfo_NoEquip);
+			TitleText.text = Tables.Instance.GetString((int)Table.IndexString.MessageCommon_ItemInfo_NoEquip);
 
 			SetItemInfo();
 		}
@@ -330,7 +330,7 @@ namespace JALRODEX
                     // level cannot evolve, so the button is disabled and no listener is added.
                     if (SelectItem.Level == Item.GetItemMaxLevel(SelectItem.Type, SelectItem.Definition.Grade))
                     {
-                        UpgradeButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)JALRODEX.Table.IndexString.Item_Evolution_Item);
+                        UpgradeButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)Table.IndexString.Item_Evolution_Item);
 
                         if (SelectItem.Definition.Grade == (int)ItemGrade.Legendary)
                         {
@@ -343,7 +343,7 @@ namespace JALRODEX
                     }
                     else
                     {
-                        UpgradeButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)JALRODEX.Table.IndexString.Item_Reinforce_Button);
+                        UpgradeButton.transform.FindChild("Text").GetComponent<Text>().text = GetStringFromTable((int)Table.IndexString.Item_Reinforce_Button);
                         UpgradeButton.GetComponent<Button>().onClick.AddListener(() => { UpgradeButtonClicked(); });
                     }
                 }
@@ -570,7 +570,7 @@ namespace JALRODEX
 				else
 				{
 					PopupControl.Instance.CommonPopupCreation("CommonPopup", CommonPopup.CommonPopupState.SINGLE, null, null, null);
-					CommonPopup.Instance.SetText(GetStringFromTable((int)JALRODEX.Table.IndexString.MessageCommon_ItemInfo_CanNotEquipment));
+					CommonPopup.Instance.SetText(GetStringFromTable((int)Table.IndexString.MessageCommon_ItemInfo_CanNotEquipment));
 					return;
 				}
 			}
@@ -589,16 +589,16 @@ namespace JALRODEX
 		{
 			SoundManager.Instance.PlaySound((int)SoundBankType.FX, (int)SoundFxType.SFX_ClickSlotBt, 0);
 
-		    string tempContent = string.Format(GetStringFromTable((int)JALRODEX.Table.IndexString.Item_Selling_Yell), SelectItem.Definition.Name);
+		    string tempContent = string.Format(GetStringFromTable((int)Table.IndexString.Item_Selling_Yell), SelectItem.Definition.Name);
 
             // The popup's first callback is used for Cancel and the second for OK, matching the
             // order of the OK and Cancel strings passed below.
             PopupControl.Instance.CommonPopupCreation("CommonPopup", CommonPopup.CommonPopupState.DOUBLE, CancleSellItem, ConfirmSellItem, null);
 		    CommonPopup.Instance.SetTextToType(
-                GetStringFromTable((int)JALRODEX.Table.IndexString.SelectToItemSell_01),
+                GetStringFromTable((int)Table.IndexString.SelectToItemSell_01),
 		        tempContent,
-                GetStringFromTable((int)JALRODEX.Table.IndexString.OK),
-                GetStringFromTable((int)JALRODEX.Table.IndexString.Cancel),
+                GetStringFromTable((int)Table.IndexString.OK),
+                GetStringFromTable((int)Table.IndexString.Cancel),
                 string.Empty);
 		}
 
