@@ -625,8 +625,8 @@ namespace JALRODEX
                     var sceneIndex = 111;
                     var chapterIndex = Convert.ToInt32(info.values[0]);
 
-                    SceneInputController.Instance.AddCommand(new CmdMoveToWorldMapChapter(sceneIndex));
-                    SceneInputController.Instance.AddCommand(new CmdWait());
+                    SceneInputController.Instance.AddCommand(new CmdMoveToWorldMapChapter(sceneIndex, false));
+                    SceneInputController.Instance.AddCommand(new CmdWaitForWorldMapOpen());
                     SceneInputController.Instance.AddCommand(new CmdMoveToChapterCommand(chapterIndex));
                     break;
                 }

@@ -1223,14 +1223,14 @@ public class LobbyManager : MonoBehaviour
         StartCoroutine(MoveScene(true));
     }
 
-    public void DailyDungeonMove(bool _isPush)
+    public void DailyDungeonMove(bool _isPush = true)
     {
         CurrentMainScene = MainScene.DailyDungeon;
         StartCoroutine(MoveScene(_isPush));
     }
 
 
-    public void WorldMapMove(bool _isPush)
+    public void WorldMapMove(bool _isPush = true)
     {
         CurrentMainScene = MainScene.WorldMap;
         StartCoroutine(MoveScene(_isPush));
@@ -1429,7 +1429,7 @@ public class LobbyManager : MonoBehaviour
         StartCoroutine(MoveScene(true));
     }
 
-    public void RaidMove(bool _isPush)
+    public void RaidMove(bool _isPush = true)
     {
         CurrentMainScene = MainScene.Raid;
         StartCoroutine(MoveScene(_isPush));
@@ -1468,13 +1468,13 @@ public class LobbyManager : MonoBehaviour
         StartCoroutine(MoveScene(true));
     }
 
-    public void AdventureMove(bool isPush)
+    public void AdventureMove(bool isPush = true)
     {
         CurrentMainScene = MainScene.Adventure;
         StartCoroutine(MoveScene(isPush));
     }
 
-	public void InfinityDungeonMove(bool _isPush)
+	public void InfinityDungeonMove(bool _isPush = true)
 	{
 		CurrentMainScene = MainScene.InfinityDungeon;
 		StartCoroutine(MoveScene(_isPush));
