@@ -431,7 +431,7 @@ namespace JALRODEX
 
         IEnumerator GoBack()
         {
-            UIFadeInOut.Instance.FadeOut();
+            UIFadeInOut.Instance.FadeOut(0.3f);
 
             // The fade-out must finish before disconnecting and leaving, so the scene change
             // happens behind the fade.
