@@ -13,4 +13,13 @@ public static class Vector2Helper
 		value = new Vector2(reader.ReadSingle(), reader.ReadSingle());
 		return true;
 	}
+
+	// An Int32 count, then the vectors.
+	public static bool ReadBinary(BinaryReader reader, string label, ref Vector2[] values)
+	{
+		values = new Vector2[reader.ReadInt32()];
+		for (int i = 0; i < values.Length; ++i)
+			ReadBinary(reader, label, ref values[i]);
+		return true;
+	}
 }

@@ -138,11 +138,6 @@ namespace JALRODEX
         Finish,
     }
 
-    public enum BlacksmithSound
-    {
-        ITEM_EC_CREATE_INTRO = 0,
-    }
-
     public enum BloodSuckingState
     {
         Up = 0,
@@ -206,11 +201,6 @@ namespace JALRODEX
         red = 0,
         brown = 1,
         fuchsia = 2,
-    }
-
-    public enum eInterfaceSound
-    {
-        UIButton = 0,
     }
 
     // ToString().ToLower() names the emoji buttons (emoji_hi).
@@ -390,11 +380,6 @@ namespace JALRODEX
     public enum ItemOption
     {
         STAT = 0,
-    }
-
-    public enum JALRODEX_UI_KIND
-    {
-        NORMAL_OPEN = 0,
     }
 
     public enum LangType
@@ -656,11 +641,6 @@ namespace JALRODEX
         None = 0,
     }
 
-    public enum ResourcesSoundType
-    {
-        SOUND_UI = 0,
-    }
-
     // Written into Sharing.SceneParameter; a lost battle returns to the lobby.
     public enum ResultType
     {
@@ -706,24 +686,10 @@ namespace JALRODEX
         DailyDungeon = 104,
     }
 
-    public enum SE
-    {
-        COMMON_BUTTON_TAP = 0,
-        COMMON_CLOSE_POPUP = 1,
-        COMMON_OPTION_SELECT = 2,
-    }
-
     public enum SEDChangeStatusQuantityType
     {
         Amount = 0,
         Percent = 1,
-    }
-
-    public enum SFXID
-    {
-        ButtonClick = 0,
-        CloseWindow = 1,
-        ResultPopup = 2,
     }
 
     // The shake level number of the skill data.
@@ -798,44 +764,6 @@ namespace JALRODEX
         HitPointToWeapon,
         DefenceToWeapon,
         DeffenceToStatus,
-    }
-
-    public enum SoundBankType
-    {
-        FX = 0,
-    }
-
-    public enum SoundFxType
-    {
-        SFX_ClickSlotBt = 0,
-    }
-
-    public enum SoundGroup
-    {
-        Interface = 0,
-    }
-
-    public enum SoundID
-    {
-        Touch_Normal = 0,
-        Touch_Small = 1,
-    }
-
-    public enum SoundMaxType
-    {
-        System = 0,
-    }
-
-    // BGM, SE and VOICE index the option screen's controls; the other names are the same channels.
-    public enum SoundType
-    {
-        BGM = 0,
-        SE = 1,
-        VOICE = 2,
-        Voice = VOICE,
-        OneShotSE = SE,
-        UI = SE,
-        SOUND = SE,
     }
 
     public enum SpecialEventType
