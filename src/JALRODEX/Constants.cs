@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace JALRODEX
+{
+	public static class Constants
+	{
+		public const float DegreesToRadians = Mathf.PI / 180f;
+	}
+}
