@@ -123,21 +123,10 @@ public enum EffectSkillValueType
     OrganicResist = 1,
 }
 
-public enum eSoundCategory
-{
-    UI = 0,
-}
-
 public enum eTeamMarkOptionValueType
 {
     INT = 0,
     FLOAT = 1,
-}
-
-public enum eUISound
-{
-    Button_Confirm = 0,
-    Button_Cancel = 1,
 }
 
 public enum GamePlayMode

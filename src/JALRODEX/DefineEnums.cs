@@ -208,11 +208,6 @@ namespace JALRODEX
         fuchsia = 2,
     }
 
-    public enum eInterfaceSound
-    {
-        UIButton = 0,
-    }
-
     // ToString().ToLower() names the emoji buttons (emoji_hi).
     public enum EmojiUIType
     {
@@ -390,11 +385,6 @@ namespace JALRODEX
     public enum ItemOption
     {
         STAT = 0,
-    }
-
-    public enum JALRODEX_UI_KIND
-    {
-        NORMAL_OPEN = 0,
     }
 
     public enum LangType
@@ -656,11 +646,6 @@ namespace JALRODEX
         None = 0,
     }
 
-    public enum ResourcesSoundType
-    {
-        SOUND_UI = 0,
-    }
-
     // Written into Sharing.SceneParameter; a lost battle returns to the lobby.
     public enum ResultType
     {
@@ -704,13 +689,6 @@ namespace JALRODEX
         WorldMapChapter = 102,
         PvP = 103,
         DailyDungeon = 104,
-    }
-
-    public enum SE
-    {
-        COMMON_BUTTON_TAP = 0,
-        COMMON_CLOSE_POPUP = 1,
-        COMMON_OPTION_SELECT = 2,
     }
 
     public enum SEDChangeStatusQuantityType
@@ -798,32 +776,6 @@ namespace JALRODEX
         HitPointToWeapon,
         DefenceToWeapon,
         DeffenceToStatus,
-    }
-
-    public enum SoundBankType
-    {
-        FX = 0,
-    }
-
-    public enum SoundFxType
-    {
-        SFX_ClickSlotBt = 0,
-    }
-
-    public enum SoundGroup
-    {
-        Interface = 0,
-    }
-
-    public enum SoundID
-    {
-        Touch_Normal = 0,
-        Touch_Small = 1,
-    }
-
-    public enum SoundMaxType
-    {
-        System = 0,
     }
 
     // BGM, SE and VOICE index the option screen's controls; the other names are the same channels.

@@ -1,20 +1,10 @@
 namespace JALRODEX
 {
-	// The sound parts and sound ids that SoundManager.PlaySound takes. A part is a channel: BGM = 0,
-	// SE = 1 and VOICE = 2, as the option screen indexes its sliders. An id is a row Index of the
-	// part's sound table (BGMSound, UISound, VoiceSound): 16 is the button tap, 13 the close, 10 the
-	// move to a screen, 9 the small icon click, as the numbered calls use them.
-
-	public enum SoundType
-	{
-		BGM = 0,
-		SE = 1,
-		VOICE = 2,
-		Voice = VOICE,
-		UI = SE,
-		SOUND = SE,
-		OneShotSE = SE,
-	}
+	// The sound parts and sound ids that SoundManager.PlaySound takes (besides SoundType, SFXID and
+	// BlacksmithSound in DefineEnums). A part is a channel (SoundType): BGM = 0, SE = 1, VOICE = 2.
+	// An id is a row Index of the part's sound table (BGMSound, UISound, VoiceSound): 16 is the
+	// button tap, 13 the close, 10 the move to a screen, 9 the small icon click, as the numbered
+	// calls use them.
 
 	public enum SoundMaxType
 	{
@@ -82,6 +72,7 @@ namespace JALRODEX
 	public enum eUISound
 	{
 		Button_Cancel = 13,
+		Button_Confirm = 16,
 	}
 
 	public enum eInterfaceSound
@@ -97,20 +88,5 @@ namespace JALRODEX
 	public enum JALRODEX_UI_KIND
 	{
 		NORMAL_OPEN = 10,
-	}
-
-	public enum BlacksmithSound
-	{
-		ITEM_EC_CREATE_INTRO,
-	}
-
-	/// <summary>
-	/// Clip names in the Bundles.Audio folder.
-	/// </summary>
-	public enum SFXID
-	{
-		ButtonClick,
-		CloseWindow,
-		ResultPopup,
 	}
 }
