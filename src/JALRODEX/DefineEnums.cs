@@ -138,6 +138,11 @@ namespace JALRODEX
         Finish,
     }
 
+    public enum BlacksmithSound
+    {
+        ITEM_EC_CREATE_INTRO = 0,
+    }
+
     public enum BloodSuckingState
     {
         Up = 0,
@@ -692,6 +697,13 @@ namespace JALRODEX
         Percent = 1,
     }
 
+    public enum SFXID
+    {
+        ButtonClick = 0,
+        CloseWindow = 1,
+        ResultPopup = 2,
+    }
+
     // The shake level number of the skill data.
     public enum ShakeCameraType
     {
@@ -764,6 +776,18 @@ namespace JALRODEX
         HitPointToWeapon,
         DefenceToWeapon,
         DeffenceToStatus,
+    }
+
+    // BGM, SE and VOICE index the option screen's controls; the other names are the same channels.
+    public enum SoundType
+    {
+        BGM = 0,
+        SE = 1,
+        VOICE = 2,
+        Voice = VOICE,
+        OneShotSE = SE,
+        UI = SE,
+        SOUND = SE,
     }
 
     public enum SpecialEventType
