@@ -132,7 +132,7 @@ namespace JALRODEX
 		private IEnumerator DownloadTablesRoutine(Action onCompleted)
 		{
 			UIAssetbundleDownload screen = FindObjectOfType<UIAssetbundleDownload>();
-			string baseURL = NetworkURLHolder.AssetBundleURL + "/tables";
+			string baseURL = NetworkURLHolder.AssetBundleURL.TrimEnd('/') + "/tables";
 
 			WWW list = new WWW(baseURL);
 			yield return list;

@@ -13,13 +13,12 @@ namespace JALRODEX
 	{
 		private static ServerChecker _instance;
 
-		// Base address of the address list; GET <base>/url?version=V answers a NetworkUrl.
-		[SerializeField]
-		private string _serverListURL = string.Empty;
+		// Base address of the address list; GET <base>/url?version=V answers a NetworkUrl. Set by
+		// the scene (the start), never written in the code.
+		public string _serverListURL = string.Empty;
 
 		// The scene that holds ControlTower.
-		[SerializeField]
-		private string _nextLevelName = string.Empty;
+		public string _nextLevelName = string.Empty;
 
 		public static ServerChecker Instance
 		{
@@ -62,7 +61,7 @@ namespace JALRODEX
 
 		private IEnumerator RequestURLData(string version)
 		{
-			WWW www = new WWW(_serverListURL + "/url?version=" + WWW.EscapeURL(version));
+			WWW www = new WWW(_serverListURL.TrimEnd('/') + "/url?version=" + WWW.EscapeURL(version));
 			yield return www;
 
 			NetworkUrl urls = string.IsNullOrEmpty(www.error) ? JsonConvert.DeserializeObject<NetworkUrl>(www.text) : null;
