@@ -49,7 +49,7 @@ namespace UnityEngine
 			if (!Frame._quit)
 			{
 				Frame._quit = true;
-				Frame.Broadcast("OnApplicationQuit");
+				Frame.Broadcast("OnApplicationQuit", null, false);
 				PlayerPrefs.Save();
 			}
 		}

@@ -134,7 +134,7 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static readonly ConcurrentQueue<Action> _posts = new ConcurrentQueue<Action>();
 		internal static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
-		private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static string _pendingScene;
 		internal static string _loadedScene = "";
 		internal static bool _quit;
@@ -174,12 +174,16 @@ namespace UnityEngine
 			Time._deltaTime = step * Time.timeScale;
 			Time._time += Time._deltaTime;
 			Time._frameCount++;
+			if (Time._frameCount == 1)
+			{
+				Broadcast("OnApplicationFocus", true, false);
+			}
 			foreach (MonoBehaviour b in Live())
 			{
 				if (b._enabledState && !b._started && !b._destroyed)
 				{
 					b._started = true;
-					Send(b, "Start", null, false);
+					Send(b, "Start", null);
 				}
 			}
 			Broadcast("Update");
@@ -209,7 +213,7 @@ namespace UnityEngine
 						_invokes.Remove(i);
 					}
 					i.Due += Math.Max(i.Rate, 0f);
-					Send(i.Owner, i.Method, null, false);
+					Send(i.Owner, i.Method, null);
 				}
 			}
 			RunCoroutines(false);
@@ -245,13 +249,13 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static void Broadcast(string message, object arg = null)
+		internal static void Broadcast(string message, object arg = null, bool startedOnly = true)
 		{
 			foreach (MonoBehaviour b in Live())
 			{
-				if (b._enabledState && b._started && !b._destroyed)
+				if (b._enabledState && (b._started || !startedOnly) && !b._destroyed)
 				{
-					Send(b, message, arg, arg != null);
+					Send(b, message, arg);
 				}
 			}
 		}
@@ -293,21 +297,20 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
-			if (!_methods.TryGetValue(key, out MethodInfo found))
+			if (!_methods.TryGetValue((type, name), out MethodInfo found))
 			{
 				for (Type t = type; t != null && found == null && t != typeof(MonoBehaviour); t = t.BaseType)
 				{
 					found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 						.FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition);
 				}
-				_methods[key] = found;
+				_methods[(type, name)] = found;
 			}
 			return found;
 		}
 
 		// Calls a message by name as Unity does (any visibility); a returned IEnumerator runs as a coroutine.
-		internal static bool Send(Component target, string name, object arg, bool hasArg)
+		internal static bool Send(Component target, string name, object arg)
 		{
 			MethodInfo method = FindMethod(target.GetType(), name);
 			if (method == null)
@@ -346,7 +349,7 @@ namespace UnityEngine
 				if (!c._awoken && go.activeInHierarchy && !c._destroyed)
 				{
 					c._awoken = true;
-					Send(c, "Awake", null, false);
+					Send(c, "Awake", null);
 				}
 				if (!(c is Behaviour b) || b._destroyed)
 				{
@@ -356,12 +359,12 @@ namespace UnityEngine
 				if (want && !b._enabledState)
 				{
 					b._enabledState = true;
-					Send(b, "OnEnable", null, false);
+					Send(b, "OnEnable", null);
 				}
 				else if (!want && b._enabledState)
 				{
 					b._enabledState = false;
-					Send(b, "OnDisable", null, false);
+					Send(b, "OnDisable", null);
 				}
 				if (!go.activeInHierarchy && b is MonoBehaviour mb)
 				{
@@ -392,7 +395,7 @@ namespace UnityEngine
 					if (b._enabledState)
 					{
 						b._enabledState = false;
-						Send(b, "OnDisable", null, false);
+						Send(b, "OnDisable", null);
 					}
 				}
 				foreach (Component c in all.SelectMany(g => g._components).ToArray())
@@ -414,7 +417,7 @@ namespace UnityEngine
 				if (c is Behaviour b && b._enabledState)
 				{
 					b._enabledState = false;
-					Send(b, "OnDisable", null, false);
+					Send(b, "OnDisable", null);
 				}
 				DestroyComponent(c);
 				c._gameObject._components.Remove(c);
@@ -438,7 +441,7 @@ namespace UnityEngine
 		{
 			if (c._awoken && !c._destroyed)
 			{
-				Send(c, "OnDestroy", null, false);
+				Send(c, "OnDestroy", null);
 			}
 			if (c is MonoBehaviour mb)
 			{

@@ -231,7 +231,7 @@ namespace UnityEngine
 			{
 				foreach (Component c in _components.ToArray())
 				{
-					received |= c is MonoBehaviour && Frame.Send(c, methodName, value, true);
+					received |= c is MonoBehaviour && Frame.Send(c, methodName, value);
 				}
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
@@ -254,7 +254,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour c in GetComponentsInChildren<MonoBehaviour>())
 			{
-				Frame.Send(c, methodName, value, true);
+				Frame.Send(c, methodName, value);
 			}
 		}
 
