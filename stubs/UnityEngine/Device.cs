@@ -42,7 +42,6 @@ namespace UnityEngine
 	public sealed class LocalUser
 	{
 		public string id { get { return "0"; } }
-		public bool authenticated { get { return false; } }
 	}
 
 	// Not signed in to any platform's social service.

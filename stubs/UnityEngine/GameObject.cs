@@ -81,11 +81,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
@@ -148,11 +143,6 @@ namespace UnityEngine
 			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return (Component)Collect(type, false).FirstOrDefault();
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -166,11 +156,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type)
 		{
 			return Collect(type, false).Cast<Component>().ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return Collect(type, includeInactive).Cast<Component>().ToArray();
 		}
 
 		public T GetComponentInParent<T>()
@@ -285,16 +270,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return Frame._gameObjects.FirstOrDefault(go => !go._isAsset && go.activeInHierarchy && go.tag == tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Frame._gameObjects.Where(go => !go._isAsset && go.activeInHierarchy && go.tag == tag).ToArray();
 		}
 	}
 }

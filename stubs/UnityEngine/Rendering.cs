@@ -25,21 +25,11 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public float xMin { get { return x; } }
-		public float yMin { get { return y; } }
-		public float xMax { get { return x + width; } }
-		public float yMax { get { return y + height; } }
 		public Vector2 size { get { return new Vector2(width, height); } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
 
 		public bool Contains(Vector2 point)
 		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains((Vector2)point);
+			return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
 		}
 	}
 
@@ -136,11 +126,8 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string name, Color value) { _properties[name] = value; }
 		public void SetFloat(string name, float value) { _properties[name] = value; }
-		public Color GetColor(string name) { return _properties.TryGetValue(name, out object v) ? (Color)v : Color.white; }
-		public float GetFloat(string name) { return _properties.TryGetValue(name, out object v) ? (float)v : 0f; }
 
 		internal Material Copy()
 		{
@@ -159,7 +146,7 @@ namespace UnityEngine
 	{
 		public static Camera main
 		{
-			get { return (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).CompareTag("MainCamera")); }
+			get { return (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).tag == "MainCamera"); }
 		}
 
 		public int cullingMask { get; set; } = -1;

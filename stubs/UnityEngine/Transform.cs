@@ -99,7 +99,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		public void Translate(Vector3 translation)
 		{
@@ -254,18 +253,6 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-			{
-				if (t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		public int GetSiblingIndex()
 		{
 			return _parent == null ? 0 : _parent._children.IndexOf(this);
@@ -278,16 +265,6 @@ namespace UnityEngine
 				_parent._children.Remove(this);
 				_parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
 			}
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
 		}
 
 		internal void TakeOver(Transform old)
@@ -324,16 +301,6 @@ namespace UnityEngine
 		public Vector2 pivot { get { return _pivot; } set { _pivot = value; } }
 		public Vector2 anchoredPosition { get { return _anchoredPosition; } set { _anchoredPosition = value; } }
 		public Vector2 sizeDelta { get { return _sizeDelta; } set { _sizeDelta = value; } }
-
-		public Vector3 anchoredPosition3D
-		{
-			get { return new Vector3(_anchoredPosition.x, _anchoredPosition.y, _localPosition.z); }
-			set
-			{
-				_anchoredPosition = value;
-				_localPosition.z = value.z;
-			}
-		}
 
 		public Vector2 offsetMin
 		{
