@@ -47,6 +47,19 @@ namespace UnityEngine
 			Frame._posts.Enqueue(action);
 		}
 
+		// Input for the next frame: a key press, or a click (button 0 down next frame, up the frame after).
+		public static void PressKey(KeyCode key)
+		{
+			Input._keyFrames[key] = Time.frameCount + 1;
+		}
+
+		public static void Click(Vector3 screenPosition)
+		{
+			Input.mousePosition = screenPosition;
+			Input._mouseDownFrame = Time.frameCount + 1;
+			Input._mouseUpFrame = Time.frameCount + 2;
+		}
+
 		public static void RunFrames(int count, float step = 1f / 30f)
 		{
 			for (int i = 0; i < count && !Frame._quit; i++)

@@ -161,6 +161,8 @@ namespace UnityEngine
 			_quit = false;
 			_building = 0;
 			_assetHolder = null;
+			Input._keyFrames.Clear();
+			Input._mouseDownFrame = Input._mouseUpFrame = -1;
 		}
 
 		internal static void Step(float step)
