@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class ColorHelper
 {
-    public static string GetColorMarkup(Color32 color, string text)
+    public static string GetColorMarkup(this Color32 color, string text)
     {
         string hexColorCode = GetHexColorCode(color);
         // Unity rich-text colour tag wrapped around the text.

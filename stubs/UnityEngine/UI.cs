@@ -164,6 +164,13 @@ namespace UnityEngine.UI
 		public Sprite disabledSprite { get; set; }
 	}
 
+	public class InputField : Selectable
+	{
+		private string _text = "";
+
+		public string text { get { return _text; } set { _text = value ?? ""; } }
+	}
+
 	public class Selectable : UIBehaviour
 	{
 		private bool _interactable = true;
