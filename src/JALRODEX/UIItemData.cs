@@ -184,7 +184,7 @@ namespace JALRODEX
 			// 37 of a maximum of 120 is 30.83 percent, which shows as "30%". If GetMaxExp returns
 			// zero, the float division gives Infinity or NaN and the int cast does not produce a
 			// useful value.
-			ItemInfoExp.text = ((int)(((float)SelectItem.Exp / (float)SelectItem.GetMaxExp(null)) * 100f)).ToString() + "%";
+			ItemInfoExp.text = ((int)(((float)SelectItem.Exp / (float)SelectItem.GetMaxExp()) * 100f)).ToString() + "%";
 
 			string disableText = string.Empty;
 		    for (int i = 0; i < Status.Length; i++)
