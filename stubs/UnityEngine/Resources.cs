@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -80,6 +81,30 @@ namespace UnityEngine
 			return asset;
 		}
 
+		public static Object[] LoadAll(string path)
+		{
+			List<Object> found = new List<Object>();
+			string dir = _root == null ? null : Path.Combine(_root, path);
+			if (dir != null && Directory.Exists(dir))
+			{
+				foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+				{
+					if (FromFileType(file) != null)
+					{
+						string relative = Path.GetRelativePath(_root, file).Replace('\\', '/');
+						found.Add(Load(relative.Substring(0, relative.Length - Path.GetExtension(file).Length)));
+					}
+				}
+			}
+			found.AddRange(_registered.Where(p => p.Key.StartsWith(path.TrimEnd('/') + "/") && p.Value).Select(p => p.Value));
+			return found.Where(o => o != null).Distinct().ToArray();
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation();
+		}
+
 		private static string FindFile(string path, Type type)
 		{
 			if (_root == null)
@@ -120,7 +145,6 @@ namespace UnityEngine
 			return ext == ".png" || ext == ".jpg" || ext == ".jpeg" || ext == ".tga" || ext == ".psd";
 		}
 
-		// A blank texture of the image's size (read from a PNG header, else 2x2).
 		private static Texture2D BlankTexture(string file)
 		{
 			byte[] head = new byte[24];
@@ -128,15 +152,7 @@ namespace UnityEngine
 			{
 				stream.Read(head, 0, head.Length);
 			}
-			bool png = head[1] == 'P' && head[2] == 'N' && head[3] == 'G';
-			Texture2D texture = png ? new Texture2D(ReadBigEndian(head, 16), ReadBigEndian(head, 20)) : new Texture2D(2, 2);
-			texture.name = Path.GetFileNameWithoutExtension(file);
-			return texture;
-		}
-
-		private static int ReadBigEndian(byte[] b, int i)
-		{
-			return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+			return Texture2D.Blank(head);
 		}
 
 		private static Object FromFile(string file, Type type)
@@ -149,6 +165,7 @@ namespace UnityEngine
 			else if (type == typeof(Sprite))
 			{
 				Texture2D texture = BlankTexture(file);
+				texture.name = Path.GetFileNameWithoutExtension(file);
 				asset = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 			}
 			else
