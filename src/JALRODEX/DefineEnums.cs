@@ -348,18 +348,6 @@ namespace JALRODEX
         PvP,
     }
 
-    // Holds the coupon failure types the server sends.
-    public static class HttpRes
-    {
-        public enum RESULT_COUPON
-        {
-            VALUE_NOT_VALID = 0,
-            COUPON_EXPIRATION = 1,
-            COUPON_DOUBLE_RECEIVE = 2,
-            COUPON_NOT_RETRY = 3,
-        }
-    }
-
     public enum ItemEventType
     {
         Normal = 0,
