@@ -1,0 +1,372 @@
+// Stand-in for the game's REST server: login, time, tables, tutorial, stages and potions.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Api
+	{
+		// Login-day rewards (resType, resValue, resCount), one a day in a row.
+		private static readonly int[][] DailyRewards = { new[] { 0, 1000, 1 }, new[] { 3, 5, 1 }, new[] { 1, 10, 1 }, new[] { 0, 3000, 1 }, new[] { 6, 1201115001, 1 }, new[] { 5, 5, 1 }, new[] { 1, 50, 1 } };
+		private const int PotionMax = 30;
+		private const int PotionRegenSeconds = 300;
+
+		private void RegisterStart()
+		{
+			OnPublic("pub/login/", Login);
+			OnPublic("share/getDate", c => new { date = DateTime.Now });
+			OnPublic("server/status", c => new { version = c.S(1), status = 0, start = string.Empty, end = string.Empty });
+			On("pub/online/", c => { c.User.Online = true; return new { }; });
+			On("pub/offline/", c => { c.User.Online = false; return new { }; });
+			On("pub/registPush/", c => new { });
+			On("pub/switchPushEnable/t/", c => new { });
+			On("table/download/", c => new { shop = ShopData(c.User) });
+			On("outgame/lobby/shop/", c => ShopData(c.User));
+			On("outgame/tutorial/save/t/", TutorialSave);
+			On("outgame/tutorial/giveItem/t/", c =>
+			{
+				object save = TutorialSave(c);
+				Hero hero = c.User.Heroes.First();
+				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0]);
+				return new { order = c.I(0), saveIndex = c.I(1), items = items.Select(ServerItem), gold = c.User.Gold };
+			});
+			On("outgame/tutorial/raidTutorial/t/", c =>
+			{
+				TutorialSave(c);
+				Raid raid = NewRaid(c.User);
+				return new { order = c.I(0), saveIndex = c.I(1), onFriendRaid = VictoryRaid(raid) };
+			});
+			On("ingame/stage/startNew/", c => StageStart(c, Stage(c.I(0), c.I(1), c.I(2), c.I(3), c.I(4))));
+			On("ingame/stage/victoryNew/", StageVictory);
+			On("ingame/dailyDungeon/start/", c =>
+			{
+				if (c.User.DailyDungeonCount >= 3)
+					throw new Refused(NotAllowed, "daily dungeon played out");
+				return StageStart(c, StageRow(c.I(0)));
+			});
+			On("ingame/dailyDungeon/victory/", c =>
+			{
+				c.User.DailyDungeonCount++;
+				return StageVictory(c);
+			});
+			On("ingame/stage/continue/", c =>
+			{
+				Pay(c.User, 1, 10);
+				return new { userCrystal = (long)c.User.Crystal };
+			});
+			On("teamBattle/continue/", c =>
+			{
+				Pay(c.User, 1, 10);
+				return new { userCrystal = (long)c.User.Crystal };
+			});
+			On("stages/restart/", c =>
+			{
+				TakePotion(c.User);
+				return new { userStagePotion = (long)c.User.StagePotion };
+			});
+			On("ingame/stage/sweep/", Sweep);
+			On("ingame/stage/chapterStarReward/", AchievementReward);
+			On("ingame/stage/Achievement/t/", c => c.User.AchievementRewards.Select(k => k.Split('/')).Select(k => new { chapterIndex = int.Parse(k[0]), boxIndex = int.Parse(k[1]), status = 1 }));
+			On("user/checkPotion/t/", c => new { affinityPotion = c.User.AffinityPotion, affinityTime = 0, battlePotion = c.User.BattlePotion, battleTime = 0, stagePotion = c.User.StagePotion, stageTime = 0 });
+			On("potion/incStagePotion/t/", c => new { stagePotion = c.User.StagePotion = Math.Min(PotionMax, c.User.StagePotion + 1), stagePotionTime = PotionRegenSeconds });
+			On("potion/incBattlePotion/t/", c => new { battlePotion = c.User.BattlePotion = Math.Min(PotionMax, c.User.BattlePotion + 1), battlePotionTime = PotionRegenSeconds });
+			On("potion/incAffinityPotion/t/", c => new { affinityPotion = c.User.AffinityPotion = Math.Min(PotionMax, c.User.AffinityPotion + 1), affinityPotionTime = PotionRegenSeconds });
+		}
+
+		// pub/login/<deviceId><ver>/<ver>/<model>/<locale>[/<loginId>/<email>/<type>]
+		private object Login(Call c)
+		{
+			if (c.Args.Length < 2 || !c.S(0).EndsWith(c.S(1)))
+				throw new Refused(NotAllowed, "bad login");
+			string deviceId = c.S(0).Substring(0, c.S(0).Length - c.S(1).Length);
+			User user = _users.All.FirstOrDefault(u => u.DeviceId == deviceId);
+			bool isNew = user == null;
+			if (isNew)
+				user = NewUser(deviceId);
+			user.Ticket = Guid.NewGuid().ToString("N");
+			user.Online = true;
+			bool firstToday = user.LastLoginDay != DateTime.Today;
+			if (firstToday)
+			{
+				int[] reward = DailyRewards[user.AttendanceDays % DailyRewards.Length];
+				user.AttendanceDays++;
+				user.LastLoginDay = DateTime.Today;
+				user.DailyDungeonCount = 0;
+				AddMail(user, "daily", "Daily login", "Day " + user.AttendanceDays, reward[0], reward[1]);
+			}
+			return new
+			{
+				time = (int)DateTimeOffset.Now.ToUnixTimeSeconds(),
+				ticket = user.Ticket,
+				user = ServerUser(user),
+				stages = user.StageGrades.Select(g => g.Key.Split('/').Select(int.Parse).ToArray()).Select(k => new { difficulty = k[0], worldIndex = k[1], chapterIndex = k[2], actIndex = k[3], stageIndex = k[4], grade = user.StageGrades[string.Join("/", k)] }),
+				players = user.Heroes.Select(h => ServerPlayer(user, h)),
+				items = user.Items.Select(ServerItem),
+				costumes = user.Costumes.Select(i => new { srl = i.Srl, index = i.Index, level = i.Level, exp = i.Exp }),
+				consumableItems = new object[0],
+				mailList = user.Mails.Select(m => ServerMail(user, m)),
+				isRegist = isNew,
+				missionData = MissionData(user),
+				questData = QuestData(user),
+				affinityQuestData = AffinityQuestData(user),
+				friendList = user.Friends.Select(_users.BySrl).Where(f => f != null).Select(f => Friend(f)),
+				banners = new object[0],
+				popupEvents = new object[0],
+				stagePotionRegenTime = PotionRegenSeconds,
+				battlePotionRegenTime = PotionRegenSeconds,
+				affinityPotionRegenTime = PotionRegenSeconds,
+				titles = user.Titles,
+				subscriptionIds = new string[0],
+				tutorial = user.Tutorial,
+				dailyEvent = new[] { new { rewardsTable = DailyRewards, isFirstLogin = firstToday ? 1 : 0, userCount = user.AttendanceDays } },
+				dayEvent = Attendance(user, firstToday)
+			};
+		}
+
+		private User NewUser(string deviceId)
+		{
+			User user = new User { Srl = _users.NextUserSrl++, DeviceId = deviceId, LastLoginDay = DateTime.MinValue };
+			user.Name = "Guest" + user.Srl;
+			foreach (JArray row in _tables.Rows("Player"))
+			{
+				Hero hero = new Hero { Index = (int)row[0], MntCostumes = ((JArray)row[18]).Select(v => (int)v).ToArray() };
+				user.Heroes.Add(hero);
+				foreach (int costume in hero.MntCostumes)
+					user.Costumes.Add(new OwnedItem { Srl = user.NewSrl(), Index = costume });
+			}
+			// Each hero starts with the first item of its weapon type mounted in slot 0.
+			foreach (Hero hero in user.Heroes)
+			{
+				JArray player = _tables.Row("Player", hero.Index);
+				JArray weapon = _tables.Rows("Item").Cast<JArray>().FirstOrDefault(i => ((JArray)player[15]).Any(w => (int)w == (int)i[6]));
+				if (weapon != null)
+					hero.MntItemSrls[0] = NewItem(user, (int)weapon[0]).Srl;
+			}
+			_users.All.Add(user);
+			return user;
+		}
+
+		private object ServerUser(User u)
+		{
+			Hero[] team = u.Team[u.MntTeamIndex].Select(u.Hero).ToArray();
+			return new
+			{
+				srl = u.Srl, uniqueId = u.DeviceId, name = u.Name, level = u.Level, exp = u.Exp, mntTeamIndex = u.MntTeamIndex, teamMark = u.TeamMark, mntTitle = u.MntTitle,
+				mntTeamMark = u.MntTeamMark, team = u.Team, maxExp = MaxExp(u.Level), gold = u.Gold, crystal = u.Crystal, evolutionStone = u.EvolutionStone,
+				rank = RankOf(u), rankPoint = u.RankPoint, honorPoint = u.HonorPoint, dailyDungeonCount = u.DailyDungeonCount,
+				stagePotion = u.StagePotion, stagePotionTime = PotionRegenSeconds, affinityPotion = u.AffinityPotion, affinityPotionTime = PotionRegenSeconds,
+				battlePotion = u.BattlePotion, battlePotionTime = PotionRegenSeconds, maxItemCnt = u.MaxItemCnt, mountCostumeIndex = 0,
+				mntPlayer1Index = u.Team[u.MntTeamIndex][0], mntPlayer2Index = u.Team[u.MntTeamIndex][1], mntPlayer3Index = u.Team[u.MntTeamIndex][2],
+				focusDifficulty = u.Focus[0], focusWorldIndex = u.Focus[1], focusChapterIndex = u.Focus[2], focusActIndex = u.Focus[3], focusStageIndex = u.Focus[4],
+				focusScenarioIndex = u.FocusScenario, focusBattleScenarioIndex = u.FocusBattleScenario, profileIcon = u.ProfileIcons, mntProfileIconIndex = u.MntProfileIcon,
+				attackPower = team.Where(h => h != null).Sum(h => h.AttackPower), monthlyCardExpireDate = string.Empty, freeCostumeCount = u.FreeCostumeCount
+			};
+		}
+
+		private object[] MissionData(User u)
+		{
+			return _tables.Rows("Mission").Cast<JArray>().Select(r =>
+			{
+				Progress p = u.Missions.TryGetValue((int)r[0], out p) ? p : new Progress();
+				return (object)new { userSrl = u.Srl, missionIndex = (int)r[0], missionType = (int)r[3], level = (int)r[2], levelType = (int)r[1], playType = (int)r[5], clearType = (int)r[6], clearValue = (int)r[7], characterIndex = (int)r[10], characterLevel = (int)r[11], lastTime = Date(p.LastTime), limitTime = Date(DateTime.Today.AddDays(1)), status = p.Status, userValue = p.UserValue };
+			}).ToArray();
+		}
+
+		private object[] QuestData(User u)
+		{
+			return _tables.Rows("Quest").Cast<JArray>().Select(r =>
+			{
+				Progress p = u.Quests.TryGetValue((int)r[0], out p) ? p : new Progress();
+				return (object)new { userSrl = u.Srl, questIndex = (int)r[0], questType = (int)r[4], num = (int)r[5], playType = (int)r[6], clearType = (int)r[7], clearValue = (int)r[8], resType = (int)r[9], resValue = (int)r[10], characterLevel = 0, resDate = Date(p.LastTime), lastTime = Date(p.LastTime), status = p.Status, userValue = p.UserValue };
+			}).ToArray();
+		}
+
+		private object[] AffinityQuestData(User u)
+		{
+			return _tables.Rows("AffinityQuest").Cast<JArray>().Select(r =>
+			{
+				Progress p = u.AffinityQuests.TryGetValue((int)r[0], out p) ? p : new Progress();
+				return (object)new { userSrl = u.Srl, affinityQuestIndex = (int)r[0], clearType = (int)r[7], clearValue = (int)r[8], resType = (int)r[9], resValue = (int)r[10], resCount = (int)r[11], status = p.Status, userValue = p.UserValue };
+			}).ToArray();
+		}
+
+		// The 7-day attendance event built from the login-day rewards.
+		private object Attendance(User u, bool firstToday)
+		{
+			int today = (u.AttendanceDays - 1) % DailyRewards.Length + 1;
+			return new
+			{
+				startDate = Date(DateTime.Today.AddDays(1 - today)), type = 1, pkid = 1, prefix = "attendance", isFirstLogin = firstToday ? 1 : 0,
+				days = DailyRewards.Select((r, i) => new { dayNum = i + 1, itemInfo = new[] { new { resType = r[0], resValue = r[1], resCount = r[2] } }, isRewarded = i + 1 <= today ? 1 : 0, isToday = i + 1 == today ? 1 : 0 })
+			};
+		}
+
+		private object ShopData(User u)
+		{
+			return new
+			{
+				data = _tables.Rows("Shop").Cast<JArray>().Select(r => new
+				{
+					Index = (int)r[0], CategoryIndex = (int)r[1], OrderNumber = (int)r[2], ItemName = (int)r[3], ItemPath = (string)r[4], ItemDesc = (int)r[5], ResType = (int)r[6], ResValue = (int)r[7], ItemCount = (int)r[8],
+					ResultType = (int)r[9], ResultValue = (int)r[10], EventType = (string)r[11], EventValue = (string)r[12], EventStartDate = DateTime.Parse((string)r[13]), EventEndDate = DateTime.Parse((string)r[14]), eventFlag = (int)r[15], status = (int)r[16]
+				}),
+				history = u.ShopHistory.Select(h => new { shopIndex = h.Key, purchaseCount = h.Value }),
+				version = _tables.Version("Shop"),
+				free = u.FreeGachaEnd.Select(f => new { freeGachaIndex = f.Key, freeGachaEndTime = f.Value })
+			};
+		}
+
+		// outgame/tutorial/save/t/<ticket>/<order>/<saveIndex>
+		private object TutorialSave(Call c)
+		{
+			if (c.I(0) < 0 || c.I(0) >= c.User.Tutorial.Length)
+				throw new Refused(NotFound, "unknown tutorial " + c.I(0));
+			c.User.Tutorial[c.I(0)] = c.I(1);
+			return new { saveIndex = c.I(1), order = c.I(0) };
+		}
+
+		// The Stage row of difficulty/world/chapter/act/stage numbers (TRStage.GetStageIndex with prefix 1, or
+		// a row of another prefix whose lower digits and difficulty match, like the tutorial 51020001).
+		private JArray Stage(int difficulty, int world, int chapter, int act, int stage)
+		{
+			int low = world * 100000 + chapter * 10000 + act * 100 + stage;
+			JArray row = _tables.Row("Stage", 10000000 + difficulty * 1000000 + low)
+				?? _tables.Rows("Stage").Cast<JArray>().FirstOrDefault(r => (int)r[0] % 1000000 == low && (int)r[0] / 10000000 == difficulty);
+			if (row == null)
+				throw new Refused(NotFound, "unknown stage");
+			return row;
+		}
+
+		private JArray StageRow(int index)
+		{
+			JArray row = _tables.Row("Stage", index);
+			if (row == null)
+				throw new Refused(NotFound, "unknown stage " + index);
+			return row;
+		}
+
+		private static void TakePotion(User user)
+		{
+			if (user.StagePotion < 1)
+				throw new Refused(NotEnoughPotion, "no stage potion");
+			user.StagePotion--;
+		}
+
+		// Takes a potion, draws the stage's item rewards by weight and hands out a key the victory must bring back.
+		private object StageStart(Call c, JArray stage)
+		{
+			TakePotion(c.User);
+			c.User.PlayingStage = (int)stage[0];
+			c.User.PlayKey = Guid.NewGuid().ToString("N");
+			int[] items = ((JArray)stage[9]).Select(v => (int)v).ToArray();
+			int[] weights = ((JArray)stage[10]).Select(v => (int)v).ToArray();
+			List<int> drawn = new List<int>();
+			if (items.Length > 0)
+			{
+				int roll = _random.Next(Math.Max(1, weights.Sum()));
+				for (int i = 0; i < items.Length; roll -= weights[i], ++i)
+				{
+					if (roll < weights[i])
+					{
+						drawn.Add(items[i]);
+						break;
+					}
+				}
+			}
+			_drawn[c.User.Srl] = drawn;
+			int waves = ((JArray)stage[5]).Count;
+			return new { rewardItemIndexes = drawn, waveRewards = Enumerable.Range(0, waves).Select(w => new { type = 0, value = (int)stage[7] / Math.Max(1, waves) / 10 }), key = c.User.PlayKey };
+		}
+
+		private readonly Dictionary<long, List<int>> _drawn = new Dictionary<long, List<int>>();
+
+		// ingame/stage/victoryNew/<alive hero indexes...>/t/<ticket>/<key>/<playTime>/<playersCount>
+		private object StageVictory(Call c)
+		{
+			User u = c.User;
+			string[] a = c.Args;
+			if (u.PlayingStage == 0 || a.Length < 3 || a[a.Length - 3] != u.PlayKey)
+				throw new Refused(NotAllowed, "no stage started");
+			JArray stage = StageRow(u.PlayingStage);
+			int index = u.PlayingStage;
+			u.PlayingStage = 0;
+			int[] alive = a.Take(a.Length - 3).Select(int.Parse).ToArray();
+			int grade = Math.Max(1, Math.Min(3, alive.Length));
+			int[] n = { index / 1000000 % 10, index / 100000 % 10, index / 10000 % 10, index / 100 % 100, index % 100 };
+			string key = string.Join("/", n);
+			u.StageGrades[key] = Math.Max(grade, u.StageGrades.TryGetValue(key, out int old) ? old : 0);
+			int exp = (int)stage[6];
+			int gold = (int)stage[7];
+			u.Gold += gold;
+			AddExp(u, exp);
+			foreach (int hero in alive)
+			{
+				Hero h = u.Hero(hero);
+				if (h != null)
+					h.LevelExp += exp;
+			}
+			List<OwnedItem> items = new List<OwnedItem>();
+			List<int> drawn;
+			if (_drawn.TryGetValue(u.Srl, out drawn))
+				foreach (int item in drawn)
+					items.Add(NewItem(u, item));
+			// The focus moves to the next stage of the same prefix once this one is cleared.
+			JArray next = _tables.Rows("Stage").Cast<JArray>().Where(r => (int)r[0] > index && (int)r[0] / 10000000 == index / 10000000).OrderBy(r => (int)r[0]).FirstOrDefault();
+			if (next != null && index / 10000000 == 1)
+			{
+				int ni = (int)next[0];
+				u.Focus = new[] { ni / 1000000 % 10, ni / 100000 % 10, ni / 10000 % 10, ni / 100 % 100, ni % 100 };
+			}
+			Raid raid = _random.Next(10) == 0 ? NewRaid(u) : null;
+			return new
+			{
+				user = new { focusDifficulty = u.Focus[0], focusWorldIndex = u.Focus[1], focusChapterIndex = u.Focus[2], focusActIndex = u.Focus[3], focusStageIndex = u.Focus[4], gold = u.Gold, level = u.Level, exp = u.Exp, maxExp = MaxExp(u.Level), evolutionStone = u.EvolutionStone },
+				stageInfo = new { difficulty = n[0], worldIndex = n[1], chapterIndex = n[2], actIndex = n[3], stageIndex = n[4], grade = grade, stageGold = gold, stageBonusGold = 0, stageExp = exp, stageBonusExp = 0 },
+				currentStageGrade = grade,
+				players = alive.Select(u.Hero).Where(h => h != null).Select(h => new { index = h.Index, level = h.Level, levelExp = h.LevelExp }),
+				items = items.Select(i => new { srl = i.Srl, index = i.Index, option = i.Option }),
+				onFriendRaid = VictoryRaid(raid),
+				progressTime = a.Length >= 2 ? int.Parse(a[a.Length - 2]) : 0
+			};
+		}
+
+		// ingame/stage/sweep/<d>/<w>/<c>/<a>/<s>/t/<ticket>/<count>: plays a cleared stage count times without battle.
+		private object Sweep(Call c)
+		{
+			JArray stage = Stage(c.I(0), c.I(1), c.I(2), c.I(3), c.I(4));
+			if (!c.User.StageGrades.ContainsKey(string.Join("/", c.Args.Take(5).Select(int.Parse))))
+				throw new Refused(NotAllowed, "stage not cleared");
+			List<object> results = new List<object>();
+			List<object> all = new List<object>();
+			for (int i = 0; i < Math.Max(1, c.I(5)); ++i)
+			{
+				TakePotion(c.User);
+				c.User.Gold += (int)stage[7];
+				AddExp(c.User, (int)stage[6]);
+				JArray items = (JArray)stage[9];
+				object[] got = items.Count == 0 ? new object[0] : new[] { NewItem(c.User, (int)items[_random.Next(items.Count)]) }.Select(o => (object)new { index = o.Index, srl = o.Srl, option = o.Option }).ToArray();
+				all.AddRange(got);
+				results.Add(new { gold = (int)stage[7], exp = (int)stage[6], items = got });
+			}
+			return new { items = all, stageResults = results, tickets = new long[0] };
+		}
+
+		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward.
+		private object AchievementReward(Call c)
+		{
+			JArray row = _tables.Rows("AchievementReward").Cast<JArray>().FirstOrDefault(r => (int)r[1] == c.I(0) && (int)r[2] == c.I(1) && (int)r[3] == c.I(2));
+			int box = c.I(3);
+			if (row == null || box < 1 || box > 3)
+				throw new Refused(NotFound, "no such reward");
+			string key = c.I(2) + "/" + box;
+			int stars = c.User.StageGrades.Where(g => g.Key.StartsWith(c.I(0) + "/" + c.I(1) + "/" + c.I(2) + "/")).Sum(g => g.Value);
+			if (c.User.AchievementRewards.Contains(key) || stars < (int)row[4 * box])
+				throw new Refused(NotAllowed, "reward not open");
+			c.User.AchievementRewards.Add(key);
+			GiveRes(c.User, (int)row[4 * box + 1], (int)row[4 * box + 2], (int)row[4 * box + 3]);
+			return new { userSrl = (int)c.User.Srl, difficulty = c.I(0), worldIndex = c.I(1), chapterIndex = c.I(2), resType = (int)row[4 * box + 1], rewardItemIndex = (int)row[4 * box + 2], rewardItemAmount = (int)row[4 * box + 3], boxIndex = box, status = 1 };
+		}
+	}
+}
