@@ -11,7 +11,7 @@ using JALRODEX;
 public class SocketNetwork : MonoBehaviour
 {
 	/// <summary>
-	/// The port is not referenced in these files.
+	/// The real-time server's Socket.IO port; its host is NetworkURLHolder.RealTimeServerURL.
 	/// </summary>
 	public const int Port = 3000;
 
@@ -73,10 +73,14 @@ public class SocketNetwork : MonoBehaviour
 		_instance.io.On("OnEvtOut", SocketLobbyAnalyzer.OnEvtOut);
 		_instance.io.On("OnEvtJoin", SocketLobbyAnalyzer.OnEvtJoin);
 		_instance.io.On("OnResHelp", SocketLobbyAnalyzer.OnResHelp);
+		_instance.io.On("OnResUser", SocketLobbyAnalyzer.OnResUser);
+		_instance.io.On("OnEvtOver", SocketLobbyAnalyzer.OnEvtOver);
+		_instance.io.On("OnUnnaturalDisconnect", SocketP2PAnalyzer.OnUnnaturalDisconnect);
 		_instance.io.On("InGame", SocketP2PAnalyzer.OnPacket);
 
 		// The heartbeat starts in Awake, whether or not the socket is connected yet.
 		StartCoroutine("SendHeartBeat");
+		Connect();
 
 		DontDestroyOnLoad(this);
 	}
@@ -91,6 +95,7 @@ public class SocketNetwork : MonoBehaviour
 	{
 		if (!_instance.io.IsConnected)
 		{
+			_instance.io.url = "ws://" + NetworkURLHolder.RealTimeServerURL + ":" + Port + "/socket.io/";
 			_instance.io.Connect();
 		}
 	}

@@ -46,8 +46,7 @@ namespace JALRODEX
 			case TCPLobbyProtocol.Command.ResPvPJoin:
 				OnResPvPJoin();
 				break;
-			// The ReqPvPReady command is handled by OnResPvPReady.
-			case TCPLobbyProtocol.Command.ReqPvPReady:
+			case TCPLobbyProtocol.Command.ResPvPReady:
 				OnResPvPReady();
 				break;
 			case TCPLobbyProtocol.Command.EvtJoin:

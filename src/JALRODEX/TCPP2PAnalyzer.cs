@@ -100,8 +100,9 @@ namespace JALRODEX
 
         private static Quaternion BytesToQuaternion(int offset)
         {
-            Quaternion q = new Quaternion(BitConverterEx.ToFloat(_buffer, offset), BitConverterEx.ToFloat(_buffer, offset + 4),
-                                     BitConverterEx.ToFloat(_buffer, offset + 8), BitConverterEx.ToFloat(_buffer, offset + 12));
+            // Written w, x, y, z by TCPP2PProtocol.QuaternionToBytes.
+            Quaternion q = new Quaternion(BitConverterEx.ToFloat(_buffer, offset + 4), BitConverterEx.ToFloat(_buffer, offset + 8),
+                                     BitConverterEx.ToFloat(_buffer, offset + 12), BitConverterEx.ToFloat(_buffer, offset));
             return q;
         }
 
@@ -135,12 +136,11 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// Delegators is nulled as well, so Analyze must not run after Cleanup.
+		/// Analyze must not run after Cleanup until Ready runs again.
 		/// </summary>
 		public static void Cleanup()
 		{
             _buffer = null;
-            Delegators = null;
 		}
 
         private static void OnUnnaturalDisconnect()

@@ -249,6 +249,14 @@ namespace JALRODEX
         public void ConnectingPvPServer()
         {
             LobbyManager.Instance.PvP.ShowLoading();
+
+            // A fresh connection each time, so OnConnectingPvPCompleted sends the join.
+            if (TCPNetwork.Instance == null)
+                new GameObject("TCPNetwork").AddComponent<TCPNetwork>();
+            TCPNetwork.Instance.Disconnect(false);
+            TCPNetwork.Instance.Port = TCPNetwork.PvPPort;
+            TCPNetwork.Instance.OnConnectingCompletedCallback = OnConnectingPvPCompleted;
+            TCPNetwork.Instance.Connect();
         }
         string GetConnectServerMessage()
         {
