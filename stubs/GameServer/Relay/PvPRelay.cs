@@ -1,0 +1,139 @@
+// Stand-in for the game's real-time server, PvP part: TCP frames [UInt16 total length][UInt16 command][BSON body], little-endian,
+// as TCPNetwork/TCPLobbyProtocol write them. Lobby: PvP join pairs two players, ready is answered to both, and once both are
+// ready the countdown puts both into battle mode, where every frame is passed to the other player as it is.
+using System;
+using System.Buffers.Binary;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Linq;
+
+#pragma warning disable 618 // BsonReader/BsonWriter, as the game's BsonHelper uses them
+
+namespace GameServer
+{
+	public class PvPRelay
+	{
+		// TCPLobbyProtocol.Command
+		private const ushort ReqPvPJoin = 5;
+		private const ushort ReqPvPReady = 6;
+		private const ushort ResPvPJoin = 23;
+		private const ushort ResPvPReady = 24;
+		private const ushort EvtPvPCountDown = 54;
+
+		private class Peer
+		{
+			public TcpClient Client;
+			public long SessId;
+			public JToken Brief;
+			public bool IsReady;
+			public bool Battle;
+			public Peer Other;
+		}
+
+		private readonly object _lock = new object();
+		private Peer _waiting;
+		private long _lastRoom;
+
+		public async Task Serve(TcpClient client)
+		{
+			Peer peer = new Peer { Client = client };
+			NetworkStream stream = client.GetStream();
+			byte[] length = new byte[2];
+			try
+			{
+				while (true)
+				{
+					await stream.ReadExactlyAsync(length);
+					byte[] frame = new byte[BinaryPrimitives.ReadUInt16LittleEndian(length)];
+					length.CopyTo(frame, 0);
+					await stream.ReadExactlyAsync(frame, 2, frame.Length - 2);
+					lock (_lock)
+						Handle(peer, frame);
+				}
+			}
+			catch (Exception)
+			{
+			}
+			lock (_lock)
+			{
+				if (_waiting == peer)
+					_waiting = null;
+				if (peer.Other != null)
+				{
+					peer.Other.Other = null;
+					if (peer.Battle)
+						peer.Other.Client.Close();
+					else if (_waiting == null)
+						_waiting = peer.Other;
+				}
+			}
+			client.Close();
+		}
+
+		private void Handle(Peer peer, byte[] frame)
+		{
+			if (peer.Battle)
+			{
+				if (peer.Other != null)
+					peer.Other.Client.GetStream().Write(frame);
+				return;
+			}
+
+			ushort command = BinaryPrimitives.ReadUInt16LittleEndian(frame.AsSpan(2));
+			if (command == ReqPvPJoin)
+			{
+				JObject join = JObject.Load(new BsonReader(new MemoryStream(frame, 4, frame.Length - 4)));
+				peer.SessId = (long)join["uid"];
+				peer.Brief = join["brief"];
+				JObject data = new JObject { ["mySessId"] = peer.SessId };
+				if (_waiting != null && _waiting != peer)
+				{
+					peer.Other = _waiting;
+					_waiting.Other = peer;
+					_waiting = null;
+					data["user1"] = new JObject { ["sessId"] = peer.Other.SessId, ["brief"] = peer.Other.Brief, ["isReady"] = peer.Other.IsReady };
+				}
+				else
+				{
+					_waiting = peer;
+				}
+				Send(peer, ResPvPJoin, new JObject { ["data"] = data });
+			}
+			else if (command == ReqPvPReady)
+			{
+				peer.IsReady = true;
+				JObject ready = new JObject { ["sessId"] = peer.SessId, ["isReady"] = true };
+				Send(peer, ResPvPReady, ready);
+				if (peer.Other != null)
+					Send(peer.Other, ResPvPReady, ready);
+			}
+			else
+			{
+				return;
+			}
+
+			if (peer.Other != null && peer.IsReady && peer.Other.IsReady)
+			{
+				JObject countDown = new JObject { ["sessId"] = ++_lastRoom, ["player1"] = peer.Other.Brief, ["player1SessId"] = peer.Other.SessId, ["player2"] = peer.Brief, ["player2SessId"] = peer.SessId };
+				Send(peer.Other, EvtPvPCountDown, countDown);
+				Send(peer, EvtPvPCountDown, countDown);
+				peer.Battle = peer.Other.Battle = true;
+			}
+		}
+
+		private static void Send(Peer peer, ushort command, JObject body)
+		{
+			MemoryStream packet = new MemoryStream();
+			packet.Write(new byte[4]);
+			BsonWriter writer = new BsonWriter(packet);
+			body.WriteTo(writer);
+			writer.Flush();
+			byte[] bytes = packet.ToArray();
+			BinaryPrimitives.WriteUInt16LittleEndian(bytes, (ushort)bytes.Length);
+			BinaryPrimitives.WriteUInt16LittleEndian(bytes.AsSpan(2), command);
+			peer.Client.GetStream().Write(bytes);
+		}
+	}
+}
