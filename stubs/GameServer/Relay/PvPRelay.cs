@@ -9,8 +9,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 
-#pragma warning disable 618 // BsonReader/BsonWriter, as the game's BsonHelper uses them
-
 namespace GameServer
 {
 	public class PvPRelay
