@@ -118,6 +118,11 @@ namespace UnityEngine
 			return WebUtility.UrlEncode(s);
 		}
 
+		public static string EscapeURL(string s, Encoding e)
+		{
+			return System.Web.HttpUtility.UrlEncode(s, e);
+		}
+
 		public static string UnEscapeURL(string s)
 		{
 			return WebUtility.UrlDecode(s);
