@@ -38,6 +38,12 @@ namespace GameServer
 			return _tables.TryGetValue(type, out table) ? (JArray)table["rows"] : new JArray();
 		}
 
+		// Gacha pools of tables/Shop.json by pool number.
+		public JObject Pools
+		{
+			get { return (JObject)_tables["Shop"]["pools"]; }
+		}
+
 		public JArray Row(string type, long index)
 		{
 			return Rows(type).Cast<JArray>().FirstOrDefault(r => (long)r[0] == index);

@@ -1,0 +1,144 @@
+// Stand-in for the game's REST server: missions, quests, attendance, banners, adventures, names and the rest.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Api
+	{
+		private void RegisterOther()
+		{
+			On("mission/getReward/", c =>
+			{
+				JArray row = _tables.Row("Mission", c.I(0)) ?? throw new Refused(NotFound, "unknown mission");
+				Progress p = Done(c.User.Missions, c.I(0));
+				Mail mail = AddMail(c.User, "mission", "Mission", "Reward", (int)row[12], (int)row[13]);
+				int level = c.User.Level;
+				AddExp(c.User, (int)row[15]);
+				int levels = c.User.Level - level;
+				c.User.Gold += 1000 * levels;
+				c.User.StagePotion += 5 * levels;
+				return new
+				{
+					result = "success",
+					mail = new { sender = mail.Sender, receiver = c.User.Name, title = mail.Title, message = mail.Message, resType = mail.ResType, resValue = mail.ResValue, mailType = 0, status = 0, endDate = Date(mail.RegDate.AddDays(30)) },
+					user = new { level = c.User.Level, exp = (int)c.User.Exp, maxExp = (int)MaxExp(c.User.Level), gold = c.User.Gold, stagePotion = c.User.StagePotion, stagePotionTime = PotionRegenSeconds.ToString() },
+					reward = new { rewardGold = 1000 * levels, rewardPotion = 5 * levels }
+				};
+			});
+			On("mission/midNight/", c =>
+			{
+				foreach (KeyValuePair<int, Progress> m in c.User.Missions.Where(m => m.Value.LastTime < DateTime.Today).ToArray())
+					c.User.Missions.Remove(m.Key);
+				return MissionData(c.User);
+			});
+			On("quest/getReward/", c => QuestReward(c));
+			On("quest/getAlarmReward/", c => QuestReward(c));
+			On("affinityQuest/getReward/", c =>
+			{
+				JArray row = _tables.Row("AffinityQuest", c.I(0)) ?? throw new Refused(NotFound, "unknown affinity quest");
+				Done(c.User.AffinityQuests, c.I(0));
+				GiveRes(c.User, (int)row[9], (int)row[10], (int)row[11]);
+				Hero hero = Hero(c.User, (int)row[1]);
+				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, questData = AffinityQuestData(c.User) };
+			});
+			On("events/dailyLogin/t/", c => new { userCount = c.User.AttendanceDays, isFirstLogin = c.User.LastLoginDay == DateTime.Today ? 0 : 1 });
+			On("events/getDayEvent/t/", c =>
+			{
+				int day = c.I(1);
+				if (day < 1 || day > Math.Min(DailyRewards.Length, c.User.AttendanceDays) || !c.User.BannerRewards.Add(-1000 - c.User.AttendanceDays / DailyRewards.Length * 100 - day))
+					throw new Refused(NotAllowed, "day not open");
+				int[] reward = DailyRewards[day - 1];
+				AddMail(c.User, "attendance", "Attendance", "Day " + day, reward[0], reward[0] == 6 ? reward[1] : reward[1] * reward[2]);
+				return Attendance(c.User, false);
+			});
+			On("banner/checkEvent/t/", c => new { banner = (object)null, status = false, result = 0 });
+			On("banner/getReward/t/", c => throw new Refused(NotFound, "no banner " + c.S(0)));
+			On("adventure/list/t/", c => new { adventure = _tables.Rows("Adventure").Cast<JArray>().Select(r => new { adventureIndex = (int)r[0], leftTime = AdventureLeft(c.User, (int)r[0]), status = !c.User.Adventures.ContainsKey((int)r[0]) ? 0 : AdventureLeft(c.User, (int)r[0]) > 0 ? 1 : 2 }) });
+			On("adventure/start/t/", c =>
+			{
+				JArray row = _tables.Row("Adventure", c.I(0)) ?? throw new Refused(NotFound, "unknown adventure");
+				if (c.User.Adventures.ContainsKey(c.I(0)))
+					throw new Refused(NotAllowed, "adventure running");
+				if (c.User.Level < (int)row[6])
+					throw new Refused(NotAllowed, "level too low");
+				c.User.Adventures[c.I(0)] = DateTime.Now.AddSeconds((int)row[7]);
+				return new { leftTime = AdventureLeft(c.User, c.I(0)) };
+			});
+			On("adventure/cost/t/", c =>
+			{
+				if (AdventureLeft(c.User, c.I(0)) <= 0)
+					throw new Refused(NotAllowed, "adventure not running");
+				Pay(c.User, 1, Math.Max(1, AdventureLeft(c.User, c.I(0)) / 600));
+				c.User.Adventures[c.I(0)] = DateTime.Now;
+				return new { userCrystal = (long)c.User.Crystal };
+			});
+			On("adventure/reward/t/", c =>
+			{
+				JArray row = _tables.Row("Adventure", c.I(0)) ?? throw new Refused(NotFound, "unknown adventure");
+				if (!c.User.Adventures.ContainsKey(c.I(0)) || AdventureLeft(c.User, c.I(0)) > 0)
+					throw new Refused(NotAllowed, "adventure not finished");
+				c.User.Adventures.Remove(c.I(0));
+				float roll = (float)_random.NextDouble() * ((JArray)row[12]).Sum(w => (float)w);
+				int k = 0;
+				while (k < ((JArray)row[12]).Count - 1 && (roll -= (float)row[12][k]) > 0)
+					k++;
+				int type = (int)row[10][k];
+				int value = type == 6 ? (int)row[11][k] : (int)row[11][k] * (int)row[9];
+				Give(c.User, type, value);
+				return new { rewardList = new[] { new { resType = type, resValue = value } } };
+			});
+			On("pub/setNickName/t/", c => new { name = Rename(c.User, c.S(0)) });
+			On("pub/changeNickName/t/", c =>
+			{
+				Pay(c.User, 1, 100);
+				return new { name = Rename(c.User, c.S(0)), crystal = (long)c.User.Crystal };
+			});
+			On("pub/mntProfileIcon/t/", c => new { mntProfileIconIndex = c.User.MntProfileIcon = c.User.ProfileIcons.Contains(c.I(0)) ? c.I(0) : throw new Refused(NotFound, "icon not owned") });
+			On("pub/connectSocial/", c => new { isExist = _users.All.Any(o => o != c.User && o.DeviceId == "social:" + c.S(0)), accessType = c.I(1) });
+			On("pub/unlink/", c => new { });
+			On("coupon/consume/t/", c => throw new Refused(NotFound, "unknown coupon " + c.S(0)));
+			OnPublic("log/insert/", c =>
+			{
+				Console.Error.WriteLine("client log: " + string.Join(" / ", c.Args));
+				return new { };
+			});
+		}
+
+		// Marks a mission, quest or affinity quest rewarded (status 2), once.
+		private static Progress Done(Dictionary<int, Progress> progress, int index)
+		{
+			Progress p = progress.TryGetValue(index, out p) ? p : progress[index] = new Progress();
+			if (p.Status == 2)
+				throw new Refused(NotAllowed, "reward already received");
+			p.Status = 2;
+			p.LastTime = DateTime.Now;
+			return p;
+		}
+
+		private object QuestReward(Call c)
+		{
+			JArray row = _tables.Row("Quest", c.I(0)) ?? throw new Refused(NotFound, "unknown quest");
+			Done(c.User.Quests, c.I(0));
+			GiveRes(c.User, (int)row[9], (int)row[10], (int)row[11]);
+			return new { result = "success", questData = QuestData(c.User) };
+		}
+
+		private static int AdventureLeft(User u, int index)
+		{
+			DateTime end;
+			return u.Adventures.TryGetValue(index, out end) ? Math.Max(0, (int)(end - DateTime.Now).TotalSeconds) : 0;
+		}
+
+		private string Rename(User u, string name)
+		{
+			if (string.IsNullOrWhiteSpace(name) || name.Length > 12)
+				throw new Refused(NotAllowed, "bad name");
+			if (_users.All.Any(o => o != u && o.Name == name))
+				throw new Refused(NotAllowed, "name taken");
+			return u.Name = name;
+		}
+	}
+}
