@@ -76,7 +76,7 @@ namespace GameServer
 
 			lock (_users)
 			{
-				List<string> args = path.Substring(name.Length).Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
+				List<string> args = path.Substring(name.Length).Split('/', StringSplitOptions.RemoveEmptyEntries).Select(a => a.Replace("%2F", "/").Replace("%2f", "/")).ToList();
 				Call call = new Call();
 				int at = args.FindIndex(a => _users.ByTicket(a) != null);
 				if (at >= 0)

@@ -48,7 +48,7 @@ namespace GameServer
 			On("events/getDayEvent/t/", c =>
 			{
 				int day = c.I(1);
-				if (day < 1 || day > Math.Min(DailyRewards.Length, c.User.AttendanceDays) || !c.User.BannerRewards.Add(-1000 - c.User.AttendanceDays / DailyRewards.Length * 100 - day))
+				if (day < 1 || day > (c.User.AttendanceDays - 1) % DailyRewards.Length + 1 || !c.User.BannerRewards.Add(AttendanceKey(c.User, day)))
 					throw new Refused(NotAllowed, "day not open");
 				int[] reward = DailyRewards[day - 1];
 				AddMail(c.User, "attendance", "Attendance", "Day " + day, reward[0], reward[0] == 6 ? reward[1] : reward[1] * reward[2]);
@@ -97,8 +97,18 @@ namespace GameServer
 				return new { name = Rename(c.User, c.S(0)), crystal = (long)c.User.Crystal };
 			});
 			On("pub/mntProfileIcon/t/", c => new { mntProfileIconIndex = c.User.MntProfileIcon = c.User.ProfileIcons.Contains(c.I(0)) ? c.I(0) : throw new Refused(NotFound, "icon not owned") });
-			On("pub/connectSocial/", c => new { isExist = _users.All.Any(o => o != c.User && o.DeviceId == "social:" + c.S(0)), accessType = c.I(1) });
-			On("pub/unlink/", c => new { });
+			On("pub/connectSocial/", c =>
+			{
+				bool exists = _users.All.Any(o => o != c.User && o.SocialId == c.S(0));
+				if (!exists)
+					c.User.SocialId = c.S(0);
+				return new { isExist = exists, accessType = c.I(1) };
+			});
+			On("pub/unlink/", c =>
+			{
+				c.User.SocialId = null;
+				return new { };
+			});
 			On("coupon/consume/t/", c => throw new Refused(NotFound, "unknown coupon " + c.S(0)));
 			OnPublic("log/insert/", c =>
 			{

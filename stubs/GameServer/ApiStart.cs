@@ -75,16 +75,19 @@ namespace GameServer
 			On("potion/incAffinityPotion/t/", c => new { affinityPotion = c.User.AffinityPotion = Math.Min(PotionMax, c.User.AffinityPotion + 1), affinityPotionTime = PotionRegenSeconds });
 		}
 
-		// pub/login/<deviceId><ver>/<ver>/<model>/<locale>[/<loginId>/<email>/<type>]
+		// pub/login/<deviceId><ver>/<ver>/<model>/<locale>[/<loginId>/<email>/<type>]: finds or makes the user, with a new ticket.
 		private object Login(Call c)
 		{
 			if (c.Args.Length < 2 || !c.S(0).EndsWith(c.S(1)))
 				throw new Refused(NotAllowed, "bad login");
 			string deviceId = c.S(0).Substring(0, c.S(0).Length - c.S(1).Length);
-			User user = _users.All.FirstOrDefault(u => u.DeviceId == deviceId);
+			// A social login (locale, login id, email, type follow) finds the account by its login id first.
+			string socialId = c.Args.Length >= 6 ? c.S(4) : null;
+			User user = _users.All.FirstOrDefault(u => socialId != null && u.SocialId == socialId) ?? _users.All.FirstOrDefault(u => u.DeviceId == deviceId);
 			bool isNew = user == null;
 			if (isNew)
 				user = NewUser(deviceId);
+			user.SocialId = socialId ?? user.SocialId;
 			user.Ticket = Guid.NewGuid().ToString("N");
 			user.Online = true;
 			bool firstToday = user.LastLoginDay != DateTime.Today;
@@ -199,8 +202,14 @@ namespace GameServer
 			return new
 			{
 				startDate = Date(DateTime.Today.AddDays(1 - today)), type = 1, pkid = 1, prefix = "attendance", isFirstLogin = firstToday ? 1 : 0,
-				days = DailyRewards.Select((r, i) => new { dayNum = i + 1, itemInfo = new[] { new { resType = r[0], resValue = r[1], resCount = r[2] } }, isRewarded = i + 1 <= today ? 1 : 0, isToday = i + 1 == today ? 1 : 0 })
+				days = DailyRewards.Select((r, i) => new { dayNum = i + 1, itemInfo = new[] { new { resType = r[0], resValue = r[1], resCount = r[2] } }, isRewarded = u.BannerRewards.Contains(AttendanceKey(u, i + 1)) ? 1 : 0, isToday = i + 1 == today ? 1 : 0 })
 			};
+		}
+
+		// The mark of an attendance day claimed in the user's current 7-day round.
+		private static int AttendanceKey(User u, int day)
+		{
+			return -1000 - (u.AttendanceDays - 1) / DailyRewards.Length * 100 - day;
 		}
 
 		private object ShopData(User u)

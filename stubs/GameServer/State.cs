@@ -69,6 +69,7 @@ namespace GameServer
 	{
 		public long Srl;
 		public string DeviceId;
+		public string SocialId;
 		public string Ticket;
 		public string Name = string.Empty;
 		public int Level = 1;
