@@ -187,6 +187,8 @@ namespace GameServer
 			On("mailBox/GetAllMailContent/t/", c =>
 			{
 				long[] srls = MailSrls(c);
+				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl && m.Status != 2)))
+					throw new Refused(NotFound, "unknown or received mail");
 				List<object> items = new List<object>();
 				foreach (long srl in srls)
 				{
@@ -197,7 +199,13 @@ namespace GameServer
 				return new { srl = srls, item = items, userGold = c.User.Gold, userCrystal = (long)c.User.Crystal, userStagePotion = c.User.StagePotion, userHonorPoint = c.User.HonorPoint, gachaIndex = 0, userAffinityPotion = c.User.AffinityPotion, userBattlePotion = c.User.BattlePotion };
 			});
 			On("mailBox/DeleteMail/t/", c => new { srl = DeleteMail(c.User, c.L(0)) });
-			On("mailBox/DeleteAllMail/t/", c => MailSrls(c).Select(s => DeleteMail(c.User, s)).ToArray());
+			On("mailBox/DeleteAllMail/t/", c =>
+			{
+				long[] srls = MailSrls(c);
+				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl)))
+					throw new Refused(NotFound, "unknown mail");
+				return srls.Select(s => DeleteMail(c.User, s)).ToArray();
+			});
 			On("iap/validation/ios/t/", c => Validate(c, 1, null, c.S(0)));
 			On("iap/validation/aos/t/", c => Validate(c, 2, c.S(1), c.S(2)));
 			On("iap/validation/oneStore/t/", c => Validate(c, 3, null, c.S(2)));
@@ -336,7 +344,7 @@ namespace GameServer
 		}
 
 		// outgame/lobby/(free)produceItem/t/<ticket>/<blacksmithIndex>: up to four materials (index, type, amount)
-		// are used up and the result (index, type) is made; a free produce spends a free costume count instead.
+		// are used up and the result (index; type 1 item, 5 costume) is made; a free produce spends a free costume count instead.
 		private object Blacksmith(Call c, bool free)
 		{
 			JArray row = _tables.Row("Blacksmith", (int)c.L(0)) ?? throw new Refused(NotFound, "unknown recipe");
@@ -361,7 +369,7 @@ namespace GameServer
 				Pay(c.User, (int)row[17], (int)row[18]);
 			c.User.Items.RemoveAll(i => used.Contains(i.Srl));
 			OwnedItem result;
-			if ((int)row[15] == 13)
+			if ((int)row[15] == 5)
 				c.User.Costumes.Add(result = new OwnedItem { Srl = c.User.NewSrl(), Index = (int)row[14] });
 			else
 				result = NewItem(c.User, (int)row[14]);

@@ -283,11 +283,11 @@ namespace GameServer
 			return new { srl = r.Srl, finder = finder?.Name, user = user(r.FinderSrl), stageIndex = r.StageIndex, bossLevel = r.BossLevel, bossMaxHp = r.BossMaxHp, bossRemainHp = r.BossRemainHp, timeLeft = (float)Math.Max(0, (r.Limit - DateTime.Now).TotalSeconds), joinUsers = r.Damage.Keys.Select(user), state = RaidState(r) };
 		}
 
-		private Raid NewRaid(User finder)
+		private Raid NewRaid(User finder, int stageIndex)
 		{
 			JArray boss = _tables.Rows("Boss").Cast<JArray>().FirstOrDefault();
 			int hp = boss == null ? 1000 : (int)(float)boss[5];
-			Raid raid = new Raid { Srl = _users.NextRaidSrl++, FinderSrl = finder.Srl, StageIndex = finder.PlayingStage, BossMaxHp = hp, BossRemainHp = hp, Limit = DateTime.Now.AddHours(1) };
+			Raid raid = new Raid { Srl = _users.NextRaidSrl++, FinderSrl = finder.Srl, StageIndex = stageIndex, BossMaxHp = hp, BossRemainHp = hp, Limit = DateTime.Now.AddHours(1) };
 			_users.Raids.Add(raid);
 			return raid;
 		}

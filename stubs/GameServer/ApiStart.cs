@@ -27,15 +27,14 @@ namespace GameServer
 			On("outgame/tutorial/save/t/", TutorialSave);
 			On("outgame/tutorial/giveItem/t/", c =>
 			{
-				object save = TutorialSave(c);
-				Hero hero = c.User.Heroes.First();
+				TutorialSave(c);
 				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0]);
 				return new { order = c.I(0), saveIndex = c.I(1), items = items.Select(ServerItem), gold = c.User.Gold };
 			});
 			On("outgame/tutorial/raidTutorial/t/", c =>
 			{
 				TutorialSave(c);
-				Raid raid = NewRaid(c.User);
+				Raid raid = NewRaid(c.User, (int)_tables.Rows("Stage").Cast<JArray>().First(r => (int)r[0] / 10000000 == 1)[0]);
 				return new { order = c.I(0), saveIndex = c.I(1), onFriendRaid = VictoryRaid(raid) };
 			});
 			On("ingame/stage/startNew/", c => StageStart(c, Stage(c.I(0), c.I(1), c.I(2), c.I(3), c.I(4))));
@@ -328,7 +327,7 @@ namespace GameServer
 				int ni = (int)next[0];
 				u.Focus = new[] { ni / 1000000 % 10, ni / 100000 % 10, ni / 10000 % 10, ni / 100 % 100, ni % 100 };
 			}
-			Raid raid = _random.Next(10) == 0 ? NewRaid(u) : null;
+			Raid raid = _random.Next(10) == 0 ? NewRaid(u, index) : null;
 			return new
 			{
 				user = new { focusDifficulty = u.Focus[0], focusWorldIndex = u.Focus[1], focusChapterIndex = u.Focus[2], focusActIndex = u.Focus[3], focusStageIndex = u.Focus[4], gold = u.Gold, level = u.Level, exp = u.Exp, maxExp = MaxExp(u.Level), evolutionStone = u.EvolutionStone },
