@@ -248,8 +248,8 @@ namespace GameServer
 			return new { userGold = c.User.Gold, userCrystal = (long)c.User.Crystal, userStagePotion = c.User.StagePotion, userBattlePotion = c.User.BattlePotion, userHonorPoint = c.User.HonorPoint, isPackage = (int)row[9] == 7 || (int)row[9] == 13 };
 		}
 
-		// iap/validation/...: paid only for the billing stand-in's paid receipt, {"paid":true,"productId":...}
-		// (plain or base64); the goods of the IAP row with that product id go to the mailbox.
+		// iap/validation/...: paid only for a purchased receipt, {"productId":...,"purchaseState":0} (plain or
+		// URL-safe base64, as the billing stand-in makes it); the goods of the IAP row with that product id go to the mailbox.
 		private object Validate(Call c, int deviceType, string productId, string receipt)
 		{
 			JObject parsed = null;
@@ -265,7 +265,7 @@ namespace GameServer
 				if (parsed != null)
 					break;
 			}
-			string paidProduct = parsed != null && (bool?)parsed["paid"] == true ? (string)parsed["productId"] : null;
+			string paidProduct = parsed != null && (int?)parsed["purchaseState"] == 0 ? (string)parsed["productId"] : null;
 			if (paidProduct == null || (productId != null && productId != paidProduct))
 				throw new Refused(NotAllowed, "receipt not paid");
 			JArray iap = _tables.Rows("IAP").Cast<JArray>().FirstOrDefault(r => (string)r[1] == paidProduct || (string)r[2] == paidProduct) ?? throw new Refused(NotFound, "unknown product " + paidProduct);
@@ -278,7 +278,8 @@ namespace GameServer
 		{
 			try
 			{
-				return Encoding.UTF8.GetString(Convert.FromBase64String(text));
+				string padded = text.Replace('-', '+').Replace('_', '/');
+				return Encoding.UTF8.GetString(Convert.FromBase64String(padded.PadRight(padded.Length + (4 - padded.Length % 4) % 4, '=')));
 			}
 			catch (FormatException)
 			{
@@ -335,11 +336,11 @@ namespace GameServer
 		}
 
 		// ItemDef rows are per level-up type (Item.GetLevelUpType: 1 weapon, 2 armor, 3 accessory, 4 stones);
-		// item types follow the slot order Weapon 0, Armor 1, Gloves 2, Shoes 3, Accessory 4.
+		// item types follow the slot order Weapon 0, Armor 1, Gloves 2, Accessory 3, Shoes 4.
 		private JArray ItemDef(int itemIndex)
 		{
 			int type = (int)_tables.Row("Item", itemIndex)[4];
-			int levelUpType = type == 0 ? 1 : type <= 3 ? 2 : type == 4 ? 3 : 4;
+			int levelUpType = type == 0 ? 1 : type == 3 ? 3 : type <= 4 ? 2 : 4;
 			return _tables.Row("ItemDef", levelUpType) ?? throw new Refused(NotFound, "no item definition");
 		}
 

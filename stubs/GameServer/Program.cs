@@ -35,6 +35,7 @@ namespace GameServer
 			app.MapGet("/api/{**path}", (string path, HttpContext context) => Results.Text(api.Handle(path ?? string.Empty), "application/json"));
 
 			app.StartAsync().GetAwaiter().GetResult();
+			app.Lifetime.ApplicationStopping.Register(Relay.Start(new Uri(url).Host).Stop);
 			return app;
 		}
 
