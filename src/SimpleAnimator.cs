@@ -117,7 +117,7 @@ public class SimpleAnimator : MonoBehaviour
 	#endregion
 
 	#region Public
-	public void Play(string name, float fadeLength, PlayMode playMode)
+	public void Play(string name, float fadeLength, PlayMode playMode = PlayMode.StopSameLayer)
 	{
 		AnimationState animationState = _animation[name];
 		// Unknown names are ignored here, but GetClipTime, IsLooping, AddAnimationEvent and Sample

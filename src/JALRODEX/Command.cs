@@ -28,4 +28,37 @@ namespace JALRODEX
 		}
 	}
 
+	/// <summary>
+	/// A request from one squad member's controller to another's, queued by Squad and run until
+	/// Execute reports it done.
+	/// </summary>
+	public abstract class Command
+	{
+		public static readonly Command NULL = new NullCommand();
+
+		private InputController _sender;
+		private InputController _receiver;
+
+		protected Command(InputController sender, InputController receiver)
+		{
+			_sender = sender;
+			_receiver = receiver;
+		}
+
+		public InputController Sender { get { return _sender; } }
+		public InputController Receiver { get { return _receiver; } }
+
+		public virtual bool Execute()
+		{
+			return true;
+		}
+
+		private class NullCommand : Command
+		{
+			public NullCommand() : base(null, null)
+			{
+			}
+		}
+	}
+
 }// namespace: JALRODEX

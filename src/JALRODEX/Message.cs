@@ -176,4 +176,61 @@ public class InstantaneousDeathTelegram : Telegram
 		type = TelegramType.InstantaneousDeath;
 	}
 }
+/// <summary>
+/// A squad member's report to the others (Squad.ReportMessage turns it into a Command).
+/// </summary>
+public class Message
+{
+	public SquadMessageType Type;
+	public InputController Sender;
+	public InputController Receiver;
+
+	public Message(SquadMessageType type, InputController sender)
+	{
+		Type = type;
+		Sender = sender;
+	}
+}
+public class RunTelegram : Telegram
+{
+	public RunTelegram()
+	{
+		type = TelegramType.Run;
+	}
+}
+public class PushedTelegram : Telegram
+{
+	public PushedTelegram()
+	{
+		type = TelegramType.Pushed;
+	}
+}
+public class StunnedTelegram : Telegram
+{
+	public StunnedTelegram()
+	{
+		type = TelegramType.Stunned;
+	}
+}
+public class JustActivatedTelegram : Telegram
+{
+	public JustActivatedTelegram()
+	{
+		type = TelegramType.JustActivated;
+	}
+}
+public class OtherSideDeadTelegram : Telegram
+{
+	public OtherSideDeadTelegram()
+	{
+		type = TelegramType.OtherSideDead;
+	}
+}
+public class AttackInNotSkillPlayingTelegram : Telegram
+{
+	public AttackInNotSkillPlayingTelegram()
+	{
+		type = TelegramType.AttackInNotSkillPlaying;
+	}
+}
 }

@@ -177,7 +177,7 @@ namespace JALRODEX
         {
             // When no tactics type is set, followers stop instead of following the selected
             // player.
-            if(Combat.BattleLogic.TacticsType.None == Sharing.CurTacticsType)
+            if(TacticsType.None == Sharing.CurTacticsType)
             {
                 player.ChangeState(PlayerState.None);
                 return;

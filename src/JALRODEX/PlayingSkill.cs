@@ -118,18 +118,8 @@ namespace JALRODEX
             }
         }
 
-        /// <summary>
-        /// Both loops call DestroyParticle(false) on the same list, since particles aliases
-        /// _leftParticles; the list is emptied only at the end.
-        /// </summary>
         public void DestroyAllLeftParticles()
         {
-            List<ParticleHelper> particles = _leftParticles;
-            for (int i = 0; i < particles.Count; i++ )
-            {
-                particles[i].DestroyParticle(false);
-            }
-
             for (int i = 0; i < _leftParticles.Count; i++ )
             {
                 _leftParticles[i].DestroyParticle(false);

@@ -44,10 +44,9 @@ namespace JALRODEX
         }
         void CreateProbabilityRanges(float[] weights)
         {
-           // Weights are fractions of 1. Example: with 0.5 and 0.3 the points are 0, 0.5, 0.8 and
-           // 1-0.5+0.3 = 0.8. The skill and flee ranges then meet at 0.8, and draws above that
-           // boundary match no range.
-           var probabilities = new float[] { 0f, weights[0], weights[0] + weights[1], 1.0f - weights[0] + weights[1] };
+           // Weights are fractions of 1. Example: with 0.5, 0.3 and 0.2 the points are 0, 0.5, 0.8
+           // and 1.
+           var probabilities = new float[] { 0f, weights[0], weights[0] + weights[1], weights[0] + weights[1] + weights[2] };
 
             _probabilityList.Add(new SimpleRange<float>(probabilities[0], probabilities[1]));
             _probabilityList.Add(new SimpleRange<float>(probabilities[1], probabilities[2]));

@@ -224,9 +224,7 @@ namespace JALRODEX
             }
             _immunity = (Infliction)immunity;
 
-            // The self-buff flag is the last value and is read under the "_isPersistent" key
-            // label, the same label as the earlier persistent flag.
-            if (!IOHelper.Read(reader, ClassName + "::_isPersistent", ref _bSelfBuff))
+            if (!IOHelper.Read(reader, ClassName + "::_bSelfBuff", ref _bSelfBuff))
             {
                 return false;
             }

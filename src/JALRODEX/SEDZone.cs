@@ -200,10 +200,7 @@ namespace JALRODEX
                 return false;
             }
 
-            // A second value is read under the same key into _statusWeight, so the later value
-            // wins. The data must still contain both entries, or every field after them shifts by
-            // one.
-            if (!IOHelper.Read(reader, ClassName + "::_statusWeight", ref _statusWeight))
+            if (!IOHelper.Read(reader, ClassName + "::_activationRatio", ref _activationRatio))
             {
                 return false;
             }

@@ -14,6 +14,12 @@ namespace JALRODEX
         /// </summary>
         public static readonly int BulletDelegateIndex = 100;
 
+        // SkillsInfo's tables by UserBattleType, and the skill button of the extra skill.
+        public const int Attack1 = (int)UserBattleType.Attack;
+        public const int Attack2 = (int)UserBattleType.Skill;
+        public const int TypeMAX = 3;
+        public const int Extra = 2;
+
         private SkillContainer      _container;
         private string               _name = string.Empty;
         private float               _coolTime = 30;

@@ -534,7 +534,7 @@ namespace JALRODEX
 		{
 			SkillUser target = null;
 			List<SkillUser> oppositeForces = CharActivities.GetOppositiveForces(_user);
-			float range = _user.SkillPlaying.Definition.Range;
+			float range = _user.SkillPlaying.Definition.Range * _user.SkillPlaying.Definition.Range;
 			SkillBoundsArc skillBoundsArc = new SkillBoundsArc();
 			skillBoundsArc.CalcBounds(_user.Transform);
 			skillBoundsArc.Radius = _user.SkillPlaying.Definition.Range * 1.5f;
@@ -542,9 +542,7 @@ namespace JALRODEX
 
 			for (int i = 0; i < oppositeForces.Count; i++)
 			{
-				// The range is compared to squared distances, so only enemies closer than the
-				// square root of the range qualify. For example, a range of 9 only allows enemies
-				// within 3 units.
+				// The nearest enemy within the range (squared distances on both sides).
 				if (range > (oppositeForces[i].Transform.position - _user.Transform.position).sqrMagnitude)
 				{
 					target = oppositeForces[i];
