@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message)
 		{
 			Console.WriteLine(message);
@@ -26,10 +24,19 @@ namespace UnityEngine
 		{
 			Console.Error.WriteLine("Exception: " + exception);
 		}
+	}
+}
 
-		public static void LogFormat(string format, params object[] args)
+namespace UnityEngine.Assertions
+{
+	public static class Assert
+	{
+		public static void IsTrue(bool condition)
 		{
-			Log(string.Format(format, args));
+			if (!condition)
+			{
+				Debug.LogError("Assertion failed. Value was False");
+			}
 		}
 	}
 }
