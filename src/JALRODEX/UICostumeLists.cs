@@ -93,7 +93,7 @@ namespace JALRODEX
 					{
 						// For a costume not owned, the parent is still told to mount it when it
 						// matches the stored cloth choice, so a previewed costume stays shown.
-						if(_parent._costumeStatus[selectedPlayerIndex].ClothIndex == item._costumeIndex)
+						if(_parent._costumeStatus[_parent._characterLists._iconList[selectedPlayerIndex]._playerIndex].ClothIndex == item._costumeIndex)
 						{
 							_parent.OnMountCardItem(item);
 						}
@@ -127,7 +127,7 @@ namespace JALRODEX
 					}
 					else
 					{
-						if(_parent._costumeStatus[selectedPlayerIndex].WeaponIndex == item._costumeIndex)
+						if(_parent._costumeStatus[_parent._characterLists._iconList[selectedPlayerIndex]._playerIndex].WeaponIndex == item._costumeIndex)
 						{
 							_parent.OnMountCardItem(item);
 						}
@@ -174,8 +174,6 @@ namespace JALRODEX
 		{
 			item.SetCurrentType(costumeItemStatus);
 
-			// This index goes through the icon list's player index, while the unowned branch in
-			// MakeCostumeItemList indexes _costumeStatus by selectedPlayerIndex directly.
 			if(_parent._costumeStatus[_parent._characterLists._iconList[selectedPlayerIndex]._playerIndex].ClothIndex == item._costumeIndex)
 			{
 				_parent.OnMountCardItem(item);
@@ -243,8 +241,7 @@ namespace JALRODEX
 					item.Initialize(this, costumeTable[i].PrefabIndex, Tables.Instance.GetCostume(costumeTable[i].Index), costumeTable[i].Index, Sharing.GetPossessedCostume(costumeTable[i].Index), selectedCostumeType);
 					item.SetIcon(playerInfo.Path);
 					item.SetTitle(Tables.Instance.GetString(Tables.Instance.GetCostume(costumeTable[i].Index).NameIndex));
-					// Price text is "10" followed by the table position, e.g. row 3 shows "103".
-					item.SetPrice("10" + i);
+					item.SetPrice(costumeTable[i].ResValue.ToString());
 
 					item.SetSelected(false);
 	
@@ -264,7 +261,7 @@ namespace JALRODEX
 					item.Initialize(this, idx, Tables.Instance.GetCostume(costumeTable[i].Index), costumeTable[i].Index, Sharing.GetPossessedCostume(costumeTable[i].Index), selectedCostumeType);
 					item.SetIcon(playerInfo.Path);
 					item.SetTitle(Tables.Instance.GetString(Tables.Instance.GetCostume(costumeTable[i].Index).NameIndex));
-					item.SetPrice("10" + i);
+					item.SetPrice(costumeTable[i].ResValue.ToString());
 				
 					item.SetSelected(false);
 				
