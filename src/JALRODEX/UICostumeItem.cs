@@ -38,7 +38,6 @@ namespace JALRODEX
 		public CostumeItemStatus currentType;
 
 		UICostumeLists _parent;
-		int _index;
 		ServerCostume _possessed;
 		OnSimpleMessageDelegate _onButton;
 		OnSimpleMessageDelegate _onMount;
@@ -49,7 +48,6 @@ namespace JALRODEX
 		public void Initialize(UICostumeLists parent, int index, TRCostume definition, int costumeIndex, ServerCostume possessed, int typeIndex)
 		{
 			_parent = parent;
-			_index = index;
 			Definition = definition;
 			_costumeIndex = costumeIndex;
 			_possessed = possessed;
@@ -62,7 +60,6 @@ namespace JALRODEX
 		public void Set(PlayerInfo player, int index, Vector3 position, RectTransform parent, OnSimpleMessageDelegate onButton, OnSimpleMessageDelegate onMount)
 		{
 			_playerSelf = player;
-			_index = index;
 			_onButton = onButton;
 			_onMount = onMount;
 
