@@ -624,6 +624,18 @@ namespace JALRODEX
         A = 0,
     }
 
+    // Indexes UIRaidOngoingPrefab's background sprites.
+    public enum RaidOngoingBoss
+    {
+        Popup = 0,
+    }
+
+    public enum RaidRankInfoBackground
+    {
+        My = 0,
+        Others = 1,
+    }
+
     public enum RaidResultButtonType
     {
         Lobby = 0,
