@@ -354,7 +354,7 @@ public class OffsetFollowCamera : MonoBehaviour
     {
         return _informations[(int)cameraType].Length;
     }
-    public void ChangeCameraInfo(OFCameraType cameraType, int infoIndex, bool bImmediately)
+    public void ChangeCameraInfo(OFCameraType cameraType, int infoIndex, bool bImmediately = false)
     {
         if( JALRODEX.Sharing.IsFieldBattleMode ){
             // In field battles only the Victory set, or slot 0 applied immediately, uses the file
@@ -410,7 +410,7 @@ public class OffsetFollowCamera : MonoBehaviour
     }
 
     // 튜토리얼 시 작은 이동 처리를 못하는 문제 해결.
-    public void ChangeCameraInfoToMode(OFCameraType cameraType, int infoIndex, bool bImmediately, float positionOffsetValue = 0f, float lookOffsetValue = 0f)
+    public void ChangeCameraInfoToMode(OFCameraType cameraType, int infoIndex, bool bImmediately = false, float positionOffsetValue = 0f, float lookOffsetValue = 0f)
     {
         // ※ 현재 튜토리얼에서만 사용.
         if (cameraType != OFCameraType.GameView)

@@ -79,7 +79,8 @@ namespace JALRODEX
 			float delta = Time.deltaTime;
 			if (_ratio != _targetRatio)
 			{
-				_ratio = Mathf.MoveTowards(_ratio, _targetRatio, _ratioSpeed * delta);
+				float step = _ratioSpeed * delta;
+				_ratio = (Mathf.Abs(_targetRatio - _ratio) <= step) ? _targetRatio : _ratio + ((_targetRatio > _ratio) ? step : -step);
 			}
 			else if (_returnDelay >= 0f && (_returnDelay -= delta) < 0f)
 			{
@@ -94,7 +95,7 @@ namespace JALRODEX
 
 		private void Apply()
 		{
-			Color color = Color.Lerp(Color.white, _color, _ratio);
+			Color color = Color.white + (_color - Color.white) * _ratio;
 			color.a = _alpha;
 			for (int i = 0; i < _renderers.Length; i++)
 			{

@@ -335,9 +335,10 @@ namespace JALRODEX
 			}
 		}
 
-		public bool CheckMoving()
+		// Where the player is (the squad follows its leader's position).
+		public Vector3 CheckMoving()
 		{
-			return CurrentState == PlayerState.Run;
+			return _transform.position;
 		}
 
 		public bool CheckPlayingSkill()
@@ -380,7 +381,7 @@ namespace JALRODEX
 			return true;
 		}
 
-		public void SetTarget(SkillUser target, bool isManual)
+		public void SetTarget(SkillUser target, bool isManual = false)
 		{
 			if (isManual && IsSkillPlaying)
 			{
@@ -448,9 +449,10 @@ namespace JALRODEX
 			return isIn;
 		}
 
-		public int IsAttackOrSkill()
+		// The state that plays the chosen action: Attack or UseSkill.
+		public PlayerState IsAttackOrSkill()
 		{
-			return _skills.GetUserBattleType();
+			return _skills.IsSkill ? PlayerState.UseSkill : PlayerState.Attack;
 		}
 
 		public bool IsStatusEffect()

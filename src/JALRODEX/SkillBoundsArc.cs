@@ -25,7 +25,7 @@ namespace JALRODEX
 			{
 				return false;
 			}
-			return local == Vector3.zero || Vector3.Angle(Vector3.forward, local) <= Angle * 0.5f;
+			return local == Vector3.zero || local.normalized.z >= Mathf.Cos(Angle * 0.5f * Mathf.Deg2Rad);
 		}
 	}
 }

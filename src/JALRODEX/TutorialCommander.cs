@@ -71,10 +71,10 @@ namespace JALRODEX
 		// The cover blocks touches everywhere but the holes; bBlockAll keeps even the holes covered.
 		public void CreateHoleBlock(int[] holeTypes, Vector2[] min, Vector2[] max, bool bBlockAll)
 		{
-			Create<Image>("HoleBlock", Vector2.zero).raycastTarget = bBlockAll;
-			for (int i = 0; i < min.Length && i < max.Length; i++)
+			Create<Image>("HoleBlock", Vector2.zero);
+			for (int i = 0; !bBlockAll && i < min.Length && i < max.Length; i++)
 			{
-				Create<Image>("Hole", (min[i] + max[i]) * 0.5f).raycastTarget = false;
+				Create<Image>("Hole", (min[i] + max[i]) * 0.5f);
 			}
 		}
 

@@ -1524,7 +1524,7 @@ namespace JALRODEX
             _normalAttackClicked -= action;
         }
 
-        public UIPlayerController GetUIPlayerController(int index, bool isPvPEnemy)
+        public UIPlayerController GetUIPlayerController(int index, bool isPvPEnemy = false)
         {
             // Modes not listed return null. Outside PvP, isPvPEnemy is ignored.
             switch(Sharing.GetCurrentGamePlayMode())

@@ -87,7 +87,7 @@ namespace JALRODEX
             }
         }
 
-        public void Show(bool bShown, string message, bool bInterrupedInput)
+        public void Show(bool bShown, string message, bool bInterrupedInput = false)
         {
             Show(bShown, message, bInterrupedInput, 0.0f);
         }
