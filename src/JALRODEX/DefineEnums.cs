@@ -208,11 +208,6 @@ namespace JALRODEX
         fuchsia = 2,
     }
 
-    public enum eInterfaceSound
-    {
-        UIButton = 0,
-    }
-
     // ToString().ToLower() names the emoji buttons (emoji_hi).
     public enum EmojiUIType
     {
@@ -353,18 +348,6 @@ namespace JALRODEX
         PvP,
     }
 
-    // Holds the coupon failure types the server sends.
-    public static class HttpRes
-    {
-        public enum RESULT_COUPON
-        {
-            VALUE_NOT_VALID = 0,
-            COUPON_EXPIRATION = 1,
-            COUPON_DOUBLE_RECEIVE = 2,
-            COUPON_NOT_RETRY = 3,
-        }
-    }
-
     public enum ItemEventType
     {
         Normal = 0,
@@ -390,11 +373,6 @@ namespace JALRODEX
     public enum ItemOption
     {
         STAT = 0,
-    }
-
-    public enum JALRODEX_UI_KIND
-    {
-        NORMAL_OPEN = 0,
     }
 
     public enum LangType
@@ -668,11 +646,6 @@ namespace JALRODEX
         None = 0,
     }
 
-    public enum ResourcesSoundType
-    {
-        SOUND_UI = 0,
-    }
-
     // Written into Sharing.SceneParameter; a lost battle returns to the lobby.
     public enum ResultType
     {
@@ -716,13 +689,6 @@ namespace JALRODEX
         WorldMapChapter = 102,
         PvP = 103,
         DailyDungeon = 104,
-    }
-
-    public enum SE
-    {
-        COMMON_BUTTON_TAP = 0,
-        COMMON_CLOSE_POPUP = 1,
-        COMMON_OPTION_SELECT = 2,
     }
 
     public enum SEDChangeStatusQuantityType
@@ -810,32 +776,6 @@ namespace JALRODEX
         HitPointToWeapon,
         DefenceToWeapon,
         DeffenceToStatus,
-    }
-
-    public enum SoundBankType
-    {
-        FX = 0,
-    }
-
-    public enum SoundFxType
-    {
-        SFX_ClickSlotBt = 0,
-    }
-
-    public enum SoundGroup
-    {
-        Interface = 0,
-    }
-
-    public enum SoundID
-    {
-        Touch_Normal = 0,
-        Touch_Small = 1,
-    }
-
-    public enum SoundMaxType
-    {
-        System = 0,
     }
 
     // BGM, SE and VOICE index the option screen's controls; the other names are the same channels.
