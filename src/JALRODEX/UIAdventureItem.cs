@@ -172,7 +172,7 @@ namespace JALRODEX
 
 		public void SetFont()
 		{
-			Font font = ControlTower.Instance.GetFont(LangType.Korean);
+			Font font = ControlTower.Instance.GetFont(LangSettings.Lang.Korean);
 
 			_title.font = font;
 			_desc.font = font;

@@ -332,7 +332,7 @@ namespace JALRODEX
                 }
                 else
                 {
-                    RouletteList[i].PlayRouletteAni(numbers[i], i + 1);
+                    RouletteList[i].PlayRouletteAni(numbers[i], i + 1, false);
                 }
             }
         }

@@ -71,7 +71,7 @@ namespace JALRODEX
 					{
 						_descObject.SetActive(false);
 
-						_optionTitle.text = Tables.Instance.GetString(StringIndex.CreateMaterial_Option);
+						_optionTitle.text = Tables.Instance.GetString((int)StringIndex.CreateMaterial_Option);
 						_options.SetActive(true);
 						_costumeDesc.gameObject.SetActive(true);
 						TRCostume costume = Tables.Instance.GetCostume(itemIndex);
@@ -118,7 +118,7 @@ namespace JALRODEX
 					{
 						_descObject.SetActive(false);
 
-						_optionTitle.text = Tables.Instance.GetString(StringIndex.RainbowWeapon_MainOption);
+						_optionTitle.text = Tables.Instance.GetString((int)StringIndex.RainbowWeapon_MainOption);
 						_options.SetActive(true);
 						_costumeDesc.gameObject.SetActive(false);
 
@@ -290,9 +290,9 @@ namespace JALRODEX
 		/// </summary>
 		private void LocalizingText()
 		{
-			_buttonName.text = Tables.Instance.GetString(StringIndex.UI_Button_OK);
-			_optionTitle.text = Tables.Instance.GetString(StringIndex.RainbowWeapon_MainOption);
-			_descTitle.text = Tables.Instance.GetString(StringIndex.CreateMaterial_Option);
+			_buttonName.text = Tables.Instance.GetString((int)StringIndex.UI_Button_OK);
+			_optionTitle.text = Tables.Instance.GetString((int)StringIndex.RainbowWeapon_MainOption);
+			_descTitle.text = Tables.Instance.GetString((int)StringIndex.CreateMaterial_Option);
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace JALRODEX
 
 			MaterialName.text = Tables.Instance.GetItem(_materialIndex).Name;
 			MaterialDesc.text = Tables.Instance.GetItem(_materialIndex).Desc;
-			Location.text = Tables.Instance.GetString(StringIndex.UI_Button_Location);
+			Location.text = Tables.Instance.GetString((int)StringIndex.UI_Button_Location);
 			
 			gameObject.SetActive(true);
 		}
