@@ -38,7 +38,7 @@ namespace JALRODEX
 
 		void OnDisable()
 		{
-			if (UIHeroBack.Instance != null)
+			if (UIHeroBack.Instance != null && OffsetFollowCamera.Instance != null)
 				UIHeroBack.Instance.SetActive(false);
 		}
 
