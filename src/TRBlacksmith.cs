@@ -4,6 +4,12 @@
 /// </summary>
 public class TRBlacksmith : TRFoundation
 {
+	// The result kinds, numbered as UIBlacksmith.FactorState.
+	public enum ResultItemType
+	{
+		COSTUME = 5,
+	}
+
 	int _blacksmithType;
 	int _material1Index;
 	int _material1Type;

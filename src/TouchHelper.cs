@@ -329,7 +329,7 @@ public class TouchHelper : MonoBehaviour
     }
 
     // 해당 터치로 교체
-    public bool Select(int fingerId, bool bMoved, bool bDontCheckMoving, bool bDontCheckUITouching)
+    public bool Select(int fingerId, bool bMoved, bool bDontCheckMoving, bool bDontCheckUITouching = false)
     {
         for (int i = 0; i < _currentTouches.Count; ++i)
         {

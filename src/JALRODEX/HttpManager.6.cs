@@ -733,7 +733,7 @@ namespace JALRODEX
                 if (failed.data.type == 97)
                 {
                     PopupControl.Instance.CommonPopupCreation("CommonPopup", CommonPopup.CommonPopupState.SINGLE, null, null, null);
-                    CommonPopup.Instance.SetText(JALRODEX.Tables.Instance.GetString(26155) /*= 크리스털이 부족합니다.*/);
+                    CommonPopup.Instance.SetText(Tables.Instance.GetString(26155) /*= 크리스털이 부족합니다.*/);
                     LobbyManager.Instance.Gotcha.IsGotchaFail = true;
                 }
 

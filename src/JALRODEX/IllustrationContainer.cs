@@ -637,7 +637,7 @@ namespace JALRODEX
 
       // 시나리오 테이블 타입을 구합니다.
       _bLobby = bLobby;
-      TableType tblType = (bLobby) ? TableType.StrLobbyScenario : TableType.StrBattleScenario;
+      TableType tblType = (bLobby) ? TableType.LobbyScenario : TableType.BattleScenario;
 
       // 시나리오 일련번호를 테이블 형식(구조체, 클래스 등)으로 구합니다.
       TRBattleScenario tRBattleScenario = Tables.Instance[tblType].Get(current) as TRBattleScenario;

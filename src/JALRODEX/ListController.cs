@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace JALRODEX {
     public delegate bool OnRefrashListDelegate();
     //bool = new flag
-    public delegate bool OnCheckNewFlagDelegate(); 
+    public delegate void OnCheckNewFlagDelegate(); 
 
 
     /// <summary>

@@ -34,7 +34,7 @@ namespace JALRODEX
         Joiners = raid.Joiners;
         // The display name uses the first monster of the stage, e.g. level 12 gives "Lv12 "
         // followed by that boss's name.
-        TRBoss trBoss = JALRODEX.Tables.Instance.GetBoss(JALRODEX.Tables.Instance.GetStage(StageIndex).Monsters[0]);
+        TRBoss trBoss = Tables.Instance.GetBoss(Tables.Instance.GetStage(StageIndex).Monsters[0]);
         LevelName = "Lv"+Level +" "+trBoss.Name;
       }
 
@@ -49,7 +49,7 @@ namespace JALRODEX
         Hitpoint     = raid.bossRemainHp;
         State        = RaidState.Active;
         Joiners      = 0;
-        TRBoss trBoss = JALRODEX.Tables.Instance.GetBoss(JALRODEX.Tables.Instance.GetStage(StageIndex).Monsters[0]);
+        TRBoss trBoss = Tables.Instance.GetBoss(Tables.Instance.GetStage(StageIndex).Monsters[0]);
         LevelName = "Lv"+Level +" "+trBoss.Name;
       }
 
@@ -232,7 +232,7 @@ namespace JALRODEX
       // Level and boss name are read from Sharing.RaidInformation, not from index or srl, so that
       // must already describe the new stage.
       _selectedRaid.Level = Sharing.RaidInformation.bossLevel;
-      TRBoss trBoss = JALRODEX.Tables.Instance.GetBoss(JALRODEX.Tables.Instance.GetStage(Sharing.RaidInformation.stageIndex).Monsters[0]);
+      TRBoss trBoss = Tables.Instance.GetBoss(Tables.Instance.GetStage(Sharing.RaidInformation.stageIndex).Monsters[0]);
       _selectedRaid.LevelName = "Lv"+_selectedRaid.Level +" "+trBoss.Name;
     }
 

@@ -91,7 +91,7 @@ namespace JALRODEX
 			return player.GetTotalSkillPoint() != player.GetUsedSkillPoint() || UIHero.CheckNewFlagForReinforcement2(player);
 		}
 
-		public static bool CheckNewFlag()
+		public static void CheckNewFlag()
 		{
 			_newFlag = false;
 			for (int i = 0; i < Players.Count; i++)
@@ -102,17 +102,15 @@ namespace JALRODEX
 					break;
 				}
 			}
-			return _newFlag;
 		}
 
 		/// <summary>
 		/// Sets each hero's flag; the cards show it by themselves.
 		/// </summary>
-		public static bool CheckNewFlagCards()
+		public static void CheckNewFlagCards()
 		{
 			for (int i = 0; i < Players.Count; i++)
 				Players.Selfs[i]._newFlag = HasNewFlag(Players.Selfs[i]);
-			return _newFlag;
 		}
 	}
 }

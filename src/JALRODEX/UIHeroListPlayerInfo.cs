@@ -42,14 +42,12 @@ namespace JALRODEX
 			CheckLeftTabNewFlag();
 		}
 
-		public static bool CheckLeftTabNewFlag()
+		public static void CheckLeftTabNewFlag()
 		{
 			if (_instance == null || _instance._player == null)
-				return false;
+				return;
 
-			bool flag = _instance._player._serverStatus != 0 && UIHeroList.HasNewFlag(_instance._player);
-			_instance._leftTabNewFlag.SetActive(flag);
-			return flag;
+			_instance._leftTabNewFlag.SetActive(_instance._player._serverStatus != 0 && UIHeroList.HasNewFlag(_instance._player));
 		}
 	}
 }

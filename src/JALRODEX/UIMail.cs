@@ -121,9 +121,8 @@ namespace JALRODEX
 		/// <summary>
 		/// Marks the tabs holding waiting mail; true when any mail waits.
 		/// </summary>
-		public static bool ChcekTabsNewFlag()
+		public static void ChcekTabsNewFlag()
 		{
-			bool isNew = false;
 			for (int t = 0; t < (int)EnumTabs.Max; t++)
 			{
 				bool tabNew = false;
@@ -135,9 +134,7 @@ namespace JALRODEX
 				}
 				if (_instance != null && t < _instance._tabNewMarks.Length)
 					_instance._tabNewMarks[t].SetActive(tabNew);
-				isNew |= tabNew;
 			}
-			return isNew;
 		}
 
 		public Sprite GetMailItemButtonSprite(MailStatus status)

@@ -70,7 +70,7 @@ namespace JALRODEX
 
 		private void SetFont()
 		{
-			Font font = ControlTower.Instance.GetFont(FontType.Basic);
+			Font font = ControlTower.Instance.GetFont((int)FontType.Basic);
 			_buttonText.font = font;
 			_content.font = font;
 			_subject.font = font;

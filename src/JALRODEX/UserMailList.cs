@@ -68,9 +68,9 @@ namespace JALRODEX
 			return true;
 		}
 
-		public static bool CheckNewFlag()
+		public static void CheckNewFlag()
 		{
-			return m_NewFlag;
+			m_NewFlag = m_aMails.Exists(mail => mail.Status == (int)MailStatus.Wait);
 		}
 	}
 }

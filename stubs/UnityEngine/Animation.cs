@@ -265,7 +265,12 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
+			Play(true);
+		}
+
+		public void Play(bool withChildren)
+		{
+			foreach (ParticleSystem system in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
 			{
 				if (!system._playing)
 				{
@@ -284,6 +289,10 @@ namespace UnityEngine
 		}
 
 		public void Clear()
+		{
+		}
+
+		public void Clear(bool withChildren)
 		{
 		}
 

@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine: vectors, quaternions, colours and Mathf with Unity's formulas.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -143,12 +144,21 @@ namespace UnityEngine
 
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
 		{
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
+		}
+
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		{
 			smoothTime = Mathf.Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
-			float dt = Time.deltaTime;
+			float dt = deltaTime;
 			float x = omega * dt;
 			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
 			Vector3 change = current - target;
+			float maxChange = maxSpeed * smoothTime;
+			if (change.magnitude > maxChange)
+				change = change.normalized * maxChange;
+			target = current - change;
 			Vector3 temp = (currentVelocity + omega * change) * dt;
 			currentVelocity = (currentVelocity - omega * temp) * exp;
 			Vector3 output = target + (change + temp) * exp;
@@ -393,6 +403,8 @@ namespace UnityEngine
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static float Min(params float[] values) { return values.Length == 0 ? 0f : values.Min(); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }

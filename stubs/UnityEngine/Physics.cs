@@ -32,6 +32,7 @@ namespace UnityEngine
 
 	public class CapsuleCollider : Collider
 	{
+		public float radius { get; set; } = 0.5f;
 	}
 
 	public class Collider2D : Behaviour
@@ -80,6 +81,7 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public float stoppingDistance { get; set; }
+		public float acceleration { get; set; } = 8f;
 		public Vector3 velocity { get; private set; }
 
 		public bool SetDestination(Vector3 target)
@@ -89,10 +91,21 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void Stop()
+		public void Stop(bool stopUpdates = false)
 		{
 			_stopped = true;
 			velocity = Vector3.zero;
+		}
+
+		public void ResetPath()
+		{
+			_destination = null;
+			velocity = Vector3.zero;
+		}
+
+		public void Move(Vector3 offset)
+		{
+			transform.position += offset;
 		}
 
 		public void Resume()

@@ -127,6 +127,7 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public void SetColor(string name, Color value) { _properties[name] = value; }
+		public Color color { get { object value; return _properties.TryGetValue("_Color", out value) ? (Color)value : Color.white; } set { SetColor("_Color", value); } }
 		public void SetFloat(string name, float value) { _properties[name] = value; }
 
 		internal Material Copy()

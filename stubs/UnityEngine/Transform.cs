@@ -133,9 +133,9 @@ namespace UnityEngine
 			Rotate(new Vector3(x, y, z), Space.Self);
 		}
 
-		public void LookAt(Transform target)
+		public void LookAt(Transform target, Vector3 worldUp = default(Vector3))
 		{
-			LookAt(target.position, Vector3.up);
+			LookAt(target.position, worldUp == Vector3.zero ? Vector3.up : worldUp);
 		}
 
 		public void LookAt(Vector3 worldPosition)

@@ -50,7 +50,7 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public bool IsPointerOverGameObject()
+		public bool IsPointerOverGameObject(int pointerId = -1)
 		{
 			return false;
 		}

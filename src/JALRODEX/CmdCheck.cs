@@ -1,0 +1,41 @@
+using UnityEngine;
+
+namespace JALRODEX
+{
+	/// <summary>
+	/// A lobby tutorial step from one Tutorial row: enters it through the row's EnterFunc event,
+	/// waits for the player's touch, then leaves through its ExitFunc event.
+	/// </summary>
+	public class CmdCheck : TutorialInputCommand
+	{
+		private TRTutorial _row;
+		private bool _bEntered;
+
+		public CmdCheck(TRTutorial row)
+		{
+			_row = row;
+		}
+
+		public override bool Execute()
+		{
+			if (!_bEntered)
+			{
+				_bEntered = true;
+				Activate(_row.EnterFunc);
+				return false;
+			}
+
+			if (!Input.GetMouseButtonDown(0))
+				return false;
+
+			Activate(_row.ExitFunc);
+			return true;
+		}
+
+		private void Activate(string eventName)
+		{
+			if (!string.IsNullOrEmpty(eventName))
+				TutorialManager.Instance.ActivateEvent(eventName, new TutorialInfo(_row));
+		}
+	}
+}
