@@ -17,7 +17,7 @@ namespace GameServer
 		{
 			OnPublic("pub/login/", Login);
 			OnPublic("share/getDate", c => new { date = DateTime.Now });
-			OnPublic("server/status", c => new { version = c.S(1), status = 0, start = string.Empty, end = string.Empty });
+			OnPublic("server/status", c => new { version = c.S(1), status = 1, start = string.Empty, end = string.Empty });
 			On("pub/online/", c => { c.User.Online = true; return new { }; });
 			On("pub/offline/", c => { c.User.Online = false; return new { }; });
 			On("pub/registPush/", c => new { });

@@ -16,10 +16,15 @@ namespace UnityEngine
 			Directory.CreateDirectory(persistentDataPath);
 			Application._persistentDataPath = Path.GetFullPath(persistentDataPath);
 			Resources.Reset(resourcesRoot);
+			ResourceResolver = null;
 			Screen._width = screenWidth;
 			Screen._height = screenHeight;
 			PlayerPrefs.Load();
 		}
+
+		// Asked for a Resources path that is neither a file nor registered; what it returns is registered
+		// under that path (null: missing, as in Unity).
+		public static Func<string, Object> ResourceResolver;
 
 		public static void RegisterScene(string name, Action build)
 		{

@@ -43,6 +43,13 @@ namespace UnityEngine
 		internal static void Reset(string root)
 		{
 			_root = root;
+			foreach (Object asset in _registered.Values)
+			{
+				if (!(asset is GameObject) && !ReferenceEquals(asset, null))
+				{
+					asset._destroyed = true;
+				}
+			}
 			_registered.Clear();
 			_loaded.Clear();
 		}
@@ -66,7 +73,12 @@ namespace UnityEngine
 			string file = FindFile(path, type);
 			if (file == null)
 			{
-				return null;
+				asset = EngineHost.ResourceResolver != null ? EngineHost.ResourceResolver(path) : null;
+				if (asset != null)
+				{
+					EngineHost.RegisterResource(path, asset);
+				}
+				return type.IsInstanceOfType(asset) ? asset : null;
 			}
 			string key = file + "|" + type.FullName;
 			if (_loaded.TryGetValue(key, out asset) && asset)

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	// The stand-in server started in-process on a free loopback port, and the game booted against it the way run/ does.
+	public sealed class TestGame : IDisposable
+	{
+		public readonly WebApplication Server;
+		public readonly string Url;
+
+		public TestGame()
+		{
+			Server = GameServer.StandInServer.Start("http://127.0.0.1:0", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
+			Url = Server.Urls.First();
+			TestEngine.Setup();
+		}
+
+		// Boots the game from its splash scene, as the start does, on the test's data folder.
+		public void Boot()
+		{
+			Run.Program.Boot(Url, TestEngine.DataPath, ResourcesFolder());
+		}
+
+		public bool RunUntil(Func<bool> condition, float maxSeconds)
+		{
+			return EngineHost.RunUntil(condition, maxSeconds);
+		}
+
+		public static string ResourcesFolder()
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				string path = Path.Combine(dir.FullName, "src", "Resources");
+				if (Directory.Exists(path))
+					return path;
+			}
+			throw new DirectoryNotFoundException("src/Resources");
+		}
+
+		public void Dispose()
+		{
+			Server.StopAsync().GetAwaiter().GetResult();
+		}
+	}
+}
