@@ -25,6 +25,7 @@ namespace Run
 			EngineHost.RegisterScene("BI", Splash);
 			EngineHost.RegisterScene("Title", () => Title(server));
 			EngineHost.RegisterScene(ControlTowerScene, Login);
+			RealTime();
 		}
 
 		private static void Splash()

@@ -101,6 +101,8 @@ namespace JALRODEX
 				return null;
 			}
 			info._serverStatus = 1;
+			// The brief carries no costume: the hero wears its first one.
+			info.SetMountCostumeIndex((int)info._definition.InitialCostume.x);
 			info.SetMountCostumeWeaponIndex(brief.WeaponIndex);
 			info.NetworkInfo = brief;
 			return info;
