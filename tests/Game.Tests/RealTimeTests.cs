@@ -34,6 +34,24 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void BattlePacketsCrossTheRoomBothWays()
+		{
+			using (TestGame game = new TestGame())
+			using (SocketMember other = BootIntoRoom(game))
+			{
+				Assert.True(game.RunUntil(() => Sharing.MultiuserParty.Count == 2, 10f));
+				JArray packet = null;
+				SocketP2PProtocol.SendPlayerDestChanged(Sharing.MyPlayerSelf.NetworkInfo.SessId, new Vector3(1f, 0f, 2f), 0.25f, 1);
+				Assert.True(game.RunUntil(() => other.Received.TryDequeue(out packet) && (string)packet[0] == "InGame", 10f));
+				Assert.Equal((int)SocketP2PProtocol.Command.PlayerDestChanged, (int)packet[1]["command"]);
+				Assert.Equal(2f, (float)packet[1]["destPos"]["z"]);
+
+				other.Emit("InGame", new JObject { ["command"] = (int)SocketP2PProtocol.Command.TeamBattlePrepare, ["sessId"] = 77 });
+				Assert.True(game.RunUntil(() => Sharing.MultiuserParty[1].NetworkInfo.IsTeamBattlePrepare, 10f));
+			}
+		}
+
 		// Boots to login, opens the team battle lobby, creates a room and lets a second member in.
 		private static SocketMember BootIntoRoom(TestGame game)
 		{
