@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
 using JALRODEX;
+using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,7 +45,7 @@ namespace Game.Tests
 			{
 				Assert.True(game.RunUntil(() => Sharing.MultiuserParty.Count == 2, 10f));
 				JArray packet = null;
-				SocketP2PProtocol.SendPlayerDestChanged(Sharing.MyPlayerSelf.NetworkInfo.SessId, new Vector3(1f, 0f, 2f), 0.25f, 1);
+				SocketP2PProtocol.SendPlayerDestChanged(Sharing.MultiuserParty[0].NetworkInfo.SessId, new Vector3(1f, 0f, 2f), 0.25f, 1);
 				Assert.True(game.RunUntil(() => other.Received.TryDequeue(out packet) && (string)packet[0] == "InGame", 10f));
 				Assert.Equal((int)SocketP2PProtocol.Command.PlayerDestChanged, (int)packet[1]["command"]);
 				Assert.Equal(2f, (float)packet[1]["destPos"]["z"]);
@@ -52,15 +55,106 @@ namespace Game.Tests
 			}
 		}
 
-		// Boots to login, opens the team battle lobby, creates a room and lets a second member in.
-		private static SocketMember BootIntoRoom(TestGame game)
+		[Fact]
+		public void PvPPairsTwoPlayersThenBattleMessagesCrossBothWays()
 		{
+			using (TestGame game = new TestGame())
+			using (PvPPeer other = new PvPPeer(new Uri(game.Url).Host))
+			{
+				BootToLogin(game);
+				// The one who waits: joins, is answered, gets ready.
+				other.Send((ushort)TCPLobbyProtocol.Command.ReqPvPJoin, new JObject { ["uid"] = 77L, ["brief"] = new JObject { ["Index"] = 2, ["Level"] = 1 } });
+				other.Send((ushort)TCPLobbyProtocol.Command.ReqPvPReady, null);
+				Assert.Equal((ushort)TCPLobbyProtocol.Command.ResPvPJoin, other.ReadCommand());
+				Assert.Equal((ushort)TCPLobbyProtocol.Command.ResPvPReady, other.ReadCommand());
+
+				// The lobby's PvP screen, as the lobby holds it: matching starts from its start button.
+				GameObject lobby = new GameObject("LobbyManager");
+				lobby.SetActive(false);
+				Run.Scenes.Add<LobbyManager>(lobby, "_topInfo", Make<UITopInfo>()).enabled = false;
+				lobby.SetActive(true);
+				UIPvP pvp = Make<UIPvP>("_completedMatching", Make<UIMatchingResult>("SearchingPlayer", new GameObject("SearchingPlayer").AddComponent<UnityEngine.UI.Image>().gameObject).gameObject);
+				LobbyManager.Instance.PvP = pvp;
+				pvp._myPlayerSelf = Sharing.Party[0];
+				Sharing.OnMultiuserBattleFinished();
+				Sharing.SeasonInfoData = new SeasonInfoData { season = new Season { start = "2000-01-01", end = "2999-01-01" } };
+				pvp.OnStartPvP();
+
+				Assert.True(game.RunUntil(() => Sharing.remoteSessId == 77, 10f));
+				Assert.True(Sharing.MultiuserParty[0].IsReady);
+				Assert.False(Sharing.IsPvPAIMode);
+				Assert.Equal((ushort)TCPLobbyProtocol.Command.EvtPvPCountDown, other.ReadCommand());
+
+				// Battle mode: fixed-size binary messages, passed on as they are.
+				TCPP2PProtocol.SendPlayerDestChanged(1, new Vector3(1f, 0f, 2f), 0.25f, 2);
+				Assert.True(game.RunUntil(() => other.Available >= 28, 10f));
+				byte[] dest = other.Read(28);
+				Assert.Equal((int)SocketP2PProtocol.Command.PlayerDestChanged, BitConverter.ToUInt16(dest, 2));
+				Assert.Equal(2f, BitConverter.ToSingle(dest, 16));
+
+				other.Write(new byte[] { 8, 0, (byte)SocketP2PProtocol.Command.ReadyToStart, 0, 77, 0, 0, 0 });
+				Assert.True(game.RunUntil(() => TCPP2PAnalyzer.Buffer[0] == 8 && BitConverter.ToInt32(TCPP2PAnalyzer.Buffer, 4) == 77, 10f));
+			}
+		}
+
+		[Fact]
+		public void APacketSplitAcrossReadsAndTheRingsEndIsPutBackTogether()
+		{
+			RecvCirBuf buffer = new RecvCirBuf();
+			buffer.Initialize(16, 2);
+			byte[] first = Packet(10);
+			byte[] second = Packet(12);
+			byte[] read = new byte[16];
+
+			Receive(buffer, first, 0, first.Length);
+			Receive(buffer, second, 0, 3);
+			Assert.Equal(10, buffer.ReadCompleteData(read));
+			Assert.Equal(0, buffer.ReadCompleteData(read));
+			Receive(buffer, second, 3, second.Length - 3);
+			Assert.Equal(12, buffer.ReadCompleteData(read));
+			Assert.Equal(second, read[..12]);
+		}
+
+		private static byte[] Packet(int length)
+		{
+			byte[] packet = new byte[length];
+			for (int i = 4; i < length; i++)
+				packet[i] = (byte)(length + i);
+			BitConverterEx.GetBytes(packet, 0, (ushort)length);
+			BitConverterEx.GetBytes(packet, 2, (ushort)SocketP2PProtocol.Command.HeartBeat);
+			return packet;
+		}
+
+		// What NetworkManager.Recv does with each socket read: into the free space from GetOffset, as much as fits.
+		private static void Receive(RecvCirBuf buffer, byte[] bytes, int offset, int count)
+		{
+			while (count > 0)
+			{
+				int at = buffer.GetOffset();
+				int size = Math.Min(count, buffer.LeftSpace);
+				Array.Copy(bytes, offset, buffer.Buffer, at, size);
+				buffer.OnReceiveCompleted(size);
+				offset += size;
+				count -= size;
+			}
+		}
+
+		private static void BootToLogin(TestGame game)
+		{
+			// Until the login scene's last step: the new player's tutorial party (the socket is up by then).
+			PlayerInfo[] before = Sharing.TutorialParty;
 			game.Boot();
-			Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin && SocketNetwork.Instance != null, 60f));
-			// The other member's hero (2) as the lobby shows it: its first costume's unit.
+			Assert.True(game.RunUntil(() => Sharing.TutorialParty != before && SocketNetwork.Instance != null, 60f));
+			// The other player's hero (2) as the lobby shows it: its first costume's unit.
 			GameObject unit = new GameObject("Lobby_Yu01");
 			Run.Scenes.Add<LobbyPlayer>(unit, "_weaponSlot", unit.AddComponent<WeaponSlot>());
 			EngineHost.RegisterResource("Bundles/Units/Lobby_Costume/Yu01", unit);
+		}
+
+		// Boots to login, opens the team battle lobby, creates a room and lets a second member in.
+		private static SocketMember BootIntoRoom(TestGame game)
+		{
+			BootToLogin(game);
 			Make<PopupControl>();
 			Make<UIIndicator>();
 			Make<UIFadeInOut>();
@@ -73,12 +167,12 @@ namespace Game.Tests
 			return other;
 		}
 
-		private static T Make<T>() where T : Component
+		// A scene object holding the component with its inspector's values (name, value pairs), as the scene would.
+		private static T Make<T>(params object[] fields) where T : Component
 		{
 			GameObject go = new GameObject(typeof(T).Name);
 			go.SetActive(false);
-			T component = go.AddComponent<T>();
-			Run.Scenes.Fill(component);
+			T component = Run.Scenes.Add<T>(go, fields);
 			go.SetActive(true);
 			return component;
 		}
@@ -121,6 +215,58 @@ namespace Game.Tests
 			public void Dispose()
 			{
 				_socket.Abort();
+			}
+		}
+
+		// The other PvP player: frames [UInt16 length][UInt16 command][body], little-endian, lobby bodies in BSON.
+		private sealed class PvPPeer : IDisposable
+		{
+			private readonly TcpClient _client;
+
+			public PvPPeer(string host)
+			{
+				_client = new TcpClient(host, TCPNetwork.PvPPort);
+			}
+
+			public int Available
+			{
+				get { return _client.Available; }
+			}
+
+			public void Send(ushort command, JObject body)
+			{
+				MemoryStream bson = new MemoryStream();
+				body?.WriteTo(new BsonWriter(bson));
+				byte[] frame = new byte[TCPProtocol.HEADER_LENGTH + bson.Length];
+				BitConverterEx.GetBytes(frame, 0, (ushort)frame.Length);
+				BitConverterEx.GetBytes(frame, 2, command);
+				bson.ToArray().CopyTo(frame, TCPProtocol.HEADER_LENGTH);
+				Write(frame);
+			}
+
+			public void Write(byte[] bytes)
+			{
+				_client.GetStream().Write(bytes);
+			}
+
+			public byte[] Read(int count)
+			{
+				byte[] bytes = new byte[count];
+				_client.GetStream().ReadExactly(bytes);
+				return bytes;
+			}
+
+			// Reads one lobby frame; its command.
+			public ushort ReadCommand()
+			{
+				byte[] header = Read(TCPProtocol.HEADER_LENGTH);
+				Read(BitConverter.ToUInt16(header, 0) - header.Length);
+				return BitConverter.ToUInt16(header, 2);
+			}
+
+			public void Dispose()
+			{
+				_client.Close();
 			}
 		}
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the game's real-time server, PvP part: TCP frames [UInt16 total length][UInt16 command][BSON body], little-endian,
-// as TCPNetwork/TCPLobbyProtocol write them. Lobby: PvP join pairs two players, ready is answered to both, and once both are
-// ready the countdown puts both into battle mode, where every frame is passed to the other player as it is.
+// as TCPNetwork/TCPLobbyProtocol write them. Lobby: PvP join pairs two players (the reply names the one who waited, and whether
+// it is ready), and the pair's countdown puts both into battle mode, where every frame is passed to the other player as it is.
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -112,7 +112,7 @@ namespace GameServer
 				return;
 			}
 
-			if (peer.Other != null && peer.IsReady && peer.Other.IsReady)
+			if (command == ReqPvPJoin && peer.Other != null)
 			{
 				JObject countDown = new JObject { ["sessId"] = ++_lastRoom, ["player1"] = peer.Other.Brief, ["player1SessId"] = peer.Other.SessId, ["player2"] = peer.Brief, ["player2SessId"] = peer.SessId };
 				Send(peer.Other, EvtPvPCountDown, countDown);
