@@ -15,7 +15,7 @@ namespace Game.Tests
 		public TestGame()
 		{
 			// A loopback address of its own, so the relay's fixed ports don't meet another test run's.
-			string host = "127.0.0." + Random.Shared.Next(2, 250);
+			string host = "127.0.0." + System.Random.Shared.Next(2, 250);
 			Server = GameServer.StandInServer.Start("http://" + host + ":0", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
 			Url = Server.Urls.First();
 			TestEngine.Setup();
