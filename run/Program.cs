@@ -2,6 +2,7 @@
 // runs frames until the game quits or the given game time has passed. The game's log goes to the console.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Run
@@ -30,7 +31,8 @@ namespace Run
 
 			Boot(server, data, FindResources());
 			EngineHost.RunUntil(() => EngineHost.IsQuit, seconds);
-			Debug.Log("Start: stopped in scene \"" + Application.loadedLevelName + "\" after " + Time.time.ToString("0.0") + " s of game time");
+			string popup = JALRODEX.CommonPopup.Instance == null ? "" : "; popup open: " + string.Join(" | ", JALRODEX.CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
+			Debug.Log("Start: stopped in scene \"" + Application.loadedLevelName + "\" after " + Time.time.ToString("0.0") + " s of game time" + popup);
 			return 0;
 		}
 

@@ -6,18 +6,62 @@ namespace Game.Tests
 {
 	public class StartTests
 	{
+		// The stage itself is the battle's part: here an empty scene of that name records that the start loads it.
+		private const string TutorialScene = "Stage_Tutorial";
+
+		private static void BootFirstStart(TestGame game)
+		{
+			game.Boot();
+			EngineHost.RegisterScene(TutorialScene, () => { });
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == TutorialScene, 120f));
+		}
+
 		[Fact]
 		public void NewDeviceBootsThroughLoginToTheTutorialStage()
 		{
 			using (TestGame game = new TestGame())
 			{
+				BootFirstStart(game);
+
+				Assert.True(HttpManager.Instance.IsLogin);
+				Assert.True(Sharing.IsTutorial);
+				Assert.Equal(TutorialScene, Sharing.CurrentStageDefinition.Scene);
+				Assert.NotNull(Tables.Instance.GetShopTable());
+			}
+		}
+
+		[Fact]
+		public void SecondStartAfterTheTutorialLoadsTheLobby()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootFirstStart(game);
+				HttpManager.Instance.CallTutorialSave(0, 10000);
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
+
+				game.Boot();
+				EngineHost.RegisterScene("lobby", () => { });
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 120f));
+				Assert.Equal(10000, Sharing.Tutorial[0]);
+			}
+		}
+
+		[Fact]
+		public void WithoutTheServerTheStartOffersARetry()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Server.StopAsync().GetAwaiter().GetResult();
 				game.Boot();
 
-				Assert.True(game.RunUntil(() => Sharing.isSuccessSetTables, 120f));
-				Assert.Equal(Run.Scenes.ControlTowerScene, Application.loadedLevelName);
-				Assert.True(HttpManager.Instance.IsLogin);
-				Assert.NotEqual(10000, Sharing.Tutorial[0]);
-				Assert.NotNull(Tables.Instance.GetShopTable());
+				Assert.True(game.RunUntil(() => CommonPopup.Instance != null, 30f));
+				Assert.Equal("Title", Application.loadedLevelName);
+
+				// OK asks again, and the next failure opens the popup anew.
+				CommonPopup first = CommonPopup.Instance;
+				first.OKBtnClicked();
+				Assert.True(game.RunUntil(() => CommonPopup.Instance != null && CommonPopup.Instance != first, 30f));
+				Assert.False(EngineHost.IsQuit);
 			}
 		}
 	}
