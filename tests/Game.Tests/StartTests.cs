@@ -9,7 +9,8 @@ namespace Game.Tests
 		// The stage itself is the battle's part: here an empty scene of that name records that the start loads it.
 		private const string TutorialScene = "Stage_Tutorial";
 
-		private static void BootFirstStart(TestGame game)
+		// Boots a new device through login to the tutorial stage's scene load.
+		public static void BootToTutorial(TestGame game)
 		{
 			game.Boot();
 			EngineHost.RegisterScene(TutorialScene, () => { });
@@ -21,7 +22,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				BootFirstStart(game);
+				BootToTutorial(game);
 
 				Assert.True(HttpManager.Instance.IsLogin);
 				Assert.True(Sharing.IsTutorial);
@@ -35,7 +36,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				BootFirstStart(game);
+				BootToTutorial(game);
 				HttpManager.Instance.CallTutorialSave(0, 10000);
 				Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
 
