@@ -10,7 +10,7 @@ namespace Game.Tests
 		private const string TutorialScene = "Stage_Tutorial";
 
 		// Boots a new device through login to the tutorial stage's scene load.
-		public static void BootToTutorial(TestGame game)
+		internal static void BootToTutorial(TestGame game)
 		{
 			game.Boot();
 			EngineHost.RegisterScene(TutorialScene, () => { });

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using JALRODEX;
+using Microsoft.AspNetCore.Builder;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SessionTests
+	{
+		[Fact]
+		public void LoginFillsTheSessionForANewDeviceAndFindsTheSameUserOnReturn()
+		{
+			using (TestGame game = new TestGame())
+			{
+				StartTests.BootToTutorial(game);
+				long user = UserGoodsInfo.ServerIndex;
+
+				Assert.Equal(5000, UserGoodsInfo.Gold);
+				Assert.NotEmpty(Players.Selfs);
+				Assert.NotEmpty(Items.Instance.GetItemList(ItemType.Weapon, 0, true));
+				Assert.Empty(Friends.Instance.GetFriendList);
+				Assert.Single(UserMailList.m_aMails);
+				Assert.NotEmpty(Sharing.MissionData);
+				Assert.NotEmpty(Sharing.QuestData);
+				Assert.NotNull(Tables.Instance.GetShopTable());
+
+				StartTests.BootToTutorial(game);
+				Assert.Equal(user, UserGoodsInfo.ServerIndex);
+				Assert.Single(UserMailList.m_aMails);
+			}
+		}
+
+		[Fact]
+		public void ARefusedCallTakesItsHandlersErrorPath()
+		{
+			using (TestGame game = new TestGame())
+			using (StringWriter errors = new StringWriter())
+			{
+				StartTests.BootToTutorial(game);
+				TextWriter console = Console.Error;
+				Console.SetError(errors);
+				try
+				{
+					// An item the server has mounted can't be sold: the server refuses, the handler hides the indicator.
+					Item mounted = Items.Instance.GetItemList(ItemType.Weapon, 0, true)[0];
+					UIIndicator.Instance.Show(IndicatorState.Loading);
+					HttpManager.Instance.CallSellItems(new[] { mounted.ServerIndex });
+
+					Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
+					Assert.Equal(5000, UserGoodsInfo.Gold);
+					Assert.Same(mounted, Items.Instance.FindByServerIndex(mounted.ServerIndex));
+				}
+				finally
+				{
+					Console.SetError(console);
+				}
+				Assert.Equal(string.Empty, errors.ToString());
+			}
+		}
+
+		[Fact]
+		public void ANetworkErrorWaitsForRetryAndResends()
+		{
+			using (TestGame game = new TestGame())
+			{
+				StartTests.BootToTutorial(game);
+				game.Server.StopAsync().GetAwaiter().GetResult();
+				Sharing.isSuccessSetDate = false;
+
+				HttpManager.Instance.CallGetDate();
+				Assert.True(game.RunUntil(() => UIIndicator.Instance.transform.Find("btnRetry").gameObject.activeSelf, 10f));
+				game.RunUntil(() => false, 1f);
+				Assert.False(Sharing.isSuccessSetDate);
+
+				WebApplication again = GameServer.StandInServer.Start(game.Url);
+				try
+				{
+					UIIndicator.Instance.OnClickRetryRequest();
+					Assert.True(game.RunUntil(() => Sharing.isSuccessSetDate, 10f));
+				}
+				finally
+				{
+					again.StopAsync().GetAwaiter().GetResult();
+				}
+			}
+		}
+	}
+}
