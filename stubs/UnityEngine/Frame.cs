@@ -173,6 +173,7 @@ namespace UnityEngine
 			}
 			Time._unscaledDeltaTime = step;
 			Time._unscaledTime += step;
+			Time._realtime += step;
 			Time._deltaTime = step * Time.timeScale;
 			Time._time += Time._deltaTime;
 			Time._frameCount++;

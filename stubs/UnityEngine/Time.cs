@@ -1,11 +1,10 @@
 // Part of the stand-in for the Unity engine: Time, driven by the host's frames.
-using System.Diagnostics;
-
 namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static readonly Stopwatch _clock = Stopwatch.StartNew();
+		// Real time follows the host's frames, unscaled, and like Unity's is never reset.
+		internal static float _realtime;
 		internal static float _time;
 		internal static float _deltaTime;
 		internal static float _unscaledTime;
@@ -20,7 +19,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
 		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
 		public static int frameCount { get { return _frameCount; } }
-		public static float realtimeSinceStartup { get { return (float)_clock.Elapsed.TotalSeconds; } }
+		public static float realtimeSinceStartup { get { return _realtime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		public static float timeScale

@@ -1,0 +1,104 @@
+using JALRODEX;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EngineJobTests
+	{
+		private class Owner : IParticleOwner
+		{
+			public ParticleHelper Completed;
+
+			public void OnParticleCompleted(ParticleHelper particle)
+			{
+				Completed = particle;
+			}
+		}
+
+		public EngineJobTests()
+		{
+			TestEngine.Setup();
+		}
+
+		[Fact]
+		public void PooledEffectIsTakenPlayedAndReturned()
+		{
+			GameObject effect = new GameObject("Hit");
+			effect.SetActive(false);
+			effect.AddComponent<ParticleHelper>();
+			ParticleSystem sparks = new GameObject("Sparks").AddComponent<ParticleSystem>();
+			sparks.transform.SetParent(effect.transform);
+			sparks.playOnAwake = false;
+			sparks.duration = 1f;
+			EngineHost.RegisterResource("Bundles/Effects/Hit", effect);
+			ParticlePool pool = new GameObject("ParticlePool").AddComponent<ParticlePool>();
+			Owner owner = new Owner();
+
+			ParticleHelper hit = pool.Get("Hit", owner);
+			Assert.Equal(0, pool.TotalLeftCount);
+			hit.EmitNonPosition();
+			EngineHost.RunFor(0.9f);
+			Assert.True(hit.gameObject.activeSelf);
+			Assert.Null(owner.Completed);
+			EngineHost.RunFor(0.2f);
+
+			Assert.False(hit.gameObject.activeSelf);
+			Assert.Same(hit, owner.Completed);
+			Assert.Equal(1, pool.TotalLeftCount);
+			Assert.Same(hit, pool.Get("Hit", owner));
+		}
+
+		[Fact]
+		public void FadeOutCallsBackAfterItsDurationAndFadeInHidesTheCanvas()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				// ControlTower's Update keeps the game's real-time clock (TimeHelper) that the fade runs on;
+				// its first tick spans all the time before it.
+				Assert.True(game.RunUntil(() => ControlTower.Instance != null, 30f));
+				EngineHost.RunFrames(2);
+				GameObject go = new GameObject("UIFadeInOut");
+				go.SetActive(false);
+				UIFadeInOut fade = Run.Scenes.Add<UIFadeInOut>(go);
+				go.SetActive(true);
+				int called = 0;
+				fade.OnFadeOutCallback = () => called++;
+
+				fade.FadeIn(0.5f);
+				EngineHost.RunFor(0.4f);
+				Assert.True(fade.IsFading);
+				EngineHost.RunFor(0.2f);
+				Assert.True(fade.IsFadeIn);
+
+				fade.FadeOut(0.5f);
+				EngineHost.RunFor(0.4f);
+				Assert.Equal(0, called);
+				EngineHost.RunFor(0.2f);
+				Assert.Equal(1, called);
+				Assert.True(fade.IsFadeOut);
+				Assert.Equal(1f, fade.FIOImage.color.a);
+			}
+		}
+
+		[Fact]
+		public void SceneChangeKeepsTheManagersAndDropsTheScene()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "Title", 30f));
+				HttpManager http = HttpManager.Instance;
+				ServerChecker checker = Object.FindObjectOfType<ServerChecker>();
+				Assert.True(checker != null);
+
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == Run.Scenes.ControlTowerScene, 30f));
+
+				Assert.True(http != null);
+				Assert.Same(http, HttpManager.Instance);
+				Assert.True(checker == null);
+			}
+		}
+	}
+}
