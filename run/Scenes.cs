@@ -47,9 +47,9 @@ namespace Run
 
 		private static void Login()
 		{
-			// The managers kept across scenes that read the tables, so they come after the download; the indicator
-			// reads its texts and font from ControlTower at its start (and goes with it on a reset).
-			Managers(typeof(MissionManager), typeof(QuestManager), typeof(AffinityQuestManager), typeof(AdventureManager), typeof(TeamBattleManager), typeof(UIIndicator));
+			// The managers kept across scenes that read the tables, so they come after the download
+			// (UIIndicator takes its font from ControlTower as it starts).
+			Managers(typeof(UIIndicator), typeof(MissionManager), typeof(QuestManager), typeof(AffinityQuestManager), typeof(AdventureManager), typeof(TeamBattleManager));
 			GameObject scenario = new GameObject("ScenarioManager");
 			Image back = Child(scenario, "Back").AddComponent<Image>();
 			Add<ScenarioManager>(scenario, "_back", back.GetComponent<RectTransform>() ?? back.gameObject.AddComponent<RectTransform>());
