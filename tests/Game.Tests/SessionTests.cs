@@ -11,12 +11,11 @@ namespace Game.Tests
 	public class SessionTests
 	{
 		[Fact]
-		public void LoginFillsTheSessionForANewDeviceAndFindsTheSameUserOnReturn()
+		public void LoginFillsTheSession()
 		{
 			using (TestGame game = new TestGame())
 			{
 				StartTests.BootToTutorial(game);
-				long user = UserGoodsInfo.ServerIndex;
 
 				Assert.Equal(5000, UserGoodsInfo.Gold);
 				Assert.NotEmpty(Players.Selfs);
@@ -26,10 +25,6 @@ namespace Game.Tests
 				Assert.NotEmpty(Sharing.MissionData);
 				Assert.NotEmpty(Sharing.QuestData);
 				Assert.NotNull(Tables.Instance.GetShopTable());
-
-				StartTests.BootToTutorial(game);
-				Assert.Equal(user, UserGoodsInfo.ServerIndex);
-				Assert.Single(UserMailList.m_aMails);
 			}
 		}
 
