@@ -14,9 +14,18 @@ namespace Game.Tests
 
 		public TestGame()
 		{
-			// A loopback address of its own, so the relay's fixed ports don't meet another test run's.
-			string host = "127.0.0." + System.Random.Shared.Next(2, 250);
-			Server = GameServer.StandInServer.Start("http://" + host + ":0", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
+			// A loopback address of its own, so the relay's fixed ports don't meet another run's; another on a clash.
+			for (int tries = 0; Server == null; ++tries)
+			{
+				string host = "127.0.0." + System.Random.Shared.Next(2, 250);
+				try
+				{
+					Server = GameServer.StandInServer.Start("http://" + host + ":0", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
+				}
+				catch (System.Net.Sockets.SocketException) when (tries < 5)
+				{
+				}
+			}
 			Url = Server.Urls.First();
 			TestEngine.Setup();
 		}
