@@ -156,7 +156,6 @@ namespace Game.Tests
 		{
 			BootToLogin(game);
 			Make<PopupControl>();
-			Make<UIIndicator>();
 			Make<UIFadeInOut>();
 			Make<UILobbyTeamBattle>().JoinRoom(0, StageIndex, true);
 			Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null, 10f));
