@@ -76,7 +76,7 @@ namespace Game.Tests
 				UIPvP pvp = Make<UIPvP>("_completedMatching", Make<UIMatchingResult>("SearchingPlayer", new GameObject("SearchingPlayer").AddComponent<UnityEngine.UI.Image>().gameObject).gameObject);
 				LobbyManager.Instance.PvP = pvp;
 				pvp._myPlayerSelf = Sharing.Party[0];
-				Sharing.OnMultiuserBattleFinished();
+				Sharing.OnMultiuserBattleFinished(); // as the lobby's start does
 				Sharing.SeasonInfoData = new SeasonInfoData { season = new Season { start = "2000-01-01", end = "2999-01-01" } };
 				pvp.OnStartPvP();
 
@@ -89,10 +89,10 @@ namespace Game.Tests
 				TCPP2PProtocol.SendPlayerDestChanged(1, new Vector3(1f, 0f, 2f), 0.25f, 2);
 				Assert.True(game.RunUntil(() => other.Available >= 28, 10f));
 				byte[] dest = other.Read(28);
-				Assert.Equal((int)SocketP2PProtocol.Command.PlayerDestChanged, BitConverter.ToUInt16(dest, 2));
+				Assert.Equal((int)TCPP2PProtocol.Command.PlayerDestChanged, BitConverter.ToUInt16(dest, 2));
 				Assert.Equal(2f, BitConverter.ToSingle(dest, 16));
 
-				other.Write(new byte[] { 8, 0, (byte)SocketP2PProtocol.Command.ReadyToStart, 0, 77, 0, 0, 0 });
+				other.Write(new byte[] { 8, 0, (byte)TCPP2PProtocol.Command.ReadyToStart, 0, 77, 0, 0, 0 });
 				Assert.True(game.RunUntil(() => TCPP2PAnalyzer.Buffer[0] == 8 && BitConverter.ToInt32(TCPP2PAnalyzer.Buffer, 4) == 77, 10f));
 			}
 		}
@@ -224,7 +224,7 @@ namespace Game.Tests
 
 			public PvPPeer(string host)
 			{
-				_client = new TcpClient(host, TCPNetwork.PvPPort);
+				_client = new TcpClient(host, TCPNetwork.PvPPort) { ReceiveTimeout = 10000 };
 			}
 
 			public int Available
