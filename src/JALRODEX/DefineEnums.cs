@@ -518,10 +518,6 @@ namespace JALRODEX
     public enum PlayRecordType
     {
         Stage,
-        StageAchievement,
-        ActAchievement,
-        ChapterAchievement,
-        WorldAchievement,
         AdventureAchievement,
         SpecialStage,
         DayDungeon,
@@ -549,6 +545,11 @@ namespace JALRODEX
         FriendRequest,
         FriendPresent,
         ReinforceTeamMark,
+        // 28 to 31: the stage record types of PlayRecord.StageRecordTypes.
+        StageAchievement,
+        ActAchievement,
+        ChapterAchievement,
+        WorldAchievement,
         Length,
     }
 

@@ -14,7 +14,8 @@ namespace Game.Tests
 
 		public TestGame()
 		{
-			Server = GameServer.StandInServer.Start("http://127.0.0.1:0", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
+			// A loopback address of its own: the relay's ports are fixed, and other servers may hold them on 127.0.0.1.
+			Server = GameServer.StandInServer.Start("http://127.0." + new System.Random().Next(1, 255) + "." + new System.Random().Next(2, 255) + ":0", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
 			Url = Server.Urls.First();
 			TestEngine.Setup();
 		}
