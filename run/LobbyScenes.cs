@@ -6,12 +6,14 @@ using System.Linq;
 using System.Reflection;
 using JALRODEX;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Run
 {
 	public static partial class Scenes
 	{
-		// The scene prefabs LobbyManager opens (SceneCreation, TopInfoCreation) and the component each holds.
+		// The prefabs the lobby opens by another name than their component's (LobbyManager.SceneCreation, TopInfoCreation,
+		// the screens' own lists) and the component each holds.
 		private static readonly Dictionary<string, System.Type> LobbyScreens = new Dictionary<string, System.Type>
 		{
 			{ "TopInfo", typeof(UITopInfo) }, { "LobbyMain", typeof(UILobbyMain) }, { "Hero", typeof(UIHero) },
@@ -20,7 +22,7 @@ namespace Run
 			{ "WorldMap", typeof(UIWorldMap) }, { "DailyDungeon", typeof(UIDailyDungeon) }, { "TeamBattle", typeof(UILobbyTeamBattle) },
 			{ "Pvp", typeof(UIPvP) }, { "LobbyRaid", typeof(UILobbyRaid) }, { "Blacksmith", typeof(UIBlacksmith) },
 			{ "Quest", typeof(UIQuest) }, { "Adventure", typeof(UIAdventure) }, { "UIHelp", typeof(UIHelp) },
-			{ "InfinityDungeon", typeof(UIInfinityDungeon) }
+			{ "InfinityDungeon", typeof(UIInfinityDungeon) }, { "HeroInvenChar", typeof(UIHeroInvenCharPrefab) }
 		};
 
 		private static void RegisterLobby()
@@ -45,25 +47,53 @@ namespace Run
 		private static UnityEngine.Object LobbyPrefab(string path)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			System.Type type = path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : null;
+			System.Type type = path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : path.StartsWith("Bundles/Units/Affinity_") ? typeof(AffinityPlayer) : null;
 			if (type == null && path.StartsWith("Prefabs/") && !LobbyScreens.TryGetValue(name, out type))
 				type = typeof(HttpManager).Assembly.GetTypes().FirstOrDefault(t => (t.Name == name || t.Name == "UI" + name) && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract);
 			if (type == null)
 				return null;
 			GameObject prefab = path.StartsWith(Bundles.UIs) ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
 			prefab.SetActive(false);
+			System.Type[] more;
+			if (LobbyRoots.TryGetValue(type, out more))
+				foreach (System.Type component in more)
+					prefab.AddComponent(component);
 			FillParts(prefab.AddComponent(type), 0);
 			return prefab;
 		}
 
+		// What else a prefab's root holds beside the component it is named after.
+		private static readonly Dictionary<System.Type, System.Type[]> LobbyRoots = new Dictionary<System.Type, System.Type[]>
+		{
+			{ typeof(UIItem), new[] { typeof(Button), typeof(LayoutElement) } }
+		};
+
 		// Arrays the inspector sets to another length than Fill's eight (type.field -> length).
 		private static readonly Dictionary<string, int> LobbyArrays = new Dictionary<string, int>
 		{
-			{ "UILobbyMain._textFiled", 13 }
+			{ "UILobbyMain._textFiled", 13 }, { "UIHeroInventory._tapObjs", 4 }, { "UIHeroInventory._infoStateObj", 5 },
+			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }
 		};
 
+		// Fields the inspector fills with objects made for them (type.field -> maker, given the host).
+		private static readonly Dictionary<string, Func<GameObject, object>> LobbyFields = new Dictionary<string, Func<GameObject, object>>
+		{
+			{ "UIHeroInventory._equipObj", host => Enumerable.Range(0, 6).Select(i => EquipSlot(host, "_equipObj" + i)).ToList() }
+		};
+
+		// An equipment slot of the inventory: an item tile with its "AbleObj" and "DisableObj" looks.
+		private static GameObject EquipSlot(GameObject host, string name)
+		{
+			GameObject slot = (GameObject)MakePart(host, name, typeof(GameObject), 0, false, false);
+			slot.AddComponent<LayoutElement>();
+			FillParts(slot.AddComponent<UIItem>(), 1);
+			Child(slot, "AbleObj");
+			Child(slot, "DisableObj");
+			return slot;
+		}
+
 		// Fill, and each empty serialized reference to one of the game's components (a screen's panels, gauges,
-		// cards; not a singleton) a child holding that component, filled the same way a few levels deep; sprites a
+		// cards; not another screen or a manager) a child holding that component, filled the same way a few levels deep; sprites a
 		// blank one.
 		private static void FillParts(Component component, int depth)
 		{
@@ -78,15 +108,18 @@ namespace Run
 				{
 					System.Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
 					bool isGame = element.Assembly == typeof(HttpManager).Assembly;
-					bool isPart = isGame && typeof(MonoBehaviour).IsAssignableFrom(element) && !element.IsAbstract && depth < 3 && element.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static) == null;
+					bool isPart = isGame && typeof(MonoBehaviour).IsAssignableFrom(element) && !element.IsAbstract && depth < 3 && !LobbyScreens.ContainsValue(element) && !element.Name.EndsWith("Manager") && !element.Name.EndsWith("Controller");
 					bool isClass = isGame && element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element);
 					int length;
+					Func<GameObject, object> maker;
 					bool isListed = LobbyArrays.TryGetValue(type.Name + "." + field.Name, out length);
-					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null || !(isPart || isClass || isListed || element == typeof(Sprite)))
+					if (LobbyFields.TryGetValue(type.Name + "." + field.Name, out maker) && IsEmpty(field.GetValue(target)))
+						field.SetValue(target, maker(host));
+					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null || !(isPart || isClass || isListed || element == typeof(Sprite) || element == typeof(GameObject)))
 						continue;
 					Array array = Array.CreateInstance(element, field.FieldType.IsArray ? (isListed ? length : 8) : 1);
 					for (int i = 0; i < array.Length; ++i)
-						array.SetValue(isPart ? Part(host, field.Name + i, element, depth) : isClass ? Activator.CreateInstance(element) : element == typeof(Sprite) ? AppHelper.LoadSprite(string.Empty, field.Name) : MakeChild(host, field.Name + i, element), i);
+						array.SetValue(MakePart(host, field.Name + i, element, depth, isPart, isClass), i);
 					field.SetValue(target, field.FieldType.IsArray ? array : array.GetValue(0));
 					if (isClass)
 						foreach (object value in array)
@@ -96,9 +129,31 @@ namespace Run
 			Fill(target, host);
 		}
 
-		private static Component Part(GameObject parent, string name, System.Type type, int depth)
+		private static bool IsEmpty(object value)
 		{
-			Component part = Child(parent, name).AddComponent(type);
+			return value == null || (value is System.Collections.ICollection collection && collection.Count == 0);
+		}
+
+		// A panel, button or widget object of a screen: a UI object with an image and a button (a plain object also
+		// a label, its child "Text").
+		private static object MakePart(GameObject host, string name, System.Type type, int depth, bool isPart, bool isClass)
+		{
+			if (isClass)
+				return Activator.CreateInstance(type);
+			if (type == typeof(Sprite))
+				return AppHelper.LoadSprite(string.Empty, name);
+			if (!isPart && type != typeof(GameObject))
+				return MakeChild(host, name, type);
+			GameObject child = Child(host, name);
+			child.AddComponent<RectTransform>();
+			child.AddComponent<Image>();
+			child.AddComponent<Button>();
+			if (type == typeof(GameObject))
+			{
+				Child(child, "Text").AddComponent<Text>();
+				return child;
+			}
+			Component part = child.AddComponent(type);
 			FillParts(part, depth + 1);
 			return part;
 		}

@@ -1,5 +1,6 @@
 using JALRODEX;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -26,6 +27,36 @@ namespace Game.Tests
 				BootReturning(game);
 
 				Assert.Equal("lobby", Application.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void EquipAnItemThenSellTwo()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.HeroInventoryMove();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroInventory.gameObject.activeInHierarchy, 10f));
+				UIHeroInventory inventory = UIHero.Instance.GetUIHeroInventory;
+				PlayerInfo hero = inventory.GetCurrentPlayerInfo;
+
+				inventory.OnClickedTab((int)UIHeroInventory.InvenTapState.Armor);
+				Item armor = inventory.ItemObj[0].GetComponent<UIItem>()._item;
+				inventory.ItemObj[0].GetComponent<Button>().onClick.Invoke();
+				inventory.GetUIItemData[0].EquipButtonClicked();
+				Assert.True(game.RunUntil(() => hero.GetItem(ItemType.Armor) == armor, 10f));
+
+				long gold = UserGoodsInfo.Gold;
+				inventory.OnClickedSellItem();
+				inventory.OnClickedTab((int)UIHeroInventory.InvenTapState.Accessory);
+				Item[] rings = Items.Instance.GetItemList(ItemType.Accessory, 0, false).ToArray();
+				inventory.ItemObj[0].GetComponent<Button>().onClick.Invoke();
+				inventory.ItemObj[1].GetComponent<Button>().onClick.Invoke();
+				Assert.Equal(2, UIItemSell.Instance.SellList.Count);
+				UIItemSell.Instance.OnClickSell();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
+				Assert.All(rings, ring => Assert.Null(Items.Instance.FindByServerIndex(ring.ServerIndex)));
 			}
 		}
 	}
