@@ -130,11 +130,11 @@ namespace JALRODEX
 			}
 			GameObject go = Object.Instantiate(prefab) as GameObject;
 			go.name = self.Definition.Path;
-			Player player = go.GetComponent<Player>() ?? go.AddComponent<Player>();
 			if (go.GetComponent<NavMeshAgent>() == null)
 			{
 				go.AddComponent<NavMeshAgent>();
 			}
+			Player player = go.GetComponent<Player>() ?? go.AddComponent<Player>();
 			player._self = self;
 			player._isRemote = isRemote;
 			if (!player.Initialize(self.Definition))

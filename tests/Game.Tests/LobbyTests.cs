@@ -1,3 +1,4 @@
+using System.Linq;
 using JALRODEX;
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,6 +58,28 @@ namespace Game.Tests
 				UIItemSell.Instance.OnClickSell();
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
 				Assert.All(rings, ring => Assert.Null(Items.Instance.FindByServerIndex(ring.ServerIndex)));
+			}
+		}
+
+		[Fact]
+		public void LevelUpASkillThenResetSkills()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.HeroSkillMove();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroSkill.gameObject.activeInHierarchy, 10f));
+				UIHeroSkill skill = UIHero.Instance.GetUIHeroSkill;
+				PlayerInfo hero = skill.GetCurrentPlayerInfo;
+				long gold = UserGoodsInfo.Gold;
+
+				skill.OnClickedSkillLevelUp();
+				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 1, 10f));
+				Assert.True(UserGoodsInfo.Gold < gold);
+
+				skill.OnClickedInitSkillPoint();
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 0, 10f));
 			}
 		}
 	}
