@@ -12,6 +12,9 @@ namespace Run
 {
 	public static partial class Scenes
 	{
+		// The folders of the UI prefabs the lobby's screens load (Bundles).
+		private static readonly string[] LobbyFolders = { "Prefabs/UIs/", "Prefabs/Inventory/", "Prefabs/Hero/", "Prefabs/AffinityHero/", "Prefabs/Affinity/", "Prefabs/InfinityDungeon/", "Prefabs/Blacksmith/", "Prefabs/Sweep/" };
+
 		// The prefabs the lobby opens by another name than their component's (LobbyManager.SceneCreation, TopInfoCreation,
 		// the screens' own lists) and the component each holds.
 		private static readonly Dictionary<string, System.Type> LobbyScreens = new Dictionary<string, System.Type>
@@ -48,24 +51,74 @@ namespace Run
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			System.Type type = path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : path.StartsWith("Bundles/Units/Affinity_") ? typeof(AffinityPlayer) : null;
-			if (type == null && path.StartsWith("Prefabs/") && !LobbyScreens.TryGetValue(name, out type))
+			bool isUI = LobbyFolders.Any(path.StartsWith);
+			if (type == null && isUI && !LobbyScreens.TryGetValue(name, out type))
 				type = typeof(HttpManager).Assembly.GetTypes().FirstOrDefault(t => (t.Name == name || t.Name == "UI" + name) && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract);
-			if (type == null)
-				return null;
-			GameObject prefab = path.StartsWith(Bundles.UIs) ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+			return type == null ? null : MakePrefab(name, type, isUI);
+		}
+
+		private static GameObject MakePrefab(string name, System.Type type, bool isUI)
+		{
+			GameObject prefab = isUI ? new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button)) : new GameObject(name);
 			prefab.SetActive(false);
 			System.Type[] more;
 			if (LobbyRoots.TryGetValue(type, out more))
 				foreach (System.Type component in more)
 					prefab.AddComponent(component);
+			string[] children;
+			if (LobbyChildren.TryGetValue(type, out children))
+				foreach (string child in children)
+					Child(prefab, child);
 			FillParts(prefab.AddComponent(type), 0);
 			return prefab;
 		}
 
-		// What else a prefab's root holds beside the component it is named after.
+		// The calls the inspector sets on a part's buttons.
+		private static void Wire(Component part)
+		{
+			if (part is UIBlacksmithPopup recipe)
+			{
+				recipe.CreateBtn.onClick.AddListener(recipe.CreateBtnClicked);
+				recipe.CloseBtn.onClick.AddListener(recipe.ExitBtnClicked);
+			}
+		}
+
+		// A prefab a screen's inspector points at (a list's row): made once, kept as an asset.
+		private static GameObject Asset(System.Type type)
+		{
+			string path = "Run/" + type.Name;
+			GameObject prefab = Resources.Load(path) as GameObject;
+			if (prefab == null)
+				EngineHost.RegisterResource(path, prefab = MakePrefab(type.Name, type, true));
+			return prefab;
+		}
+
+		// A material layout of the blacksmith's recipe popup: count slots, each an "Image", a "Count" and its info.
+		private static GameObject Materials(GameObject host, string name, int count)
+		{
+			GameObject layout = Child(host, name);
+			UIBlacksmithMaterialType materials = layout.AddComponent<UIBlacksmithMaterialType>();
+			for (int i = 0; i < count; ++i)
+			{
+				GameObject slot = Child(layout, "Material" + i);
+				Child(slot, "Image").AddComponent<Image>();
+				Child(slot, "Count").AddComponent<Text>();
+				FillParts(slot.AddComponent<UIBlacksmithMaterialInfo>(), 1);
+				materials.Materials.Add(slot);
+			}
+			return layout;
+		}
+
+		// What else a prefab's root holds beside the component it is named after (a UI prefab: an image and a
+		// button), and the children its code finds by name.
 		private static readonly Dictionary<System.Type, System.Type[]> LobbyRoots = new Dictionary<System.Type, System.Type[]>
 		{
-			{ typeof(UIItem), new[] { typeof(Button), typeof(LayoutElement) } }
+			{ typeof(UIItem), new[] { typeof(LayoutElement) } }
+		};
+
+		private static readonly Dictionary<System.Type, string[]> LobbyChildren = new Dictionary<System.Type, string[]>
+		{
+			{ typeof(UIFactorPrefab), new[] { "NameBG", "NewMark" } }
 		};
 
 		// Arrays the inspector sets to another length than Fill's eight (type.field -> length).
@@ -78,7 +131,10 @@ namespace Run
 		// Fields the inspector fills with objects made for them (type.field -> maker, given the host).
 		private static readonly Dictionary<string, Func<GameObject, object>> LobbyFields = new Dictionary<string, Func<GameObject, object>>
 		{
-			{ "UIHeroInventory._equipObj", host => Enumerable.Range(0, 6).Select(i => EquipSlot(host, "_equipObj" + i)).ToList() }
+			{ "UIHeroInventory._equipObj", host => Enumerable.Range(0, 6).Select(i => EquipSlot(host, "_equipObj" + i)).ToList() },
+			{ "UIBlacksmith._factorPrefab", host => Asset(typeof(UIFactorPrefab)) }, { "UIBlacksmith._gradePrefab", host => Asset(typeof(UIBlacksmithGradePrefab)) },
+			{ "UIBlacksmith._listPrefab", host => Asset(typeof(UIBlacksmithListPrefab)) }, { "UIBlacksmithPopup.MaterialType1", host => Materials(host, "MaterialType1", 1) },
+			{ "UIBlacksmithPopup.MaterialType3", host => Materials(host, "MaterialType3", 3) }, { "UIBlacksmithPopup.MaterialType4", host => Materials(host, "MaterialType4", 4) }
 		};
 
 		// An equipment slot of the inventory: an item tile with its "AbleObj" and "DisableObj" looks.
@@ -155,6 +211,7 @@ namespace Run
 			}
 			Component part = child.AddComponent(type);
 			FillParts(part, depth + 1);
+			Wire(part);
 			return part;
 		}
 	}

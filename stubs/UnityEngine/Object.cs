@@ -258,6 +258,11 @@ namespace UnityEngine
 
 		private static object CopyValue(object value, Dictionary<object, object> map, int depth, bool engine)
 		{
+			// A listener on an object of the copied tree (an inspector-set call) calls the copy.
+			if (value is Delegate call && call.Target is Object target && map.TryGetValue(target, out object callee))
+			{
+				return Delegate.CreateDelegate(call.GetType(), callee, call.Method);
+			}
 			if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Delegate)
 			{
 				return value;

@@ -9,7 +9,7 @@ namespace Game.Tests
 	public class LobbyTests
 	{
 		// A user who has finished the tutorial: the first start saves it as done (as the battle does at its end),
-		// the second start on the same data folder goes to the lobby.
+		// the second start on the same data folder goes to the lobby, built and open (bodies made, LobbyMain shown).
 		internal static void BootReturning(TestGame game)
 		{
 			game.Boot();
@@ -17,7 +17,7 @@ namespace Game.Tests
 			HttpManager.Instance.CallTutorialSave(0, 10000);
 			Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
 			game.Boot();
-			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && LobbyManager.Instance.LobbyMain != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
 		}
 
 		[Fact]
@@ -80,6 +80,24 @@ namespace Game.Tests
 				skill.OnClickedInitSkillPoint();
 				CommonPopup.Instance.SecondBtnClicked();
 				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 0, 10f));
+			}
+		}
+
+		[Fact]
+		public void CraftAtTheBlacksmith()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.BlacksmithMove(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance != null && UIBlacksmith.Instance.gameObject.activeInHierarchy, 10f));
+				int rings = Items.Instance.GetItemList(ItemType.Accessory, 0, false).Count;
+
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsCreateCompletePopupActiveSelf(), 10f));
+				Assert.Equal(rings + 1, Items.Instance.GetItemList(ItemType.Accessory, 0, false).Count);
 			}
 		}
 	}
