@@ -48,9 +48,9 @@ namespace Run
 
 		private static void Login()
 		{
-			// The managers kept across scenes that read the tables, so they come after the download; the indicator
-			// takes its font from ControlTower as it starts.
-			Managers(typeof(MissionManager), typeof(QuestManager), typeof(AffinityQuestManager), typeof(AdventureManager), typeof(TeamBattleManager), typeof(UIIndicator));
+			// The managers kept across scenes that read the tables, so they come after the download
+			// (UIIndicator takes its font from ControlTower as it starts).
+			Managers(typeof(UIIndicator), typeof(MissionManager), typeof(QuestManager), typeof(AffinityQuestManager), typeof(AdventureManager), typeof(TeamBattleManager));
 			GameObject scenario = new GameObject("ScenarioManager");
 			Image back = Child(scenario, "Back").AddComponent<Image>();
 			Add<ScenarioManager>(scenario, "_back", back.GetComponent<RectTransform>() ?? back.gameObject.AddComponent<RectTransform>());
