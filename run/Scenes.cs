@@ -26,6 +26,7 @@ namespace Run
 			EngineHost.RegisterScene("Title", () => Title(server));
 			EngineHost.RegisterScene(ControlTowerScene, Login);
 			RealTime();
+			RegisterLobby();
 		}
 
 		private static void Splash()
