@@ -25,6 +25,7 @@ namespace Run
 			EngineHost.RegisterScene("BI", Splash);
 			EngineHost.RegisterScene("Title", () => Title(server));
 			EngineHost.RegisterScene(ControlTowerScene, Login);
+			RegisterLobbyB();
 		}
 
 		private static void Splash()
@@ -38,7 +39,7 @@ namespace Run
 		private static void Title(string server)
 		{
 			new GameObject("HttpManager").AddComponent<HttpManager>();
-			Managers(typeof(SceneInputController), typeof(TutorialInputController), typeof(TouchHelper), typeof(UISystem), typeof(UIMessageBox), typeof(UIIndicator));
+			Managers(typeof(SceneInputController), typeof(TutorialInputController), typeof(TouchHelper), typeof(UISystem), typeof(UIMessageBox));
 			GameObject popups = new GameObject("PopupControl");
 			Add<PopupControl>(popups, "POPUP_ROUTE", Child(popups, "Popups"), "SERVER_POPUP_ROUTE", Child(popups, "ServerPopups"), "POPUP_CAM_ROUTE", Child(popups, "CamPopups"));
 			Add<ServerChecker>(new GameObject("ServerChecker"), "_serverListURL", server, "_nextLevelName", ControlTowerScene);
@@ -47,8 +48,9 @@ namespace Run
 
 		private static void Login()
 		{
-			// The managers kept across scenes that read the tables, so they come after the download.
-			Managers(typeof(MissionManager), typeof(QuestManager), typeof(AffinityQuestManager), typeof(AdventureManager), typeof(TeamBattleManager));
+			// The managers kept across scenes that read the tables (and the indicator, which needs ControlTower), so they
+			// come after the download.
+			Managers(typeof(UIIndicator), typeof(MissionManager), typeof(QuestManager), typeof(AffinityQuestManager), typeof(AdventureManager), typeof(TeamBattleManager));
 			GameObject scenario = new GameObject("ScenarioManager");
 			Image back = Child(scenario, "Back").AddComponent<Image>();
 			Add<ScenarioManager>(scenario, "_back", back.GetComponent<RectTransform>() ?? back.gameObject.AddComponent<RectTransform>());

@@ -1,0 +1,50 @@
+// The prefabs of the lobby's second set of screens (shop, gacha, mail, friends, missions, quests, PvP, raids, team
+// mark, nickname, coupon): the parts a prefab holds beyond the references Fill gives it.
+using System;
+using System.Collections.Generic;
+using JALRODEX;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Run
+{
+	public static partial class Scenes
+	{
+		private static readonly Dictionary<string, Func<GameObject>> _lobbyBPrefabs = new Dictionary<string, Func<GameObject>>
+		{
+			{ Bundles.Scene + "Shop", () => Screen<UIShop>("Shop", "_contentPrefab", Part<UIShopContent>()) },
+			{ Bundles.Scene + "GotchaNew2", () => Screen<Gotcha>("GotchaNew2") },
+			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
+		};
+
+		private static void RegisterLobbyB()
+		{
+			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
+			EngineHost.ResourceResolver = path => _lobbyBPrefabs.TryGetValue(path, out Func<GameObject> make) ? make() : next(path);
+		}
+
+		// An inactive prefab named name holding T with the given inspector values, its references filled.
+		private static GameObject Screen<T>(string name, params object[] fields) where T : Component
+		{
+			GameObject prefab = new GameObject(name);
+			prefab.SetActive(false);
+			ButtonGraphics(Add<T>(prefab, fields));
+			return prefab;
+		}
+
+		// A prefab another prefab instantiates (a list row, a card), registered so that copies of it come out active.
+		private static GameObject Part<T>(params object[] fields) where T : Component
+		{
+			GameObject prefab = Screen<T>(typeof(T).Name, fields);
+			EngineHost.RegisterResource("Prefabs/Parts/" + typeof(T).Name, prefab);
+			return prefab;
+		}
+
+		// A button's object holds the Image it shows, its target graphic, as in the prefabs.
+		private static void ButtonGraphics(Component component)
+		{
+			foreach (Button button in component.GetComponentsInChildren<Button>(true))
+				button.targetGraphic = button.GetComponent<Image>() ?? button.gameObject.AddComponent<Image>();
+		}
+	}
+}

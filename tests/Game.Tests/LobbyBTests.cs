@@ -1,0 +1,87 @@
+using System.Linq;
+using System.Reflection;
+using JALRODEX;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The lobby's parts the B screens reach, on a game booted against the stand-in server: fader, camera, popup roots,
+	// top bar and the LobbyManager that moves between the screens (its own start, the lobby's loading, is left out).
+	internal static class Lobby
+	{
+		public static TestGame Boot()
+		{
+			TestGame game = new TestGame();
+			game.Boot();
+			Assert.True(game.RunUntil(() => Sharing.isSuccessSetTables, 120f));
+			Part<UIFadeInOut>("_fadeOutStart", false);
+			Part<OffsetFollowCamera>().gameObject.AddComponent<Camera>();
+			Part<PopupControl>();
+			LobbyManager lobby = Part<LobbyManager>("SCENE_OBJ", new GameObject[19]);
+			lobby.enabled = false;
+			typeof(LobbyManager).GetField("_topInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lobby, Part<UITopInfo>());
+			Sharing.FrameClear();
+			return game;
+		}
+
+		private static T Part<T>(params object[] fields) where T : Component
+		{
+			GameObject go = new GameObject(typeof(T).Name);
+			go.SetActive(false);
+			T part = Run.Scenes.Add<T>(go, fields);
+			go.SetActive(true);
+			return part;
+		}
+
+		public static int ItemCount()
+		{
+			return Enumerable.Range(0, (int)ItemType.Max).Sum(t => Items.Instance.GetList((ItemType)t).Count);
+		}
+
+		// A lobby screen opened the way LobbyManager.MoveScene opens it (SceneCreation, then the frame pushed).
+		public static T Open<T>(string name, FrameType frame) where T : Component
+		{
+			GameObject prefab = AppHelper.LoadResource(Bundles.Scene, name) as GameObject;
+			Sharing.FramePush(frame);
+			return AppHelper.AddChild(LobbyManager.Instance.ROUTECAM_OBJ, prefab).GetComponent<T>();
+		}
+	}
+
+	public class LobbyBTests
+	{
+		[Fact]
+		public void GoldRowIsBoughtWithCrystals()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				UIShop shop = LobbyManager.Instance.Shop = Lobby.Open<UIShop>("Shop", FrameType.Shop);
+				shop.Activate((int)ShopCategory.Gold);
+				long gold = UserGoodsInfo.Gold;
+				long crystal = UserGoodsInfo.Crystal;
+
+				shop.GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				CommonPopup.Instance.SecondBtnClicked();
+
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 10000, 10f));
+				Assert.Equal(crystal - 10, UserGoodsInfo.Crystal);
+			}
+		}
+
+		[Fact]
+		public void MailIsReadAndItsGoldClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				long gold = UserGoodsInfo.Gold;
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				MailItem mail = null;
+				Assert.True(game.RunUntil(() => (mail = Object.FindObjectOfType<MailItem>()) != null, 10f));
+
+				mail.OnClickGetBnt();
+
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 1000, 10f));
+			}
+		}
+	}
+}
