@@ -14,6 +14,7 @@ namespace Run
 		{
 			{ Bundles.Scene + "Shop", () => Screen<UIShop>("Shop", "_contentPrefab", Part<UIShopContent>()) },
 			{ Bundles.Scene + "GotchaNew2", () => Screen<Gotcha>("GotchaNew2") },
+			{ Bundles.Scene + "Friends", () => Screen<UIFriends>("Friends", "_friendItemPrefab", Part<FriendItem>()) },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
 		};
 

@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using JALRODEX;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +34,20 @@ namespace Game.Tests
 			T part = Run.Scenes.Add<T>(go, fields);
 			go.SetActive(true);
 			return part;
+		}
+
+		// A call of another device's user straight to the stand-in server; answers its "data".
+		public static JToken Api(TestGame game, string path)
+		{
+			using (HttpClient client = new HttpClient())
+				return JObject.Parse(client.GetStringAsync(game.Url + "/api/" + path).GetAwaiter().GetResult())["data"];
+		}
+
+		// Another device's user, logged in: (ticket, nickname).
+		public static (string, string) OtherUser(TestGame game, string deviceId)
+		{
+			JToken login = Api(game, "pub/login/" + deviceId + "4/4");
+			return ((string)login["ticket"], (string)login["user"]["name"]);
 		}
 
 		public static int ItemCount()
@@ -81,6 +97,32 @@ namespace Game.Tests
 				mail.OnClickGetBnt();
 
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 1000, 10f));
+			}
+		}
+	
+		[Fact]
+		public void FriendRequestIsSentAndAnotherAccepted()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				(string askedTicket, string askedName) = Lobby.OtherUser(game, "asked");
+				(string askingTicket, string _) = Lobby.OtherUser(game, "asking");
+				Lobby.Api(game, "outgame/friendApply/t/" + askingTicket + "/" + UserGoodsInfo.ServerIndex);
+				UIFriends friends = LobbyManager.Instance.Friends = Lobby.Open<UIFriends>("Friends", FrameType.Friend);
+				friends.Activate();
+
+				friends.OnClickTab((int)UIFriends.UIFriendType.Random);
+				FriendItem asked = null;
+				Assert.True(game.RunUntil(() => (asked = Object.FindObjectsOfType<FriendItem>().FirstOrDefault(f => f.PlayerName.text == askedName)) != null, 10f));
+				asked.ClickedFriendRequest();
+				Assert.True(game.RunUntil(() => Lobby.Api(game, "outgame/friendRequestList/t/" + askedTicket).ToString().Contains(UserGoodsInfo.Nickname), 10f));
+
+				friends.OnClickTab((int)UIFriends.UIFriendType.Request);
+				FriendItem asking = null;
+				Assert.True(game.RunUntil(() => (asking = Object.FindObjectOfType<FriendItem>()) != null, 10f));
+				asking.ClickedFriendAccept();
+				Assert.True(game.RunUntil(() => Friends.Instance.GetFriendsCount == 1, 10f));
+				Assert.Contains(UserGoodsInfo.Nickname, Lobby.Api(game, "outgame/friendList/t/" + askingTicket).ToString());
 			}
 		}
 	}
