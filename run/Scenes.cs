@@ -48,8 +48,8 @@ namespace Run
 
 		private static void Login()
 		{
-			// The managers kept across scenes that read the tables (and the indicator, which needs ControlTower), so they
-			// come after the download.
+			// The managers kept across scenes that read the tables, so they come after the download
+			// (UIIndicator takes its font from ControlTower as it starts).
 			Managers(typeof(UIIndicator), typeof(MissionManager), typeof(QuestManager), typeof(AffinityQuestManager), typeof(AdventureManager), typeof(TeamBattleManager));
 			GameObject scenario = new GameObject("ScenarioManager");
 			Image back = Child(scenario, "Back").AddComponent<Image>();
