@@ -27,9 +27,13 @@ namespace Run
 		// An inactive prefab named name holding T with the given inspector values, its references filled.
 		private static GameObject Screen<T>(string name, params object[] fields) where T : Component
 		{
-			GameObject prefab = new GameObject(name);
+			GameObject prefab = new GameObject(name, typeof(RectTransform));
 			prefab.SetActive(false);
-			ButtonGraphics(Add<T>(prefab, fields));
+			T component = prefab.AddComponent<T>();
+			for (int i = 0; i + 1 < fields.Length; i += 2)
+				FindField(typeof(T), (string)fields[i]).SetValue(component, fields[i + 1]);
+			FillParts(component, 0);
+			ButtonGraphics(component);
 			return prefab;
 		}
 

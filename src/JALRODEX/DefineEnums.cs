@@ -514,7 +514,7 @@ namespace JALRODEX
         Tutorial = 13,
     }
 
-    // The clear type number of missions and quests; the four stage achievements are 28 to 31 (PlayRecord.StageRecordTypes).
+    // The clear type number of missions and quests.
     public enum PlayRecordType
     {
         Stage,
@@ -545,6 +545,7 @@ namespace JALRODEX
         FriendRequest,
         FriendPresent,
         ReinforceTeamMark,
+        // 28 to 31: the stage record types of PlayRecord.StageRecordTypes.
         StageAchievement,
         ActAchievement,
         ChapterAchievement,
