@@ -106,7 +106,7 @@ namespace Game.Tests
 			using (TestGame game = Lobby.Boot())
 			{
 				(string askedTicket, string askedName) = Lobby.OtherUser(game, "asked");
-				(string askingTicket, string _) = Lobby.OtherUser(game, "asking");
+				(string askingTicket, string askingName) = Lobby.OtherUser(game, "asking");
 				Lobby.Api(game, "outgame/friendApply/t/" + askingTicket + "/" + UserGoodsInfo.ServerIndex);
 				UIFriends friends = LobbyManager.Instance.Friends = Lobby.Open<UIFriends>("Friends", FrameType.Friend);
 				friends.Activate();
@@ -119,7 +119,7 @@ namespace Game.Tests
 
 				friends.OnClickTab((int)UIFriends.UIFriendType.Request);
 				FriendItem asking = null;
-				Assert.True(game.RunUntil(() => (asking = Object.FindObjectOfType<FriendItem>()) != null, 10f));
+				Assert.True(game.RunUntil(() => (asking = Object.FindObjectsOfType<FriendItem>().FirstOrDefault(f => f.PlayerName.text == askingName)) != null, 10f));
 				asking.ClickedFriendAccept();
 				Assert.True(game.RunUntil(() => Friends.Instance.GetFriendsCount == 1, 10f));
 				Assert.Contains(UserGoodsInfo.Nickname, Lobby.Api(game, "outgame/friendList/t/" + askingTicket).ToString());

@@ -21,9 +21,11 @@ namespace Game.Tests
 			TestEngine.Setup();
 		}
 
-		// Boots the game from its splash scene, as the start does, on the test's data folder.
+		// Boots the game from its splash scene, as the start does, on the test's data folder. The flag the tests wait
+		// on is the game's static, so a former test's value is cleared first.
 		public void Boot()
 		{
+			JALRODEX.Sharing.isSuccessSetTables = false;
 			Run.Program.Boot(Url, TestEngine.DataPath, ResourcesFolder());
 		}
 
