@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using JALRODEX;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -8,32 +7,22 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The lobby's parts the B screens reach, on a game booted against the stand-in server: fader, camera, popup roots,
-	// top bar and the LobbyManager that moves between the screens (its own start, the lobby's loading, is left out).
+	// The lobby of a returning user (LobbyTests.BootReturning), and what the B screens' tests share.
 	internal static class Lobby
 	{
 		public static TestGame Boot()
 		{
 			TestGame game = new TestGame();
-			game.Boot();
-			Assert.True(game.RunUntil(() => Sharing.isSuccessSetTables, 120f));
-			Part<UIFadeInOut>("_fadeOutStart", false);
-			Part<OffsetFollowCamera>().gameObject.AddComponent<Camera>();
-			Part<PopupControl>();
-			LobbyManager lobby = Part<LobbyManager>("SCENE_OBJ", new GameObject[19]);
-			lobby.enabled = false;
-			typeof(LobbyManager).GetField("_topInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lobby, Part<UITopInfo>());
-			Sharing.FrameClear();
+			LobbyTests.BootReturning(game);
 			return game;
 		}
 
-		private static T Part<T>(params object[] fields) where T : Component
+		// Runs frames until the lobby has moved to the screen T and its fade is done.
+		public static T Wait<T>(TestGame game) where T : Component
 		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			T part = Run.Scenes.Add<T>(go, fields);
-			go.SetActive(true);
-			return part;
+			T screen = null;
+			Assert.True(game.RunUntil(() => (screen = Object.FindObjectOfType<T>()) != null && !UIFadeInOut.Instance.IsFading, 10f));
+			return screen;
 		}
 
 		// A call of another device's user straight to the stand-in server; answers its "data".
@@ -71,8 +60,8 @@ namespace Game.Tests
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				UIShop shop = LobbyManager.Instance.Shop = Lobby.Open<UIShop>("Shop", FrameType.Shop);
-				shop.Activate((int)ShopCategory.Gold);
+				LobbyManager.Instance.ShopMove((int)ShopCategory.Gold);
+				UIShop shop = Lobby.Wait<UIShop>(game);
 				long gold = UserGoodsInfo.Gold;
 				long crystal = UserGoodsInfo.Crystal;
 
@@ -108,8 +97,8 @@ namespace Game.Tests
 				(string askedTicket, string askedName) = Lobby.OtherUser(game, "asked");
 				(string askingTicket, string askingName) = Lobby.OtherUser(game, "asking");
 				Lobby.Api(game, "outgame/friendApply/t/" + askingTicket + "/" + UserGoodsInfo.ServerIndex);
-				UIFriends friends = LobbyManager.Instance.Friends = Lobby.Open<UIFriends>("Friends", FrameType.Friend);
-				friends.Activate();
+				LobbyManager.Instance.FriendMove();
+				UIFriends friends = Lobby.Wait<UIFriends>(game);
 
 				friends.OnClickTab((int)UIFriends.UIFriendType.Random);
 				FriendItem asked = null;
