@@ -27,6 +27,7 @@ namespace Run
 			EngineHost.RegisterScene(ControlTowerScene, Login);
 			RealTime();
 			RegisterLobby();
+			RegisterLobbyB();
 		}
 
 		private static void Splash()
