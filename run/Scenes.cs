@@ -25,6 +25,7 @@ namespace Run
 			EngineHost.RegisterScene("BI", Splash);
 			EngineHost.RegisterScene("Title", () => Title(server));
 			EngineHost.RegisterScene(ControlTowerScene, Login);
+			RegisterBattle();
 		}
 
 		private static void Splash()
@@ -85,7 +86,7 @@ namespace Run
 				{
 					System.Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
 					bool isEngine = element == typeof(GameObject) || (typeof(Component).IsAssignableFrom(element) && element.Namespace != null && element.Namespace.StartsWith("UnityEngine") && !element.IsAbstract);
-					bool isSerializable = element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element) && element.Assembly == typeof(HttpManager).Assembly;
+					bool isSerializable = element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element) && !typeof(Delegate).IsAssignableFrom(element) && element.Assembly == typeof(HttpManager).Assembly;
 					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null || !(isEngine || isSerializable))
 						continue;
 					if (!field.FieldType.IsArray)

@@ -131,10 +131,8 @@ namespace JALRODEX
 			GameObject go = Object.Instantiate(prefab) as GameObject;
 			go.name = self.Definition.Path;
 			Player player = go.GetComponent<Player>() ?? go.AddComponent<Player>();
-			if (go.GetComponent<NavMeshAgent>() == null)
-			{
-				go.AddComponent<NavMeshAgent>();
-			}
+			// The blank unit has no agent; Awake, run by AddComponent above, found none.
+			player._navAgent = go.GetComponent<NavMeshAgent>() ?? go.AddComponent<NavMeshAgent>();
 			player._self = self;
 			player._isRemote = isRemote;
 			if (!player.Initialize(self.Definition))

@@ -1,0 +1,189 @@
+// The stage scenes the Stage table names: BattleManager and what it finds in its scene (waves, pools, skill
+// delegator, battle UI, follow camera), with the values their inspectors would set, and the battle's prefabs.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using JALRODEX;
+using UnityEngine;
+
+namespace Run
+{
+	public static partial class Scenes
+	{
+		// Battle prefabs named otherwise than the component they hold.
+		private static readonly Dictionary<string, System.Type> BattlePrefabs = new Dictionary<string, System.Type>
+		{
+			{ "TargetChange", typeof(UIButtonTarget) }, { "EmojiUI", typeof(UIEmoji) }, { "TeamBattleSurviorPlayTimer", typeof(UITeamBattlePlayTimer) },
+			{ "PopupManagerIngame", typeof(PopupControl) }, { "HPGaugeEnemy2", typeof(HPGaugeOnHead) }, { "EnemyStatusChanger", typeof(EnemyStatusChangers) },
+			{ "Damage", typeof(Damage) },
+		};
+
+		// Inspector values of the battle UI's parts, set before their references are filled.
+		private static readonly Dictionary<System.Type, Action<Component>> BattleInspectors = new Dictionary<System.Type, Action<Component>>
+		{
+			{ typeof(UILoading), c => ((UILoading)c)._animation = Serialized(new UILoading.Animations(), "_run", new Sprite[3], "_down", new Sprite[8]) },
+			{ typeof(UIPlayerStatusChangers), c => StatusIcons(c) },
+			{ typeof(UITargetStatusChangers), c => StatusIcons(c) },
+			{ typeof(EnemyStatusChangers), c => StatusIcons(c, 10) },
+			{ typeof(UIPvPHPGauge), c => c.gameObject.SetActive(false) },
+			{ typeof(Damage), c => Serialized((Damage)c, "_fonts", new[] { new Font(), new Font(), new Font(), new Font() }, "_criticalFont", new Font()) },
+			{ typeof(StatusChangerCenter), c => Serialized((StatusChangerCenter)c, "_font", new[] { new Font(), new Font(), new Font(), new Font() },
+				"_notifierPrefab", Resources.Load(Bundles.Battle + "StatusChangeNotifier"), "_effectPrefab", Resources.Load(Bundles.Battle + "StatusChangerEffect")) },
+		};
+
+		private static void RegisterBattle()
+		{
+			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
+			EngineHost.ResourceResolver = path => BattlePrefab(path) ?? next(path);
+			EngineHost.RegisterScene("Stage_Tutorial", Stage);
+			EngineHost.RegisterScene("Stage_01", Stage);
+		}
+
+		private static void Stage()
+		{
+			GameObject camera = new GameObject("OffsetFollowCamera");
+			camera.AddComponent<Camera>();
+			Add<OffsetFollowCamera>(camera);
+			Managers(typeof(Waves), typeof(EnemyPool), typeof(DamagePool), typeof(ParticlePool), typeof(SEPDelegator), typeof(TrapMarkerPool));
+			Part(new GameObject("StatusChangerCenter"), typeof(StatusChangerCenter), 1);
+			GameObject canvas = new GameObject("Canvas");
+			canvas.AddComponent<RectTransform>();
+			UIBattle ui = (UIBattle)Part(Child(canvas, "UIBattle"), typeof(UIBattle), 3);
+			ui._pauseButton.AddComponent<UnityEngine.UI.Button>();
+			Part(Child(canvas, "UIFadeInOut"), typeof(UIFadeInOut), 1);
+			Part(Child(canvas, "UIWindFadeInOut"), typeof(UIWindFadeInOut), 1);
+			GameObject root = new GameObject("BattleManager");
+			EnemyManager enemies = Add<EnemyManager>(Child(root, "EnemyManager"));
+			BattleManager manager = Add<BattleManager>(root, "_enemyMan", enemies);
+			Deep(manager, root, 3);
+		}
+
+		// The battle's prefabs under Prefabs/Ingame and Prefabs/Battle, their parts held by the game's own components.
+		private static UnityEngine.Object BattlePrefab(string path)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			System.Type type;
+			if (path.StartsWith("Bundles/Units/"))
+				return Unit(path.Substring("Bundles/Units/".Length));
+			if (path.StartsWith("Bundles/Effects/"))
+				return Effect(name);
+			if (!BattlePrefabs.TryGetValue(name, out type) && (path.StartsWith(Bundles.Ingame) || path.StartsWith(Bundles.Battle)))
+				type = typeof(HttpManager).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract).Where(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase) || t.Name.Equals("UI" + name, StringComparison.OrdinalIgnoreCase))
+					.OrderBy(t => t.Name.Length).FirstOrDefault();
+			if (!path.StartsWith("Prefabs/"))
+				return null;
+			if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type))
+				return null;
+			GameObject prefab = new GameObject(name);
+			prefab.SetActive(false);
+			prefab.AddComponent<RectTransform>();
+			Part(prefab, type, 3);
+			return prefab;
+		}
+
+		// A character's model: its clips (the loops and one-shots the states and skills play), the animator over
+		// them, the gauge's place above the head, and the battle body's component (weapons and lobby models have none).
+		private static GameObject Unit(string path)
+		{
+			GameObject unit = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+			unit.SetActive(false);
+			GameObject model = Child(unit, "Model");
+			model.AddComponent<SkinnedMeshRenderer>().rootBone = Child(model, "Root").transform;
+			Animation animation = model.AddComponent<Animation>();
+			foreach (string clip in new[] { "idle", "run", "attack1", "skill1", "damage", "dead", "victory", "appear", "stun" })
+				animation.AddClip(new AnimationClip { name = clip, length = 1f, wrapMode = clip == "idle" || clip == "run" ? WrapMode.Loop : WrapMode.Once }, clip);
+			Child(unit, "HPGage").transform.localPosition = new Vector3(0f, 2f, 0f);
+			unit.AddComponent<SimpleAnimator>();
+			unit.AddComponent<NavMeshAgent>();
+			string kind = path.Substring(0, path.IndexOf('/') + 1);
+			System.Type body = kind == "Enemy/" ? typeof(Enemy) : kind == "Boss/" ? typeof(Boss) : (kind == "Player/" || kind == "Costume/") && !path.Contains("_Weapon") ? typeof(Player) : null;
+			if (body != null)
+				Fill(unit.AddComponent(body));
+			return unit;
+		}
+
+		// An effect: a particle system that plays for a second, in the pool's wrapper.
+		private static GameObject Effect(string name)
+		{
+			GameObject effect = new GameObject(name);
+			effect.SetActive(false);
+			effect.AddComponent<ParticleSystem>().duration = 1f;
+			effect.AddComponent<ParticleHelper>();
+			return effect;
+		}
+
+		private static Component Part(GameObject go, System.Type type, int depth)
+		{
+			if (go.GetComponent<RectTransform>() == null)
+				go.AddComponent<RectTransform>();
+			Component part = go.AddComponent(type);
+			Action<Component> inspector;
+			if (BattleInspectors.TryGetValue(type, out inspector))
+				inspector(part);
+			Fill(part);
+			Deep(part, go, depth);
+			foreach (UnityEngine.UI.Selectable selectable in go.GetComponentsInChildren<UnityEngine.UI.Selectable>(true))
+			{
+				if (selectable.targetGraphic == null)
+					selectable.targetGraphic = selectable.GetComponent<UnityEngine.UI.Image>() ?? selectable.gameObject.AddComponent<UnityEngine.UI.Image>();
+			}
+			return part;
+		}
+
+		// The icon slots of a status changer row: seven on the screen, or the given count of sprites over an enemy.
+		private static void StatusIcons(Component c, int sprites = 0)
+		{
+			foreach (string name in new[] { "_icons", "_covers", "_peeks", "_buffIconRectTransforms" })
+			{
+				FieldInfo field = FindField(c.GetType(), name);
+				Array array = Array.CreateInstance(field.FieldType.GetElementType(), sprites > 0 ? sprites : 7);
+				for (int i = 0; i < array.Length; ++i)
+				{
+					object slot = MakeChild(c.gameObject, name + i, field.FieldType.GetElementType());
+					if (sprites > 0)
+						((slot as GameObject) ?? ((Component)slot).gameObject).AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+					array.SetValue(slot, i);
+				}
+				field.SetValue(c, array);
+			}
+		}
+
+		private static T Serialized<T>(T target, params object[] fields)
+		{
+			for (int i = 0; i + 1 < fields.Length; i += 2)
+				FindField(target.GetType(), (string)fields[i]).SetValue(target, fields[i + 1]);
+			return target;
+		}
+
+		// Gives each empty serialized reference to one of the game's components (an array: one a party member) a
+		// child holding it, filled the same way, down to the given depth: the nested parts of a prefab. The
+		// game's [Serializable] classes that Fill made are gone through the same way.
+		private static void Deep(object target, GameObject host, int depth)
+		{
+			if (depth == 0)
+				return;
+			for (System.Type type = target.GetType(); type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					System.Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+					object value = field.GetValue(target);
+					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || element.Assembly != typeof(HttpManager).Assembly)
+						continue;
+					if (value != null && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element))
+					{
+						foreach (object item in field.FieldType.IsArray ? (Array)value : new[] { value })
+							Deep(item, host, depth - 1);
+					}
+					if (value != null || !typeof(MonoBehaviour).IsAssignableFrom(element) || element.IsAbstract)
+						continue;
+					Array array = Array.CreateInstance(element, field.FieldType.IsArray ? GameSettings.MaxParty : 1);
+					for (int i = 0; i < array.Length; ++i)
+						array.SetValue(Part(Child(host, field.Name + i), element, depth - 1), i);
+					field.SetValue(target, field.FieldType.IsArray ? array : array.GetValue(0));
+				}
+			}
+		}
+	}
+}
