@@ -36,7 +36,7 @@ namespace Run
 		{
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
 			EngineHost.ResourceResolver = path => BattlePrefab(path) ?? next(path);
-			EngineHost.RegisterScene("Stage_Tutorial", Stage);
+			EngineHost.RegisterScene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
 			EngineHost.RegisterScene("Stage_01", Stage);
 		}
 
@@ -51,6 +51,8 @@ namespace Run
 			canvas.AddComponent<RectTransform>();
 			UIBattle ui = (UIBattle)Part(Child(canvas, "UIBattle"), typeof(UIBattle), 3);
 			ui._pauseButton.AddComponent<UnityEngine.UI.Button>();
+			foreach (UIPlayerController pvp in (UIPlayerController[])FindField(typeof(UIBattle), "PvPPlayerControllers").GetValue(ui))
+				pvp.gameObject.SetActive(false);
 			Part(Child(canvas, "UIFadeInOut"), typeof(UIFadeInOut), 1);
 			Part(Child(canvas, "UIWindFadeInOut"), typeof(UIWindFadeInOut), 1);
 			GameObject root = new GameObject("BattleManager");
@@ -68,6 +70,16 @@ namespace Run
 				return Unit(path.Substring("Bundles/Units/".Length));
 			if (path.StartsWith("Bundles/Effects/"))
 				return Effect(name);
+			if (path == "Prefabs/Tutorial/Circle" || path == "Prefabs/Tutorial/Arrow")
+			{
+				GameObject mark = new GameObject(name);
+				mark.SetActive(false);
+				mark.AddComponent<RectTransform>();
+				mark.AddComponent<UnityEngine.UI.Image>();
+				mark.AddComponent<UnityEngine.UI.Button>();
+				Finish(mark, true);
+				return mark;
+			}
 			if (!BattlePrefabs.TryGetValue(name, out type) && (path.StartsWith(Bundles.Ingame) || path.StartsWith(Bundles.Battle)))
 				type = typeof(HttpManager).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract).Where(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase) || t.Name.Equals("UI" + name, StringComparison.OrdinalIgnoreCase))
 					.OrderBy(t => t.Name.Length).FirstOrDefault();
@@ -100,6 +112,9 @@ namespace Run
 			System.Type body = kind == "Enemy/" ? typeof(Enemy) : kind == "Boss/" ? typeof(Boss) : (kind == "Player/" || kind == "Costume/") && !path.Contains("_Weapon") ? typeof(Player) : null;
 			if (body != null)
 				Fill(unit.AddComponent(body));
+			if (body == typeof(Player))
+				Fill(Serialized(Child(unit, "HPGauge").AddComponent<HPGaugePlayerOnHead>(), "_barSprites", new[] { BlankSprite(), BlankSprite() }));
+			Finish(unit, false);
 			return unit;
 		}
 
@@ -123,12 +138,29 @@ namespace Run
 				inspector(part);
 			Fill(part);
 			Deep(part, go, depth);
+			Finish(go, true);
+			return part;
+		}
+
+		// What a prefab's parts carry besides their references: a button's image, a renderer's material and, in the
+		// interface, a rect on every child.
+		private static void Finish(GameObject go, bool isInterface)
+		{
+			foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
+			{
+				if (isInterface && child.GetComponent<RectTransform>() == null)
+					child.gameObject.AddComponent<RectTransform>();
+			}
 			foreach (UnityEngine.UI.Selectable selectable in go.GetComponentsInChildren<UnityEngine.UI.Selectable>(true))
 			{
 				if (selectable.targetGraphic == null)
 					selectable.targetGraphic = selectable.GetComponent<UnityEngine.UI.Image>() ?? selectable.gameObject.AddComponent<UnityEngine.UI.Image>();
 			}
-			return part;
+			foreach (Renderer renderer in go.GetComponentsInChildren<Renderer>(true))
+			{
+				if (renderer.sharedMaterial == null)
+					renderer.sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+			}
 		}
 
 		// The icon slots of a status changer row: seven on the screen, or the given count of sprites over an enemy.
@@ -142,11 +174,16 @@ namespace Run
 				{
 					object slot = MakeChild(c.gameObject, name + i, field.FieldType.GetElementType());
 					if (sprites > 0)
-						((slot as GameObject) ?? ((Component)slot).gameObject).AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+						((slot as GameObject) ?? ((Component)slot).gameObject).AddComponent<SpriteRenderer>().sprite = BlankSprite();
 					array.SetValue(slot, i);
 				}
 				field.SetValue(c, array);
 			}
+		}
+
+		private static Sprite BlankSprite()
+		{
+			return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
 		}
 
 		private static T Serialized<T>(T target, params object[] fields)
@@ -184,6 +221,18 @@ namespace Run
 					field.SetValue(target, field.FieldType.IsArray ? array : array.GetValue(0));
 				}
 			}
+		}
+	}
+
+	// The player of the headless start: no one plays the in-battle tutorial's steps, so it taps the tutorial's skip
+	// button when one shows, as a player who skips the lesson would; the party then fights on its own.
+	public class TutorialSkipper : MonoBehaviour
+	{
+		private void Update()
+		{
+			GameObject skip = GameObject.Find("SkipButton");
+			if (skip != null)
+				skip.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		}
 	}
 }

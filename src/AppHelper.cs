@@ -18,19 +18,11 @@ public static class AppHelper
 	}
 
 	/// <summary>
-	/// An instance of the prefab, not yet parented; null when the prefab is missing.
+	/// The prefab at bundle + name as a GameObject; null when it is missing.
 	/// </summary>
 	public static GameObject LoadResourceToGameObject(string bundle, string name)
 	{
-		GameObject prefab = LoadResource(bundle, name) as GameObject;
-		if (prefab == null)
-		{
-			return null;
-		}
-
-		GameObject go = Object.Instantiate(prefab) as GameObject;
-		go.name = name;
-		return go;
+		return LoadResource(bundle, name) as GameObject;
 	}
 
 	/// <summary>
@@ -54,7 +46,15 @@ public static class AppHelper
 	/// </summary>
 	public static GameObject CreateFromResources(string folder, string name)
 	{
-		return LoadResourceToGameObject(folder, name);
+		GameObject prefab = LoadResourceToGameObject(folder, name);
+		if (prefab == null)
+		{
+			return null;
+		}
+
+		GameObject go = Object.Instantiate(prefab) as GameObject;
+		go.name = name;
+		return go;
 	}
 
 	/// <summary>

@@ -514,14 +514,10 @@ namespace JALRODEX
         Tutorial = 13,
     }
 
-    // The clear type number of missions and quests.
+    // The clear type number of missions and quests; PlayRecord.StageRecordTypes fixes the four achievements at 28 to 31.
     public enum PlayRecordType
     {
         Stage,
-        StageAchievement,
-        ActAchievement,
-        ChapterAchievement,
-        WorldAchievement,
         AdventureAchievement,
         SpecialStage,
         DayDungeon,
@@ -549,6 +545,10 @@ namespace JALRODEX
         FriendRequest,
         FriendPresent,
         ReinforceTeamMark,
+        StageAchievement,
+        ActAchievement,
+        ChapterAchievement,
+        WorldAchievement,
         Length,
     }
 
