@@ -26,9 +26,10 @@ namespace Run
 			EngineHost.RegisterScene("Title", () => Title(server));
 			EngineHost.RegisterScene(ControlTowerScene, Login);
 			RealTime();
+			// The resolvers chain: the one registered last is asked first.
+			RegisterBattle();
 			RegisterLobby();
 			RegisterLobbyB();
-			RegisterBattle();
 		}
 
 		private static void Splash()
