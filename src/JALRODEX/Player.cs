@@ -104,11 +104,12 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// A body for the skill screen's preview: made and set up, but in no battle.
+		/// A body for the skill screen's preview: made and set up, but in no battle, so its skills load
+		/// no effects.
 		/// </summary>
 		public static Player SkillObjectCreate(PlayerInfo self)
 		{
-			Player player = Instantiate(self, false);
+			Player player = Instantiate(self, false, false);
 			if (player != null)
 			{
 				player._skills.Initialize(player);
@@ -116,7 +117,7 @@ namespace JALRODEX
 			return player;
 		}
 
-		private static Player Instantiate(PlayerInfo self, bool isRemote)
+		private static Player Instantiate(PlayerInfo self, bool isRemote, bool doesSkillResourceLoad = true)
 		{
 			if (self == null || self.Definition == null)
 			{
@@ -137,7 +138,7 @@ namespace JALRODEX
 			Player player = go.GetComponent<Player>() ?? go.AddComponent<Player>();
 			player._self = self;
 			player._isRemote = isRemote;
-			if (!player.Initialize(self.Definition))
+			if (!player.Initialize(self.Definition, doesSkillResourceLoad))
 			{
 				Destroy(go);
 				return null;

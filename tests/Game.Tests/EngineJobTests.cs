@@ -57,6 +57,8 @@ namespace Game.Tests
 				game.Boot();
 				// ControlTower's Update keeps the game's real-time clock (TimeHelper) that the fade runs on;
 				// its first tick spans all the time before it.
+				// The fade is timed alone: the tutorial stage the login goes on to is left empty.
+				EngineHost.RegisterScene("Stage_Tutorial", () => { });
 				Assert.True(game.RunUntil(() => ControlTower.Instance != null, 30f));
 				EngineHost.RunFrames(2);
 				GameObject go = new GameObject("UIFadeInOut");
