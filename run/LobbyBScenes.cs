@@ -15,11 +15,16 @@ namespace Run
 			{ Bundles.Scene + "Shop", () => Screen<UIShop>("Shop", "_contentPrefab", Part<UIShopContent>()) },
 			{ Bundles.Scene + "GotchaNew2", () => Screen<Gotcha>("GotchaNew2") },
 			{ Bundles.Scene + "Friends", () => Screen<UIFriends>("Friends", "_friendItemPrefab", Part<FriendItem>()) },
+			{ Bundles.Popup + "Option", Option },
+			{ "Prefabs/Coupon/CouponInputPopup", () => Screen<UICouponPopup>("CouponInputPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
 		};
 
 		private static void RegisterLobbyB()
 		{
+			// The option screen's sound rows: BGM, SE, voice.
+			LobbyArrays["UIOptionManager.BtnMute"] = 3;
+			LobbyArrays["UIOptionManager.SliderVolume"] = 3;
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
 			EngineHost.ResourceResolver = path => _lobbyBPrefabs.TryGetValue(path, out Func<GameObject> make) ? make() : next(path);
 		}
@@ -42,6 +47,18 @@ namespace Run
 		{
 			GameObject prefab = Screen<T>(typeof(T).Name, fields);
 			EngineHost.RegisterResource("Prefabs/Parts/" + typeof(T).Name, prefab);
+			return prefab;
+		}
+
+		// The options: its tabs, a mute button (with its image) and a volume slider for each sound type, named by ImageType.
+		private static GameObject Option()
+		{
+			GameObject prefab = Screen<UIOptionManager>("Option", "ImageType", new[] { "bgm", "se", "voice" });
+			UITabController tabs = Child(prefab, "_tabController").AddComponent<UITabController>();
+			FillParts(tabs, 1);
+			FindField(typeof(UIOptionManager), "_tabController").SetValue(prefab.GetComponent<UIOptionManager>(), tabs);
+			foreach (GameObject mute in prefab.GetComponent<UIOptionManager>().BtnMute)
+				mute.AddComponent<Image>();
 			return prefab;
 		}
 

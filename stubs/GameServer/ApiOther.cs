@@ -109,7 +109,8 @@ namespace GameServer
 				c.User.SocialId = null;
 				return new { };
 			});
-			On("coupon/consume/t/", c => throw new Refused(NotFound, "unknown coupon " + c.S(0)));
+			// No coupon is issued: each is refused as not valid (the game's RESULT_COUPON.VALUE_NOT_VALID, 0).
+			On("coupon/consume/t/", c => throw new Refused(0, "unknown coupon " + c.S(0)));
 			OnPublic("log/insert/", c =>
 			{
 				Console.Error.WriteLine("client log: " + string.Join(" / ", c.Args));
