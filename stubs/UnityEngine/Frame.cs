@@ -143,11 +143,15 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (GameObject go in _gameObjects.ToArray())
+			// OnDestroy may make new objects (a singleton asked for on the way out): those go too.
+			for (int pass = 0; pass < 8 && _gameObjects.Exists(go => !go._destroyed); pass++)
 			{
-				if (go.transform._parent == null)
+				foreach (GameObject go in _gameObjects.ToArray())
 				{
-					DestroyNow(go);
+					if (go.transform._parent == null && !go._destroyed)
+					{
+						DestroyNow(go);
+					}
 				}
 			}
 			_gameObjects.Clear();

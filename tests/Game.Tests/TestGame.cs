@@ -34,7 +34,9 @@ namespace Game.Tests
 		// on is the game's static, so a former test's value is cleared first.
 		public void Boot()
 		{
+			// The statics an earlier test's game left, as a new process would have them.
 			JALRODEX.Sharing.isSuccessSetTables = false;
+			JALRODEX.TimeHelper.SetTimeScaleImmediately(1f);
 			Run.Program.Boot(Url, TestEngine.DataPath, ResourcesFolder());
 		}
 
