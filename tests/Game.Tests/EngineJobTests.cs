@@ -60,6 +60,8 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => ControlTower.Instance != null, 30f));
 				EngineHost.RunFrames(2);
 				GameObject go = new GameObject("UIFadeInOut");
+				// The start goes on to the tutorial stage meanwhile; the fade is kept as the game's own is.
+				Object.DontDestroyOnLoad(go);
 				go.SetActive(false);
 				UIFadeInOut fade = Run.Scenes.Add<UIFadeInOut>(go);
 				go.SetActive(true);
