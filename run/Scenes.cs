@@ -25,7 +25,11 @@ namespace Run
 			EngineHost.RegisterScene("BI", Splash);
 			EngineHost.RegisterScene("Title", () => Title(server));
 			EngineHost.RegisterScene(ControlTowerScene, Login);
+			RealTime();
+			// The resolvers chain: the one registered last is asked first.
 			RegisterBattle();
+			RegisterLobby();
+			RegisterLobbyB();
 		}
 
 		private static void Splash()

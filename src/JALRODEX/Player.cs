@@ -104,11 +104,12 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// A body for the skill screen's preview: made and set up, but in no battle.
+		/// A body for the skill screen's preview: made and set up, but in no battle, so its skills load
+		/// no effects.
 		/// </summary>
 		public static Player SkillObjectCreate(PlayerInfo self)
 		{
-			Player player = Instantiate(self, false);
+			Player player = Instantiate(self, false, false);
 			if (player != null)
 			{
 				player._skills.Initialize(player);
@@ -116,7 +117,7 @@ namespace JALRODEX
 			return player;
 		}
 
-		private static Player Instantiate(PlayerInfo self, bool isRemote)
+		private static Player Instantiate(PlayerInfo self, bool isRemote, bool doesSkillResourceLoad = true)
 		{
 			if (self == null || self.Definition == null)
 			{
@@ -130,12 +131,14 @@ namespace JALRODEX
 			}
 			GameObject go = Object.Instantiate(prefab) as GameObject;
 			go.name = self.Definition.Path;
+			if (go.GetComponent<NavMeshAgent>() == null)
+			{
+				go.AddComponent<NavMeshAgent>();
+			}
 			Player player = go.GetComponent<Player>() ?? go.AddComponent<Player>();
-			// The blank unit has no agent; Awake, run by AddComponent above, found none.
-			player._navAgent = go.GetComponent<NavMeshAgent>() ?? go.AddComponent<NavMeshAgent>();
 			player._self = self;
 			player._isRemote = isRemote;
-			if (!player.Initialize(self.Definition))
+			if (!player.Initialize(self.Definition, doesSkillResourceLoad))
 			{
 				Destroy(go);
 				return null;

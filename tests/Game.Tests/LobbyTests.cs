@@ -1,0 +1,104 @@
+using System.Linq;
+using JALRODEX;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LobbyTests
+	{
+		// A user who has finished the tutorial: the first start saves it as done (as the battle does at its end),
+		// the second start on the same data folder goes to the lobby, built and open (bodies made, LobbyMain shown).
+		internal static void BootReturning(TestGame game)
+		{
+			game.Boot();
+			Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
+			HttpManager.Instance.CallTutorialSave(0, 10000);
+			Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
+			game.Boot();
+			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+		}
+
+		[Fact]
+		public void SecondStartAfterTheTutorialOpensTheLobby()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+
+				Assert.Equal("lobby", Application.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void EquipAnItemThenSellTwo()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.HeroInventoryMove();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroInventory.gameObject.activeInHierarchy, 10f));
+				UIHeroInventory inventory = UIHero.Instance.GetUIHeroInventory;
+				PlayerInfo hero = inventory.GetCurrentPlayerInfo;
+
+				inventory.OnClickedTab((int)UIHeroInventory.InvenTapState.Armor);
+				Item armor = inventory.ItemObj[0].GetComponent<UIItem>()._item;
+				inventory.ItemObj[0].GetComponent<Button>().onClick.Invoke();
+				inventory.GetUIItemData[0].EquipButtonClicked();
+				Assert.True(game.RunUntil(() => hero.GetItem(ItemType.Armor) == armor, 10f));
+
+				long gold = UserGoodsInfo.Gold;
+				inventory.OnClickedSellItem();
+				inventory.OnClickedTab((int)UIHeroInventory.InvenTapState.Accessory);
+				Item[] rings = Items.Instance.GetItemList(ItemType.Accessory, 0, false).ToArray();
+				inventory.ItemObj[0].GetComponent<Button>().onClick.Invoke();
+				inventory.ItemObj[1].GetComponent<Button>().onClick.Invoke();
+				Assert.Equal(2, UIItemSell.Instance.SellList.Count);
+				UIItemSell.Instance.OnClickSell();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
+				Assert.All(rings, ring => Assert.Null(Items.Instance.FindByServerIndex(ring.ServerIndex)));
+			}
+		}
+
+		[Fact]
+		public void LevelUpASkillThenResetSkills()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.HeroSkillMove();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroSkill.gameObject.activeInHierarchy, 10f));
+				UIHeroSkill skill = UIHero.Instance.GetUIHeroSkill;
+				PlayerInfo hero = skill.GetCurrentPlayerInfo;
+				long gold = UserGoodsInfo.Gold;
+
+				skill.OnClickedSkillLevelUp();
+				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 1, 10f));
+				Assert.True(UserGoodsInfo.Gold < gold);
+
+				skill.OnClickedInitSkillPoint();
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 0, 10f));
+			}
+		}
+
+		[Fact]
+		public void CraftAtTheBlacksmith()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.BlacksmithMove(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance != null && UIBlacksmith.Instance.gameObject.activeInHierarchy, 10f));
+				int rings = Items.Instance.GetItemList(ItemType.Accessory, 0, false).Count;
+
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsCreateCompletePopupActiveSelf(), 10f));
+				Assert.Equal(rings + 1, Items.Instance.GetItemList(ItemType.Accessory, 0, false).Count);
+			}
+		}
+	}
+}
