@@ -36,6 +36,8 @@ namespace Run
 		{
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
 			EngineHost.ResourceResolver = path => BattlePrefab(path) ?? next(path);
+			// In the interface's folder, so before any resolver of the lobby's.
+			EngineHost.RegisterResource("Prefabs/UIs/Damage", BattlePrefab("Prefabs/UIs/Damage"));
 			EngineHost.RegisterScene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
 			EngineHost.RegisterScene("Stage_01", Stage);
 		}

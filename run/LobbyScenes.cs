@@ -165,7 +165,7 @@ namespace Run
 					System.Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
 					bool isGame = element.Assembly == typeof(HttpManager).Assembly;
 					bool isPart = isGame && typeof(MonoBehaviour).IsAssignableFrom(element) && !element.IsAbstract && depth < 3 && !LobbyScreens.ContainsValue(element) && !element.Name.EndsWith("Manager") && !element.Name.EndsWith("Controller");
-					bool isClass = isGame && element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element);
+					bool isClass = isGame && element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element) && !typeof(Delegate).IsAssignableFrom(element);
 					int length;
 					Func<GameObject, object> maker;
 					bool isListed = LobbyArrays.TryGetValue(type.Name + "." + field.Name, out length);
