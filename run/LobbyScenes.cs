@@ -125,7 +125,7 @@ namespace Run
 		private static readonly Dictionary<string, int> LobbyArrays = new Dictionary<string, int>
 		{
 			{ "UILobbyMain._textFiled", 13 }, { "UIHeroInventory._tapObjs", 4 }, { "UIHeroInventory._infoStateObj", 5 },
-			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }
+			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }, { "UICostume._tabButtons", 3 }
 		};
 
 		// Fields the inspector fills with objects made for them (type.field -> maker, given the host).
@@ -171,7 +171,15 @@ namespace Run
 					bool isListed = LobbyArrays.TryGetValue(type.Name + "." + field.Name, out length);
 					if (LobbyFields.TryGetValue(type.Name + "." + field.Name, out maker) && IsEmpty(field.GetValue(target)))
 						field.SetValue(target, maker(host));
-					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null || !(isPart || isClass || isListed || element == typeof(Sprite) || element == typeof(GameObject)))
+					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null)
+						continue;
+					// A list the inspector shows starts empty; a reference to the screen or panel it sits in points there.
+					if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+						field.SetValue(target, Activator.CreateInstance(field.FieldType));
+					Component holder = isGame && typeof(Component).IsAssignableFrom(field.FieldType) ? Holder(host, field.FieldType) : null;
+					if (holder != null)
+						field.SetValue(target, holder);
+					if (field.GetValue(target) != null || !(isPart || isClass || isListed || element == typeof(Sprite) || element == typeof(GameObject) || element == typeof(Button)))
 						continue;
 					Array array = Array.CreateInstance(element, field.FieldType.IsArray ? (isListed ? length : 8) : 1);
 					for (int i = 0; i < array.Length; ++i)
@@ -190,7 +198,15 @@ namespace Run
 			return value == null || (value is System.Collections.ICollection collection && collection.Count == 0);
 		}
 
-		// A panel, button or widget object of a screen: a UI object with an image and a button (a plain object also
+		private static Component Holder(GameObject host, System.Type type)
+		{
+			for (Transform at = host.transform; at != null; at = at.parent)
+				if (at.gameObject.GetComponent(type) != null)
+					return at.gameObject.GetComponent(type);
+			return null;
+		}
+
+		// A panel, button or widget object of a screen: a UI object with an image and a button on it (a plain object also
 		// a label, its child "Text").
 		private static object MakePart(GameObject host, string name, System.Type type, int depth, bool isPart, bool isClass)
 		{
@@ -198,12 +214,14 @@ namespace Run
 				return Activator.CreateInstance(type);
 			if (type == typeof(Sprite))
 				return AppHelper.LoadSprite(string.Empty, name);
-			if (!isPart && type != typeof(GameObject))
+			if (!isPart && type != typeof(GameObject) && type != typeof(Button))
 				return MakeChild(host, name, type);
 			GameObject child = Child(host, name);
 			child.AddComponent<RectTransform>();
-			child.AddComponent<Image>();
-			child.AddComponent<Button>();
+			Button button = child.AddComponent<Button>();
+			button.targetGraphic = child.AddComponent<Image>();
+			if (type == typeof(Button))
+				return button;
 			if (type == typeof(GameObject))
 			{
 				Child(child, "Text").AddComponent<Text>();

@@ -54,10 +54,11 @@ namespace GameServer
 				hero.MntItemSrls[c.I(1)] = srl > 0 ? srl : -1;
 				return new { itemSrl = srl, playerIndex = c.I(0), slot = c.I(1) };
 			});
+			// The costume's slot: 1 the clothes, 2 the weapon (MntCostumes[0] and [1]).
 			On("ingame/inventory/mntCostume/", c =>
 			{
 				OwnedItem costume = c.User.Costumes.FirstOrDefault(i => i.Srl == c.L(2) || i.Index == c.L(2)) ?? throw new Refused(NotFound, "costume not owned");
-				Hero(c.User, c.I(0)).MntCostumes[c.I(1)] = costume.Index;
+				Hero(c.User, c.I(0)).MntCostumes[c.I(1) - 1] = costume.Index;
 				return new { costumeSrl = c.L(2), slot = c.I(1), playerIndex = c.I(0) };
 			});
 			On("ingame/lobby/purchaseCostume/", c =>

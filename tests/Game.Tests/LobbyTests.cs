@@ -100,5 +100,30 @@ namespace Game.Tests
 				Assert.Equal(rings + 1, Items.Instance.GetItemList(ItemType.Accessory, 0, false).Count);
 			}
 		}
+
+		[Fact]
+		public void BuyAndWearACostume()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.CostumeMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.Costume != null && LobbyManager.Instance.Costume.GetComponentsInChildren<UICostumeItem>().Any(c => c.Definition != null), 10f));
+				UICostume screen = LobbyManager.Instance.Costume;
+				UICostumeItem card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c.currentType == UICostumeItem.CostumeItemStatus.Purchase);
+				int costume = card._costumeIndex;
+				long gold = UserGoodsInfo.Gold;
+
+				card.OnClickButton();
+				screen.GetComponentInChildren<UIAlertBox>(true).OnConfirmButton();
+				Assert.True(game.RunUntil(() => Sharing.IsExistCostume(costume), 10f));
+				Assert.True(UserGoodsInfo.Gold < gold);
+
+				card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c._costumeIndex == costume);
+				Assert.Equal(UICostumeItem.CostumeItemStatus.Wearable, card.currentType);
+				card.OnClickButton();
+				Assert.Equal(costume, card._playerSelf.MountCostumeIndex);
+			}
+		}
 	}
 }
