@@ -1,0 +1,118 @@
+using System.Linq;
+using System.Net.Http;
+using JALRODEX;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The lobby of a returning user (LobbyTests.BootReturning), and what the B screens' tests share.
+	internal static class Lobby
+	{
+		public static TestGame Boot()
+		{
+			TestGame game = new TestGame();
+			LobbyTests.BootReturning(game);
+			return game;
+		}
+
+		// Runs frames until the lobby has moved to the screen T and its fade is done.
+		public static T Wait<T>(TestGame game) where T : Component
+		{
+			T screen = null;
+			Assert.True(game.RunUntil(() => (screen = Object.FindObjectOfType<T>()) != null && !UIFadeInOut.Instance.IsFading, 10f));
+			return screen;
+		}
+
+		// A call of another device's user straight to the stand-in server; answers its "data".
+		public static JToken Api(TestGame game, string path)
+		{
+			using (HttpClient client = new HttpClient())
+				return JObject.Parse(client.GetStringAsync(game.Url + "/api/" + path).GetAwaiter().GetResult())["data"];
+		}
+
+		// Another device's user, logged in: (ticket, nickname).
+		public static (string, string) OtherUser(TestGame game, string deviceId)
+		{
+			JToken login = Api(game, "pub/login/" + deviceId + "4/4");
+			return ((string)login["ticket"], (string)login["user"]["name"]);
+		}
+
+		public static int ItemCount()
+		{
+			return Enumerable.Range(0, (int)ItemType.Max).Sum(t => Items.Instance.GetList((ItemType)t).Count);
+		}
+
+		// A lobby screen opened the way LobbyManager.MoveScene opens it (SceneCreation, then the frame pushed).
+		public static T Open<T>(string name, FrameType frame) where T : Component
+		{
+			GameObject prefab = AppHelper.LoadResource(Bundles.Scene, name) as GameObject;
+			Sharing.FramePush(frame);
+			return AppHelper.AddChild(LobbyManager.Instance.ROUTECAM_OBJ, prefab).GetComponent<T>();
+		}
+	}
+
+	public class LobbyBTests
+	{
+		[Fact]
+		public void GoldRowIsBoughtWithCrystals()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.ShopMove((int)ShopCategory.Gold);
+				UIShop shop = Lobby.Wait<UIShop>(game);
+				long gold = UserGoodsInfo.Gold;
+				long crystal = UserGoodsInfo.Crystal;
+
+				shop.GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				CommonPopup.Instance.SecondBtnClicked();
+
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 10000, 10f));
+				Assert.Equal(crystal - 10, UserGoodsInfo.Crystal);
+			}
+		}
+
+		[Fact]
+		public void MailIsReadAndItsGoldClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				long gold = UserGoodsInfo.Gold;
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				MailItem mail = null;
+				Assert.True(game.RunUntil(() => (mail = Object.FindObjectOfType<MailItem>()) != null, 10f));
+
+				mail.OnClickGetBnt();
+
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 1000, 10f));
+			}
+		}
+	
+		[Fact]
+		public void FriendRequestIsSentAndAnotherAccepted()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				(string askedTicket, string askedName) = Lobby.OtherUser(game, "asked");
+				(string askingTicket, string askingName) = Lobby.OtherUser(game, "asking");
+				Lobby.Api(game, "outgame/friendApply/t/" + askingTicket + "/" + UserGoodsInfo.ServerIndex);
+				LobbyManager.Instance.FriendMove();
+				UIFriends friends = Lobby.Wait<UIFriends>(game);
+
+				friends.OnClickTab((int)UIFriends.UIFriendType.Random);
+				FriendItem asked = null;
+				Assert.True(game.RunUntil(() => (asked = Object.FindObjectsOfType<FriendItem>().FirstOrDefault(f => f.PlayerName.text == askedName)) != null, 10f));
+				asked.ClickedFriendRequest();
+				Assert.True(game.RunUntil(() => Lobby.Api(game, "outgame/friendRequestList/t/" + askedTicket).ToString().Contains(UserGoodsInfo.Nickname), 10f));
+
+				friends.OnClickTab((int)UIFriends.UIFriendType.Request);
+				FriendItem asking = null;
+				Assert.True(game.RunUntil(() => (asking = Object.FindObjectsOfType<FriendItem>().FirstOrDefault(f => f.PlayerName.text == askingName)) != null, 10f));
+				asking.ClickedFriendAccept();
+				Assert.True(game.RunUntil(() => Friends.Instance.GetFriendsCount == 1, 10f));
+				Assert.Contains(UserGoodsInfo.Nickname, Lobby.Api(game, "outgame/friendList/t/" + askingTicket).ToString());
+			}
+		}
+	}
+}
