@@ -31,7 +31,8 @@ namespace Run
 		private static void RegisterLobby()
 		{
 			Func<string, UnityEngine.Object> prefab = EngineHost.ResourceResolver;
-			EngineHost.ResourceResolver = path => LobbyPrefab(path) ?? prefab(path);
+			// The lobby's own prefabs first, then the others', then the lobby's screens' parts by their component's name.
+			EngineHost.ResourceResolver = path => LobbyPrefab(path, false) ?? prefab(path) ?? LobbyPrefab(path, true);
 			EngineHost.RegisterScene("lobby", Lobby);
 		}
 
@@ -41,19 +42,23 @@ namespace Run
 				FillParts(new GameObject(type.Name).AddComponent(type), 0);
 			GameObject popups = new GameObject("PopupControl");
 			Add<PopupControl>(popups, "POPUP_ROUTE", Child(popups, "Popups"), "SERVER_POPUP_ROUTE", Child(popups, "ServerPopups"), "POPUP_CAM_ROUTE", Child(popups, "CamPopups"));
+			// The skill screen's hero loads its skills' particles.
+			Managers(typeof(ParticlePool));
 			new GameObject("BannerWebViewRoot", typeof(RectTransform));
 			Camera camera = new GameObject("LobbyCamera").AddComponent<Camera>();
 			Add<OffsetFollowCamera>(camera.gameObject);
 			FillParts(new GameObject("LobbyManager").AddComponent<LobbyManager>(), 0);
 		}
 
-		private static UnityEngine.Object LobbyPrefab(string path)
+		private static UnityEngine.Object LobbyPrefab(string path, bool byName)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			System.Type type = path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : path.StartsWith("Bundles/Units/Affinity_") ? typeof(AffinityPlayer) : null;
 			bool isUI = LobbyFolders.Any(path.StartsWith);
-			if (type == null && isUI && !LobbyScreens.TryGetValue(name, out type))
+			if (type == null && isUI && !LobbyScreens.TryGetValue(name, out type) && byName)
 				type = typeof(HttpManager).Assembly.GetTypes().FirstOrDefault(t => (t.Name == name || t.Name == "UI" + name) && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract);
+			if (byName && !isUI)
+				type = null;
 			return type == null ? null : MakePrefab(name, type, isUI);
 		}
 
@@ -165,7 +170,7 @@ namespace Run
 					System.Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
 					bool isGame = element.Assembly == typeof(HttpManager).Assembly;
 					bool isPart = isGame && typeof(MonoBehaviour).IsAssignableFrom(element) && !element.IsAbstract && depth < 3 && !LobbyScreens.ContainsValue(element) && !element.Name.EndsWith("Manager") && !element.Name.EndsWith("Controller");
-					bool isClass = isGame && element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element);
+					bool isClass = isGame && element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element) && !typeof(Delegate).IsAssignableFrom(element);
 					int length;
 					Func<GameObject, object> maker;
 					bool isListed = LobbyArrays.TryGetValue(type.Name + "." + field.Name, out length);

@@ -62,6 +62,8 @@ namespace Game.Tests
 				GameObject go = new GameObject("UIFadeInOut");
 				go.SetActive(false);
 				UIFadeInOut fade = Run.Scenes.Add<UIFadeInOut>(go);
+				// Kept when the start goes on to the next scene (sooner when an earlier test left the tables loaded).
+				Object.DontDestroyOnLoad(go);
 				go.SetActive(true);
 				int called = 0;
 				fade.OnFadeOutCallback = () => called++;
