@@ -57,9 +57,13 @@ namespace Game.Tests
 				game.Boot();
 				// ControlTower's Update keeps the game's real-time clock (TimeHelper) that the fade runs on;
 				// its first tick spans all the time before it.
+				// The fade is timed alone: the tutorial stage the login goes on to is left empty.
+				EngineHost.RegisterScene("Stage_Tutorial", () => { });
 				Assert.True(game.RunUntil(() => ControlTower.Instance != null, 30f));
 				EngineHost.RunFrames(2);
 				GameObject go = new GameObject("UIFadeInOut");
+				// The start goes on to the tutorial stage meanwhile; the fade is kept as the game's own is.
+				Object.DontDestroyOnLoad(go);
 				go.SetActive(false);
 				UIFadeInOut fade = Run.Scenes.Add<UIFadeInOut>(go);
 				// Kept when the start goes on to the next scene (sooner when an earlier test left the tables loaded).
