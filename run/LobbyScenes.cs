@@ -31,7 +31,8 @@ namespace Run
 		private static void RegisterLobby()
 		{
 			Func<string, UnityEngine.Object> prefab = EngineHost.ResourceResolver;
-			EngineHost.ResourceResolver = path => LobbyPrefab(path) ?? prefab(path);
+			// The lobby's own prefabs first, then the others', then the lobby's screens' parts by their component's name.
+			EngineHost.ResourceResolver = path => LobbyPrefab(path, false) ?? prefab(path) ?? LobbyPrefab(path, true);
 			EngineHost.RegisterScene("lobby", Lobby);
 		}
 
@@ -41,19 +42,23 @@ namespace Run
 				FillParts(new GameObject(type.Name).AddComponent(type), 0);
 			GameObject popups = new GameObject("PopupControl");
 			Add<PopupControl>(popups, "POPUP_ROUTE", Child(popups, "Popups"), "SERVER_POPUP_ROUTE", Child(popups, "ServerPopups"), "POPUP_CAM_ROUTE", Child(popups, "CamPopups"));
+			// The skill screen's hero loads its skills' particles.
+			Managers(typeof(ParticlePool));
 			new GameObject("BannerWebViewRoot", typeof(RectTransform));
 			Camera camera = new GameObject("LobbyCamera").AddComponent<Camera>();
 			Add<OffsetFollowCamera>(camera.gameObject);
 			FillParts(new GameObject("LobbyManager").AddComponent<LobbyManager>(), 0);
 		}
 
-		private static UnityEngine.Object LobbyPrefab(string path)
+		private static UnityEngine.Object LobbyPrefab(string path, bool byName)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			System.Type type = path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : path.StartsWith("Bundles/Units/Affinity_") ? typeof(AffinityPlayer) : null;
 			bool isUI = LobbyFolders.Any(path.StartsWith);
-			if (type == null && isUI && !LobbyScreens.TryGetValue(name, out type))
+			if (type == null && isUI && !LobbyScreens.TryGetValue(name, out type) && byName)
 				type = typeof(HttpManager).Assembly.GetTypes().FirstOrDefault(t => (t.Name == name || t.Name == "UI" + name) && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract);
+			if (byName && !isUI)
+				type = null;
 			return type == null ? null : MakePrefab(name, type, isUI);
 		}
 
@@ -125,7 +130,7 @@ namespace Run
 		private static readonly Dictionary<string, int> LobbyArrays = new Dictionary<string, int>
 		{
 			{ "UILobbyMain._textFiled", 13 }, { "UIHeroInventory._tapObjs", 4 }, { "UIHeroInventory._infoStateObj", 5 },
-			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }
+			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }, { "UICostume._tabButtons", 3 }
 		};
 
 		// Fields the inspector fills with objects made for them (type.field -> maker, given the host).
@@ -171,7 +176,15 @@ namespace Run
 					bool isListed = LobbyArrays.TryGetValue(type.Name + "." + field.Name, out length);
 					if (LobbyFields.TryGetValue(type.Name + "." + field.Name, out maker) && IsEmpty(field.GetValue(target)))
 						field.SetValue(target, maker(host));
-					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null || !(isPart || isClass || isListed || element == typeof(Sprite) || element == typeof(GameObject)))
+					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null)
+						continue;
+					// A list the inspector shows starts empty; a reference to the screen or panel it sits in points there.
+					if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+						field.SetValue(target, Activator.CreateInstance(field.FieldType));
+					Component holder = isGame && typeof(Component).IsAssignableFrom(field.FieldType) ? Holder(host, field.FieldType) : null;
+					if (holder != null)
+						field.SetValue(target, holder);
+					if (field.GetValue(target) != null || !(isPart || isClass || isListed || element == typeof(Sprite) || element == typeof(GameObject) || element == typeof(Button)))
 						continue;
 					Array array = Array.CreateInstance(element, field.FieldType.IsArray ? (isListed ? length : 8) : 1);
 					for (int i = 0; i < array.Length; ++i)
@@ -190,7 +203,15 @@ namespace Run
 			return value == null || (value is System.Collections.ICollection collection && collection.Count == 0);
 		}
 
-		// A panel, button or widget object of a screen: a UI object with an image and a button (a plain object also
+		private static Component Holder(GameObject host, System.Type type)
+		{
+			for (Transform at = host.transform; at != null; at = at.parent)
+				if (at.gameObject.GetComponent(type) != null)
+					return at.gameObject.GetComponent(type);
+			return null;
+		}
+
+		// A panel, button or widget object of a screen: a UI object with an image and a button on it (a plain object also
 		// a label, its child "Text").
 		private static object MakePart(GameObject host, string name, System.Type type, int depth, bool isPart, bool isClass)
 		{
@@ -198,12 +219,14 @@ namespace Run
 				return Activator.CreateInstance(type);
 			if (type == typeof(Sprite))
 				return AppHelper.LoadSprite(string.Empty, name);
-			if (!isPart && type != typeof(GameObject))
+			if (!isPart && type != typeof(GameObject) && type != typeof(Button))
 				return MakeChild(host, name, type);
 			GameObject child = Child(host, name);
 			child.AddComponent<RectTransform>();
-			child.AddComponent<Image>();
-			child.AddComponent<Button>();
+			Button button = child.AddComponent<Button>();
+			button.targetGraphic = child.AddComponent<Image>();
+			if (type == typeof(Button))
+				return button;
 			if (type == typeof(GameObject))
 			{
 				Child(child, "Text").AddComponent<Text>();
