@@ -17,6 +17,7 @@ namespace Run
 			{ Bundles.Scene + "Friends", () => Screen<UIFriends>("Friends", "_friendItemPrefab", Part<FriendItem>()) },
 			{ Bundles.Popup + "Option", Option },
 			{ "Prefabs/Coupon/CouponInputPopup", () => Screen<UICouponPopup>("CouponInputPopup") },
+			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
 		};
 
@@ -25,6 +26,11 @@ namespace Run
 			// The option screen's sound rows: BGM, SE, voice.
 			LobbyArrays["UIOptionManager.BtnMute"] = 3;
 			LobbyArrays["UIOptionManager.SliderVolume"] = 3;
+			LobbyFields["UIMission._uiTabController"] = host => Tabs(host, "_uiTabController", 3);
+			LobbyFields["UIMission._uiMissionListPrefab"] = host => Asset(typeof(UIMissionRecord));
+			LobbyFields["UIQuest._questRecordPrefab"] = host => Asset(typeof(UIQuestRecord));
+			LobbyFields["TogoMailPopup._captionPrefab"] = host => ((Text)MakeChild(host, "_captionPrefab", typeof(Text))).gameObject;
+			LobbyFields["UILobbyRaid._uiTabController"] = host => Tabs(host, "_uiTabController", 2);
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
 			EngineHost.ResourceResolver = path => _lobbyBPrefabs.TryGetValue(path, out Func<GameObject> make) ? make() : next(path);
 		}
@@ -54,12 +60,24 @@ namespace Run
 		private static GameObject Option()
 		{
 			GameObject prefab = Screen<UIOptionManager>("Option", "ImageType", new[] { "bgm", "se", "voice" });
-			UITabController tabs = Child(prefab, "_tabController").AddComponent<UITabController>();
-			FillParts(tabs, 1);
-			FindField(typeof(UIOptionManager), "_tabController").SetValue(prefab.GetComponent<UIOptionManager>(), tabs);
+			FindField(typeof(UIOptionManager), "_tabController").SetValue(prefab.GetComponent<UIOptionManager>(), Tabs(prefab, "_tabController", 5));
 			foreach (GameObject mute in prefab.GetComponent<UIOptionManager>().BtnMute)
 				mute.AddComponent<Image>();
 			return prefab;
+		}
+
+		// A tab bar: count tab buttons, each with its index (the one ChangeTab selects by) and its controller.
+		private static UITabController Tabs(GameObject host, string name, int count)
+		{
+			UITabController tabs = Child(host, name).AddComponent<UITabController>();
+			UITabButton[] buttons = new UITabButton[count];
+			for (int i = 0; i < count; ++i)
+			{
+				buttons[i] = (UITabButton)MakePart(tabs.gameObject, "_uiTabs" + i, typeof(UITabButton), 1, true, false);
+				FindField(typeof(UITabButton), "_index").SetValue(buttons[i], i);
+			}
+			FindField(typeof(UITabController), "_uiTabs").SetValue(tabs, buttons);
+			return tabs;
 		}
 
 		// A button's object holds the Image it shows, its target graphic, as in the prefabs.

@@ -114,5 +114,40 @@ namespace Game.Tests
 				Assert.Contains(UserGoodsInfo.Nickname, Lobby.Api(game, "outgame/friendList/t/" + askingTicket).ToString());
 			}
 		}
+
+		[Fact]
+		public void MissionRewardIsClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				MissionManager.Instance.IncreasePlayRecordCountAllPeriod(PlayRecordType.AdventureAchievement, 3);
+				LobbyManager.Instance.MissionMove();
+				UIMission mission = Lobby.Wait<UIMission>(game);
+				UIMissionRecord record = null;
+				Assert.True(game.RunUntil(() => (record = Object.FindObjectsOfType<UIMissionRecord>().FirstOrDefault(r => r.MissionIndex == 1)) != null, 10f));
+
+				mission.RequestReward(record.MissionIndex);
+
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(1), 10f));
+			}
+		}
+
+		[Fact]
+		public void QuestRewardIsClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				QuestManager.Instance.IncreasePlayRecordCount(PlayRecordType.AdventureAchievement, 1);
+				LobbyManager.Instance.QuestMove();
+				UIQuest quest = Lobby.Wait<UIQuest>(game);
+				UIQuestRecord record = null;
+				Assert.True(game.RunUntil(() => (record = Object.FindObjectsOfType<UIQuestRecord>().FirstOrDefault(r => r.QuestIndex == 1)) != null, 10f));
+
+				quest.OnQuestRecordClicked(record);
+				quest.OnRewardClicked();
+
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && QuestManager.Instance.DidQuestRewardReceive(1), 10f));
+			}
+		}
 	}
 }
