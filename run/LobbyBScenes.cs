@@ -17,6 +17,7 @@ namespace Run
 			{ Bundles.Scene + "Friends", () => Screen<UIFriends>("Friends", "_friendItemPrefab", Part<FriendItem>()) },
 			{ Bundles.Popup + "Option", Option },
 			{ "Prefabs/Coupon/CouponInputPopup", () => Screen<UICouponPopup>("CouponInputPopup") },
+			{ Bundles.Popup + "ProfilePopup", () => Screen<ProfilePopup>("ProfilePopup", "_iconPrefab", Part<UIProfileIconPrefab>()) },
 			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
 		};

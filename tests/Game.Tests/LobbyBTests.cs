@@ -149,5 +149,43 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && QuestManager.Instance.DidQuestRewardReceive(1), 10f));
 			}
 		}
+	
+
+		[Fact]
+		public void NicknameIsChangedForCrystals()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				long crystal = UserGoodsInfo.Crystal;
+				LobbyManager.Instance.TopInfo.OnProfileButton();
+				ProfilePopup.Instance.OnClickChangeNickName();
+				UINickNameChangePopup popup = UINickNameChangePopup.Instance;
+
+				popup.GetComponentInChildren<UnityEngine.UI.InputField>().text = "Renamed";
+				popup.OnClickOk();
+
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Nickname == "Renamed", 10f));
+				Assert.Equal(crystal - 100, UserGoodsInfo.Crystal);
+			}
+		}
+	
+
+		[Fact]
+		public void RefusedCouponIsExplained()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.TopInfo.OnOptionButton();
+				UIOptionManager option = Lobby.Wait<UIOptionManager>(game);
+				option.OnClickCoupon();
+				UICouponPopup coupon = LobbyManager.Instance.CouponPopup;
+
+				coupon.GetComponentInChildren<UnityEngine.UI.InputField>().text = "NOSUCHCOUPON";
+				coupon.OnOkButton();
+
+				string refused = Tables.Instance.GetString(32213);
+				Assert.True(game.RunUntil(() => CommonPopup.Instance != null && CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == refused), 10f));
+			}
+		}
 	}
 }
