@@ -18,6 +18,7 @@ namespace Run
 			{ Bundles.Popup + "Option", Option },
 			{ "Prefabs/Coupon/CouponInputPopup", () => Screen<UICouponPopup>("CouponInputPopup") },
 			{ Bundles.Popup + "ProfilePopup", () => Screen<ProfilePopup>("ProfilePopup", "_iconPrefab", Part<UIProfileIconPrefab>()) },
+			{ Bundles.Popup + "UITeamMarkOptionRecord", () => Part<UITeamMarkRecord>() },
 			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
 		};

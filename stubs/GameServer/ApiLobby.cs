@@ -134,16 +134,27 @@ namespace GameServer
 			});
 			On("outgame/hero/mntTeamMark/t/", c =>
 			{
+				if (!c.User.TeamMark.Contains(c.I(1)))
+					throw new Refused(NotFound, "team mark not owned");
 				c.User.MntTeamMark[c.User.MntTeamIndex] = c.I(1);
 				return new { teamMarkIndex = c.I(1) };
 			});
+			// The owned mark's row is replaced by its type's row one level up, for the row's upgrade cost.
 			On("outgame/hero/reinforceTeamMark/t/", c =>
 			{
-				int mark = c.I(0);
-				if (mark < 0 || mark >= c.User.TeamMark.Length)
+				int slot = Array.IndexOf(c.User.TeamMark, c.I(0));
+				JArray row = _tables.Row("TeamMark", c.I(0));
+				JArray next = row == null ? null : _tables.Rows("TeamMark").Cast<JArray>().FirstOrDefault(r => (int)r[5] == (int)row[5] && (int)r[6] == (int)row[6] + 1);
+				if (slot < 0 || next == null)
 					throw new Refused(NotFound, "unknown team mark");
-				Pay(c.User, 0, 1000L * (c.User.TeamMark[mark] + 1));
-				return new { type = mark, teamMarkIndex = mark, level = ++c.User.TeamMark[mark], userGold = c.User.Gold, userCrystal = (long)c.User.Crystal };
+				if ((int)row[6] >= c.User.Level)
+					throw new Refused(NotAllowed, "team level too low");
+				Pay(c.User, (int)row[8], (int)row[7]);
+				c.User.TeamMark[slot] = (int)next[0];
+				for (int i = 0; i < c.User.MntTeamMark.Length; i++)
+					if (c.User.MntTeamMark[i] == (int)row[0])
+						c.User.MntTeamMark[i] = (int)next[0];
+				return new { type = (int)next[5], teamMarkIndex = (int)next[0], level = (int)next[6], userGold = c.User.Gold, userCrystal = (long)c.User.Crystal };
 			});
 			On("outgame/title/mount/t/", c =>
 			{

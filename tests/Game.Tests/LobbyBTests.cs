@@ -187,5 +187,31 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => CommonPopup.Instance != null && CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == refused), 10f));
 			}
 		}
+	
+
+		// The first mark is upgraded a level (for its gold) and mounted; the next upgrade, past the team level, is
+		// refused by the popup before any call.
+		[Fact]
+		public void TeamMarkIsUpgradedAndMountedThenStopsAtTheTeamLevel()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				long gold = UserGoodsInfo.Gold;
+				LobbyManager.Instance.MoveTeamMarkPopup();
+				UITeamMarkNew marks = LobbyManager.Instance.TeamMark;
+				EngineHost.RunFrames(1);
+				marks.OnTeamMarkIconClicked((int)TeamMarkType.Mark2);
+
+				marks.OnUpgradeButtonClicked();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.GetTeamMarkIndex(1) == 11, 10f));
+				Assert.Equal(gold - 1000, UserGoodsInfo.Gold);
+				marks.OnMountButtonClicked();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.GetMountedTeamMarkIndex() == 11, 10f));
+
+				marks.OnUpgradeButtonClicked();
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == Tables.Instance.GetString(27031));
+				Assert.Equal(11, UserGoodsInfo.GetTeamMarkIndex(1));
+			}
+		}
 	}
 }
