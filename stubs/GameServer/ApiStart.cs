@@ -138,7 +138,8 @@ namespace GameServer
 				foreach (int costume in hero.MntCostumes)
 					user.Costumes.Add(new OwnedItem { Srl = user.NewSrl(), Index = costume });
 			}
-			// Each hero starts with the first item of its weapon type mounted in slot 0.
+			// Each hero starts with the first item of its weapon type mounted in slot 0 (rows other than the ones the
+			// game lends its heroes for the tutorial, which it looks up by index).
 			foreach (Hero hero in user.Heroes)
 			{
 				JArray player = _tables.Row("Player", hero.Index);
