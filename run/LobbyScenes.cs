@@ -139,7 +139,8 @@ namespace Run
 			{ "UIHeroInventory._equipObj", host => Enumerable.Range(0, 6).Select(i => EquipSlot(host, "_equipObj" + i)).ToList() },
 			{ "UIBlacksmith._factorPrefab", host => Asset(typeof(UIFactorPrefab)) }, { "UIBlacksmith._gradePrefab", host => Asset(typeof(UIBlacksmithGradePrefab)) },
 			{ "UIBlacksmith._listPrefab", host => Asset(typeof(UIBlacksmithListPrefab)) }, { "UIBlacksmithPopup.MaterialType1", host => Materials(host, "MaterialType1", 1) },
-			{ "UIBlacksmithPopup.MaterialType3", host => Materials(host, "MaterialType3", 3) }, { "UIBlacksmithPopup.MaterialType4", host => Materials(host, "MaterialType4", 4) }
+			{ "UIBlacksmithPopup.MaterialType3", host => Materials(host, "MaterialType3", 3) }, { "UIBlacksmithPopup.MaterialType4", host => Materials(host, "MaterialType4", 4) },
+			{ "UIChapterDifficulty._difficultyItemPrefab", host => Asset(typeof(UIChapterDifficultyItem)) }, { "UIWorldCatalog._uiWorldPrefab", host => Asset(typeof(UIWorld)) }
 		};
 
 		// An equipment slot of the inventory: an item tile with its "AbleObj" and "DisableObj" looks.
