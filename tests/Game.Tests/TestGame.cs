@@ -37,6 +37,7 @@ namespace Game.Tests
 			// The statics an earlier test's game left, as a new process would have them.
 			JALRODEX.Sharing.isSuccessSetTables = false;
 			JALRODEX.Sharing.IsMultiuser = JALRODEX.Sharing.IsFieldBattleMode = JALRODEX.Sharing.IsPvPMode = JALRODEX.Sharing.IsPvPAIMode = false;
+			JALRODEX.Sharing.IsTutorial = JALRODEX.Sharing.IsDailyDungeon = JALRODEX.Sharing.IsRaidBattle = JALRODEX.Sharing.IsInfinityDungeon = false;
 			JALRODEX.TimeHelper.SetTimeScaleImmediately(1f);
 			Run.Program.Boot(Url, TestEngine.DataPath, ResourcesFolder());
 		}
