@@ -202,6 +202,7 @@ namespace JALRODEX
 		public void OnUpdate()
 		{
 			_useSkillWaitTimer.Update();
+			_skills.Update();
 			if (_stateController != null)
 			{
 				_stateController.Update();
