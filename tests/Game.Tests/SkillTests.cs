@@ -1,0 +1,81 @@
+using System.IO;
+using System.Linq;
+using JALRODEX;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SkillTests
+	{
+		// The first hero, its target the first enemy, brought within its skill's reach.
+		private static Player HeroBeside(Enemy enemy)
+		{
+			Player player = (Player)CharActivities.Players[0];
+			enemy.Transform.position = player.Transform.position + new Vector3(1f, 0f, 0f);
+			player.Target = enemy;
+			return player;
+		}
+
+		[Fact]
+		public void AHerosSkillPlaysItsAttackEventOnTheEnemy()
+		{
+			using (TestGame game = new TestGame())
+			{
+				CharacterTests.BootToBattle(game);
+				Enemy enemy = (Enemy)CharActivities.Enemies[0];
+				Player player = HeroBeside(enemy);
+				player.UseSkill(UserBattleType.Skill, 0);
+				player.ChangeState(PlayerState.UseSkill);
+				Assert.True(player.IsSkillPlaying);
+
+				// The skill's weight 2 is more than the enemy's hit points.
+				Assert.True(game.RunUntil(() => enemy.IsDead, 3f), "hit points " + enemy.GetPureStatus(StatusType.Hitpoint));
+				Assert.True(game.RunUntil(() => !player.IsSkillPlaying, 3f));
+			}
+		}
+
+		[Fact]
+		public void AHealEventRestoresTheLowestAllysHitPointsUpToTheMaximum()
+		{
+			using (TestGame game = new TestGame())
+			{
+				CharacterTests.BootToBattle(game);
+				SEDHeal heal = (SEDHeal)SEDFoundation.Create(new StringReader(
+					"SEDFoundation::_type = 6\nSEDHeal::_activeTime = 0\nSEDHeal::_delegateIndex = -1\nSEDHeal::_bAll = false\nSEDHeal::_weight = 1\nSEDHeal::_particleName = \n"));
+				SkillUser healer = CharActivities.Players[0];
+				// The one of least maximum, so at one short of it it is still the lowest.
+				SkillUser hurt = CharActivities.Players.Where(p => p != healer).OrderBy(p => p.MaxHitpoint).First();
+				foreach (SkillUser player in CharActivities.Players)
+				{
+					player.SetHitpoint(player == hurt ? 1f : player.MaxHitpoint);
+				}
+
+				heal.CreatePlayer().PrepareDoing(healer);
+				Assert.Equal(1f + (int)healer.GetStatus(StatusType.Attack), hurt.GetPureStatus(StatusType.Hitpoint));
+				hurt.SetHitpoint(hurt.MaxHitpoint - 1);
+				heal.CreatePlayer().PrepareDoing(healer);
+				Assert.Equal(hurt.MaxHitpoint, hurt.GetPureStatus(StatusType.Hitpoint));
+			}
+		}
+
+		[Fact]
+		public void AStunTakesHoldForItsDurationThenEnds()
+		{
+			using (TestGame game = new TestGame())
+			{
+				CharacterTests.BootToBattle(game);
+				Enemy enemy = (Enemy)CharActivities.Enemies[0];
+				enemy.ChangeStatus(StatusChangerType.Stun, 0f, null, default(ChangeStatusParticleOffset), 1f, false, 0f, false);
+				Assert.True(enemy.IsStatusChanged(StatusChangerType.Stun));
+				Assert.False(enemy.CheckMoveEnableBase());
+				Assert.Equal(EnemyState.Stunned, enemy.CurrentState);
+
+				EngineHost.RunFor(0.5f);
+				Assert.True(enemy.IsStatusChanged(StatusChangerType.Stun));
+				Assert.True(game.RunUntil(() => !enemy.IsStatusChanged(StatusChangerType.Stun), 1f));
+				Assert.True(enemy.CheckMoveEnableBase());
+			}
+		}
+	}
+}
