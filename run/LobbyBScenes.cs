@@ -18,6 +18,8 @@ namespace Run
 			{ Bundles.Popup + "Option", Option },
 			{ "Prefabs/Coupon/CouponInputPopup", () => Screen<UICouponPopup>("CouponInputPopup") },
 			{ Bundles.Popup + "ProfilePopup", () => Screen<ProfilePopup>("ProfilePopup", "_iconPrefab", Part<UIProfileIconPrefab>()) },
+			{ Bundles.LobbyRaid + "RaidOngoingBoss", () => Asset(typeof(UIRaidOngoingPrefab)) },
+			{ Bundles.LobbyRaid + "RaidRankInfo", () => Part<UIRaidRankInfo>() },
 			{ Bundles.Popup + "UITeamMarkOptionRecord", () => Part<UITeamMarkRecord>() },
 			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
@@ -33,6 +35,8 @@ namespace Run
 			LobbyFields["UIQuest._questRecordPrefab"] = host => Asset(typeof(UIQuestRecord));
 			LobbyFields["TogoMailPopup._captionPrefab"] = host => ((Text)MakeChild(host, "_captionPrefab", typeof(Text))).gameObject;
 			LobbyFields["UILobbyRaid._uiTabController"] = host => Tabs(host, "_uiTabController", 2);
+			LobbyFields["UIRaidRankInfo._gradientColor"] = host => MakeChild(host, "_gradientColor", typeof(UiEffect.GradientColor));
+			LobbyFields["UILobbyRaid._readyOrRewardBtn"] = host => Labelled((Button)MakePart(host, "_readyOrRewardBtn", typeof(Button), 0, false, false));
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
 			EngineHost.ResourceResolver = path => _lobbyBPrefabs.TryGetValue(path, out Func<GameObject> make) ? make() : next(path);
 		}
@@ -80,6 +84,13 @@ namespace Run
 			}
 			FindField(typeof(UITabController), "_uiTabs").SetValue(tabs, buttons);
 			return tabs;
+		}
+
+		// A button with its label, the child "Text".
+		private static Button Labelled(Button button)
+		{
+			Child(button.gameObject, "Text").AddComponent<Text>();
+			return button;
 		}
 
 		// A button's object holds the Image it shows, its target graphic, as in the prefabs.

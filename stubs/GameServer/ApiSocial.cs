@@ -100,9 +100,10 @@ namespace GameServer
 				List<int[]> rewards = new List<int[]> { new[] { 0, r.FinderSrl == c.User.Srl ? 1000 : 300 } };
 				if (r.Damage.OrderByDescending(d => d.Value).First().Key == c.User.Srl)
 					rewards.Add(new[] { 1, 10 });
+				// The rewards go to the mailbox; isRewarded tells of a reward taken before.
 				foreach (int[] reward in rewards)
-					Give(c.User, reward[0], reward[1]);
-				return new { isRewarded = true, rewardList = rewards.Select(w => new { resType = w[0], resValue = w[1] }) };
+					AddMail(c.User, "raid", "Raid", "Reward", reward[0], reward[1]);
+				return new { isRewarded = false, rewardList = rewards.Select(w => new { resType = w[0], resValue = w[1] }) };
 			});
 			On("rank/getInfo/", c => new
 			{
@@ -283,11 +284,13 @@ namespace GameServer
 			return new { srl = r.Srl, finder = finder?.Name, user = user(r.FinderSrl), stageIndex = r.StageIndex, bossLevel = r.BossLevel, bossMaxHp = r.BossMaxHp, bossRemainHp = r.BossRemainHp, timeLeft = (float)Math.Max(0, (r.Limit - DateTime.Now).TotalSeconds), joinUsers = r.Damage.Keys.Select(user), state = RaidState(r) };
 		}
 
+		// A raid is fought on a raid stage: one whose first monster is a boss (the client shows that boss).
 		private Raid NewRaid(User finder, int stageIndex)
 		{
-			JArray boss = _tables.Rows("Boss").Cast<JArray>().FirstOrDefault();
+			JArray stage = _tables.Rows("Stage").Cast<JArray>().FirstOrDefault(r => r[8].Any() && _tables.Row("Boss", (int)r[8][0]) != null);
+			JArray boss = stage == null ? _tables.Rows("Boss").Cast<JArray>().FirstOrDefault() : _tables.Row("Boss", (int)stage[8][0]);
 			int hp = boss == null ? 1000 : (int)(float)boss[5];
-			Raid raid = new Raid { Srl = _users.NextRaidSrl++, FinderSrl = finder.Srl, StageIndex = stageIndex, BossMaxHp = hp, BossRemainHp = hp, Limit = DateTime.Now.AddHours(1) };
+			Raid raid = new Raid { Srl = _users.NextRaidSrl++, FinderSrl = finder.Srl, StageIndex = stage == null ? stageIndex : (int)stage[0], BossMaxHp = hp, BossRemainHp = hp, Limit = DateTime.Now.AddHours(1) };
 			_users.Raids.Add(raid);
 			return raid;
 		}
