@@ -35,6 +35,10 @@ namespace Run
 			LobbyFields["UIQuest._questRecordPrefab"] = host => Asset(typeof(UIQuestRecord));
 			LobbyFields["TogoMailPopup._captionPrefab"] = host => ((Text)MakeChild(host, "_captionPrefab", typeof(Text))).gameObject;
 			LobbyFields["UILobbyRaid._uiTabController"] = host => Tabs(host, "_uiTabController", 2);
+			// The PvP screen's panels are objects holding the ranking list and the matching view.
+			LobbyFields["UIPvP._rankingMatch"] = host => ((Component)MakePart(host, "_rankingMatch", typeof(UIRankingMatch), 0, true, false)).gameObject;
+			LobbyFields["UIPvP._completedMatching"] = host => ((Component)MakePart(host, "_completedMatching", typeof(UIMatchingResult), 0, true, false)).gameObject;
+			LobbyFields["UIRankingMatch._uiRankingUserPrefab"] = host => Asset(typeof(UIRankingUser));
 			LobbyFields["UIRaidRankInfo._gradientColor"] = host => MakeChild(host, "_gradientColor", typeof(UiEffect.GradientColor));
 			LobbyFields["UILobbyRaid._readyOrRewardBtn"] = host => Labelled((Button)MakePart(host, "_readyOrRewardBtn", typeof(Button), 0, false, false));
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;

@@ -241,5 +241,22 @@ namespace Game.Tests
 				Assert.Contains("\"resValue\": 1000", Lobby.Api(game, "mailBox/GetMailList/t/" + ticket).ToString());
 			}
 		}
+	
+
+		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI.
+		[Fact]
+		public void PvPOpensWithRankingsAndFallsBackToTheAI()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.PvpMove();
+				UIPvP pvp = Lobby.Wait<UIPvP>(game);
+				Assert.True(game.RunUntil(() => Sharing.SeasonInfoData != null && pvp.GetComponentInChildren<UIRankingUser>() != null, 10f));
+
+				pvp.OnStartPvP();
+
+				Assert.True(game.RunUntil(() => Sharing.IsPvPAIMode && Sharing.PvPUserInfo != null, 15f));
+			}
+		}
 	}
 }
