@@ -13,13 +13,16 @@ namespace Run
 		private static readonly Dictionary<string, Func<GameObject>> _lobbyBPrefabs = new Dictionary<string, Func<GameObject>>
 		{
 			{ Bundles.Scene + "Shop", () => Screen<UIShop>("Shop", "_contentPrefab", Part<UIShopContent>()) },
-			{ Bundles.Scene + "GotchaNew2", () => Screen<Gotcha>("GotchaNew2") },
+			{ Bundles.Scene + "GotchaNew2", () => Screen<Gotcha>("GotchaNew2", "_startEffectNames", Effects("Start"), "_cardFrontEffectNames", Effects("CardFront"),
+				"_cardBackEffectNames", Effects("CardBack"), "_cardSurfaceEffectNames", Effects("CardSurface"), "_gachaBoxOpenEffectNames", Effects("BoxOpen")) },
 			{ Bundles.Scene + "Friends", () => Screen<UIFriends>("Friends", "_friendItemPrefab", Part<FriendItem>()) },
 			{ Bundles.Popup + "Option", Option },
 			{ "Prefabs/Coupon/CouponInputPopup", () => Screen<UICouponPopup>("CouponInputPopup") },
 			{ Bundles.Popup + "ProfilePopup", () => Screen<ProfilePopup>("ProfilePopup", "_iconPrefab", Part<UIProfileIconPrefab>()) },
 			{ Bundles.LobbyRaid + "RaidOngoingBoss", () => Asset(typeof(UIRaidOngoingPrefab)) },
 			{ Bundles.LobbyRaid + "RaidRankInfo", () => Part<UIRaidRankInfo>() },
+			{ Bundles.Gotcha + "CardAnchor", () => Part<GachaSimpleCardInfo>() },
+			{ Bundles.Gotcha + "GachaBoxShadow", () => new GameObject("GachaBoxShadow") },
 			{ Bundles.Popup + "UITeamMarkOptionRecord", () => Part<UITeamMarkRecord>() },
 			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
@@ -39,6 +42,13 @@ namespace Run
 			LobbyFields["UIPvP._rankingMatch"] = host => ((Component)MakePart(host, "_rankingMatch", typeof(UIRankingMatch), 0, true, false)).gameObject;
 			LobbyFields["UIPvP._completedMatching"] = host => ((Component)MakePart(host, "_completedMatching", typeof(UIMatchingResult), 0, true, false)).gameObject;
 			LobbyFields["UIRankingMatch._uiRankingUserPrefab"] = host => Asset(typeof(UIRankingUser));
+			// The draw scene: a card slot, a box and its positions for each of its eleven cards; the 2D group's canvas.
+			foreach (string field in new[] { "_cardList", "_cardPositions", "_boxPositions", "_cardEffectFrontPositions", "_cardEffectBackPositions", "_cardEffectSurfacePositions", "_gachaBoxShadowPositions", "_gachaBoxInfo", "_gachaBoxInfo2", "_gachaBoxTransGroup" })
+				LobbyArrays["Gotcha." + field] = 11;
+			for (int grade = 1; grade <= 6; ++grade)
+				_lobbyBPrefabs[Bundles.Gotcha + "GachaBoxNew" + grade] = () => Part<GachaBoxInfo>();
+			LobbyFields["Gotcha._poleRoot"] = host => Poles(Child(host, "_poleRoot"));
+			LobbyFields["Gotcha._group2d"] = host => ((Canvas)MakeChild(host, "_group2d", typeof(Canvas))).gameObject;
 			LobbyFields["UIRaidRankInfo._gradientColor"] = host => MakeChild(host, "_gradientColor", typeof(UiEffect.GradientColor));
 			LobbyFields["UILobbyRaid._readyOrRewardBtn"] = host => Labelled((Button)MakePart(host, "_readyOrRewardBtn", typeof(Button), 0, false, false));
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
@@ -74,6 +84,23 @@ namespace Run
 			foreach (GameObject mute in prefab.GetComponent<UIOptionManager>().BtnMute)
 				mute.AddComponent<Image>();
 			return prefab;
+		}
+
+		// The draw's poles: one for a single card, one for eleven.
+		private static Transform Poles(GameObject root)
+		{
+			Child(root, "OnePole");
+			Child(root, "ElevenPole");
+			return root.transform;
+		}
+
+		// The draw's effect names, one for each item grade.
+		private static string[] Effects(string name)
+		{
+			string[] names = new string[6];
+			for (int i = 0; i < names.Length; ++i)
+				names[i] = "Gacha" + name + (i + 1);
+			return names;
 		}
 
 		// A tab bar: count tab buttons, each with its index (the one ChangeTab selects by) and its controller.

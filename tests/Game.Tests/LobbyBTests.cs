@@ -258,5 +258,23 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Sharing.IsPvPAIMode && Sharing.PvPUserInfo != null, 15f));
 			}
 		}
+	
+
+		[Fact]
+		public void GachaDrawGivesAnItemForCrystals()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.ShopMove((int)ShopCategory.Gacha);
+				UIShop shop = Lobby.Wait<UIShop>(game);
+				long crystal = UserGoodsInfo.Crystal;
+				int items = Lobby.ItemCount();
+
+				shop.GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+
+				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 1, 20f));
+				Assert.Equal(crystal - 30, UserGoodsInfo.Crystal);
+			}
+		}
 	}
 }
