@@ -77,5 +77,23 @@ namespace Game.Tests
 				Assert.True(enemy.CheckMoveEnableBase());
 			}
 		}
+
+		[Fact]
+		public void CoolTimeBlocksASecondUseUntilItRunsOut()
+		{
+			using (TestGame game = new TestGame())
+			{
+				CharacterTests.BootToBattle(game);
+				// The enemy far out of reach, so it lives and the battle runs on.
+				Enemy enemy = (Enemy)CharActivities.Enemies[0];
+				Player player = HeroBeside(enemy);
+				enemy.Transform.position = player.Transform.position + new Vector3(50f, 0f, 0f);
+				player.UseSkill(UserBattleType.Skill, 0);
+				player.ChangeState(PlayerState.UseSkill);
+				Assert.False(player.IsSkillUsable(0));
+				Assert.True(game.RunUntil(() => player.IsSkillUsable(0), player.GetSkillArray()[0].CoolTime + 1f));
+				Assert.Equal(BattleState.Battle, BattleManager.Instance.State);
+			}
+		}
 	}
 }
