@@ -47,8 +47,11 @@ namespace GameServer
 			});
 			On("ingame/dailyDungeon/victory/", c =>
 			{
+				// <alive heroes>/k/<key>: a stage victory's arguments (alive heroes, key, play time, party size).
+				c.Args = c.Args.Where(a => a != "k").Concat(new[] { "0", "0" }).ToArray();
+				object victory = StageVictory(c);
 				c.User.DailyDungeonCount++;
-				return StageVictory(c);
+				return victory;
 			});
 			On("ingame/stage/continue/", c =>
 			{

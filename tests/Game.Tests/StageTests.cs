@@ -52,5 +52,23 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => UserGoodsInfo.StagePotion < potions && BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
 			}
 		}
+
+		[Fact]
+		public void ADailyDungeonStageEndsWithDailyDungeonVictory()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				LobbyManager.Instance.DailyDungeonMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.DailyDungeon != null, 10f));
+				Sharing.SetCurrentStage(41010001);
+				LobbyManager.Instance.DailyDungeon.DungeonDetailInfo.Show();
+				LobbyManager.Instance.DailyDungeon.DungeonDetailInfo.OnEnterButton();
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(GamePlayMode.DailyDungeon, Sharing.GetCurrentGamePlayMode());
+				long gold = UserGoodsInfo.Gold;
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 120f));
+			}
+		}
 	}
 }
