@@ -25,7 +25,8 @@ namespace Run
 			{ "WorldMap", typeof(UIWorldMap) }, { "DailyDungeon", typeof(UIDailyDungeon) }, { "TeamBattle", typeof(UILobbyTeamBattle) },
 			{ "Pvp", typeof(UIPvP) }, { "LobbyRaid", typeof(UILobbyRaid) }, { "Blacksmith", typeof(UIBlacksmith) },
 			{ "Quest", typeof(UIQuest) }, { "Adventure", typeof(UIAdventure) }, { "UIHelp", typeof(UIHelp) },
-			{ "InfinityDungeon", typeof(UIInfinityDungeon) }, { "HeroInvenChar", typeof(UIHeroInvenCharPrefab) }
+			{ "InfinityDungeon", typeof(UIInfinityDungeon) }, { "HeroInvenChar", typeof(UIHeroInvenCharPrefab) },
+			{ "TogoMailPopup", typeof(TogoMailPopup) }
 		};
 
 		private static void RegisterLobby()
@@ -139,7 +140,8 @@ namespace Run
 			{ "UIHeroInventory._equipObj", host => Enumerable.Range(0, 6).Select(i => EquipSlot(host, "_equipObj" + i)).ToList() },
 			{ "UIBlacksmith._factorPrefab", host => Asset(typeof(UIFactorPrefab)) }, { "UIBlacksmith._gradePrefab", host => Asset(typeof(UIBlacksmithGradePrefab)) },
 			{ "UIBlacksmith._listPrefab", host => Asset(typeof(UIBlacksmithListPrefab)) }, { "UIBlacksmithPopup.MaterialType1", host => Materials(host, "MaterialType1", 1) },
-			{ "UIBlacksmithPopup.MaterialType3", host => Materials(host, "MaterialType3", 3) }, { "UIBlacksmithPopup.MaterialType4", host => Materials(host, "MaterialType4", 4) }
+			{ "UIBlacksmithPopup.MaterialType3", host => Materials(host, "MaterialType3", 3) }, { "UIBlacksmithPopup.MaterialType4", host => Materials(host, "MaterialType4", 4) },
+			{ "UIAdventure._itemPrefab", host => Asset(typeof(UIAdventureItem)) }, { "TogoMailPopup._captionPrefab", host => Asset(typeof(Text)) }
 		};
 
 		// An equipment slot of the inventory: an item tile with its "AbleObj" and "DisableObj" looks.

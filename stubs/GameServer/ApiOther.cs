@@ -56,7 +56,7 @@ namespace GameServer
 			});
 			On("banner/checkEvent/t/", c => new { banner = (object)null, status = false, result = 0 });
 			On("banner/getReward/t/", c => throw new Refused(NotFound, "no banner " + c.S(0)));
-			On("adventure/list/t/", c => new { adventure = _tables.Rows("Adventure").Cast<JArray>().Select(r => new { adventureIndex = (int)r[0], leftTime = AdventureLeft(c.User, (int)r[0]), status = !c.User.Adventures.ContainsKey((int)r[0]) ? 0 : AdventureLeft(c.User, (int)r[0]) > 0 ? 1 : 2 }) });
+			On("adventure/list/t/", c => new { adventure = _tables.Rows("Adventure").Cast<JArray>().Select(r => new { adventureIndex = (int)r[0], leftTime = AdventureLeft(c.User, (int)r[0]), status = !c.User.Adventures.ContainsKey((int)r[0]) ? 1 : AdventureLeft(c.User, (int)r[0]) > 0 ? 2 : 3 }) });
 			On("adventure/start/t/", c =>
 			{
 				JArray row = _tables.Row("Adventure", c.I(0)) ?? throw new Refused(NotFound, "unknown adventure");

@@ -125,5 +125,43 @@ namespace Game.Tests
 				Assert.Equal(costume, card._playerSelf.MountCostumeIndex);
 			}
 		}
+
+		[Fact]
+		public void StartAnAdventureThenClaimIt()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.AdventureMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.Adventure != null && LobbyManager.Instance.Adventure.GetComponentInChildren<UIAdventureItem>() != null, 10f));
+				UIAdventure screen = LobbyManager.Instance.Adventure;
+
+				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				AdventurePopup.Instance.OnOkButtonClicked();
+				Assert.True(game.RunUntil(() => AdventureManager.Instance.AdventureItems[0].Status == AdventureItemStatus.Progress, 10f));
+				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				AdventurePopup.Instance.OnOkButtonClicked();
+				Assert.True(game.RunUntil(() => AdventureManager.Instance.AdventureItems[0].Status == AdventureItemStatus.Completion, 10f));
+				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				AdventurePopup.Instance.OnOkButtonClicked();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
+			}
+		}
+
+		[Fact]
+		public void CraftingWithoutTheMaterialsSaysSo()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.BlacksmithMove(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance != null && UIBlacksmith.Instance.gameObject.activeInHierarchy, 10f));
+
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(1);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == Tables.Instance.GetString(31020));
+			}
+		}
 	}
 }
