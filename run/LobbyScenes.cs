@@ -26,7 +26,7 @@ namespace Run
 			{ "Pvp", typeof(UIPvP) }, { "LobbyRaid", typeof(UILobbyRaid) }, { "Blacksmith", typeof(UIBlacksmith) },
 			{ "Quest", typeof(UIQuest) }, { "Adventure", typeof(UIAdventure) }, { "UIHelp", typeof(UIHelp) },
 			{ "InfinityDungeon", typeof(UIInfinityDungeon) }, { "HeroInvenChar", typeof(UIHeroInvenCharPrefab) },
-			{ "TogoMailPopup", typeof(TogoMailPopup) }
+			{ "TogoMailPopup", typeof(TogoMailPopup) }, { "AffinityGiftElement", typeof(UIGiftPrefab) }
 		};
 
 		private static void RegisterLobby()
@@ -141,7 +141,11 @@ namespace Run
 			{ "UIBlacksmith._factorPrefab", host => Asset(typeof(UIFactorPrefab)) }, { "UIBlacksmith._gradePrefab", host => Asset(typeof(UIBlacksmithGradePrefab)) },
 			{ "UIBlacksmith._listPrefab", host => Asset(typeof(UIBlacksmithListPrefab)) }, { "UIBlacksmithPopup.MaterialType1", host => Materials(host, "MaterialType1", 1) },
 			{ "UIBlacksmithPopup.MaterialType3", host => Materials(host, "MaterialType3", 3) }, { "UIBlacksmithPopup.MaterialType4", host => Materials(host, "MaterialType4", 4) },
-			{ "UIAdventure._itemPrefab", host => Asset(typeof(UIAdventureItem)) }, { "TogoMailPopup._captionPrefab", host => Asset(typeof(Text)) }
+			{ "UIAdventure._itemPrefab", host => Asset(typeof(UIAdventureItem)) }, { "TogoMailPopup._captionPrefab", host => Asset(typeof(Text)) },
+			{ "UIAffinityTalk._charBtnPrefab", host => Asset(typeof(UIAffinityCharBtn)) },
+			{ "UIAffinityGiftWindow.SlotAni", host => ((Component)MakePart(host, "SlotAni", typeof(SpriteSwitcher), 1, true, false)).gameObject },
+			{ "UIAffinityGiftWindow.RouletteList", host => Enumerable.Range(0, 3).Select(i => (UIRoulette)MakePart(host, "Roulette" + i, typeof(UIRoulette), 1, true, false)).ToList() },
+			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() }
 		};
 
 		// An equipment slot of the inventory: an item tile with its "AbleObj" and "DisableObj" looks.

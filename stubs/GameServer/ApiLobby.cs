@@ -181,7 +181,7 @@ namespace GameServer
 				c.User.Items.Remove(item);
 				bool lucky = _random.Next(100) < (int)gift[3];
 				AffinityUp(hero, (int)gift[1] + (lucky ? (int)gift[4] : 0));
-				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, advantageNumber = lucky ? 1 : 0 };
+				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, advantageNumber = lucky ? _random.Next(2, 5) : 1 };
 			});
 			On("mailBox/GetMailList/t/", c => c.User.Mails.Select(m => ServerMail(c.User, m)));
 			On("mailBox/GetMailContent/t/", c => MailContent(c.User, c.L(0)));

@@ -146,8 +146,8 @@ namespace GameServer
 				if (weapon != null)
 					hero.MntItemSrls[0] = NewItem(user, (int)weapon[0]).Srl;
 			}
-			// And a spare armor, two rings and two ores in the bag.
-			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001 })
+			// And a spare armor, two rings, two ores and a gift in the bag.
+			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001 })
 				NewItem(user, index);
 			_users.All.Add(user);
 			return user;

@@ -163,5 +163,25 @@ namespace Game.Tests
 				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == Tables.Instance.GetString(31020));
 			}
 		}
+
+		[Fact]
+		public void GiveAnAffinityGift()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.AffinityMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.AffinityTalk != null && LobbyManager.Instance.AffinityTalk.gameObject.activeInHierarchy, 10f));
+				UIAffinityTalk talk = LobbyManager.Instance.AffinityTalk;
+				PlayerInfo hero = talk.NowCharInfo;
+				long exp = hero.AffinityExp;
+
+				talk.ClickedTalkOrGift(1);
+				Assert.True(game.RunUntil(() => talk.AffinityGiftWindow.GiftWindowObj.activeSelf && talk.AffinityGiftWindow.SelectedGift != null, 10f));
+				talk.AffinityGiftWindow.GiftButtonClicked();
+				Assert.True(game.RunUntil(() => Items.Instance.GetItemList(ItemType.Affinity, 0).Count == 0 && !talk.isBlockCharacter, 20f));
+				Assert.True(hero.AffinityExp > exp || hero.Affinity > 1);
+			}
+		}
 	}
 }
