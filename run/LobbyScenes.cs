@@ -131,7 +131,7 @@ namespace Run
 		private static readonly Dictionary<string, int> LobbyArrays = new Dictionary<string, int>
 		{
 			{ "UILobbyMain._textFiled", 13 }, { "UIHeroInventory._tapObjs", 4 }, { "UIHeroInventory._infoStateObj", 5 },
-			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }, { "UICostume._tabButtons", 3 }
+			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }, { "UICostume._tabButtons", 3 }, { "UITabController._uiTabs", 7 }
 		};
 
 		// Fields the inspector fills with objects made for them (type.field -> maker, given the host).
@@ -145,8 +145,22 @@ namespace Run
 			{ "UIAffinityTalk._charBtnPrefab", host => Asset(typeof(UIAffinityCharBtn)) },
 			{ "UIAffinityGiftWindow.SlotAni", host => ((Component)MakePart(host, "SlotAni", typeof(SpriteSwitcher), 1, true, false)).gameObject },
 			{ "UIAffinityGiftWindow.RouletteList", host => Enumerable.Range(0, 3).Select(i => (UIRoulette)MakePart(host, "Roulette" + i, typeof(UIRoulette), 1, true, false)).ToList() },
+			{ "UIDailyDungeon.tabController", host => Tabs(host) }, { "UIDungeon.dungeonStageInfo", host => ((UIDailyDungeon)Holder(host, typeof(UIDailyDungeon))).DungeonDetailInfo },
 			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() }
 		};
+
+		// A tab bar: each tab with its "Text", "Icon" and "Cover".
+		private static UITabController Tabs(GameObject host)
+		{
+			UITabController tabs = (UITabController)MakePart(host, "Tabs", typeof(UITabController), 1, true, false);
+			for (int i = 0; i < tabs.GetTabCount(); ++i)
+			{
+				Child(tabs.GetTab(i).gameObject, "Text").AddComponent<Text>();
+				Child(tabs.GetTab(i).gameObject, "Icon").AddComponent<Image>();
+				Child(tabs.GetTab(i).gameObject, "Cover");
+			}
+			return tabs;
+		}
 
 		// An equipment slot of the inventory: an item tile with its "AbleObj" and "DisableObj" looks.
 		private static GameObject EquipSlot(GameObject host, string name)
