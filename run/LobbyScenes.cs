@@ -54,6 +54,9 @@ namespace Run
 		private static UnityEngine.Object LobbyPrefab(string path, bool byName)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
+			// The world map's chapter regions: one child per chapter slot.
+			if (path == "Bundles/Effects/ChapterRegions")
+				return Enumerable.Range(0, 6).Aggregate(new GameObject(name), (root, i) => Child(root, "Region" + i).transform.parent.gameObject);
 			System.Type type = path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : path.StartsWith("Bundles/Units/Affinity_") ? typeof(AffinityPlayer) : null;
 			bool isUI = LobbyFolders.Any(path.StartsWith);
 			if (type == null && isUI && !LobbyScreens.TryGetValue(name, out type) && byName)
@@ -146,8 +149,22 @@ namespace Run
 			{ "UIAffinityGiftWindow.SlotAni", host => ((Component)MakePart(host, "SlotAni", typeof(SpriteSwitcher), 1, true, false)).gameObject },
 			{ "UIAffinityGiftWindow.RouletteList", host => Enumerable.Range(0, 3).Select(i => (UIRoulette)MakePart(host, "Roulette" + i, typeof(UIRoulette), 1, true, false)).ToList() },
 			{ "UIDailyDungeon.tabController", host => Tabs(host) }, { "UIDungeon.dungeonStageInfo", host => ((UIDailyDungeon)Holder(host, typeof(UIDailyDungeon))).DungeonDetailInfo },
+			{ "UIChapterDifficulty._difficultyItemPrefab", host => Asset(typeof(UIChapterDifficultyItem)) },
+			{ "UIWorldCatalog._uiWorldPrefab", host => Asset(typeof(UIWorld)) }, { "UIWorld._chapterTitlesPrefab", host => Asset(typeof(UIChapterName)) },
+			{ "UIChapterCatalog._uiChapterPrefab", host => Asset(typeof(UIChapter)) }, { "UIChapterList._chapterButtonPrefab", host => Asset(typeof(UIChapterButton)) },
+			{ "UIAchievementProgress._achievementNoticePrefab", host => Asset(typeof(UIAchievementNotice)) },
+			{ "UIAchievementProgress._stageAchievementRewardPopupPrefab", host => Asset(typeof(StageAchievementRewardPopup)) },
+			{ "UIChapterCatalog._scrollRect", host => Scroll(host) },
 			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() }
 		};
+
+		// A scroll view with its content.
+		private static ScrollRect Scroll(GameObject host)
+		{
+			ScrollRect scroll = (ScrollRect)MakeChild(host, "Scroll", typeof(ScrollRect));
+			scroll.content = Child(scroll.gameObject, "Content").AddComponent<RectTransform>();
+			return scroll;
+		}
 
 		// A tab bar: each tab with its "Text", "Icon" and "Cover".
 		private static UITabController Tabs(GameObject host)

@@ -206,5 +206,17 @@ namespace Game.Tests
 				Assert.Equal(20100001 + 10 * (int)Sharing.currentDate.DayOfWeek, Sharing.CurrentStage);
 			}
 		}
+
+		[Fact]
+		public void OpenTheWorldMap()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.WorldMapMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap != null && LobbyManager.Instance.WorldMap.gameObject.activeInHierarchy, 10f));
+				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.WorldMapWorld, 10f));
+			}
+		}
 	}
 }
