@@ -25,7 +25,8 @@ namespace Run
 			{ "WorldMap", typeof(UIWorldMap) }, { "DailyDungeon", typeof(UIDailyDungeon) }, { "TeamBattle", typeof(UILobbyTeamBattle) },
 			{ "Pvp", typeof(UIPvP) }, { "LobbyRaid", typeof(UILobbyRaid) }, { "Blacksmith", typeof(UIBlacksmith) },
 			{ "Quest", typeof(UIQuest) }, { "Adventure", typeof(UIAdventure) }, { "UIHelp", typeof(UIHelp) },
-			{ "InfinityDungeon", typeof(UIInfinityDungeon) }, { "HeroInvenChar", typeof(UIHeroInvenCharPrefab) }
+			{ "InfinityDungeon", typeof(UIInfinityDungeon) }, { "HeroInvenChar", typeof(UIHeroInvenCharPrefab) },
+			{ "TogoMailPopup", typeof(TogoMailPopup) }, { "AffinityGiftElement", typeof(UIGiftPrefab) }
 		};
 
 		private static void RegisterLobby()
@@ -53,6 +54,9 @@ namespace Run
 		private static UnityEngine.Object LobbyPrefab(string path, bool byName)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
+			// The world map's chapter regions: one child per chapter slot.
+			if (path == "Bundles/Effects/ChapterRegions")
+				return Enumerable.Range(0, 6).Aggregate(new GameObject(name), (root, i) => Child(root, "Region" + i).transform.parent.gameObject);
 			System.Type type = path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : path.StartsWith("Bundles/Units/Affinity_") ? typeof(AffinityPlayer) : null;
 			bool isUI = LobbyFolders.Any(path.StartsWith);
 			if (type == null && isUI && !LobbyScreens.TryGetValue(name, out type) && byName)
@@ -130,7 +134,7 @@ namespace Run
 		private static readonly Dictionary<string, int> LobbyArrays = new Dictionary<string, int>
 		{
 			{ "UILobbyMain._textFiled", 13 }, { "UIHeroInventory._tapObjs", 4 }, { "UIHeroInventory._infoStateObj", 5 },
-			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }, { "UICostume._tabButtons", 3 }
+			{ "UIHeroInventory._uiItemData", 3 }, { "UIHeroInventory._localText", 9 }, { "UICostume._tabButtons", 3 }, { "UITabController._uiTabs", 7 }
 		};
 
 		// Fields the inspector fills with objects made for them (type.field -> maker, given the host).
@@ -140,8 +144,40 @@ namespace Run
 			{ "UIBlacksmith._factorPrefab", host => Asset(typeof(UIFactorPrefab)) }, { "UIBlacksmith._gradePrefab", host => Asset(typeof(UIBlacksmithGradePrefab)) },
 			{ "UIBlacksmith._listPrefab", host => Asset(typeof(UIBlacksmithListPrefab)) }, { "UIBlacksmithPopup.MaterialType1", host => Materials(host, "MaterialType1", 1) },
 			{ "UIBlacksmithPopup.MaterialType3", host => Materials(host, "MaterialType3", 3) }, { "UIBlacksmithPopup.MaterialType4", host => Materials(host, "MaterialType4", 4) },
-			{ "UIChapterDifficulty._difficultyItemPrefab", host => Asset(typeof(UIChapterDifficultyItem)) }, { "UIWorldCatalog._uiWorldPrefab", host => Asset(typeof(UIWorld)) }
+			{ "UIAdventure._itemPrefab", host => Asset(typeof(UIAdventureItem)) }, { "TogoMailPopup._captionPrefab", host => Asset(typeof(Text)) },
+			{ "UIAffinityTalk._charBtnPrefab", host => Asset(typeof(UIAffinityCharBtn)) },
+			{ "UIAffinityGiftWindow.SlotAni", host => ((Component)MakePart(host, "SlotAni", typeof(SpriteSwitcher), 1, true, false)).gameObject },
+			{ "UIAffinityGiftWindow.RouletteList", host => Enumerable.Range(0, 3).Select(i => (UIRoulette)MakePart(host, "Roulette" + i, typeof(UIRoulette), 1, true, false)).ToList() },
+			{ "UIDailyDungeon.tabController", host => Tabs(host) }, { "UIDungeon.dungeonStageInfo", host => ((UIDailyDungeon)Holder(host, typeof(UIDailyDungeon))).DungeonDetailInfo },
+			{ "UIChapterDifficulty._difficultyItemPrefab", host => Asset(typeof(UIChapterDifficultyItem)) },
+			{ "UIWorldCatalog._uiWorldPrefab", host => Asset(typeof(UIWorld)) }, { "UIWorld._chapterTitlesPrefab", host => Asset(typeof(UIChapterName)) },
+			{ "UIChapterCatalog._uiChapterPrefab", host => Asset(typeof(UIChapter)) }, { "UIChapterList._chapterButtonPrefab", host => Asset(typeof(UIChapterButton)) },
+			{ "UIAchievementProgress._achievementNoticePrefab", host => Asset(typeof(UIAchievementNotice)) },
+			{ "UIAchievementProgress._stageAchievementRewardPopupPrefab", host => Asset(typeof(StageAchievementRewardPopup)) },
+			{ "UIChapterCatalog._scrollRect", host => Scroll(host) },
+			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() }
 		};
+
+		// A scroll view with its content.
+		private static ScrollRect Scroll(GameObject host)
+		{
+			ScrollRect scroll = (ScrollRect)MakeChild(host, "Scroll", typeof(ScrollRect));
+			scroll.content = Child(scroll.gameObject, "Content").AddComponent<RectTransform>();
+			return scroll;
+		}
+
+		// A tab bar: each tab with its "Text", "Icon" and "Cover".
+		private static UITabController Tabs(GameObject host)
+		{
+			UITabController tabs = (UITabController)MakePart(host, "Tabs", typeof(UITabController), 1, true, false);
+			for (int i = 0; i < tabs.GetTabCount(); ++i)
+			{
+				Child(tabs.GetTab(i).gameObject, "Text").AddComponent<Text>();
+				Child(tabs.GetTab(i).gameObject, "Icon").AddComponent<Image>();
+				Child(tabs.GetTab(i).gameObject, "Cover");
+			}
+			return tabs;
+		}
 
 		// An equipment slot of the inventory: an item tile with its "AbleObj" and "DisableObj" looks.
 		private static GameObject EquipSlot(GameObject host, string name)
