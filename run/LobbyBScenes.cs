@@ -17,6 +17,11 @@ namespace Run
 			{ Bundles.Scene + "Friends", () => Screen<UIFriends>("Friends", "_friendItemPrefab", Part<FriendItem>()) },
 			{ Bundles.Popup + "Option", Option },
 			{ "Prefabs/Coupon/CouponInputPopup", () => Screen<UICouponPopup>("CouponInputPopup") },
+			{ Bundles.Popup + "ProfilePopup", () => Screen<ProfilePopup>("ProfilePopup", "_iconPrefab", Part<UIProfileIconPrefab>()) },
+			{ Bundles.LobbyRaid + "RaidOngoingBoss", () => Asset(typeof(UIRaidOngoingPrefab)) },
+			{ Bundles.LobbyRaid + "RaidRankInfo", () => Part<UIRaidRankInfo>() },
+			{ Bundles.Popup + "UITeamMarkOptionRecord", () => Part<UITeamMarkRecord>() },
+			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
 		};
 
@@ -25,6 +30,17 @@ namespace Run
 			// The option screen's sound rows: BGM, SE, voice.
 			LobbyArrays["UIOptionManager.BtnMute"] = 3;
 			LobbyArrays["UIOptionManager.SliderVolume"] = 3;
+			LobbyFields["UIMission._uiTabController"] = host => Tabs(host, "_uiTabController", 3);
+			LobbyFields["UIMission._uiMissionListPrefab"] = host => Asset(typeof(UIMissionRecord));
+			LobbyFields["UIQuest._questRecordPrefab"] = host => Asset(typeof(UIQuestRecord));
+			LobbyFields["TogoMailPopup._captionPrefab"] = host => ((Text)MakeChild(host, "_captionPrefab", typeof(Text))).gameObject;
+			LobbyFields["UILobbyRaid._uiTabController"] = host => Tabs(host, "_uiTabController", 2);
+			// The PvP screen's panels are objects holding the ranking list and the matching view.
+			LobbyFields["UIPvP._rankingMatch"] = host => ((Component)MakePart(host, "_rankingMatch", typeof(UIRankingMatch), 0, true, false)).gameObject;
+			LobbyFields["UIPvP._completedMatching"] = host => ((Component)MakePart(host, "_completedMatching", typeof(UIMatchingResult), 0, true, false)).gameObject;
+			LobbyFields["UIRankingMatch._uiRankingUserPrefab"] = host => Asset(typeof(UIRankingUser));
+			LobbyFields["UIRaidRankInfo._gradientColor"] = host => MakeChild(host, "_gradientColor", typeof(UiEffect.GradientColor));
+			LobbyFields["UILobbyRaid._readyOrRewardBtn"] = host => Labelled((Button)MakePart(host, "_readyOrRewardBtn", typeof(Button), 0, false, false));
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
 			EngineHost.ResourceResolver = path => _lobbyBPrefabs.TryGetValue(path, out Func<GameObject> make) ? make() : next(path);
 		}
@@ -54,12 +70,31 @@ namespace Run
 		private static GameObject Option()
 		{
 			GameObject prefab = Screen<UIOptionManager>("Option", "ImageType", new[] { "bgm", "se", "voice" });
-			UITabController tabs = Child(prefab, "_tabController").AddComponent<UITabController>();
-			FillParts(tabs, 1);
-			FindField(typeof(UIOptionManager), "_tabController").SetValue(prefab.GetComponent<UIOptionManager>(), tabs);
+			FindField(typeof(UIOptionManager), "_tabController").SetValue(prefab.GetComponent<UIOptionManager>(), Tabs(prefab, "_tabController", 5));
 			foreach (GameObject mute in prefab.GetComponent<UIOptionManager>().BtnMute)
 				mute.AddComponent<Image>();
 			return prefab;
+		}
+
+		// A tab bar: count tab buttons, each with its index (the one ChangeTab selects by) and its controller.
+		private static UITabController Tabs(GameObject host, string name, int count)
+		{
+			UITabController tabs = Child(host, name).AddComponent<UITabController>();
+			UITabButton[] buttons = new UITabButton[count];
+			for (int i = 0; i < count; ++i)
+			{
+				buttons[i] = (UITabButton)MakePart(tabs.gameObject, "_uiTabs" + i, typeof(UITabButton), 1, true, false);
+				FindField(typeof(UITabButton), "_index").SetValue(buttons[i], i);
+			}
+			FindField(typeof(UITabController), "_uiTabs").SetValue(tabs, buttons);
+			return tabs;
+		}
+
+		// A button with its label, the child "Text".
+		private static Button Labelled(Button button)
+		{
+			Child(button.gameObject, "Text").AddComponent<Text>();
+			return button;
 		}
 
 		// A button's object holds the Image it shows, its target graphic, as in the prefabs.

@@ -114,5 +114,149 @@ namespace Game.Tests
 				Assert.Contains(UserGoodsInfo.Nickname, Lobby.Api(game, "outgame/friendList/t/" + askingTicket).ToString());
 			}
 		}
+
+		[Fact]
+		public void MissionRewardIsClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				MissionManager.Instance.IncreasePlayRecordCountAllPeriod(PlayRecordType.AdventureAchievement, 3);
+				LobbyManager.Instance.MissionMove();
+				UIMission mission = Lobby.Wait<UIMission>(game);
+				UIMissionRecord record = null;
+				Assert.True(game.RunUntil(() => (record = Object.FindObjectsOfType<UIMissionRecord>().FirstOrDefault(r => r.MissionIndex == 1)) != null, 10f));
+
+				mission.RequestReward(record.MissionIndex);
+
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(1), 10f));
+			}
+		}
+
+		[Fact]
+		public void QuestRewardIsClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				QuestManager.Instance.IncreasePlayRecordCount(PlayRecordType.AdventureAchievement, 1);
+				LobbyManager.Instance.QuestMove();
+				UIQuest quest = Lobby.Wait<UIQuest>(game);
+				UIQuestRecord record = null;
+				Assert.True(game.RunUntil(() => (record = Object.FindObjectsOfType<UIQuestRecord>().FirstOrDefault(r => r.QuestIndex == 1)) != null, 10f));
+
+				quest.OnQuestRecordClicked(record);
+				quest.OnRewardClicked();
+
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && QuestManager.Instance.DidQuestRewardReceive(1), 10f));
+			}
+		}
+	
+
+		[Fact]
+		public void NicknameIsChangedForCrystals()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				long crystal = UserGoodsInfo.Crystal;
+				LobbyManager.Instance.TopInfo.OnProfileButton();
+				ProfilePopup.Instance.OnClickChangeNickName();
+				UINickNameChangePopup popup = UINickNameChangePopup.Instance;
+
+				popup.GetComponentInChildren<UnityEngine.UI.InputField>().text = "Renamed";
+				popup.OnClickOk();
+
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Nickname == "Renamed", 10f));
+				Assert.Equal(crystal - 100, UserGoodsInfo.Crystal);
+			}
+		}
+	
+
+		[Fact]
+		public void RefusedCouponIsExplained()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.TopInfo.OnOptionButton();
+				UIOptionManager option = Lobby.Wait<UIOptionManager>(game);
+				option.OnClickCoupon();
+				UICouponPopup coupon = LobbyManager.Instance.CouponPopup;
+
+				coupon.GetComponentInChildren<UnityEngine.UI.InputField>().text = "NOSUCHCOUPON";
+				coupon.OnOkButton();
+
+				string refused = Tables.Instance.GetString(32213);
+				Assert.True(game.RunUntil(() => CommonPopup.Instance != null && CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == refused), 10f));
+			}
+		}
+	
+
+		// The first mark is upgraded a level (for its gold) and mounted; the next upgrade, past the team level, is
+		// refused by the popup before any call.
+		[Fact]
+		public void TeamMarkIsUpgradedAndMountedThenStopsAtTheTeamLevel()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				long gold = UserGoodsInfo.Gold;
+				LobbyManager.Instance.MoveTeamMarkPopup();
+				UITeamMarkNew marks = LobbyManager.Instance.TeamMark;
+				EngineHost.RunFrames(1);
+				marks.OnTeamMarkIconClicked((int)TeamMarkType.Mark2);
+
+				marks.OnUpgradeButtonClicked();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.GetTeamMarkIndex(1) == 11, 10f));
+				Assert.Equal(gold - 1000, UserGoodsInfo.Gold);
+				marks.OnMountButtonClicked();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.GetMountedTeamMarkIndex() == 11, 10f));
+
+				marks.OnUpgradeButtonClicked();
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == Tables.Instance.GetString(27031));
+				Assert.Equal(11, UserGoodsInfo.GetTeamMarkIndex(1));
+			}
+		}
+	
+
+		// A raid the user found and beat (its fight is the battle's, called here straight) is listed among the
+		// finished ones and its reward claimed.
+		[Fact]
+		public void ClearedRaidIsListedAndClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				string ticket = HttpManager.Instance.Ticket;
+				HttpManager.Instance.CallTutorialSave((int)TutorialPart.Raid, 10000);
+				string raidSrl = (string)Lobby.Api(game, "outgame/tutorial/raidTutorial/t/" + ticket + "/" + (int)TutorialPart.Raid + "/10000")["onFriendRaid"]["srl"];
+				Lobby.Api(game, "ingame/friendRaid/start/" + raidSrl + "/t/" + ticket);
+				Lobby.Api(game, "ingame/friendRaid/end/" + raidSrl + "/100000000/t/" + ticket);
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialPart.Raid] == 10000, 10f));
+				LobbyManager.Instance.RaidMove();
+				UILobbyRaid raids = Lobby.Wait<UILobbyRaid>(game);
+
+				raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1).OnButton();
+				UIRaidOngoingPrefab cleared = null;
+				Assert.True(game.RunUntil(() => (cleared = raids.GetComponentInChildren<UIRaidOngoingPrefab>()) != null, 10f));
+				raids.CompletePrefabClicked(cleared.gameObject);
+				raids.RewardButtonClicked();
+
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null, 10f));
+				Assert.Contains("\"resValue\": 1000", Lobby.Api(game, "mailBox/GetMailList/t/" + ticket).ToString());
+			}
+		}
+	
+
+		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI.
+		[Fact]
+		public void PvPOpensWithRankingsAndFallsBackToTheAI()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.PvpMove();
+				UIPvP pvp = Lobby.Wait<UIPvP>(game);
+				Assert.True(game.RunUntil(() => Sharing.SeasonInfoData != null && pvp.GetComponentInChildren<UIRankingUser>() != null, 10f));
+
+				pvp.OnStartPvP();
+
+				Assert.True(game.RunUntil(() => Sharing.IsPvPAIMode && Sharing.PvPUserInfo != null, 15f));
+			}
+		}
 	}
 }
