@@ -47,8 +47,11 @@ namespace GameServer
 			});
 			On("ingame/dailyDungeon/victory/", c =>
 			{
+				// <alive heroes>/k/<key>: a stage victory's arguments (alive heroes, key, play time, party size).
+				c.Args = c.Args.Where(a => a != "k").Concat(new[] { "0", "0" }).ToArray();
+				object victory = StageVictory(c);
 				c.User.DailyDungeonCount++;
-				return StageVictory(c);
+				return victory;
 			});
 			On("ingame/stage/continue/", c =>
 			{
@@ -147,8 +150,8 @@ namespace GameServer
 				if (weapon != null)
 					hero.MntItemSrls[0] = NewItem(user, (int)weapon[0]).Srl;
 			}
-			// And a spare armor, two rings and two ores in the bag.
-			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001 })
+			// And a spare armor, two rings, two ores and a gift in the bag.
+			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001 })
 				NewItem(user, index);
 			_users.All.Add(user);
 			return user;

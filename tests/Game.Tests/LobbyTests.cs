@@ -125,5 +125,98 @@ namespace Game.Tests
 				Assert.Equal(costume, card._playerSelf.MountCostumeIndex);
 			}
 		}
+
+		[Fact]
+		public void StartAnAdventureThenClaimIt()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.AdventureMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.Adventure != null && LobbyManager.Instance.Adventure.GetComponentInChildren<UIAdventureItem>() != null, 10f));
+				UIAdventure screen = LobbyManager.Instance.Adventure;
+
+				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				AdventurePopup.Instance.OnOkButtonClicked();
+				Assert.True(game.RunUntil(() => AdventureManager.Instance.AdventureItems[0].Status == AdventureItemStatus.Progress, 10f));
+				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				AdventurePopup.Instance.OnOkButtonClicked();
+				Assert.True(game.RunUntil(() => AdventureManager.Instance.AdventureItems[0].Status == AdventureItemStatus.Completion, 10f));
+				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				AdventurePopup.Instance.OnOkButtonClicked();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
+			}
+		}
+
+		[Fact]
+		public void CraftingWithoutTheMaterialsSaysSo()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.BlacksmithMove(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance != null && UIBlacksmith.Instance.gameObject.activeInHierarchy, 10f));
+
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(1);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == Tables.Instance.GetString(31020));
+			}
+		}
+
+		[Fact]
+		public void GiveAnAffinityGift()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.AffinityMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.AffinityTalk != null && LobbyManager.Instance.AffinityTalk.gameObject.activeInHierarchy, 10f));
+				UIAffinityTalk talk = LobbyManager.Instance.AffinityTalk;
+				PlayerInfo hero = talk.NowCharInfo;
+				long exp = hero.AffinityExp;
+
+				talk.ClickedTalkOrGift(1);
+				Assert.True(game.RunUntil(() => talk.AffinityGiftWindow.GiftWindowObj.activeSelf && talk.AffinityGiftWindow.SelectedGift != null, 10f));
+				talk.AffinityGiftWindow.GiftButtonClicked();
+				Assert.True(game.RunUntil(() => Items.Instance.GetItemList(ItemType.Affinity, 0).Count == 0 && !talk.isBlockCharacter, 20f));
+				Assert.True(hero.AffinityExp > exp || hero.Affinity > 1);
+			}
+		}
+
+		[Fact]
+		public void StartADailyDungeonStageThreeADay()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.DailyDungeonMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.DailyDungeon != null && LobbyManager.Instance.DailyDungeon.gameObject.activeInHierarchy, 10f));
+				UIDungeon dungeon = LobbyManager.Instance.DailyDungeon.GetComponentInChildren<UIDungeon>();
+
+				UserGoodsInfo.DailyDungeonCount = 3;
+				dungeon.OnDungeonClick(0);
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == Tables.Instance.GetString(20401));
+				Assert.False(LobbyManager.Instance.DailyDungeon.IsOpenDetailInfo);
+
+				UserGoodsInfo.DailyDungeonCount = 0;
+				dungeon.OnDungeonClick(0);
+				LobbyManager.Instance.DailyDungeon.DungeonDetailInfo.OnEnterButton();
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage_01", 20f));
+				Assert.Equal(20100001 + 10 * (int)Sharing.currentDate.DayOfWeek, Sharing.CurrentStage);
+			}
+		}
+
+		[Fact]
+		public void OpenTheWorldMap()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.WorldMapMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap != null && LobbyManager.Instance.WorldMap.gameObject.activeInHierarchy, 10f));
+				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.WorldMapWorld, 10f));
+			}
+		}
 	}
 }
