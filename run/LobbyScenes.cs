@@ -155,6 +155,7 @@ namespace Run
 			{ "UIAchievementProgress._achievementNoticePrefab", host => Asset(typeof(UIAchievementNotice)) },
 			{ "UIAchievementProgress._stageAchievementRewardPopupPrefab", host => Asset(typeof(StageAchievementRewardPopup)) },
 			{ "UIChapterCatalog._scrollRect", host => Scroll(host) },
+			{ "UIChapter._uiActIconController", host => MakePart(host, "_uiActIconController", typeof(UIActIconController), 1, true, false) }, { "UIActIconController._uiActPrefab", host => Asset(typeof(UIActIcon)) }, { "UIChapterStageList._normalStageButtonPrefab", host => Asset(typeof(UIChapterStageButton)) },
 			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() }
 		};
 

@@ -67,7 +67,7 @@ namespace GameServer
 			});
 			On("ingame/stage/sweep/", Sweep);
 			On("ingame/stage/chapterStarReward/", AchievementReward);
-			On("ingame/stage/Achievement/t/", c => c.User.AchievementRewards.Select(k => k.Split('/')).Select(k => new { chapterIndex = int.Parse(k[0]), boxIndex = int.Parse(k[1]), status = 1 }));
+			On("ingame/stage/Achievement/t/", c => _tables.Rows("AchievementReward").Cast<JArray>().SelectMany(r => Enumerable.Range(1, 3).Select(b => new { chapterIndex = (int)r[3], boxIndex = b, status = c.User.AchievementRewards.Contains((int)r[3] + "/" + b) ? 1 : 0 })));
 			On("user/checkPotion/t/", c => new { affinityPotion = c.User.AffinityPotion, affinityTime = 0, battlePotion = c.User.BattlePotion, battleTime = 0, stagePotion = c.User.StagePotion, stageTime = 0 });
 			On("potion/incStagePotion/t/", c => new { stagePotion = c.User.StagePotion = Math.Min(PotionMax, c.User.StagePotion + 1), stagePotionTime = PotionRegenSeconds });
 			On("potion/incBattlePotion/t/", c => new { battlePotion = c.User.BattlePotion = Math.Min(PotionMax, c.User.BattlePotion + 1), battlePotionTime = PotionRegenSeconds });
@@ -364,14 +364,16 @@ namespace GameServer
 			return new { items = all, stageResults = results, tickets = new long[0] };
 		}
 
-		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward.
+		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward
+		// (its rows hold the packed chapter index, 1 difficulty world chapter).
 		private object AchievementReward(Call c)
 		{
-			JArray row = _tables.Rows("AchievementReward").Cast<JArray>().FirstOrDefault(r => (int)r[1] == c.I(0) && (int)r[2] == c.I(1) && (int)r[3] == c.I(2));
+			int chapter = 1000 + 100 * c.I(0) + 10 * c.I(1) + c.I(2);
+			JArray row = _tables.Rows("AchievementReward").Cast<JArray>().FirstOrDefault(r => (int)r[3] == chapter);
 			int box = c.I(3);
 			if (row == null || box < 1 || box > 3)
 				throw new Refused(NotFound, "no such reward");
-			string key = c.I(2) + "/" + box;
+			string key = chapter + "/" + box;
 			int stars = c.User.StageGrades.Where(g => g.Key.StartsWith(c.I(0) + "/" + c.I(1) + "/" + c.I(2) + "/")).Sum(g => g.Value);
 			if (c.User.AchievementRewards.Contains(key) || stars < (int)row[4 * box])
 				throw new Refused(NotAllowed, "reward not open");

@@ -208,14 +208,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void OpenTheWorldMap()
+		public void OpenTheWorldMapThenClaimAChapterChest()
 		{
 			using (TestGame game = new TestGame())
 			{
 				BootReturning(game);
 				LobbyManager.Instance.WorldMapMove();
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap != null && LobbyManager.Instance.WorldMap.gameObject.activeInHierarchy, 10f));
 				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.WorldMapWorld, 10f));
+				LobbyManager.Instance.WorldMap.GoToChapter(1111);
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementNotice>() != null, 10f));
+				LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementProgress>().ShowPopup(0);
+				LobbyManager.Instance.WorldMap.GetComponentInChildren<StageAchievementRewardPopup>().OnRewardButtonClicked();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
+				Assert.True(Sharing.DidAchievementRewardReceive(1, 111, 1111, 1));
 			}
 		}
 	}
