@@ -47,8 +47,11 @@ namespace GameServer
 			});
 			On("ingame/dailyDungeon/victory/", c =>
 			{
+				// <alive heroes>/k/<key>: a stage victory's arguments (alive heroes, key, play time, party size).
+				c.Args = c.Args.Where(a => a != "k").Concat(new[] { "0", "0" }).ToArray();
+				object victory = StageVictory(c);
 				c.User.DailyDungeonCount++;
-				return StageVictory(c);
+				return victory;
 			});
 			On("ingame/stage/continue/", c =>
 			{
@@ -138,7 +141,8 @@ namespace GameServer
 				foreach (int costume in hero.MntCostumes)
 					user.Costumes.Add(new OwnedItem { Srl = user.NewSrl(), Index = costume });
 			}
-			// Each hero starts with the first item of its weapon type mounted in slot 0.
+			// Each hero starts with the first item of its weapon type mounted in slot 0 (rows other than the ones the
+			// game lends its heroes for the tutorial, which it looks up by index).
 			foreach (Hero hero in user.Heroes)
 			{
 				JArray player = _tables.Row("Player", hero.Index);
