@@ -56,6 +56,13 @@ namespace Game.Tests
 				Assert.InRange(damage, min, max);
 				Assert.Equal(hitpoint - damage, player.GetPureStatus(StatusType.Hitpoint));
 
+				// A critical roll makes the same hit (same error roll) 1.3 times as hard, as SEPAttack passes it on.
+				UnityEngine.Random.seed = 7;
+				int normal = player.OnAttacked(enemy, attack, false);
+				UnityEngine.Random.seed = 7;
+				int critical = player.OnAttacked(enemy, attack, true);
+				Assert.InRange(critical, (int)(normal * 1.3f) - 1, (int)(normal * 1.3f) + 1);
+
 				// The hero's hit is more than the enemy's hit points: it dies and goes to its Dead state.
 				attack = Attack(player);
 				DamageBounds(player, enemy, attack.Definition.AttackWeight, out min, out max);
