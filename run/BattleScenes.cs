@@ -188,13 +188,6 @@ namespace Run
 			return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
 		}
 
-		private static T Serialized<T>(T target, params object[] fields)
-		{
-			for (int i = 0; i + 1 < fields.Length; i += 2)
-				FindField(target.GetType(), (string)fields[i]).SetValue(target, fields[i + 1]);
-			return target;
-		}
-
 		// Gives each empty serialized reference to one of the game's components (an array: one a party member) a
 		// child holding it, filled the same way, down to the given depth: the nested parts of a prefab. The
 		// game's [Serializable] classes that Fill made are gone through the same way.

@@ -103,20 +103,6 @@ namespace Run
 			return names;
 		}
 
-		// A tab bar: count tab buttons, each with its index (the one ChangeTab selects by) and its controller.
-		private static UITabController Tabs(GameObject host, string name, int count)
-		{
-			UITabController tabs = Child(host, name).AddComponent<UITabController>();
-			UITabButton[] buttons = new UITabButton[count];
-			for (int i = 0; i < count; ++i)
-			{
-				buttons[i] = (UITabButton)MakePart(tabs.gameObject, "_uiTabs" + i, typeof(UITabButton), 1, true, false);
-				FindField(typeof(UITabButton), "_index").SetValue(buttons[i], i);
-			}
-			FindField(typeof(UITabController), "_uiTabs").SetValue(tabs, buttons);
-			return tabs;
-		}
-
 		// A button with its label, the child "Text".
 		private static Button Labelled(Button button)
 		{

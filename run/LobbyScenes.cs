@@ -148,7 +148,7 @@ namespace Run
 			{ "UIAffinityTalk._charBtnPrefab", host => Asset(typeof(UIAffinityCharBtn)) },
 			{ "UIAffinityGiftWindow.SlotAni", host => ((Component)MakePart(host, "SlotAni", typeof(SpriteSwitcher), 1, true, false)).gameObject },
 			{ "UIAffinityGiftWindow.RouletteList", host => Enumerable.Range(0, 3).Select(i => (UIRoulette)MakePart(host, "Roulette" + i, typeof(UIRoulette), 1, true, false)).ToList() },
-			{ "UIDailyDungeon.tabController", host => Tabs(host) }, { "UIDungeon.dungeonStageInfo", host => ((UIDailyDungeon)Holder(host, typeof(UIDailyDungeon))).DungeonDetailInfo },
+			{ "UIDailyDungeon.tabController", host => Tabs(host, "tabController", 7) }, { "UIDungeon.dungeonStageInfo", host => ((UIDailyDungeon)Holder(host, typeof(UIDailyDungeon))).DungeonDetailInfo },
 			{ "UIChapterDifficulty._difficultyItemPrefab", host => Asset(typeof(UIChapterDifficultyItem)) },
 			{ "UIWorldCatalog._uiWorldPrefab", host => Asset(typeof(UIWorld)) }, { "UIWorld._chapterTitlesPrefab", host => Asset(typeof(UIChapterName)) },
 			{ "UIChapterCatalog._uiChapterPrefab", host => Asset(typeof(UIChapter)) }, { "UIChapterList._chapterButtonPrefab", host => Asset(typeof(UIChapterButton)) },
@@ -167,16 +167,21 @@ namespace Run
 			return scroll;
 		}
 
-		// A tab bar: each tab with its "Text", "Icon" and "Cover".
-		private static UITabController Tabs(GameObject host)
+		// A tab bar: count tab buttons, each with its index (the one ChangeTab selects by), its controller and its
+		// "Text", "Icon" and "Cover".
+		private static UITabController Tabs(GameObject host, string name, int count)
 		{
-			UITabController tabs = (UITabController)MakePart(host, "Tabs", typeof(UITabController), 1, true, false);
-			for (int i = 0; i < tabs.GetTabCount(); ++i)
+			UITabController tabs = Child(host, name).AddComponent<UITabController>();
+			UITabButton[] buttons = new UITabButton[count];
+			for (int i = 0; i < count; ++i)
 			{
-				Child(tabs.GetTab(i).gameObject, "Text").AddComponent<Text>();
-				Child(tabs.GetTab(i).gameObject, "Icon").AddComponent<Image>();
-				Child(tabs.GetTab(i).gameObject, "Cover");
+				buttons[i] = (UITabButton)MakePart(tabs.gameObject, "_uiTabs" + i, typeof(UITabButton), 1, true, false);
+				FindField(typeof(UITabButton), "_index").SetValue(buttons[i], i);
+				Child(buttons[i].gameObject, "Text").AddComponent<Text>();
+				Child(buttons[i].gameObject, "Icon").AddComponent<Image>();
+				Child(buttons[i].gameObject, "Cover");
 			}
+			FindField(typeof(UITabController), "_uiTabs").SetValue(tabs, buttons);
 			return tabs;
 		}
 

@@ -142,11 +142,17 @@ namespace Run
 		// Adds a component and sets the fields its inspector would (name, value pairs).
 		public static T Add<T>(GameObject go, params object[] fields) where T : Component
 		{
-			T component = go.AddComponent<T>();
-			for (int i = 0; i + 1 < fields.Length; i += 2)
-				FindField(typeof(T), (string)fields[i]).SetValue(component, fields[i + 1]);
+			T component = Serialized(go.AddComponent<T>(), fields);
 			Fill(component);
 			return component;
+		}
+
+		// Sets the fields an inspector would (name, value pairs) on a component or a [Serializable] class.
+		private static T Serialized<T>(T target, params object[] fields)
+		{
+			for (int i = 0; i + 1 < fields.Length; i += 2)
+				FindField(target.GetType(), (string)fields[i]).SetValue(target, fields[i + 1]);
+			return target;
 		}
 
 		private static FieldInfo FindField(System.Type type, string name)
