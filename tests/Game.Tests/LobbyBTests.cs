@@ -230,8 +230,9 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialPart.Raid] == 10000, 10f));
 				LobbyManager.Instance.RaidMove();
 				UILobbyRaid raids = Lobby.Wait<UILobbyRaid>(game);
-				// The list's replies open the first tab when they come, so the finished tab is opened after them.
-				EngineHost.RunFrames(3);
+				// The list's replies open the first tab when they come, so the finished tab is opened after them:
+				// once the list's request has shown the indicator and its last reply has hidden it.
+				game.RunUntil(() => UIIndicator.Instance.IsActivated, 2f);
 				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
 
 				raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1).OnButton();
