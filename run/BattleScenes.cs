@@ -27,6 +27,8 @@ namespace Run
 			{ typeof(UITargetStatusChangers), c => StatusIcons(c) },
 			{ typeof(EnemyStatusChangers), c => StatusIcons(c, 10) },
 			{ typeof(UIPvPHPGauge), c => c.gameObject.SetActive(false) },
+			{ typeof(UIBattle), c => Serialized((UIBattle)c, "_uiPvPPlayerPrefab", BattlePrefab(Bundles.Battle + "UIPlayerController")) },
+			{ typeof(UIPvPResult), c => ((UIPvPResult)c)._result = ((Component)MakeChild(c.gameObject, "_result", typeof(UnityEngine.UI.Image))).gameObject },
 			{ typeof(Damage), c => Serialized((Damage)c, "_fonts", new[] { new Font(), new Font(), new Font(), new Font() }, "_criticalFont", new Font()) },
 			{ typeof(StatusChangerCenter), c => Serialized((StatusChangerCenter)c, "_font", new[] { new Font(), new Font(), new Font(), new Font() },
 				"_notifierPrefab", Resources.Load(Bundles.Battle + "StatusChangeNotifier"), "_effectPrefab", Resources.Load(Bundles.Battle + "StatusChangerEffect")) },
