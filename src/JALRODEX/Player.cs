@@ -766,6 +766,21 @@ namespace JALRODEX
 		{
 		}
 
+		/// <summary>
+		/// A dead target is dropped, so the input controller finds another.
+		/// </summary>
+		public override void OnOtherSideDead(SkillUser dead)
+		{
+			if (_target == dead)
+			{
+				_target = null;
+			}
+			if (ManualTarget == dead)
+			{
+				ManualTarget = null;
+			}
+		}
+
 		public override int GetThisIndex()
 		{
 			return _self.Definition.Index;
