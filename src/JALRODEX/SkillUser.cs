@@ -201,8 +201,11 @@ namespace JALRODEX
 				return false;
 			}
 			StopSkill();
-			_skillPlaying = PlayingSkill.Create(_skillDefinitions[index]);
-			_skillPlaying.StartPlayerAndMakeDelegator(this);
+			PlayingSkill playing = _skillPlaying = PlayingSkill.Create(_skillDefinitions[index]);
+			playing.StartPlayerAndMakeDelegator(this);
+			// The steps due at once start with the skill (its clip among them): the states read the clip right after.
+			playing.WaitNextSkillEvent(this);
+			playing.MakeDelgateGroup(this);
 			return true;
 		}
 
