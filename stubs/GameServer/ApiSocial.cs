@@ -123,12 +123,14 @@ namespace GameServer
 				object[] list = ((JArray)reward[3]).Select((t, i) => { GiveRes(c.User, (int)t, (int)reward[4][i], (int)reward[5][i]); return (object)new { resType = (int)t, resValue = (int)reward[5][i] }; }).ToArray();
 				return new { rewardList = list };
 			});
-			On("pvp/preparePvP/", c => new { players = PvPPlayers(Opponent(c.User)), roomId = (int)NewPvPRoom(c.User) });
+			On("pvp/preparePvP/", c => new { players = PvPPlayers(Opponent(c.User)), roomId = (int)NewPvPRoom(c.User, Opponent(c.User)) });
+			// The srl of the player the real-time server matched, or -1 when no one was: then the AI plays the team nearest in rank points.
 			On("pvp/readyPvP/", c =>
 			{
-				User o = Opponent(c.User);
-				long room = NewPvPRoom(c.User);
-				return new { roomId = (int)room, user = ServerUser(o), players = o.Team[o.MntTeamIndex].Select(o.Hero).Where(h => h != null).Select(h => ServerPlayer(o, h)), items = o.Items.Where(i => o.Heroes.Any(h => h.MntItemSrls.Contains(i.Srl))).Select(i => new { srl = i.Srl, userSrl = o.Srl, index = i.Index, level = i.Level, exp = i.Exp, option = i.Option, regdate = Date(DateTime.Now) }), isAI = o == c.User, timeLimit = 180, key = Guid.NewGuid().ToString("N") };
+				bool isAI = c.L(0) < 0;
+				User o = isAI ? Opponent(c.User) : _users.BySrl(c.L(0)) ?? throw new Refused(NotFound, "unknown user " + c.S(0));
+				long room = NewPvPRoom(c.User, o);
+				return new { roomId = (int)room, user = ServerUser(o), players = o.Team[o.MntTeamIndex].Select(o.Hero).Where(h => h != null).Select(h => ServerPlayer(o, h)), items = o.Items.Where(i => o.Heroes.Any(h => h.MntItemSrls.Contains(i.Srl))).Select(i => new { srl = i.Srl, userSrl = o.Srl, index = i.Index, level = i.Level, exp = i.Exp, option = i.Option, regdate = Date(DateTime.Now) }), isAI = isAI, timeLimit = 180, key = Guid.NewGuid().ToString("N") };
 			});
 			On("pvp/finishPvP/", c =>
 			{
@@ -243,10 +245,10 @@ namespace GameServer
 			return _users.All.Where(o => o != u).OrderBy(o => Math.Abs(o.RankPoint - u.RankPoint)).FirstOrDefault() ?? u;
 		}
 
-		private long NewPvPRoom(User u)
+		private long NewPvPRoom(User u, User o)
 		{
 			long room = _nextRoom++;
-			_pvpRooms[room] = new[] { u.Srl, Opponent(u).Srl };
+			_pvpRooms[room] = new[] { u.Srl, o.Srl };
 			return room;
 		}
 
