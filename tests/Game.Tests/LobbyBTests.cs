@@ -247,19 +247,25 @@ namespace Game.Tests
 		}
 	
 
-		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI.
+		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
+		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen.
 		[Fact]
-		public void PvPOpensWithRankingsAndFallsBackToTheAI()
+		public void PvPOpensWithRankingsAndPlaysTheAIToItsResult()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
 				LobbyManager.Instance.PvpMove();
 				UIPvP pvp = Lobby.Wait<UIPvP>(game);
 				Assert.True(game.RunUntil(() => Sharing.SeasonInfoData != null && pvp.GetComponentInChildren<UIRankingUser>() != null, 10f));
+				int honor = UserGoodsInfo.HonorPoint;
 
 				pvp.OnStartPvP();
 
 				Assert.True(game.RunUntil(() => Sharing.IsPvPAIMode && Sharing.PvPUserInfo != null, 15f));
+				Assert.True(game.RunUntil(() => UIPvPResult.Instance != null && UIPvPResult.Instance.gameObject.activeInHierarchy, 120f));
+				Assert.True(UserGoodsInfo.HonorPoint > honor);
+				UIPvPResult.Instance.OnGoToLobby();
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 20f));
 			}
 		}
 	
