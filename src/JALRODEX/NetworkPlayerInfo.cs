@@ -11,6 +11,9 @@ namespace JALRODEX
 		public int Index;
 		public int Level;
 		public int WeaponIndex;
+		// The weapon item the player wears (its table index and level), for a WeaponIndex that names the player's own weapon.
+		public int WeaponItemIndex;
+		public int WeaponItemLevel;
 		public int AttackPower;
 		public bool IsTeamBattlePrepare;
 

@@ -104,6 +104,12 @@ namespace JALRODEX
 			// The brief carries no costume: the hero wears its first one.
 			info.SetMountCostumeIndex((int)info._definition.InitialCostume.x);
 			info.SetMountCostumeWeaponIndex(brief.WeaponIndex);
+			Item weapon = ItemFoundation.Create(brief.WeaponItemIndex) as Item;
+			if (weapon != null)
+			{
+				weapon.Set(0, brief.WeaponItemLevel, 0);
+				info.EquipItem(weapon);
+			}
 			info.NetworkInfo = brief;
 			return info;
 		}
@@ -114,6 +120,12 @@ namespace JALRODEX
 			NetworkInfo.Index = _definition.Index;
 			NetworkInfo.Level = Level;
 			NetworkInfo.WeaponIndex = _mountCostumeWeaponIndex;
+			Item weapon = GetItem(ItemType.Weapon);
+			if (weapon != null)
+			{
+				NetworkInfo.WeaponItemIndex = weapon.Definition.Index;
+				NetworkInfo.WeaponItemLevel = weapon.Level;
+			}
 			NetworkInfo.AttackPower = CalculatePower(false);
 		}
 
