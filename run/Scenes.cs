@@ -30,6 +30,7 @@ namespace Run
 			RegisterBattle();
 			RegisterLobby();
 			RegisterLobbyB();
+			RegisterHeroes();
 		}
 
 		private static void Splash()

@@ -89,7 +89,7 @@ namespace GameServer
 		public int AffinityPotion = 5;
 		public int MaxItemCnt = 50;
 		public int MntTeamIndex;
-		public int[][] Team = { new[] { 1, 2, 3 }, new[] { 1, -1, -1 }, new[] { 2, -1, -1 } };
+		public int[][] Team = { new[] { 1, 2, 3 }, new[] { 2, 3, 1 }, new[] { 3, 1, 2 } };
 		// The owned mark of each type (TeamMark rows, one per type), and the mark each team wears.
 		public int[] TeamMark = { 0, 10, 20, 30 };
 		public int[] MntTeamMark = new int[4];

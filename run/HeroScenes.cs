@@ -1,0 +1,42 @@
+// The prefabs of the lobby's hero screens (roster, hire, reinforce, evolve, skills, team title): the parts a prefab
+// holds beyond the references Fill gives it.
+using System.Linq;
+using JALRODEX;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Run
+{
+	public static partial class Scenes
+	{
+		private static void RegisterHeroes()
+		{
+			// The roster: a card for each party slot, a bench card prefab; the hero's equipment slots each hold an
+			// item tile "Item" and an "Empty" look, its skill slots a "SkillImage".
+			LobbyScreens["HeroListPrefab"] = typeof(UIHeroCard);
+			LobbyFields["UIHeros._myTeamCard"] = host => Enumerable.Range(0, 3).Select(i => (UIHeroCard)MakePart(host, "_myTeamCard" + i, typeof(UIHeroCard), 1, true, false)).ToList();
+			LobbyArrays["UIHeros._teamButton"] = 3;
+			LobbyFields["UIHeroInfo._equipObj"] = host => Enumerable.Range(0, 5).Select(i => HeroEquipSlot(host, "_equipObj" + i)).ToArray();
+			LobbyFields["UIHeroInfo._skillObj"] = host => Enumerable.Range(0, 3).Select(i => SkillSlot(host, "_skillObj" + i)).ToArray();
+		}
+
+		// An equipment slot of the hero's page: an item tile "Item" and an "Empty" look.
+		private static GameObject HeroEquipSlot(GameObject host, string name)
+		{
+			GameObject slot = (GameObject)MakePart(host, name, typeof(GameObject), 1, false, false);
+			Child(slot, "Empty");
+			GameObject item = (GameObject)MakePart(slot, "Item", typeof(GameObject), 1, false, false);
+			item.AddComponent<LayoutElement>();
+			FillParts(item.AddComponent<UIItem>(), 2);
+			return slot;
+		}
+
+		// A skill slot of the hero's page: its icon, "SkillImage".
+		private static GameObject SkillSlot(GameObject host, string name)
+		{
+			GameObject slot = (GameObject)MakePart(host, name, typeof(GameObject), 1, false, false);
+			MakeChild(slot, "SkillImage", typeof(Image));
+			return slot;
+		}
+	}
+}
