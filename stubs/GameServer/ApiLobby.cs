@@ -115,19 +115,35 @@ namespace GameServer
 			{
 				Hero hero = Hero(c.User, c.I(0));
 				JArray cost = _tables.Rows("CharacterReinforceCost").Cast<JArray>().FirstOrDefault(r => (int)r[4] == hero.Index && (int)r[5] == hero.Reinforce + 1) ?? throw new Refused(NotAllowed, "reinforce at maximum");
+				if (hero.Affinity < (int)cost[1])
+					throw new Refused(NotAllowed, "affinity too low");
+				OwnedItem[] stones = Stones(c.User, hero, (int)cost[7]);
 				Pay(c.User, 0, (int)cost[2]);
 				Pay(c.User, 1, (int)cost[3]);
+				c.User.Items.RemoveAll(stones.Contains);
 				hero.Reinforce++;
 				return new { playerIndex = hero.Index, reinforceValue = hero.Reinforce, userGold = c.User.Gold, userCrystal = (long)c.User.Crystal };
 			});
-			On("outgame/inventory/sellReinforceItems/t/", c => new { playerIndex = Hero(c.User, c.I(0)).Index, userGold = c.User.Gold });
+			// Sells the hero's stones among the last ten stones of the bag, as the game takes them off its list.
+			On("outgame/inventory/sellReinforceItems/t/", c =>
+			{
+				Hero hero = Hero(c.User, c.I(0));
+				int stone = (int)_tables.Row("Player", hero.Index)[24];
+				OwnedItem[] sold = c.User.Items.Where(i => (int)_tables.Row("Item", i.Index)[4] == 10).TakeLast(10).Where(i => i.Index == stone).ToArray();
+				foreach (OwnedItem item in sold)
+				{
+					c.User.Gold += Price(item.Index);
+					c.User.Items.Remove(item);
+				}
+				return new { playerIndex = hero.Index, userGold = c.User.Gold };
+			});
 			On("outgame/hero/releasePlayer/t/", c =>
 			{
 				Hero hero = Hero(c.User, c.I(0));
 				JArray player = _tables.Row("Player", hero.Index);
 				if (hero.Status == 1)
 					throw new Refused(NotAllowed, "hero already released");
-				Pay(c.User, 1, (int)player[25]);
+				c.User.Items.RemoveAll(Stones(c.User, hero, (int)player[25]).Contains);
 				hero.Status = 1;
 				c.User.ProfileIcons = c.User.ProfileIcons.Union(new[] { hero.Index }).ToArray();
 				return new { profileIconIndex = hero.Index, playerIndex = hero.Index };
@@ -221,6 +237,16 @@ namespace GameServer
 			On("iap/validation/ios/t/", c => Validate(c, 1, null, c.S(0)));
 			On("iap/validation/aos/t/", c => Validate(c, 2, c.S(1), c.S(2)));
 			On("iap/validation/oneStore/t/", c => Validate(c, 3, null, c.S(2)));
+		}
+
+		// The last count of the hero's contract stones (Player.OpenItemIndex), the ones the game takes; refused when short.
+		private OwnedItem[] Stones(User user, Hero hero, int count)
+		{
+			int stone = (int)_tables.Row("Player", hero.Index)[24];
+			OwnedItem[] stones = user.Items.Where(i => i.Index == stone).Reverse().Take(count).ToArray();
+			if (stones.Length < count)
+				throw new Refused(NotAllowed, "not enough stones");
+			return stones;
 		}
 
 		private JArray ShopRow(int index)

@@ -136,7 +136,8 @@ namespace GameServer
 			user.Name = "Guest" + user.Srl;
 			foreach (JArray row in _tables.Rows("Player"))
 			{
-				Hero hero = new Hero { Index = (int)row[0], MntCostumes = ((JArray)row[18]).Select(v => (int)v).ToArray() };
+				// The heroes of the starting teams are the user's; the others are to hire (status 0).
+				Hero hero = new Hero { Index = (int)row[0], MntCostumes = ((JArray)row[18]).Select(v => (int)v).ToArray(), Status = user.Team.Any(t => t.Contains((int)row[0])) ? 1 : 0 };
 				user.Heroes.Add(hero);
 				foreach (int costume in hero.MntCostumes)
 					user.Costumes.Add(new OwnedItem { Srl = user.NewSrl(), Index = costume });
@@ -153,6 +154,10 @@ namespace GameServer
 			// And a spare armor, two rings, two ores and a gift in the bag.
 			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001 })
 				NewItem(user, index);
+			// And each hero's contract stones (Player.OpenItemIndex): those a hire takes, two for a hero of the user's to reinforce it with.
+			foreach (JArray row in _tables.Rows("Player"))
+				for (int i = 0; i < Math.Max(2, (int)row[25]); ++i)
+					NewItem(user, (int)row[24]);
 			_users.All.Add(user);
 			return user;
 		}

@@ -28,5 +28,46 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Lobby && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy && !UIFadeInOut.Instance.IsFading, 10f));
 			}
 		}
+
+		[Fact]
+		public void HireAHeroWithItsContractStones()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.LobbyMain.MoveHeroScene();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeros.gameObject.activeInHierarchy && !UIFadeInOut.Instance.IsFading, 10f));
+				PlayerInfo hero = Players.Selfs.First(p => p._serverStatus == 0);
+				Assert.Equal(hero.OpenItemValue, Items.Instance.GetHasReinforceCount(hero.OpenItemIndex));
+
+				UIHero.Instance.GetUIHeros.OnClickedCharCard(hero.Definition.Index);
+				HeroContractPopup.Instance.OnClickContract();
+				Assert.True(game.RunUntil(() => hero._serverStatus == 1 && HeroContractPopup.Instance == null, 10f));
+				Assert.Equal(0, Items.Instance.GetHasReinforceCount(hero.OpenItemIndex));
+			}
+		}
+
+		[Fact]
+		public void ReinforceAHeroThenSellItsSpareStones()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.LobbyMain.MoveHeroScene();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeros.gameObject.activeInHierarchy && !UIFadeInOut.Instance.IsFading, 10f));
+				PlayerInfo hero = Players.FindSelf(Sharing.LeaderIndex);
+				int stones = Items.Instance.GetHasReinforceCount(hero.OpenItemIndex);
+				long gold = UserGoodsInfo.Gold;
+
+				UIHero.Instance.GetUIHeros.OnClickedCharReinforce();
+				HeroReinforcePopup.Instance.OnClickReinforce();
+				Assert.True(game.RunUntil(() => hero.Reinforce == 1, 10f));
+				Assert.True(UserGoodsInfo.Gold < gold);
+				Assert.Equal(stones - 1, Items.Instance.GetHasReinforceCount(hero.OpenItemIndex));
+
+				gold = UserGoodsInfo.Gold;
+				HeroReinforcePopup.Instance.OnClickSell();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
+				Assert.Equal(0, Items.Instance.GetHasReinforceCount(hero.OpenItemIndex));
+			}
+		}
 	}
 }
