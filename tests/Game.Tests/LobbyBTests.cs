@@ -73,6 +73,35 @@ namespace Game.Tests
 			}
 		}
 
+		// A friend's honor (claimed from the mail) buys the honor goods; then too little honor is refused by the shop's own check.
+		[Fact]
+		public void HonorGoodsAreBoughtWithAFriendsHonor()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				JToken friend = Lobby.Api(game, "pub/login/honorfriend4/4");
+				Lobby.Api(game, "outgame/friendApply/t/" + friend["ticket"] + "/" + UserGoodsInfo.ServerIndex);
+				Lobby.Api(game, "outgame/friendAccept/t/" + HttpManager.Instance.Ticket + "/" + friend["user"]["srl"]);
+				Lobby.Api(game, "outgame/friendSendHonor/t/" + friend["ticket"] + "/" + UserGoodsInfo.ServerIndex);
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				MailItem honor = null;
+				Assert.True(game.RunUntil(() => (honor = Object.FindObjectsOfType<MailItem>().FirstOrDefault(m => UserMailList.m_aMails.Any(u => u.ServerIndex == m.index && u.ResType == (int)CommonRewardType.HonorPoint))) != null, 10f));
+				honor.OnClickGetBnt();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.HonorPoint == 10, 10f));
+				int potions = UserGoodsInfo.StagePotion;
+
+				LobbyManager.Instance.ShopMove((int)ShopCategory.Honor);
+				UIShopContent goods = Lobby.Wait<UIShop>(game).GetComponentInChildren<UIShopContent>();
+				goods.ClickedBuyBtn();
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.HonorPoint == 0 && UserGoodsInfo.StagePotion == potions + 5, 10f));
+				CommonPopup.Instance.OKBtnClicked();
+
+				Object.FindObjectOfType<UIShop>().GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				Assert.Null(CommonPopup.Instance);
+			}
+		}
+
 		[Fact]
 		public void MailIsReadAndItsGoldClaimed()
 		{
