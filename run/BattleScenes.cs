@@ -27,6 +27,8 @@ namespace Run
 			{ typeof(UITargetStatusChangers), c => StatusIcons(c) },
 			{ typeof(EnemyStatusChangers), c => StatusIcons(c, 10) },
 			{ typeof(UIPvPHPGauge), c => c.gameObject.SetActive(false) },
+			// The result's grade stars are images the victory lights.
+			{ typeof(UIBattleResult), c => ((UIBattleResult)c).Star = Enumerable.Range(0, 3).Select(i => Child(c.gameObject, "Star" + i).AddComponent<UnityEngine.UI.Image>().gameObject).ToArray() },
 			{ typeof(Damage), c => Serialized((Damage)c, "_fonts", new[] { new Font(), new Font(), new Font(), new Font() }, "_criticalFont", new Font()) },
 			{ typeof(StatusChangerCenter), c => Serialized((StatusChangerCenter)c, "_font", new[] { new Font(), new Font(), new Font(), new Font() },
 				"_notifierPrefab", Resources.Load(Bundles.Battle + "StatusChangeNotifier"), "_effectPrefab", Resources.Load(Bundles.Battle + "StatusChangerEffect")) },

@@ -603,6 +603,7 @@ namespace JALRODEX
 
             _uiWorldCatalog.Show();
             _uiWorldCatalog.ShowWorlds();
+            _uiChapterList.ChangeChapterList(Sharing.CurrentWorld);
         }
 
         private void HideWorldMap()

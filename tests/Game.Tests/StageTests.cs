@@ -7,26 +7,54 @@ namespace Game.Tests
 {
 	public class StageTests
 	{
-		// From a returning user's lobby, the world map's stage details (UIChapterStage) enter the first normal stage as a player would.
-		private static void EnterFirstStage(TestGame game)
+		// From a returning user's lobby: the world map's chapter list opens the chapter and the chapter's act icon
+		// lists the act's stages.
+		private static UIWorldMap OpenAct(TestGame game)
 		{
 			LobbyTests.BootReturning(game);
 			LobbyManager.Instance.WorldMapMove();
-			Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap != null && LobbyManager.Instance.WorldMap.gameObject.activeInHierarchy, 10f));
-			LobbyManager.Instance.WorldMap.ShowStageDetail(11110101);
-			LobbyManager.Instance.WorldMap.StageDetails.OnEnterButton();
+			UIWorldMap map = null;
+			Assert.True(game.RunUntil(() => (map = LobbyManager.Instance.WorldMap) != null && map.UiChapterList.GetComponentInChildren<UIChapterButton>() != null, 10f));
+			map.UiChapterList.GetComponentInChildren<UIChapterButton>().OnButton();
+			UIActIcon act = null;
+			Assert.True(game.RunUntil(() => (act = map.GetComponentInChildren<UIActIcon>()) != null, 10f));
+			act.OnClicked();
+			return map;
+		}
+
+		// A stage's button in the act's list opens its details, whose enter button starts it.
+		private static void EnterStage(TestGame game, UIWorldMap map, int stageIndex)
+		{
+			map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().First(b => b.StageNum == stageIndex).OnButton();
+			map.StageDetails.OnEnterButton();
 			Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
 		}
 
+		private static UIBattleResult WaitForResult(TestGame game)
+		{
+			UIBattleResult result = null;
+			Assert.True(game.RunUntil(() => (result = Object.FindObjectOfType<UIBattleResult>()) != null && result.gameObject.activeInHierarchy, 120f));
+			return result;
+		}
+
+		// Stage 1-1 won gives its gold and opens 1-2, which the result's world map button lists and which is won too.
 		[Fact]
-		public void ANormalStageEndsInVictoryWithItsRewards()
+		public void AChapterFromTheListAndItsActPlayStages1And2ToVictory()
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterFirstStage(game);
+				UIWorldMap map = OpenAct(game);
+				Assert.Equal(111101, Sharing.CurrentAct);
 				long gold = UserGoodsInfo.Gold;
-				Assert.True(game.RunUntil(() => Object.FindObjectOfType<UIBattleResult>() != null && Object.FindObjectOfType<UIBattleResult>().gameObject.activeInHierarchy, 120f));
+				EnterStage(game, map, 11110101);
+				UIBattleResult result = WaitForResult(game);
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
+
+				result.OnButton((int)BattleResultButtonType.WorldMap);
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == 11110102), 30f));
+				EnterStage(game, map, 11110102);
+				WaitForResult(game);
+				Assert.True(game.RunUntil(() => Sharing.GetStageGradeFromStageIndex(11110102) > 0, 10f));
 			}
 		}
 
@@ -36,7 +64,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterFirstStage(game);
+				EnterStage(game, OpenAct(game), 11110101);
 				foreach (Player player in CharActivities.Players.ToArray())
 					player.OnEnergyDown(false, 0, 100000);
 				Assert.True(game.RunUntil(() => BattleManager.Instance.UIMissionFail != null && BattleManager.Instance.UIMissionFail.gameObject.activeInHierarchy, 30f));
