@@ -368,7 +368,7 @@ namespace GameServer
 			return new { items = all, stageResults = results, tickets = new long[0] };
 		}
 
-		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward
+		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward, sent as a mail
 		// (its rows hold the packed chapter index, 1 difficulty world chapter).
 		private object AchievementReward(Call c)
 		{
@@ -382,7 +382,9 @@ namespace GameServer
 			if (c.User.AchievementRewards.Contains(key) || stars < (int)row[4 * box])
 				throw new Refused(NotAllowed, "reward not open");
 			c.User.AchievementRewards.Add(key);
-			GiveRes(c.User, (int)row[4 * box + 1], (int)row[4 * box + 2], (int)row[4 * box + 3]);
+			// The popup says the reward went to the mailbox: a mail holds it (an item or gacha by its index, goods by the amount).
+			int resType = (int)row[4 * box + 1];
+			AddMail(c.User, "stage", "Chapter reward", "Box " + box, resType, resType == 6 || resType == 7 || resType == 11 ? (int)row[4 * box + 2] : (int)row[4 * box + 3]);
 			return new { userSrl = (int)c.User.Srl, difficulty = c.I(0), worldIndex = c.I(1), chapterIndex = c.I(2), resType = (int)row[4 * box + 1], rewardItemIndex = (int)row[4 * box + 2], rewardItemAmount = (int)row[4 * box + 3], boxIndex = box, status = 1 };
 		}
 	}
