@@ -63,11 +63,9 @@ namespace GameServer
 				Pay(c.User, 1, 10);
 				return new { userCrystal = (long)c.User.Crystal };
 			});
-			On("stages/restart/", c =>
-			{
-				TakePotion(c.User);
-				return new { userStagePotion = (long)c.User.StagePotion };
-			});
+			// A retry's potion is the one its startNew takes (the game counts one and takes it off on startNew's reply):
+			// the restart only answers the count, after checking there is one.
+			On("stages/restart/", c => c.User.StagePotion < 1 ? throw new Refused(NotEnoughPotion, "no stage potion") : new { userStagePotion = (long)c.User.StagePotion });
 			On("ingame/stage/sweep/", Sweep);
 			On("ingame/stage/chapterStarReward/", AchievementReward);
 			On("ingame/stage/Achievement/t/", c => _tables.Rows("AchievementReward").Cast<JArray>().SelectMany(r => Enumerable.Range(1, 3).Select(b => new { chapterIndex = (int)r[3], boxIndex = b, status = c.User.AchievementRewards.Contains((int)r[3] + "/" + b) ? 1 : 0 })));

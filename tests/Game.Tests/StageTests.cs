@@ -60,7 +60,7 @@ namespace Game.Tests
 
 		// The party killed by the game's own damage path; the fail screen shows, its buttons retry and continue.
 		[Fact]
-		public void ADeadPartyFailsTheMissionThenRetryTakesAPotionAndContinueCrystals()
+		public void ADeadPartyFailsTheMissionThenRetryTakesOnePotionAndContinueCrystals()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -78,6 +78,9 @@ namespace Game.Tests
 				long potions = UserGoodsInfo.StagePotion;
 				BattleManager.Instance.UIMissionFail.OnButton((int)MissionFailButtonType.Retry);
 				Assert.True(game.RunUntil(() => UserGoodsInfo.StagePotion < potions && BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				// One potion a retry, on the server as in the game.
+				Assert.Equal(potions - 1, UserGoodsInfo.StagePotion);
+				Assert.Equal(potions - 1, (long)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
 			}
 		}
 
