@@ -30,6 +30,7 @@ namespace Run
 			RegisterBattle();
 			RegisterLobby();
 			RegisterLobbyB();
+			RegisterLobbyEntry();
 		}
 
 		private static void Splash()

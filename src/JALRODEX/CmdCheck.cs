@@ -1,10 +1,9 @@
-using UnityEngine;
-
 namespace JALRODEX
 {
 	/// <summary>
 	/// A lobby tutorial step from one Tutorial row: enters it through the row's EnterFunc event,
-	/// waits for the player's touch, then leaves through its ExitFunc event.
+	/// waits for the player's tap on what the step shows (TutorialManager.OnClickedBlockBtn), then
+	/// leaves through its ExitFunc event.
 	/// </summary>
 	public class CmdCheck : TutorialInputCommand
 	{
@@ -21,13 +20,15 @@ namespace JALRODEX
 			if (!_bEntered)
 			{
 				_bEntered = true;
+				TutorialManager.Instance.isCheckFlag = false;
 				Activate(_row.EnterFunc);
 				return false;
 			}
 
-			if (!Input.GetMouseButtonDown(0))
+			if (!TutorialManager.Instance.isCheckFlag)
 				return false;
 
+			TutorialManager.Instance.isCheckFlag = false;
 			Activate(_row.ExitFunc);
 			return true;
 		}

@@ -889,10 +889,11 @@ namespace JALRODEX
         EmitBox = 1,
     }
 
-    // The server's tutorial order number.
+    // The server's tutorial order number: the tutorial group a give-item reply names (the inventory's
+    // EnterInventory step asks for the upgrade items).
     public enum TUTORIAL_ENUM
     {
-        UPGRADE = 0,
+        UPGRADE = TutorialType.InventoryTutorial,
         BATTLE = 1,
         REINFORCE = 2,
     }

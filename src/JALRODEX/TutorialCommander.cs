@@ -6,8 +6,8 @@ namespace JALRODEX
 {
 	/// <summary>
 	/// Draws a tutorial step on the screen: boxes of text, arrows, images, the blocking cover with its
-	/// hole, the next text, the skip button, the select effect and the nickname popup, each an object
-	/// under one root that DestroyChildren clears.
+	/// holes (TutorialRender), the next text, the skip button, the select effect and the nickname popup,
+	/// each an object under one root that DestroyChildren clears, with the cover.
 	/// </summary>
 	public class TutorialCommander
 	{
@@ -16,6 +16,7 @@ namespace JALRODEX
 		private GameObject _root;
 		private List<GameObject> _children = new List<GameObject>();
 		private GameObject _nickNamePopup;
+		private TutorialRender _cover;
 
 		public static TutorialCommander Instance
 		{
@@ -68,14 +69,13 @@ namespace JALRODEX
 			}
 		}
 
-		// The cover blocks touches everywhere but the holes; bBlockAll keeps even the holes covered.
+		// The dark cover (TutorialRender) with the step's holes cut in it; its button takes the step's tap, and with
+		// bBlockAll unset the touches through the holes reach the screen below.
 		public void CreateHoleBlock(int[] holeTypes, Vector2[] min, Vector2[] max, bool bBlockAll)
 		{
-			Create<Image>("HoleBlock", Vector2.zero);
-			for (int i = 0; !bBlockAll && i < min.Length && i < max.Length; i++)
-			{
-				Create<Image>("Hole", (min[i] + max[i]) * 0.5f);
-			}
+			TutorialRender.Instance.RenderCorver(holeTypes, min, max);
+			_cover = TutorialRender.Instance;
+			_cover.button.interactable = bBlockAll;
 		}
 
 		public void CreateNextText(Vector2 position)
@@ -101,8 +101,7 @@ namespace JALRODEX
 		{
 			if (_nickNamePopup == null)
 			{
-				PopupControl.Instance.PopupCreation("UINickNameInputPopup");
-				_nickNamePopup = new GameObject("NickNamePopup");
+				_nickNamePopup = PopupControl.Instance.PopupCreation("UINickNameInputPopup");
 			}
 		}
 
@@ -125,6 +124,11 @@ namespace JALRODEX
 				}
 			}
 			_children.Clear();
+			if (_cover != null)
+			{
+				TutorialRender.Remove();
+				_cover = null;
+			}
 		}
 
 		private T Create<T>(string name, Vector2 position) where T : Component

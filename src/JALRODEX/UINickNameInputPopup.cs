@@ -44,8 +44,9 @@ namespace JALRODEX
 
 		public void CompleteSetNickName(string nickName)
 		{
-			if (TutorialEvent.Instance != null)
-				TutorialEvent.Instance.OnClickFlag();
+			// The nickname tutorial step closes the popup as it moves on.
+			if (TutorialManager.Instance != null)
+				TutorialManager.OnClickedBlockBtn();
 			else
 				Destroy(gameObject);
 		}

@@ -28,7 +28,8 @@ namespace GameServer
 			On("outgame/tutorial/giveItem/t/", c =>
 			{
 				TutorialSave(c);
-				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0]);
+				// Two of a kind: the item the tutorial upgrades and its material.
+				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0], 2);
 				return new { order = c.I(0), saveIndex = c.I(1), items = items.Select(ServerItem), gold = c.User.Gold };
 			});
 			On("outgame/tutorial/raidTutorial/t/", c =>
@@ -133,6 +134,10 @@ namespace GameServer
 		private User NewUser(string deviceId)
 		{
 			User user = new User { Srl = _users.NextUserSrl++, DeviceId = deviceId, LastLoginDay = DateTime.MinValue };
+			// The first battle (slot 0) not played, and each lobby tutorial group at its first step (Tutorial rows by group);
+			// a slot without steps is done.
+			JArray[] steps = _tables.Rows("Tutorial").Cast<JArray>().ToArray();
+			user.Tutorial = user.Tutorial.Select((v, g) => g == 0 ? 0 : steps.Where(r => (int)r[2] == g).Select(r => (int)r[0]).DefaultIfEmpty(10000).Min()).ToArray();
 			user.Name = "Guest" + user.Srl;
 			foreach (JArray row in _tables.Rows("Player"))
 			{

@@ -72,7 +72,7 @@ namespace Game.Tests
 				AppHelper.CreateFromResources("Prefabs/Unlock/", "UnlockManager");
 
 				UserGoodsInfo.TeamLevel = 9;
-				Assert.Equal(10, UnlockManager.Instance.GetUnlockLevelByIndex(2));
+				Assert.Equal(10, UnlockManager.Instance.GetUnlockLevelByIndex(6));
 				Assert.False(UnlockManager.Instance.CheckUnlock("PvP".GetHashCode()));
 				UserGoodsInfo.TeamLevel = 10;
 				Assert.True(UnlockManager.Instance.CheckUnlock("PvP".GetHashCode()));

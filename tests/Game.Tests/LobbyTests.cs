@@ -8,14 +8,17 @@ namespace Game.Tests
 {
 	public class LobbyTests
 	{
-		// A user who has finished the tutorial: the first start saves it as done (as the battle does at its end),
-		// the second start on the same data folder goes to the lobby, built and open (bodies made, LobbyMain shown).
+		// A user who has finished the tutorials: the first start saves the first battle and each lobby tutorial group as
+		// done (as the battle's end and each group's saving step do), the second start on the same data folder goes to
+		// the lobby, built and open (bodies made, LobbyMain shown).
 		internal static void BootReturning(TestGame game)
 		{
 			game.Boot();
 			Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
-			HttpManager.Instance.CallTutorialSave(0, 10000);
-			Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
+			for (int group = 0; group < Sharing.Tutorial.Length; ++group)
+				if (Sharing.Tutorial[group] != 10000)
+					HttpManager.Instance.CallTutorialSave(group, 10000);
+			Assert.True(game.RunUntil(() => Sharing.Tutorial.All(step => step == 10000), 10f));
 			game.Boot();
 			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
 		}

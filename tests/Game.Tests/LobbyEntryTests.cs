@@ -1,0 +1,81 @@
+using System.Linq;
+using JALRODEX;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	// What the lobby shows as a user comes in: the lobby tutorial's steps, banners, the daily reward and attendance.
+	public class LobbyEntryTests
+	{
+		// A new user who has played the first battle (and the given lobby tutorial groups): the second start opens the
+		// lobby with its other tutorial groups to play.
+		private static void BootAfterTheFirstBattle(TestGame game, params int[] played)
+		{
+			game.Boot();
+			Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
+			foreach (int group in played.Append(0))
+				HttpManager.Instance.CallTutorialSave(group, 10000);
+			Assert.True(game.RunUntil(() => played.Append(0).All(group => Sharing.Tutorial[group] == 10000), 10f));
+			game.Boot();
+			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+		}
+
+		[Fact]
+		public void NewUserNamesTheTeamInTheNicknameTutorialOnce()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootAfterTheFirstBattle(game);
+				Assert.True(game.RunUntil(() => UINickNameInputPopup.Instance != null, 10f));
+
+				UINickNameInputPopup.Instance.GetComponentInChildren<InputField>(true).text = "Tester";
+				UINickNameInputPopup.Instance.OnClickOk();
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialType.NickNameTutorial] == 10000 && UINickNameInputPopup.Instance == null, 10f));
+				Assert.Equal("Tester", UserGoodsInfo.Nickname);
+				// The lobby's explanation follows; a tap on the cover ends the group's steps.
+				Assert.True(game.RunUntil(() => TutorialRender.Instance.button != null, 5f));
+				TutorialRender.Instance.button.onClick.Invoke();
+				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing(), 5f));
+
+				game.Boot();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+				game.RunUntil(() => false, 2f);
+				Assert.Null(UINickNameInputPopup.Instance);
+				Assert.Equal(10000, Sharing.Tutorial[(int)TutorialType.NickNameTutorial]);
+			}
+		}
+
+		// A tap on what the lobby tutorial's step shows: its select effect, else the cover.
+		private static void TapStep(TestGame game)
+		{
+			Button effect = Object.FindObjectsOfType<Button>().FirstOrDefault(button => button.name == "SelectEffect");
+			(effect ?? TutorialRender.Instance.button).onClick.Invoke();
+			game.RunUntil(() => false, 0.5f);
+		}
+
+		[Fact]
+		public void TheInventoryTutorialGivesItsItemsAndWalksThroughTheUpgrade()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootAfterTheFirstBattle(game, (int)TutorialType.NickNameTutorial);
+				int items = Items.Instance.GetItemList(ItemType.Weapon, 0, false).Count;
+				LobbyManager.Instance.HeroInventoryMove();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroInventory.gameObject.activeInHierarchy, 10f));
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialType.InventoryTutorial] == 10000 && TutorialManager.Instance.sortItemSrls != null, 10f));
+				Assert.Equal(items + 2, Items.Instance.GetItemList(ItemType.Weapon, 0, false).Count);
+				long given = TutorialManager.Instance.sortItemSrls[0];
+				TapStep(game);
+				TapStep(game);
+				Assert.Equal(given, UIItemUpgrade.Instance.UpgradeItem.ServerIndex);
+				TapStep(game);
+				Assert.False(TutorialInputController.Instance.CheckTutorialing());
+				// The material the last step picked goes into the upgrade.
+				UIItemUpgrade.Instance.OnClickUpgrade();
+				Assert.True(game.RunUntil(() => UIItemUpgrade.Instance.UpgradeItem.Exp > 0 || UIItemUpgrade.Instance.UpgradeItem.Level > 1, 10f));
+			}
+		}
+	}
+}
