@@ -64,11 +64,9 @@ namespace GameServer
 				Pay(c.User, 1, 10);
 				return new { userCrystal = (long)c.User.Crystal };
 			});
-			On("stages/restart/", c =>
-			{
-				TakePotion(c.User);
-				return new { userStagePotion = (long)c.User.StagePotion };
-			});
+			// A retry's potion is the one its startNew takes (the game counts one and takes it off on startNew's reply):
+			// the restart only answers the count, after checking there is one.
+			On("stages/restart/", c => c.User.StagePotion < 1 ? throw new Refused(NotEnoughPotion, "no stage potion") : new { userStagePotion = (long)c.User.StagePotion });
 			On("ingame/stage/sweep/", Sweep);
 			On("ingame/stage/chapterStarReward/", AchievementReward);
 			On("ingame/stage/Achievement/t/", c => _tables.Rows("AchievementReward").Cast<JArray>().SelectMany(r => Enumerable.Range(1, 3).Select(b => new { chapterIndex = (int)r[3], boxIndex = b, status = c.User.AchievementRewards.Contains((int)r[3] + "/" + b) ? 1 : 0 })));
@@ -373,7 +371,7 @@ namespace GameServer
 			return new { items = all, stageResults = results, tickets = new long[0] };
 		}
 
-		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward
+		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward, sent as a mail
 		// (its rows hold the packed chapter index, 1 difficulty world chapter).
 		private object AchievementReward(Call c)
 		{
@@ -387,7 +385,9 @@ namespace GameServer
 			if (c.User.AchievementRewards.Contains(key) || stars < (int)row[4 * box])
 				throw new Refused(NotAllowed, "reward not open");
 			c.User.AchievementRewards.Add(key);
-			GiveRes(c.User, (int)row[4 * box + 1], (int)row[4 * box + 2], (int)row[4 * box + 3]);
+			// The popup says the reward went to the mailbox: a mail holds it (an item or gacha by its index, goods by the amount).
+			int resType = (int)row[4 * box + 1];
+			AddMail(c.User, "stage", "Chapter reward", "Box " + box, resType, resType == 6 || resType == 7 || resType == 11 ? (int)row[4 * box + 2] : (int)row[4 * box + 3]);
 			return new { userSrl = (int)c.User.Srl, difficulty = c.I(0), worldIndex = c.I(1), chapterIndex = c.I(2), resType = (int)row[4 * box + 1], rewardItemIndex = (int)row[4 * box + 2], rewardItemAmount = (int)row[4 * box + 3], boxIndex = box, status = 1 };
 		}
 	}
