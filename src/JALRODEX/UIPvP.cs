@@ -403,6 +403,8 @@ namespace JALRODEX
             }
 
             Sharing.roomSessId = sessId;
+            // The battle's packets go over the socket under the match's room.
+            SocketNetwork.SetRoomId(sessId);
             // Indexing slots 0 and 1 assumes the party holds exactly two players by now; both get
             // the room session id.
             Sharing.MultiuserParty[0].NetworkInfo.SessId = Sharing.roomSessId;

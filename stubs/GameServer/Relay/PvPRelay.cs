@@ -1,8 +1,10 @@
 // Stand-in for the game's real-time server, PvP part: TCP frames [UInt16 total length][UInt16 command][BSON body], little-endian,
 // as TCPNetwork/TCPLobbyProtocol write them. Lobby: PvP join pairs two players (the reply names the one who waited, and whether
 // it is ready), and the pair's countdown puts both into battle mode, where every frame is passed to the other player as it is.
+// The countdown's room stays live while both stay connected: the battle itself goes over the socket relay under that room.
 using System;
 using System.Buffers.Binary;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -27,12 +29,20 @@ namespace GameServer
 			public JToken Brief;
 			public bool IsReady;
 			public bool Battle;
+			public long Room;
 			public Peer Other;
 		}
 
 		private readonly object _lock = new object();
 		private Peer _waiting;
 		private long _lastRoom;
+		private readonly HashSet<long> _liveRooms = new HashSet<long>();
+
+		public bool IsLive(long room)
+		{
+			lock (_lock)
+				return _liveRooms.Contains(room);
+		}
 
 		public async Task Serve(TcpClient client)
 		{
@@ -58,6 +68,7 @@ namespace GameServer
 			{
 				if (_waiting == peer)
 					_waiting = null;
+				_liveRooms.Remove(peer.Room);
 				if (peer.Other != null)
 				{
 					peer.Other.Other = null;
@@ -114,7 +125,9 @@ namespace GameServer
 
 			if (command == ReqPvPJoin && peer.Other != null)
 			{
-				JObject countDown = new JObject { ["sessId"] = ++_lastRoom, ["player1"] = peer.Other.Brief, ["player1SessId"] = peer.Other.SessId, ["player2"] = peer.Brief, ["player2SessId"] = peer.SessId };
+				peer.Room = peer.Other.Room = ++_lastRoom;
+				_liveRooms.Add(peer.Room);
+				JObject countDown = new JObject { ["sessId"] = peer.Room, ["player1"] = peer.Other.Brief, ["player1SessId"] = peer.Other.SessId, ["player2"] = peer.Brief, ["player2SessId"] = peer.SessId };
 				Send(peer.Other, EvtPvPCountDown, countDown);
 				Send(peer, EvtPvPCountDown, countDown);
 				peer.Battle = peer.Other.Battle = true;

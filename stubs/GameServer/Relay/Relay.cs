@@ -17,8 +17,9 @@ namespace GameServer
 
 		private Relay(IPAddress address)
 		{
-			_socketListener = Listen(new IPEndPoint(address, SocketPort), new SocketRelay().Serve);
-			_pvpListener = Listen(new IPEndPoint(address, PvPPort), new PvPRelay().Serve);
+			PvPRelay pvp = new PvPRelay();
+			_socketListener = Listen(new IPEndPoint(address, SocketPort), new SocketRelay(pvp).Serve);
+			_pvpListener = Listen(new IPEndPoint(address, PvPPort), pvp.Serve);
 		}
 
 		// Listens on the host's first address, as the game's NetworkManager connects to it.

@@ -1,6 +1,7 @@
 // Stand-in for the game's real-time server, team battle part: each event is one WebSocket text message ["name", data] (the
 // SocketIO stand-in's framing) at /socket.io. Lobby commands arrive on "data" and are answered as SocketLobbyAnalyzer reads
-// them; "InGame" packets go to the other members of the sender's room; "heartbeat" needs no answer.
+// them; "InGame" packets go to the other members of the sender's room, or, from a player in no room, to the other player of
+// the live PvP match the packet's roomId names (at most two); "heartbeat" needs no answer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +37,7 @@ namespace GameServer
 			public bool IsReady;
 			public bool InGame;
 			public Room Room;
+			public List<Member> Battle;
 		}
 
 		private class Room
@@ -48,9 +50,16 @@ namespace GameServer
 		}
 
 		private readonly Dictionary<long, Room> _rooms = new Dictionary<long, Room>();
+		private readonly Dictionary<long, List<Member>> _battles = new Dictionary<long, List<Member>>();
+		private readonly PvPRelay _pvp;
 		private readonly List<Member> _members = new List<Member>();
 		private long _lastSocketId;
 		private long _lastRoomId;
+
+		public SocketRelay(PvPRelay pvp)
+		{
+			_pvp = pvp;
+		}
 
 		public async Task Serve(TcpClient client)
 		{
@@ -99,6 +108,7 @@ namespace GameServer
 					lock (_rooms)
 					{
 						_members.Remove(member);
+						member.Battle?.Remove(member);
 						if (member.Room != null)
 							Leave(member, member.Room.Started ? "OnUnnaturalDisconnect" : "OnEvtOut");
 					}
@@ -108,9 +118,10 @@ namespace GameServer
 
 		private void Handle(Member member, string name, JObject data)
 		{
-			if (name == "InGame" && member.Room != null)
+			List<Member> room = name != "InGame" ? null : member.Room != null ? member.Room.Members : PvPBattle(member, (long?)data?["roomId"] ?? 0);
+			if (room != null)
 			{
-				foreach (Member other in member.Room.Members)
+				foreach (Member other in room)
 				{
 					if (other != member)
 						Emit(other, "InGame", data);
@@ -185,6 +196,27 @@ namespace GameServer
 			}
 			room.Members.Add(member);
 			Emit(member, "OnResJoin", new JObject { ["data"] = res });
+		}
+
+		// The sockets of a live PvP match's two players, the sender joining it; null for a match that is over.
+		private List<Member> PvPBattle(Member member, long roomId)
+		{
+			if (!_pvp.IsLive(roomId))
+			{
+				_battles.Remove(roomId);
+				return null;
+			}
+			if (!_battles.TryGetValue(roomId, out List<Member> battle))
+				_battles[roomId] = battle = new List<Member>();
+			if (!battle.Contains(member))
+			{
+				if (battle.Count == 2)
+					return null;
+				member.Battle?.Remove(member);
+				member.Battle = battle;
+				battle.Add(member);
+			}
+			return battle;
 		}
 
 		// Ready toggles; the room starts once it holds two or more members, all ready.
