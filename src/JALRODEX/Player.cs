@@ -531,7 +531,8 @@ namespace JALRODEX
 		{
 			if ((Sharing.IsMultiuser && IsLocalPlayer) || (Sharing.IsPvPMode && !IsPvPEnemy()))
 			{
-				int targetIndex = (_target is Enemy) ? ((Enemy)_target).EnemyId : -1;
+				// An enemy by its id; in PvP the opposing hero by its definition index, one of the receiver's own heroes.
+				int targetIndex = (_target is Enemy) ? ((Enemy)_target).EnemyId : (_target is Player) ? ((Player)_target).Definition.Index : -1;
 				SocketP2PProtocol.SendPlayerUseSkill(_self.NetworkInfo.SessId, _skills.IsSkill, _skills.IsSkill ? CurrentSkillIndex : CurrentAttackIndex,
 					_transform, SkillTargetPos, SkillTargetRot, targetIndex, _self.Definition.Index);
 			}
@@ -545,7 +546,7 @@ namespace JALRODEX
 			SetTransformInfo(transformInfo, false);
 			if (targetEnemyIndex >= 0)
 			{
-				_target = Enemy.FindEnemy(targetEnemyIndex);
+				_target = Sharing.IsPvPMode ? CharActivities.Players.Find(p => p.Definition.Index == targetEnemyIndex) : Enemy.FindEnemy(targetEnemyIndex);
 			}
 			UseSkill(isSkill ? UserBattleType.Skill : UserBattleType.Attack, index);
 			SkillTargetPos = skillTargetPos;
@@ -764,6 +765,26 @@ namespace JALRODEX
 
 		public override void RecordAttack(int charIndex, int damage, bool isFinishAttack)
 		{
+		}
+
+		/// <summary>
+		/// Against another player each hit is counted by the side that deals it: a hit on the other player's hero goes
+		/// to its owner (PlayerDamage, its hero by definition index), and that player's attacks, played here as it sent
+		/// them, leave our heroes to its count.
+		/// </summary>
+		public override int OnAttacked(SkillUser user, SEPAttack attack, bool bCritical)
+		{
+			bool isVersusPlayer = Sharing.IsPvPMode && !Sharing.IsPvPAIMode;
+			if (isVersusPlayer && !IsPvPEnemy() && user.IsPvPEnemy())
+			{
+				return 0;
+			}
+			int damage = base.OnAttacked(user, attack, bCritical);
+			if (isVersusPlayer && IsPvPEnemy() && damage > 0)
+			{
+				SocketP2PProtocol.SendPlayerDamage(Sharing.roomSessId, bCritical, (int)GetPureStatus(StatusType.Hitpoint), damage, Definition.Index, user.GetThisIndex(), (int)UserGoodsInfo.ServerIndex);
+			}
+			return damage;
 		}
 
 		/// <summary>
