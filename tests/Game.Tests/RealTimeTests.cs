@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
@@ -55,45 +56,51 @@ namespace Game.Tests
 			}
 		}
 
+		// Two players meet in PvP: the other one (a user of the server) waits on the relay with what its game sends, the
+		// lobby's start button pairs them, the ready answer names that user, and the battle runs over the socket under
+		// the match's room: the other one's hits and ours cross, and our win reaches the server.
 		[Fact]
-		public void PvPPairsTwoPlayersThenBattleMessagesCrossBothWays()
+		public void PvPAgainstAnotherPlayerPlaysToItsResult()
 		{
-			using (TestGame game = new TestGame())
+			using (TestGame game = Lobby.Boot())
 			using (PvPPeer other = new PvPPeer(new Uri(game.Url).Host))
+			using (SocketMember otherSocket = new SocketMember(new Uri(game.Url).Host))
 			{
-				BootToLogin(game);
-				// The one who waits: joins, is answered, gets ready.
-				other.Send((ushort)TCPLobbyProtocol.Command.ReqPvPJoin, new JObject { ["uid"] = 77L, ["brief"] = new JObject { ["Index"] = 2, ["Level"] = 1 } });
+				long otherSrl = (long)Lobby.Api(game, "pub/login/other-player4/4")["user"]["srl"];
+				PlayerInfo otherHero = Sharing.Party[1];
+				otherHero.SetNetworkInfo();
+				other.Send((ushort)TCPLobbyProtocol.Command.ReqPvPJoin, new TCPLobbyProtocol.ReqPvPJoin { uid = otherSrl, brief = otherHero.NetworkInfo, locale = Sharing.Locale });
 				other.Send((ushort)TCPLobbyProtocol.Command.ReqPvPReady, null);
-				Assert.Equal((ushort)TCPLobbyProtocol.Command.ResPvPJoin, other.ReadCommand());
-				Assert.Equal((ushort)TCPLobbyProtocol.Command.ResPvPReady, other.ReadCommand());
+				LobbyManager.Instance.PvpMove();
+				UIPvP pvp = Lobby.Wait<UIPvP>(game);
+				Assert.True(game.RunUntil(() => Sharing.SeasonInfoData != null, 10f));
+				int honor = UserGoodsInfo.HonorPoint;
 
-				// The lobby's PvP screen, as the lobby holds it: matching starts from its start button.
-				GameObject lobby = new GameObject("LobbyManager");
-				lobby.SetActive(false);
-				Run.Scenes.Add<LobbyManager>(lobby, "_topInfo", Make<UITopInfo>()).enabled = false;
-				lobby.SetActive(true);
-				UIPvP pvp = Make<UIPvP>("_completedMatching", Make<UIMatchingResult>("SearchingPlayer", new GameObject("SearchingPlayer").AddComponent<UnityEngine.UI.Image>().gameObject).gameObject);
-				LobbyManager.Instance.PvP = pvp;
-				pvp._myPlayerSelf = Sharing.Party[0];
-				Sharing.OnMultiuserBattleFinished(); // as the lobby's start does
-				Sharing.SeasonInfoData = new SeasonInfoData { season = new Season { start = "2000-01-01", end = "2999-01-01" } };
 				pvp.OnStartPvP();
 
-				Assert.True(game.RunUntil(() => Sharing.remoteSessId == 77, 10f));
-				Assert.True(Sharing.MultiuserParty[0].IsReady);
+				// Paired: the other one stands in the lobby with the weapon its hero wears; the ready answer is no AI.
+				Assert.True(game.RunUntil(() => Sharing.remoteSessId == otherSrl && Sharing.PvPUserInfo != null, 10f));
+				Assert.Equal(otherHero.GetItem(ItemType.Weapon).Definition.Index, Sharing.MultiuserParty.Single(p => p != Sharing.Party[0]).GetItem(ItemType.Weapon).Definition.Index);
 				Assert.False(Sharing.IsPvPAIMode);
-				Assert.Equal((ushort)TCPLobbyProtocol.Command.EvtPvPCountDown, other.ReadCommand());
+				JObject room = new JObject { ["roomId"] = SocketNetwork.RoomId };
 
-				// Battle mode: fixed-size binary messages, passed on as they are.
-				TCPP2PProtocol.SendPlayerDestChanged(1, new Vector3(1f, 0f, 2f), 0.25f, 2);
-				Assert.True(game.RunUntil(() => other.Available >= 28, 10f));
-				byte[] dest = other.Read(28);
-				Assert.Equal((int)TCPP2PProtocol.Command.PlayerDestChanged, BitConverter.ToUInt16(dest, 2));
-				Assert.Equal(2f, BitConverter.ToSingle(dest, 16));
+				// In battle the other game's heartbeat, then its answer to our start.
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null, 20f));
+				otherSocket.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.HeartBeat });
+				Assert.True(game.RunUntil(() => otherSocket.Has(SocketP2PProtocol.Command.Start), 30f));
+				otherSocket.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.ReadyToPvPStart });
+				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 20f));
+				Assert.False(Sharing.IsPvPAIMode);
 
-				other.Write(new byte[] { 8, 0, (byte)TCPP2PProtocol.Command.ReadyToStart, 0, 77, 0, 0, 0 });
-				Assert.True(game.RunUntil(() => TCPP2PAnalyzer.Buffer[0] == 8 && BitConverter.ToInt32(TCPP2PAnalyzer.Buffer, 4) == 77, 10f));
+				Player hero = (Player)CharActivities.Players[0];
+				otherSocket.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerDamage, ["sessId"] = Sharing.roomSessId, ["bCritical"] = false,
+					["hp"] = 100, ["decrease"] = 50, ["localCharacter"] = hero.Definition.Index, ["remoteCharacter"] = otherHero.Definition.Index, ["localIndex"] = otherSrl });
+				Assert.True(game.RunUntil(() => hero.GetPureStatus(StatusType.Hitpoint) == 100f, 10f));
+
+				Assert.True(game.RunUntil(() => UIPvPResult.Instance != null && UIPvPResult.Instance.gameObject.activeInHierarchy, 120f));
+				Assert.Equal(BattleState.Victory, BattleManager.Instance.State);
+				Assert.True(otherSocket.Has(SocketP2PProtocol.Command.PlayerDamage));
+				Assert.True(UserGoodsInfo.HonorPoint > honor);
 			}
 		}
 
@@ -188,6 +195,12 @@ namespace Game.Tests
 				ThreadPool.QueueUserWorkItem(_ => Receive());
 			}
 
+			// Whether an InGame packet of the command has come.
+			public bool Has(SocketP2PProtocol.Command command)
+			{
+				return Received.Any(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)command);
+			}
+
 			public void Emit(string name, JObject data)
 			{
 				_socket.SendAsync(Encoding.UTF8.GetBytes(new JArray(name, data).ToString()), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
@@ -227,40 +240,21 @@ namespace Game.Tests
 				_client = new TcpClient(host, TCPNetwork.PvPPort) { ReceiveTimeout = 10000 };
 			}
 
-			public int Available
+			// A lobby frame as TCPLobbyProtocol builds it: the game's request object in BSON.
+			public void Send(ushort command, object body)
 			{
-				get { return _client.Available; }
-			}
-
-			public void Send(ushort command, JObject body)
-			{
-				MemoryStream bson = new MemoryStream();
-				body?.WriteTo(new BsonWriter(bson));
+				BsonHelper.Ready();
+				byte[] bson = body == null ? new byte[0] : BsonHelper.Serialize(body);
 				byte[] frame = new byte[TCPProtocol.HEADER_LENGTH + bson.Length];
 				BitConverterEx.GetBytes(frame, 0, (ushort)frame.Length);
 				BitConverterEx.GetBytes(frame, 2, command);
-				bson.ToArray().CopyTo(frame, TCPProtocol.HEADER_LENGTH);
+				bson.CopyTo(frame, TCPProtocol.HEADER_LENGTH);
 				Write(frame);
 			}
 
 			public void Write(byte[] bytes)
 			{
 				_client.GetStream().Write(bytes);
-			}
-
-			public byte[] Read(int count)
-			{
-				byte[] bytes = new byte[count];
-				_client.GetStream().ReadExactly(bytes);
-				return bytes;
-			}
-
-			// Reads one lobby frame; its command.
-			public ushort ReadCommand()
-			{
-				byte[] header = Read(TCPProtocol.HEADER_LENGTH);
-				Read(BitConverter.ToUInt16(header, 0) - header.Length);
-				return BitConverter.ToUInt16(header, 2);
 			}
 
 			public void Dispose()
