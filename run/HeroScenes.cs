@@ -17,6 +17,8 @@ namespace Run
 			LobbyFields["UIHeros._myTeamCard"] = host => Enumerable.Range(0, 3).Select(i => (UIHeroCard)MakePart(host, "_myTeamCard" + i, typeof(UIHeroCard), 1, true, false)).ToList();
 			LobbyArrays["UIHeros._teamButton"] = 3;
 			LobbyFields["UIHeroInfo._equipObj"] = host => Enumerable.Range(0, 5).Select(i => HeroEquipSlot(host, "_equipObj" + i)).ToArray();
+			// The item panel's evolution popup holds its item tile.
+			LobbyScreens["EvolutionPopup"] = typeof(EvolutionPopup);
 			LobbyFields["UIHeroInfo._skillObj"] = host => Enumerable.Range(0, 3).Select(i => SkillSlot(host, "_skillObj" + i)).ToArray();
 		}
 

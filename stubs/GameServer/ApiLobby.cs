@@ -325,7 +325,8 @@ namespace GameServer
 			}
 		}
 
-		// ingame/inventory/levelupItem/<srl>/<material srls...>: materials feed ItemDef exp by their grade.
+		// ingame/inventory/levelupItem/<srl>/<material srls...>: each material feeds its ItemDef exp for its grade and
+		// level (Item.GetTotalExp); at the maximum level the exp stays at one level's worth (Item.AddExp).
 		private object LevelupItem(Call c)
 		{
 			OwnedItem item = Item(c.User, c.L(0));
@@ -336,17 +337,23 @@ namespace GameServer
 			foreach (OwnedItem m in materials)
 			{
 				c.User.Items.Remove(m);
-				item.Exp += (int)def[2][Grade(m.Index)];
+				item.Exp += (int)ItemDef(m.Index)[2][Grade(m.Index)] + (m.Level - 1) * (int)ItemDef(m.Index)[3][Grade(m.Index)];
 			}
-			while (item.Level < (int)def[1][grade] && item.Exp >= (int)def[7][grade])
+			while (item.Exp >= (int)def[7][grade])
 			{
+				if (item.Level >= (int)def[1][grade])
+				{
+					item.Exp = (int)def[7][grade];
+					break;
+				}
 				item.Exp -= (int)def[7][grade];
 				item.Level++;
 			}
 			return new { item = new { level = item.Level, exp = item.Exp, option = item.Option }, userGold = c.User.Gold };
 		}
 
-		// ingame/inventory/evolveItem/<type>/<srl>: a maxed item becomes the same kind of item one grade up.
+		// ingame/inventory/evolveItem/<type>/<srl>: a maxed item becomes the same kind of item one grade up, for gold and
+		// evolution stones (type 0) or evolution potions (type 1, the material the game counts them by).
 		private object EvolveItem(Call c)
 		{
 			OwnedItem item = Item(c.User, c.L(1));
@@ -356,16 +363,22 @@ namespace GameServer
 			JArray next = _tables.Rows("Item").Cast<JArray>().FirstOrDefault(r => (int)r[4] == (int)row[4] && (int)r[6] == (int)row[6] && (int)r[5] == (int)row[5] + 1) ?? throw new Refused(NotAllowed, "no higher grade");
 			if (item.Level < (int)def[1][grade])
 				throw new Refused(NotAllowed, "item not at maximum level");
-			if (c.User.EvolutionStone < (int)def[5][grade])
-				throw new Refused(NotAllowed, "not enough evolution stones");
+			int potions = c.I(0) == 1 ? (int)def[6][grade] : 0;
+			OwnedItem[] used = c.User.Items.Where(i => i.Index == EvolutionPotion).Take(potions).ToArray();
+			if (c.I(0) == 0 ? c.User.EvolutionStone < (int)def[5][grade] : used.Length < potions)
+				throw new Refused(NotAllowed, "not enough evolution stones or potions");
 			Pay(c.User, 0, (int)def[4][grade]);
-			c.User.EvolutionStone -= (int)def[5][grade];
+			c.User.EvolutionStone -= c.I(0) == 0 ? (int)def[5][grade] : 0;
+			c.User.Items.RemoveAll(used.Contains);
 			item.Index = (int)next[0];
 			item.Level = 1;
 			item.Exp = 0;
 			item.Option = ItemOption((JArray)next[9]);
-			return new { resultItemIndex = item.Index, userGold = c.User.Gold, resultItemOption = item.Option, evolutionStone = c.User.EvolutionStone, evolutionPotion = 0 };
+			return new { resultItemIndex = item.Index, userGold = c.User.Gold, resultItemOption = item.Option, evolutionStone = c.User.EvolutionStone, evolutionPotion = potions };
 		}
+
+		// The evolution potion's item index (Items.GetEvolutionPotionCount).
+		private const int EvolutionPotion = 240012001;
 
 		// The item's grade (1 = D) as an ItemDef array position.
 		private int Grade(int itemIndex)

@@ -149,8 +149,8 @@ namespace GameServer
 				if (weapon != null)
 					hero.MntItemSrls[0] = NewItem(user, (int)weapon[0]).Srl;
 			}
-			// And a spare armor, two rings, two ores and a gift in the bag.
-			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001 })
+			// And two spare armors, two rings, two ores and a gift in the bag.
+			foreach (int index in new[] { 1201215001, 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001 })
 				NewItem(user, index);
 			// And each hero's contract stones (Player.OpenItemIndex): those a hire takes, two for a hero of the user's to reinforce it with.
 			foreach (JArray row in _tables.Rows("Player"))

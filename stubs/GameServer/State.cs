@@ -76,7 +76,7 @@ namespace GameServer
 		public long Exp;
 		public long Gold = 5000;
 		public int Crystal = 100;
-		public int EvolutionStone;
+		public int EvolutionStone = 3;
 		public int HonorPoint;
 		public int RankPoint;
 		public int BattleCount;

@@ -69,5 +69,34 @@ namespace Game.Tests
 				Assert.Equal(0, Items.Instance.GetHasReinforceCount(hero.OpenItemIndex));
 			}
 		}
+
+		[Fact]
+		public void UpgradeAnArmorToItsMaximumThenEvolveIt()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.HeroInventoryMove();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroInventory.gameObject.activeInHierarchy, 10f));
+				UIHeroInventory inventory = UIHero.Instance.GetUIHeroInventory;
+				inventory.OnClickedTab((int)UIHeroInventory.InvenTapState.Armor);
+				Item armor = inventory.ItemObj[0].GetComponent<UIItem>()._item;
+				int grade = armor.Definition.Grade;
+
+				inventory.ItemObj[0].GetComponent<Button>().onClick.Invoke();
+				inventory.GetUIItemData[0].UpgradeButtonClicked();
+				inventory.ItemObj[0].GetComponent<Button>().onClick.Invoke();
+				UIItemUpgrade.Instance.OnClickUpgrade();
+				Assert.True(game.RunUntil(() => armor.IsMaxUpgraded, 10f));
+
+				UIItemUpgrade.Instance.OnClickExit();
+				inventory.ItemObj.Select(o => o.GetComponent<UIItem>()).First(t => t._item == armor).GetComponent<Button>().onClick.Invoke();
+				inventory.GetUIItemData[0].EvolutionButtonClicked();
+				int stones = UserGoodsInfo.EvolutionStone;
+				EvolutionPopup.Instance.OnClickEvolveWithStone();
+				Assert.True(game.RunUntil(() => armor.Definition.Grade == grade + 1 && EvolutionPopup.Instance == null, 10f));
+				Assert.True(UserGoodsInfo.EvolutionStone < stones);
+				Assert.Equal(1, armor.Level);
+			}
+		}
 	}
 }
