@@ -11,7 +11,7 @@ namespace JALRODEX
 	{
 		// Equipment slots: slot i holds the item of ItemType i (weapon, armor, gloves, shoes, accessory).
 		private const int EquipSlotCount = 5;
-		// Skill points a skill option level costs, from the level it reaches (as the skill screen counts them).
+		// Skill points an option has used at its level: 1 from level 1, 2 from level 6 (as the skill screen counts them).
 		private static readonly int[] SkillPointLevels = { 1, 6 };
 		private static readonly int[] SkillPointCosts = { 1, 2 };
 
@@ -323,9 +323,13 @@ namespace JALRODEX
 			int used = 0;
 			for (int i = 0; i < SkillOptionLevel.Length; i++)
 			{
-				for (int level = 1; level <= SkillOptionLevel[i]; level++)
+				for (int k = SkillPointLevels.Length - 1; k >= 0; k--)
 				{
-					used += (level >= SkillPointLevels[1]) ? SkillPointCosts[1] : SkillPointCosts[0];
+					if (SkillOptionLevel[i] >= SkillPointLevels[k])
+					{
+						used += SkillPointCosts[k];
+						break;
+					}
 				}
 			}
 			return used;

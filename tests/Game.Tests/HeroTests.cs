@@ -98,5 +98,30 @@ namespace Game.Tests
 				Assert.Equal(1, armor.Level);
 			}
 		}
+
+		[Fact]
+		public void EachHeroOfThePartyLearnsAnotherOfItsSkills()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.LobbyMain.MoveHeroScene();
+				for (int k = 0; k < Sharing.Party.Length; k++)
+				{
+					PlayerInfo hero = Sharing.Party[k];
+					Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeros.gameObject.activeInHierarchy && !UIFadeInOut.Instance.IsFading, 10f));
+					UIHero.Instance.GetUIHeros.OnClickedCharCard(hero.Definition.Index);
+					UIHero.Instance.GetUIHeros.GetComponentInChildren<UIHeroInfo>().OnClickedSkill();
+					Assert.True(game.RunUntil(() => UIHero.Instance.GetUIHeroSkill.gameObject.activeInHierarchy && !UIFadeInOut.Instance.IsFading, 10f));
+					UIHeroSkill screen = UIHero.Instance.GetUIHeroSkill;
+					long gold = UserGoodsInfo.Gold;
+
+					screen.GetComponentsInChildren<UIHeroSkillElement>()[k].OnClickedThis();
+					screen.OnClickedSkillLevelUp();
+					Assert.True(game.RunUntil(() => hero.SkillOptionLevel[k] == 1, 10f));
+					Assert.True(UserGoodsInfo.Gold < gold);
+					LobbyManager.Instance.TopInfo.BackButtonClicked();
+				}
+			}
+		}
 	}
 }
