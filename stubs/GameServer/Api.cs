@@ -22,6 +22,8 @@ namespace GameServer
 	{
 		public User User;
 		public string[] Args;
+		// The server's address as the request reached it (http://host:port).
+		public string Self;
 
 		public int I(int k) { return k < Args.Length ? int.Parse(Args[k]) : 0; }
 		public long L(int k) { return k < Args.Length ? long.Parse(Args[k]) : 0; }
@@ -53,6 +55,7 @@ namespace GameServer
 			RegisterLobby();
 			RegisterSocial();
 			RegisterOther();
+			RegisterBanners();
 		}
 
 		private void On(string path, Func<Call, object> handler)
@@ -67,7 +70,7 @@ namespace GameServer
 			_public.Add(path);
 		}
 
-		public string Handle(string path)
+		public string Handle(string path, string self = null)
 		{
 			string name = _routes.Keys.Where(n => path.StartsWith(n, StringComparison.Ordinal) && (n.EndsWith("/") || path.Length == n.Length || path[n.Length] == '/'))
 				.OrderByDescending(n => n.Length).FirstOrDefault();
@@ -87,6 +90,7 @@ namespace GameServer
 						args.RemoveAt(at - 1);
 				}
 				call.Args = args.ToArray();
+				call.Self = self;
 				try
 				{
 					if (call.User == null && !_public.Contains(name))

@@ -48,14 +48,12 @@ namespace GameServer
 			On("events/getDayEvent/t/", c =>
 			{
 				int day = c.I(1);
-				if (day < 1 || day > (c.User.AttendanceDays - 1) % DailyRewards.Length + 1 || !c.User.BannerRewards.Add(AttendanceKey(c.User, day)))
+				if (day < 0 || day > (c.User.AttendanceDays - 1) % DailyRewards.Length || !c.User.BannerRewards.Add(AttendanceKey(c.User, day)))
 					throw new Refused(NotAllowed, "day not open");
-				int[] reward = DailyRewards[day - 1];
-				AddMail(c.User, "attendance", "Attendance", "Day " + day, reward[0], reward[0] == 6 ? reward[1] : reward[1] * reward[2]);
+				int[] reward = DailyRewards[day];
+				AddMail(c.User, "attendance", "Attendance", "Day " + (day + 1), reward[0], reward[0] == 6 ? reward[1] : reward[1] * reward[2]);
 				return Attendance(c.User, false);
 			});
-			On("banner/checkEvent/t/", c => new { banner = (object)null, status = false, result = 0 });
-			On("banner/getReward/t/", c => throw new Refused(NotFound, "no banner " + c.S(0)));
 			On("adventure/list/t/", c => new { adventure = _tables.Rows("Adventure").Cast<JArray>().Select(r => new { adventureIndex = (int)r[0], leftTime = AdventureLeft(c.User, (int)r[0]), status = !c.User.Adventures.ContainsKey((int)r[0]) ? 1 : AdventureLeft(c.User, (int)r[0]) > 0 ? 2 : 3 }) });
 			On("adventure/start/t/", c =>
 			{

@@ -116,8 +116,8 @@ namespace GameServer
 				questData = QuestData(user),
 				affinityQuestData = AffinityQuestData(user),
 				friendList = user.Friends.Select(_users.BySrl).Where(f => f != null).Select(f => Friend(f)),
-				banners = new object[0],
-				popupEvents = new object[0],
+				banners = BannerList(user, c.Self),
+				popupEvents = PopupEvents(user),
 				stagePotionRegenTime = PotionRegenSeconds,
 				battlePotionRegenTime = PotionRegenSeconds,
 				affinityPotionRegenTime = PotionRegenSeconds,
@@ -209,14 +209,14 @@ namespace GameServer
 			}).ToArray();
 		}
 
-		// The 7-day attendance event built from the login-day rewards.
+		// The 7-day attendance event built from the login-day rewards; days are numbered from 0, as the game sends them.
 		private object Attendance(User u, bool firstToday)
 		{
-			int today = (u.AttendanceDays - 1) % DailyRewards.Length + 1;
+			int today = (u.AttendanceDays - 1) % DailyRewards.Length;
 			return new
 			{
-				startDate = Date(DateTime.Today.AddDays(1 - today)), type = 1, pkid = 1, prefix = "attendance", isFirstLogin = firstToday ? 1 : 0,
-				days = DailyRewards.Select((r, i) => new { dayNum = i + 1, itemInfo = new[] { new { resType = r[0], resValue = r[1], resCount = r[2] } }, isRewarded = u.BannerRewards.Contains(AttendanceKey(u, i + 1)) ? 1 : 0, isToday = i + 1 == today ? 1 : 0 })
+				startDate = Date(DateTime.Today.AddDays(-today)), type = 1, pkid = 1, prefix = "attendance", isFirstLogin = firstToday ? 1 : 0,
+				days = DailyRewards.Select((r, i) => new { dayNum = i, itemInfo = new[] { new { resType = r[0], resValue = r[1], resCount = r[2] } }, isRewarded = u.BannerRewards.Contains(AttendanceKey(u, i)) ? 1 : 0, isToday = i == today ? 1 : 0 })
 			};
 		}
 

@@ -32,7 +32,14 @@ namespace GameServer
 				byte[] bytes = tables.ReadFile(file);
 				return bytes == null ? Results.NotFound() : Results.Bytes(bytes, "application/octet-stream");
 			});
-			app.MapGet("/api/{**path}", (string path, HttpContext context) => Results.Text(api.Handle(path ?? string.Empty), "application/json"));
+			app.MapGet("/api/{**path}", (string path, HttpContext context) => Results.Text(api.Handle(path ?? string.Empty, context.Request.Scheme + "://" + context.Request.Host), "application/json"));
+			// The banners' thumbnails: blank images of the size the lobby's banner slots crop.
+			app.MapGet("/banners/{pkid:int}.png", (int pkid) =>
+			{
+				byte[] image = Api.BannerImage(pkid);
+				return image == null ? Results.NotFound() : Results.Bytes(image, "image/png");
+			});
+			app.MapGet("/notice", () => Results.Content("<html><body>" + string.Join("<br>", Api.BannerTitles()) + "</body></html>", "text/html"));
 
 			app.StartAsync().GetAwaiter().GetResult();
 			app.Lifetime.ApplicationStopping.Register(Relay.Start(new Uri(url).Host).Stop);

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using JALRODEX;
 using UnityEngine;
@@ -50,7 +51,7 @@ namespace Game.Tests
 		// A tap on what the lobby tutorial's step shows: its select effect, else the cover.
 		private static void TapStep(TestGame game)
 		{
-			Button effect = Object.FindObjectsOfType<Button>().FirstOrDefault(button => button.name == "SelectEffect");
+			Button effect = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(button => button.name == "SelectEffect");
 			(effect ?? TutorialRender.Instance.button).onClick.Invoke();
 			game.RunUntil(() => false, 0.5f);
 		}
@@ -75,6 +76,59 @@ namespace Game.Tests
 				// The material the last step picked goes into the upgrade.
 				UIItemUpgrade.Instance.OnClickUpgrade();
 				Assert.True(game.RunUntil(() => UIItemUpgrade.Instance.UpgradeItem.Exp > 0 || UIItemUpgrade.Instance.UpgradeItem.Level > 1, 10f));
+			}
+		}
+
+		[Fact]
+		public void TheLobbyShowsTheServersBannersAndEachTapDoesWhatItsTypeSays()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				UIBanner panel = LobbyManager.Instance.LobbyMain.Banner;
+				Assert.True(game.RunUntil(() => panel.GetComponentsInChildren<UIBannerButton>().Length == Sharing.eventBanners.Length, 20f));
+				Assert.Equal(7, Sharing.eventBanners.Length);
+				// Each button shows its banner's image (named by its order).
+				Func<int, UIBannerButton> banner = order => panel.GetComponentsInChildren<UIBannerButton>().First(b => b.GetComponent<Image>().sprite.name == "BannerImage" + order);
+				PopupControl popups = PopupControl.Instance;
+
+				banner(2).OnClicked();
+				Assert.Contains(popups.GetComponentsInChildren<PopupEvent>(), p => p.name == "PopupEvent");
+				banner(3).OnClicked();
+				Assert.True(game.RunUntil(() => popups.GetComponentsInChildren<PopupEvent>().Any(p => p.name == "PopupEventForSupply"), 10f));
+				int mails = Sharing.mailItems.Count;
+				popups.GetComponentsInChildren<PopupEvent>().First(p => p.name == "PopupEventForSupply").OnSupplyClicked();
+				Assert.True(game.RunUntil(() => CommonPopup.Instance != null && CommonPopup.Instance.GetComponentsInChildren<Text>(true).Any(t => t.text == Tables.Instance.GetString(31010)), 10f));
+				banner(5).OnClicked();
+				Assert.NotNull(popups.GetComponentInChildren<AdvertisePopup>());
+				banner(1).OnClicked();
+				Assert.NotNull(popups.GetComponentInChildren<UIAttendance>());
+				banner(4).OnClicked();
+				Assert.True(game.RunUntil(() => UIMail.Instance != null && UIMail.Instance.gameObject.activeInHierarchy && Sharing.mailItems.Count == mails + 1, 10f));
+				banner(6).OnClicked();
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<WebViewObject>());
+				banner(0).OnClicked();
+				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Shop, 10f));
+			}
+		}
+
+		[Fact]
+		public void TheAttendancePopupListsItsDaysAndTodaysRewardIsClaimedOnce()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				Assert.True(game.RunUntil(() => BannerManager.Instance.IsReady(), 20f));
+				LobbyManager.Instance.LobbyMain.Banner.OnUIBannerButtonClickedForAttendance(BannerManager.Instance.GetBannerURLWithOrder(1));
+				Assert.True(game.RunUntil(() => PopupControl.Instance.GetComponentsInChildren<UIAttendanceRecord>().Length == 7, 5f));
+				int today = Array.FindIndex(Sharing.AttendanceEventData.days, day => day.isToday == 1);
+
+				PopupControl.Instance.GetComponentsInChildren<UIAttendanceRecord>()[today].OnReceivingButtonClicked();
+				Assert.True(game.RunUntil(() => Sharing.AttendanceEventData.days[today].isRewarded == 1 && CommonPopup.Instance != null && CommonPopup.Instance.GetComponentsInChildren<Text>(true).Any(t => t.text == Tables.Instance.GetString(31010)), 10f));
+				// Redrawn from the reply: today's record says received, its cover over the button.
+				UIAttendanceRecord record = PopupControl.Instance.GetComponentsInChildren<UIAttendanceRecord>()[today];
+				Assert.Contains(record.GetComponentsInChildren<Text>(), t => t.text == Tables.Instance.GetString(1013));
+				Assert.Contains(record.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("_disableCover"));
 			}
 		}
 	}
