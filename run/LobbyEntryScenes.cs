@@ -13,7 +13,7 @@ namespace Run
 		private static readonly Dictionary<string, System.Type> _lobbyEntryPrefabs = new Dictionary<string, System.Type>
 		{
 			{ Bundles.Popup + "PopupEventDoubleProduct", typeof(PopupEvent) }, { Bundles.Popup + "PopupEventForSupply", typeof(PopupEvent) },
-			{ Bundles.Popup + "Advertise", typeof(AdvertisePopup) }
+			{ Bundles.Popup + "Advertise", typeof(AdvertisePopup) }, { Bundles.Popup + "DailyRewardPopup", typeof(DailyRewardPopup) }
 		};
 
 		private static void RegisterLobbyEntry()
@@ -39,7 +39,8 @@ namespace Run
 			// The attendance popup holds its controller beside it, and one record a day.
 			LobbyRoots[typeof(UIAttendance)] = new[] { typeof(AttendanceController) };
 			LobbyFields["UIAttendance._recordPrefab"] = host => Asset(typeof(UIAttendanceRecord));
-			// The popups the banners open by names other than their component's.
+			LobbyFields["DailyRewardPopup._rewardListPrefab"] = host => Asset(typeof(UIDailyRewardListPrefab));
+			// The popups the banners open by names other than their component's, and the daily reward popup with its cells.
 			Func<string, UnityEngine.Object> next = EngineHost.ResourceResolver;
 			EngineHost.ResourceResolver = path => _lobbyEntryPrefabs.TryGetValue(path, out System.Type type) ? MakePrefab(path.Substring(path.LastIndexOf('/') + 1), type, true) : next(path);
 		}

@@ -98,7 +98,7 @@ namespace GameServer
 				user.AttendanceDays++;
 				user.LastLoginDay = DateTime.Today;
 				user.DailyDungeonCount = 0;
-				AddMail(user, "daily", "Daily login", "Day " + user.AttendanceDays, reward[0], reward[1]);
+				Give(user, reward[0], reward[1], reward[2]);
 			}
 			return new
 			{

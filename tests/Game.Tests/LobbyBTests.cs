@@ -107,6 +107,12 @@ namespace Game.Tests
 		{
 			using (TestGame game = Lobby.Boot())
 			{
+				// Today's attendance reward (the attendance banner's popup) goes to the mailbox.
+				Assert.True(game.RunUntil(() => BannerManager.Instance.IsReady(), 20f));
+				LobbyManager.Instance.LobbyMain.Banner.OnUIBannerButtonClickedForAttendance(BannerManager.Instance.GetBannerURLWithOrder(1));
+				Assert.True(game.RunUntil(() => PopupControl.Instance.GetComponentsInChildren<UIAttendanceRecord>().Length > 0, 5f));
+				PopupControl.Instance.GetComponentsInChildren<UIAttendanceRecord>()[0].OnReceivingButtonClicked();
+				Assert.True(game.RunUntil(() => Sharing.AttendanceEventData.days[0].isRewarded == 1, 10f));
 				long gold = UserGoodsInfo.Gold;
 				LobbyManager.Instance.TopInfo.OpenMailPopup();
 				MailItem mail = null;

@@ -131,5 +131,33 @@ namespace Game.Tests
 				Assert.Contains(record.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("_disableCover"));
 			}
 		}
+
+		[Fact]
+		public void TheFirstStartOfADayGivesItsRewardOnceAndTheCalendarShowsTheDays()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
+				DailyReward first = ServerTRDailyReward.Instance.DailyRewards[0];
+				Assert.True(Sharing.isDailyCheck);
+				Assert.Equal(1, Sharing.DailyCheckCount);
+				// A new user's 5000 gold and the first day's reward, given by the login (the top bar shows UserGoodsInfo).
+				Assert.Equal(5000 + first.ResValue * first.ResCount, UserGoodsInfo.Gold);
+				long gold = UserGoodsInfo.Gold;
+
+				// Later starts the same day: the day is not counted again, nor its reward given.
+				LobbyTests.BootReturning(game);
+				Assert.False(Sharing.isDailyCheck);
+				Assert.Equal(1, Sharing.DailyCheckCount);
+				Assert.Equal(gold, UserGoodsInfo.Gold);
+
+				LobbyManager.Instance.LobbyMain.MoveDailyCheckPopup();
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>().Length == 7, 10f));
+				UIDailyRewardListPrefab[] days = UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>();
+				Assert.Equal(1, days.Count(d => d.ClearObj.activeSelf));
+				Assert.Equal("DAY " + first.Index, days.Single(d => d.ClearObj.activeSelf).DayCount.text);
+			}
+		}
 	}
 }

@@ -17,11 +17,12 @@ namespace Game.Tests
 			{
 				StartTests.BootToTutorial(game);
 
-				Assert.Equal(5000, UserGoodsInfo.Gold);
+				// A new user's 5000 gold and the first login day's reward.
+				Assert.Equal(5000 + ServerTRDailyReward.Instance.DailyRewards[0].ResValue, UserGoodsInfo.Gold);
 				Assert.NotEmpty(Players.Selfs);
 				Assert.NotEmpty(Items.Instance.GetItemList(ItemType.Weapon, 0, true));
 				Assert.Empty(Friends.Instance.GetFriendList);
-				Assert.Single(UserMailList.m_aMails);
+				Assert.Empty(UserMailList.m_aMails);
 				Assert.NotEmpty(Sharing.MissionData);
 				Assert.NotEmpty(Sharing.QuestData);
 				Assert.NotNull(Tables.Instance.GetShopTable());
@@ -45,7 +46,8 @@ namespace Game.Tests
 					HttpManager.Instance.CallSellItems(new[] { mounted.ServerIndex });
 
 					Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
-					Assert.Equal(5000, UserGoodsInfo.Gold);
+					// A new user's 5000 gold and the first login day's reward.
+				Assert.Equal(5000 + ServerTRDailyReward.Instance.DailyRewards[0].ResValue, UserGoodsInfo.Gold);
 					Assert.Same(mounted, Items.Instance.FindByServerIndex(mounted.ServerIndex));
 				}
 				finally
