@@ -60,11 +60,14 @@ namespace Game.Tests
 				string ticket = (string)login["data"]["ticket"];
 				long gold = (long)login["data"]["user"]["gold"];
 
-				JObject bought = Api(game, "ingame/lobby/shop/9102/t/" + ticket);
+				// As many as the gold pays for, then one more.
+				JObject bought = null;
+				for (long left = gold; left >= 3000; left -= 3000)
+					bought = Api(game, "ingame/lobby/shop/9102/t/" + ticket);
 				JObject refused = Api(game, "ingame/lobby/shop/9102/t/" + ticket);
 
 				Assert.True((bool)bought["on"]);
-				Assert.Equal(gold - 3000, (long)bought["data"]["userGold"]);
+				Assert.Equal(gold % 3000, (long)bought["data"]["userGold"]);
 				Assert.False((bool)refused["on"]);
 				Assert.Equal(96, (int)refused["data"]["type"]);
 			}
