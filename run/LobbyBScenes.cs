@@ -26,6 +26,7 @@ namespace Run
 			{ Bundles.Popup + "UITeamMarkOptionRecord", () => Part<UITeamMarkRecord>() },
 			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
+			{ Bundles.Popup + "SweepPopup", () => Screen<SweepPopup>("SweepPopup", "_resultPrefab", Part<SweepResult>()) },
 		};
 
 		private static void RegisterLobbyB()

@@ -11,6 +11,9 @@ namespace GameServer
 		// Login-day rewards (resType, resValue, resCount), one a day in a row.
 		private static readonly int[][] DailyRewards = { new[] { 0, 1000, 1 }, new[] { 3, 5, 1 }, new[] { 1, 10, 1 }, new[] { 0, 3000, 1 }, new[] { 6, 1201115001, 1 }, new[] { 5, 5, 1 }, new[] { 1, 50, 1 } };
 		private const int PotionMax = 30;
+		// The sweep ticket's Item row, and its ItemType (SweepTicket).
+		private const int SweepTicket = 1601001001;
+		private const int SweepTicketType = 15;
 		private const int PotionRegenSeconds = 300;
 
 		private void RegisterStart()
@@ -148,8 +151,8 @@ namespace GameServer
 				if (weapon != null)
 					hero.MntItemSrls[0] = NewItem(user, (int)weapon[0]).Srl;
 			}
-			// And a spare armor, two rings, two ores and a gift in the bag.
-			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001 })
+			// And a spare armor, two rings, two ores, a gift and two sweep tickets in the bag.
+			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001, SweepTicket, SweepTicket })
 				NewItem(user, index);
 			_users.All.Add(user);
 			return user;
@@ -332,7 +335,8 @@ namespace GameServer
 				int ni = (int)next[0];
 				u.Focus = new[] { ni / 1000000 % 10, ni / 100000 % 10, ni / 10000 % 10, ni / 100 % 100, ni % 100 };
 			}
-			Raid raid = _random.Next(10) == 0 ? NewRaid(u, index) : null;
+			// One victory in ten finds a friend raid (every tenth, so a user's plays tell when).
+			Raid raid = ++u.StageVictories % 10 == 0 ? NewRaid(u, index) : null;
 			return new
 			{
 				user = new { focusDifficulty = u.Focus[0], focusWorldIndex = u.Focus[1], focusChapterIndex = u.Focus[2], focusActIndex = u.Focus[3], focusStageIndex = u.Focus[4], gold = u.Gold, level = u.Level, exp = u.Exp, maxExp = MaxExp(u.Level), evolutionStone = u.EvolutionStone },
@@ -345,16 +349,24 @@ namespace GameServer
 			};
 		}
 
-		// ingame/stage/sweep/<d>/<w>/<c>/<a>/<s>/t/<ticket>/<count>: plays a cleared stage count times without battle.
+		// ingame/stage/sweep/<d>/<w>/<c>/<a>/<s>/t/<ticket>/<count>: plays a 3-star stage count times without battle, each
+		// run for a sweep ticket and a stage potion; the tickets taken are answered by their srls.
 		private object Sweep(Call c)
 		{
 			JArray stage = Stage(c.I(0), c.I(1), c.I(2), c.I(3), c.I(4));
-			if (!c.User.StageGrades.ContainsKey(string.Join("/", c.Args.Take(5).Select(int.Parse))))
-				throw new Refused(NotAllowed, "stage not cleared");
+			int count = Math.Max(1, c.I(5));
+			if (!c.User.StageGrades.TryGetValue(string.Join("/", c.Args.Take(5).Select(int.Parse)), out int grade) || grade < 3)
+				throw new Refused(NotAllowed, "stage not cleared with three stars");
+			OwnedItem[] tickets = c.User.Items.Where(i => (int)_tables.Row("Item", i.Index)[4] == SweepTicketType).Take(count).ToArray();
+			if (tickets.Length < count)
+				throw new Refused(NotAllowed, "not enough sweep tickets");
+			if (c.User.StagePotion < count)
+				throw new Refused(NotEnoughPotion, "not enough stage potions");
 			List<object> results = new List<object>();
 			List<object> all = new List<object>();
-			for (int i = 0; i < Math.Max(1, c.I(5)); ++i)
+			foreach (OwnedItem ticket in tickets)
 			{
+				c.User.Items.Remove(ticket);
 				TakePotion(c.User);
 				c.User.Gold += (int)stage[7];
 				AddExp(c.User, (int)stage[6]);
@@ -363,7 +375,7 @@ namespace GameServer
 				all.AddRange(got);
 				results.Add(new { gold = (int)stage[7], exp = (int)stage[6], items = got });
 			}
-			return new { items = all, stageResults = results, tickets = new long[0] };
+			return new { items = all, stageResults = results, tickets = tickets.Select(t => t.Srl) };
 		}
 
 		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward, sent as a mail

@@ -124,6 +124,7 @@ namespace GameServer
 		public int PlayingStage;
 		public string PlayKey;
 		public long PlayingRaid;
+		public int StageVictories;
 		public int InfinityFloor;
 		public int Fatigability = 100;
 		public long NextSrl = 1;

@@ -37,24 +37,54 @@ namespace Game.Tests
 			return result;
 		}
 
-		// Stage 1-1 won gives its gold and opens 1-2, which the result's world map button lists and which is won too.
+		// Stage 1-1 won from the chapter's act, then the result's world map button back to the act's stages.
+		private static UIWorldMap WinTheFirstStage(TestGame game)
+		{
+			UIWorldMap map = OpenAct(game);
+			Assert.Equal(111101, Sharing.CurrentAct);
+			long gold = UserGoodsInfo.Gold;
+			EnterStage(game, map, 11110101);
+			UIBattleResult result = WaitForResult(game);
+			Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
+			result.OnButton((int)BattleResultButtonType.WorldMap);
+			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == 11110102), 30f));
+			return map;
+		}
+
+		// 1-1 won opens 1-2, which is won too.
 		[Fact]
 		public void AChapterFromTheListAndItsActPlayStages1And2ToVictory()
 		{
 			using (TestGame game = new TestGame())
 			{
-				UIWorldMap map = OpenAct(game);
-				Assert.Equal(111101, Sharing.CurrentAct);
-				long gold = UserGoodsInfo.Gold;
-				EnterStage(game, map, 11110101);
-				UIBattleResult result = WaitForResult(game);
-				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
-
-				result.OnButton((int)BattleResultButtonType.WorldMap);
-				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == 11110102), 30f));
+				UIWorldMap map = WinTheFirstStage(game);
 				EnterStage(game, map, 11110102);
 				WaitForResult(game);
 				Assert.True(game.RunUntil(() => Sharing.GetStageGradeFromStageIndex(11110102) > 0, 10f));
+			}
+		}
+
+		// 1-1 won with three stars: its details' sweep run twice takes the two tickets and two potions and pays the
+		// stage's gold twice; with no ticket left the game refuses the next sweep with its text.
+		[Fact]
+		public void AThreeStarStageIsSweptTwiceForTwoTicketsThenRefused()
+		{
+			using (TestGame game = new TestGame())
+			{
+				UIWorldMap map = WinTheFirstStage(game);
+				Assert.Equal(3, Sharing.GetStageGradeFromStageIndex(11110101));
+				map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().First(b => b.StageNum == 11110101).OnButton();
+				map.StageDetails.OnSweepButton();
+				Assert.Equal(2, Items.Instance.GetSweepTicketCount());
+				long gold = UserGoodsInfo.Gold;
+				int potions = UserGoodsInfo.StagePotion;
+				SweepPopup.Instance.OnClickPlus();
+				SweepPopup.Instance.OnClickSweep();
+				Assert.True(game.RunUntil(() => Items.Instance.GetSweepTicketCount() == 0 && UserGoodsInfo.StagePotion == potions - 2, 10f));
+				Assert.Equal(gold + 2 * Tables.Instance.GetStage(11110101).Gold, UserGoodsInfo.Gold);
+
+				SweepPopup.Instance.OnClickSweep();
+				Assert.Equal(Tables.Instance.GetString(29037), CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => !string.IsNullOrEmpty(t.text)).text);
 			}
 		}
 
