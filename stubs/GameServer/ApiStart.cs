@@ -12,7 +12,7 @@ namespace GameServer
 		private static readonly int[][] DailyRewards = { new[] { 0, 1000, 1 }, new[] { 3, 5, 1 }, new[] { 1, 10, 1 }, new[] { 0, 3000, 1 }, new[] { 6, 1201115001, 1 }, new[] { 5, 5, 1 }, new[] { 1, 50, 1 } };
 		private const int PotionMax = 30;
 		// The sweep ticket's Item row, and its ItemType (SweepTicket).
-		private const int SweepTicket = 1601001001;
+		private const int SweepTicket = 1701001001;
 		private const int SweepTicketType = 15;
 		private const int PotionRegenSeconds = 300;
 
@@ -31,7 +31,8 @@ namespace GameServer
 			On("outgame/tutorial/giveItem/t/", c =>
 			{
 				TutorialSave(c);
-				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0]);
+				// Two of a kind: the item the tutorial upgrades and its material.
+				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0], 2);
 				return new { order = c.I(0), saveIndex = c.I(1), items = items.Select(ServerItem), gold = c.User.Gold };
 			});
 			On("outgame/tutorial/raidTutorial/t/", c =>
@@ -134,10 +135,15 @@ namespace GameServer
 		private User NewUser(string deviceId)
 		{
 			User user = new User { Srl = _users.NextUserSrl++, DeviceId = deviceId, LastLoginDay = DateTime.MinValue };
+			// The first battle (slot 0) not played, and each lobby tutorial group at its first step (Tutorial rows by group);
+			// a slot without steps is done.
+			JArray[] steps = _tables.Rows("Tutorial").Cast<JArray>().ToArray();
+			user.Tutorial = user.Tutorial.Select((v, g) => g == 0 ? 0 : steps.Where(r => (int)r[2] == g).Select(r => (int)r[0]).DefaultIfEmpty(10000).Min()).ToArray();
 			user.Name = "Guest" + user.Srl;
 			foreach (JArray row in _tables.Rows("Player"))
 			{
-				Hero hero = new Hero { Index = (int)row[0], MntCostumes = ((JArray)row[18]).Select(v => (int)v).ToArray() };
+				// The heroes of the starting teams are the user's; the others are to hire (status 0).
+				Hero hero = new Hero { Index = (int)row[0], MntCostumes = ((JArray)row[18]).Select(v => (int)v).ToArray(), Status = user.Team.Any(t => t.Contains((int)row[0])) ? 1 : 0 };
 				user.Heroes.Add(hero);
 				foreach (int costume in hero.MntCostumes)
 					user.Costumes.Add(new OwnedItem { Srl = user.NewSrl(), Index = costume });
@@ -154,6 +160,10 @@ namespace GameServer
 			// And a spare armor, two rings, two ores, a gift and two sweep tickets in the bag.
 			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001, SweepTicket, SweepTicket })
 				NewItem(user, index);
+			// And each hero's contract stones (Player.OpenItemIndex): those a hire takes, two for a hero of the user's to reinforce it with.
+			foreach (JArray row in _tables.Rows("Player"))
+				for (int i = 0; i < Math.Max(2, (int)row[25]); ++i)
+					NewItem(user, (int)row[24]);
 			_users.All.Add(user);
 			return user;
 		}
