@@ -188,29 +188,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartADailyDungeonStageThreeADay()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootReturning(game);
-				LobbyManager.Instance.DailyDungeonMove();
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.DailyDungeon != null && LobbyManager.Instance.DailyDungeon.gameObject.activeInHierarchy, 10f));
-				UIDungeon dungeon = LobbyManager.Instance.DailyDungeon.GetComponentInChildren<UIDungeon>();
-
-				UserGoodsInfo.DailyDungeonCount = 3;
-				dungeon.OnDungeonClick(0);
-				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == Tables.Instance.GetString(20401));
-				Assert.False(LobbyManager.Instance.DailyDungeon.IsOpenDetailInfo);
-
-				UserGoodsInfo.DailyDungeonCount = 0;
-				dungeon.OnDungeonClick(0);
-				LobbyManager.Instance.DailyDungeon.DungeonDetailInfo.OnEnterButton();
-				Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage_01", 20f));
-				Assert.Equal(20100001 + 10 * (int)Sharing.currentDate.DayOfWeek, Sharing.CurrentStage);
-			}
-		}
-
-		[Fact]
 		public void OpenTheWorldMapThenClaimAChapterChestIntoTheMailbox()
 		{
 			using (TestGame game = new TestGame())

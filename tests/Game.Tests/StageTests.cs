@@ -114,18 +114,25 @@ namespace Game.Tests
 			}
 		}
 
+		// Today's daily dungeon, refused after three plays a day, else entered from its panel and won.
 		[Fact]
-		public void ADailyDungeonStageEndsWithDailyDungeonVictory()
+		public void ADailyDungeonStageOfTodayIsRefusedAfterThreeElseWon()
 		{
 			using (TestGame game = new TestGame())
 			{
 				LobbyTests.BootReturning(game);
 				LobbyManager.Instance.DailyDungeonMove();
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.DailyDungeon != null, 10f));
-				Sharing.SetCurrentStage(41010001);
-				LobbyManager.Instance.DailyDungeon.DungeonDetailInfo.Show();
+				UIDungeon dungeon = Lobby.Wait<UIDungeon>(game);
+				UserGoodsInfo.DailyDungeonCount = 3;
+				dungeon.OnDungeonClick(0);
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(true), text => text.text == Tables.Instance.GetString(20401));
+				Assert.False(LobbyManager.Instance.DailyDungeon.IsOpenDetailInfo);
+
+				UserGoodsInfo.DailyDungeonCount = 0;
+				dungeon.OnDungeonClick(0);
 				LobbyManager.Instance.DailyDungeon.DungeonDetailInfo.OnEnterButton();
 				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(20100001 + 10 * (int)Sharing.currentDate.DayOfWeek, Sharing.CurrentStage);
 				Assert.Equal(GamePlayMode.DailyDungeon, Sharing.GetCurrentGamePlayMode());
 				long gold = UserGoodsInfo.Gold;
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 120f));
