@@ -76,7 +76,7 @@ namespace GameServer
 		public long Exp;
 		public long Gold = 5000;
 		public int Crystal = 100;
-		public int EvolutionStone;
+		public int EvolutionStone = 3;
 		public int HonorPoint;
 		public int RankPoint;
 		public int BattleCount;
@@ -124,6 +124,7 @@ namespace GameServer
 		public int PlayingStage;
 		public string PlayKey;
 		public long PlayingRaid;
+		public int StageVictories;
 		public int InfinityFloor;
 		public int Fatigability = 100;
 		public long NextSrl = 1;
