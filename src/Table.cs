@@ -14,20 +14,20 @@ public class Table
 	/// </summary>
 	public enum IndexString
 	{
-		Item_Option_Effect,
-		Item_Option,
-		Equip,
-		Get_Item,
-		Craft_Item,
-		Sell,
-		MessageCommon_ItemInfo_NoEquip,
-		Item_Evolution_Item,
-		Item_Reinforce_Button,
-		MessageCommon_ItemInfo_CanNotEquipment,
-		Item_Selling_Yell,
-		SelectToItemSell_01,
-		OK,
-		Cancel,
+		Item_Option_Effect = 27101,
+		Item_Option = 29013,
+		Equip = 27018,
+		Get_Item = 27102,
+		Craft_Item = 239,
+		Sell = 30122,
+		MessageCommon_ItemInfo_NoEquip = 27104,
+		Item_Evolution_Item = 27105,
+		Item_Reinforce_Button = 27010,
+		MessageCommon_ItemInfo_CanNotEquipment = 27107,
+		Item_Selling_Yell = 27108,
+		SelectToItemSell_01 = 27109,
+		OK = 1000,
+		Cancel = 1004,
 	}
 
 	public static string Password

@@ -829,10 +829,10 @@ namespace JALRODEX
     // String table indices.
     public enum StringIndex
     {
-        UI_Button_OK,
-        UI_Button_Location,
-        CreateMaterial_Option,
-        RainbowWeapon_MainOption,
+        UI_Button_OK = 1000,
+        UI_Button_Location = 27102,
+        CreateMaterial_Option = 27111,
+        RainbowWeapon_MainOption = 27112,
     }
 
     public enum SURVIVOR_TEAM_BATTLE_RESULT

@@ -5,6 +5,6 @@ namespace JALRODEX
 	/// </summary>
 	public enum WordContents
 	{
-		widgets_system_player,
+		widgets_system_player = 27113,
 	}
 }
