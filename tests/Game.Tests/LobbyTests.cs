@@ -83,6 +83,26 @@ namespace Game.Tests
 			}
 		}
 
+		// A reset with no point spent is refused before any call; the popup says why, in the String table's own words.
+		[Fact]
+		public void ResetWithNoSkillPointSpentIsRefusedWithItsReason()
+		{
+			using (TestGame game = new TestGame())
+			{
+				BootReturning(game);
+				LobbyManager.Instance.HeroSkillMove();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroSkill.gameObject.activeInHierarchy, 10f));
+
+				UIHero.Instance.GetUIHeroSkill.OnClickedInitSkillPoint();
+
+				string reason = Tables.Instance.GetString(26802);
+				Assert.NotEqual(TRString.NoStringData, reason);
+				Text[] texts = CommonPopup.Instance.GetComponentsInChildren<Text>(true);
+				Assert.Contains(texts, text => text.text == reason);
+				Assert.DoesNotContain(texts, text => text.text == TRString.NoStringData);
+			}
+		}
+
 		[Fact]
 		public void CraftAtTheBlacksmith()
 		{
