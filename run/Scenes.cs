@@ -30,6 +30,8 @@ namespace Run
 			RegisterBattle();
 			RegisterLobby();
 			RegisterLobbyB();
+			RegisterHeroes();
+			RegisterLobbyEntry();
 		}
 
 		private static void Splash()

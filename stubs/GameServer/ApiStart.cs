@@ -28,7 +28,8 @@ namespace GameServer
 			On("outgame/tutorial/giveItem/t/", c =>
 			{
 				TutorialSave(c);
-				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0]);
+				// Two of a kind: the item the tutorial upgrades and its material.
+				List<OwnedItem> items = Give(c.User, 6, (int)_tables.Rows("Item")[0][0], 2);
 				return new { order = c.I(0), saveIndex = c.I(1), items = items.Select(ServerItem), gold = c.User.Gold };
 			});
 			On("outgame/tutorial/raidTutorial/t/", c =>
@@ -63,11 +64,9 @@ namespace GameServer
 				Pay(c.User, 1, 10);
 				return new { userCrystal = (long)c.User.Crystal };
 			});
-			On("stages/restart/", c =>
-			{
-				TakePotion(c.User);
-				return new { userStagePotion = (long)c.User.StagePotion };
-			});
+			// A retry's potion is the one its startNew takes (the game counts one and takes it off on startNew's reply):
+			// the restart only answers the count, after checking there is one.
+			On("stages/restart/", c => c.User.StagePotion < 1 ? throw new Refused(NotEnoughPotion, "no stage potion") : new { userStagePotion = (long)c.User.StagePotion });
 			On("ingame/stage/sweep/", Sweep);
 			On("ingame/stage/chapterStarReward/", AchievementReward);
 			On("ingame/stage/Achievement/t/", c => _tables.Rows("AchievementReward").Cast<JArray>().SelectMany(r => Enumerable.Range(1, 3).Select(b => new { chapterIndex = (int)r[3], boxIndex = b, status = c.User.AchievementRewards.Contains((int)r[3] + "/" + b) ? 1 : 0 })));
@@ -133,10 +132,15 @@ namespace GameServer
 		private User NewUser(string deviceId)
 		{
 			User user = new User { Srl = _users.NextUserSrl++, DeviceId = deviceId, LastLoginDay = DateTime.MinValue };
+			// The first battle (slot 0) not played, and each lobby tutorial group at its first step (Tutorial rows by group);
+			// a slot without steps is done.
+			JArray[] steps = _tables.Rows("Tutorial").Cast<JArray>().ToArray();
+			user.Tutorial = user.Tutorial.Select((v, g) => g == 0 ? 0 : steps.Where(r => (int)r[2] == g).Select(r => (int)r[0]).DefaultIfEmpty(10000).Min()).ToArray();
 			user.Name = "Guest" + user.Srl;
 			foreach (JArray row in _tables.Rows("Player"))
 			{
-				Hero hero = new Hero { Index = (int)row[0], MntCostumes = ((JArray)row[18]).Select(v => (int)v).ToArray() };
+				// The heroes of the starting teams are the user's; the others are to hire (status 0).
+				Hero hero = new Hero { Index = (int)row[0], MntCostumes = ((JArray)row[18]).Select(v => (int)v).ToArray(), Status = user.Team.Any(t => t.Contains((int)row[0])) ? 1 : 0 };
 				user.Heroes.Add(hero);
 				foreach (int costume in hero.MntCostumes)
 					user.Costumes.Add(new OwnedItem { Srl = user.NewSrl(), Index = costume });
@@ -153,6 +157,10 @@ namespace GameServer
 			// And a spare armor, two rings, two ores and a gift in the bag.
 			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001 })
 				NewItem(user, index);
+			// And each hero's contract stones (Player.OpenItemIndex): those a hire takes, two for a hero of the user's to reinforce it with.
+			foreach (JArray row in _tables.Rows("Player"))
+				for (int i = 0; i < Math.Max(2, (int)row[25]); ++i)
+					NewItem(user, (int)row[24]);
 			_users.All.Add(user);
 			return user;
 		}
@@ -368,7 +376,7 @@ namespace GameServer
 			return new { items = all, stageResults = results, tickets = new long[0] };
 		}
 
-		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward
+		// ingame/stage/chapterStarReward/<difficulty>/<world>/<chapter>/<box>: the chapter's star box from AchievementReward, sent as a mail
 		// (its rows hold the packed chapter index, 1 difficulty world chapter).
 		private object AchievementReward(Call c)
 		{
@@ -382,7 +390,9 @@ namespace GameServer
 			if (c.User.AchievementRewards.Contains(key) || stars < (int)row[4 * box])
 				throw new Refused(NotAllowed, "reward not open");
 			c.User.AchievementRewards.Add(key);
-			GiveRes(c.User, (int)row[4 * box + 1], (int)row[4 * box + 2], (int)row[4 * box + 3]);
+			// The popup says the reward went to the mailbox: a mail holds it (an item or gacha by its index, goods by the amount).
+			int resType = (int)row[4 * box + 1];
+			AddMail(c.User, "stage", "Chapter reward", "Box " + box, resType, resType == 6 || resType == 7 || resType == 11 ? (int)row[4 * box + 2] : (int)row[4 * box + 3]);
 			return new { userSrl = (int)c.User.Srl, difficulty = c.I(0), worldIndex = c.I(1), chapterIndex = c.I(2), resType = (int)row[4 * box + 1], rewardItemIndex = (int)row[4 * box + 2], rewardItemAmount = (int)row[4 * box + 3], boxIndex = box, status = 1 };
 		}
 	}

@@ -8,14 +8,17 @@ namespace Game.Tests
 {
 	public class LobbyTests
 	{
-		// A user who has finished the tutorial: the first start saves it as done (as the battle does at its end),
-		// the second start on the same data folder goes to the lobby, built and open (bodies made, LobbyMain shown).
+		// A user who has finished the tutorials: the first start saves the first battle and each lobby tutorial group as
+		// done (as the battle's end and each group's saving step do), the second start on the same data folder goes to
+		// the lobby, built and open (bodies made, LobbyMain shown).
 		internal static void BootReturning(TestGame game)
 		{
 			game.Boot();
 			Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
-			HttpManager.Instance.CallTutorialSave(0, 10000);
-			Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
+			for (int group = 0; group < Sharing.Tutorial.Length; ++group)
+				if (Sharing.Tutorial[group] != 10000)
+					HttpManager.Instance.CallTutorialSave(group, 10000);
+			Assert.True(game.RunUntil(() => Sharing.Tutorial.All(step => step == 10000), 10f));
 			game.Boot();
 			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
 		}
@@ -228,7 +231,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void OpenTheWorldMapThenClaimAChapterChest()
+		public void OpenTheWorldMapThenClaimAChapterChestIntoTheMailbox()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -237,10 +240,17 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.WorldMapWorld, 10f));
 				LobbyManager.Instance.WorldMap.GoToChapter(1111);
 				Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementNotice>() != null, 10f));
+				long gold = UserGoodsInfo.Gold;
+				int mails = UserMailList.m_aMails.Count;
 				LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementProgress>().ShowPopup(0);
 				LobbyManager.Instance.WorldMap.GetComponentInChildren<StageAchievementRewardPopup>().OnRewardButtonClicked();
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
 				Assert.True(Sharing.DidAchievementRewardReceive(1, 111, 1111, 1));
+
+				// The box's gold is in the mailbox, not yet in the goods.
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Count == mails + 1, 10f));
+				Assert.Equal(gold, UserGoodsInfo.Gold);
 			}
 		}
 	}
