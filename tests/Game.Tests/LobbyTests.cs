@@ -216,6 +216,8 @@ namespace Game.Tests
 				LobbyManager.Instance.DailyDungeonMove();
 				Assert.True(game.RunUntil(() => LobbyManager.Instance.DailyDungeon != null && LobbyManager.Instance.DailyDungeon.gameObject.activeInHierarchy, 10f));
 				UIDungeon dungeon = LobbyManager.Instance.DailyDungeon.GetComponentInChildren<UIDungeon>();
+				// A tap comes after the screen's first frame, when its Start has picked today's stages.
+				EngineHost.RunFrames(1);
 
 				UserGoodsInfo.DailyDungeonCount = 3;
 				dungeon.OnDungeonClick(0);
