@@ -157,8 +157,8 @@ namespace GameServer
 				if (weapon != null)
 					hero.MntItemSrls[0] = NewItem(user, (int)weapon[0]).Srl;
 			}
-			// And a spare armor, two rings, two ores, a gift and two sweep tickets in the bag.
-			foreach (int index in new[] { 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001, SweepTicket, SweepTicket })
+			// And two spare armors, two rings, two ores, a gift and two sweep tickets in the bag.
+			foreach (int index in new[] { 1201215001, 1201215001, 1401115001, 1401115001, 1501115001, 1501115001, 1501001001, SweepTicket, SweepTicket })
 				NewItem(user, index);
 			// And each hero's contract stones (Player.OpenItemIndex): those a hire takes, two for a hero of the user's to reinforce it with.
 			foreach (JArray row in _tables.Rows("Player"))
