@@ -8,6 +8,9 @@ namespace GameServer
 {
 	public partial class Api
 	{
+		// A second season-reward claim, as OnGetPvPSeasonReward reads it.
+		private const int SeasonRewardTaken = 93;
+
 		private readonly Dictionary<long, long[]> _pvpRooms = new Dictionary<long, long[]>();
 		private long _nextRoom = 1;
 
@@ -108,7 +111,7 @@ namespace GameServer
 			On("rank/getInfo/", c => new
 			{
 				season = new { end = Date(DateTime.Today.AddDays(7)), name = "Season 1", rewardId = 1, sid = 1, start = Date(DateTime.Today.AddDays(-7)), status = 1 },
-				userInfo = new { battleCount = c.User.BattleCount, battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, maxWins = c.User.MaxWins, rankInfo = new { Index = RankIndex(c.User), Name = "Rank" + RankIndex(c.User), Point = c.User.RankPoint }, ranking = RankOf(c.User), rankingRatio = (float)RankOf(c.User) / _users.All.Count, pvpStatus = 1 }
+				userInfo = new { battleCount = c.User.BattleCount, battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, maxWins = c.User.MaxWins, rankInfo = new { Index = RankIndex(c.User), Name = "Rank" + RankIndex(c.User), Point = c.User.RankPoint }, ranking = RankOf(c.User), rankingRatio = (float)RankOf(c.User) / _users.All.Count, pvpStatus = HasSeasonReward(c.User) ? 2 : 1 }
 			});
 			OnPublic("rank/getType", c => _tables.Rows("RankType").Cast<JArray>().Select(r => new { Index = (int)r[0], Name = "Rank" + r[0], Point = (int)r[2] }));
 			On("rank/similarList/", c => Ranking(_users.All.OrderBy(o => Math.Abs(o.RankPoint - c.User.RankPoint)).Take(10)));
@@ -118,9 +121,14 @@ namespace GameServer
 			{
 				JArray reward = _tables.Rows("PvPRankReward").Cast<JArray>().FirstOrDefault(r => (int)r[1] == RankIndex(c.User)) ?? throw new Refused(NotFound, "no season reward");
 				if (c.User.BannerRewards.Contains(-1))
-					throw new Refused(NotAllowed, "season reward received");
+					throw new Refused(SeasonRewardTaken, "season reward received");
 				c.User.BannerRewards.Add(-1);
-				object[] list = ((JArray)reward[3]).Select((t, i) => { GiveRes(c.User, (int)t, (int)reward[4][i], (int)reward[5][i]); return (object)new { resType = (int)t, resValue = (int)reward[5][i] }; }).ToArray();
+				// The rewards go to the mailbox (an item's mail names the item).
+				object[] list = ((JArray)reward[3]).Select((t, i) =>
+				{
+					AddMail(c.User, "pvp", "Season reward", "Rank " + RankIndex(c.User), (int)t, (int)t == 6 || (int)t == 7 || (int)t == 11 ? (int)reward[4][i] : (int)reward[5][i]);
+					return (object)new { resType = (int)t, resValue = (int)reward[5][i] };
+				}).ToArray();
 				return new { rewardList = list };
 			});
 			On("pvp/preparePvP/", c => new { players = PvPPlayers(Opponent(c.User)), roomId = (int)NewPvPRoom(c.User, Opponent(c.User)) });
@@ -228,6 +236,12 @@ namespace GameServer
 		{
 			JArray row = _tables.Rows("RankType").Cast<JArray>().LastOrDefault(r => (int)r[2] <= u.RankPoint);
 			return row == null ? 0 : (int)row[0];
+		}
+
+		// 2 in the season info: the season reward of the user's rank waits to be claimed.
+		private bool HasSeasonReward(User u)
+		{
+			return !u.BannerRewards.Contains(-1) && _tables.Rows("PvPRankReward").Cast<JArray>().Any(r => (int)r[1] == RankIndex(u));
 		}
 
 		private object[] Ranking(IEnumerable<User> users)

@@ -3,6 +3,7 @@ using System.Net.Http;
 using JALRODEX;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -304,6 +305,27 @@ namespace Game.Tests
 			}
 		}
 	
+
+		// The season reward waits (the mark shows) and goes to the mailbox once; a second claim is told it was received.
+		[Fact]
+		public void SeasonRewardGoesToTheMailboxOnce()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.PvpMove();
+				UIPvP pvp = Lobby.Wait<UIPvP>(game);
+				Assert.True(game.RunUntil(() => Sharing.SeasonInfoData != null && pvp.UIRankingMatch.SeasonNewRewardMark.activeSelf, 10f));
+
+				pvp.UIRankingMatch.OnClickSeasonReward();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null, 10f));
+				Assert.False(pvp.UIRankingMatch.SeasonNewRewardMark.activeSelf);
+				Assert.Contains("Season reward", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
+
+				pvp.UIRankingMatch.OnClickSeasonReward();
+				Assert.True(game.RunUntil(() => CommonPopup.Instance != null && !UIIndicator.Instance.IsActivated, 10f));
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == Tables.Instance.GetString(28036));
+			}
+		}
 
 		[Fact]
 		public void GachaDrawGivesAnItemForCrystals()
