@@ -111,11 +111,11 @@ namespace JALRODEX
         Advertise = 7,
     }
 
-    // The team battle mode number from the server ("mode").
+    // The team battle mode number from the server ("mode"), the stage index's mode digit (StageHelper.GetTeamBattleMode).
     public enum BattleMode
     {
-        Boss = 0,
-        Survival = 1,
+        Boss = 1,
+        Survival = 2,
     }
 
     public enum BattleResultButtonType
