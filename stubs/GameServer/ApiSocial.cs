@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -10,6 +11,9 @@ namespace GameServer
 	{
 		// A second season-reward claim, as OnGetPvPSeasonReward reads it.
 		private const int SeasonRewardTaken = 93;
+
+		// The relay's team rooms, which the room list and search read.
+		public SocketRelay TeamRooms;
 
 		private readonly Dictionary<long, long[]> _pvpRooms = new Dictionary<long, long[]>();
 		private long _nextRoom = 1;
@@ -156,10 +160,16 @@ namespace GameServer
 				c.User.HonorPoint += hp;
 				return new { battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, rank = RankOf(c.User), rankPoint = c.User.RankPoint, honorPoint = c.User.HonorPoint, appendRankPoint = rp, appendHonorPoint = hp };
 			});
-			OnPublic("teamBattle/getRoomList/", c => new object[0]);
-			OnPublic("teamBattle/getRoomInfo/", c => new object[0]);
-			OnPublic("teamBattle/getRoomByNickName/", c => throw new Refused(NotFound, "no room"));
-			OnPublic("teamBattle/findRoomById/", c => throw new Refused(NotFound, "no room"));
+			// The relay's team rooms: a chapter's list (zero-based difficulty, as the room screen joins by), a room's players, and
+			// the room of a player by nickname or by number.
+			OnPublic("teamBattle/getRoomList/", c => TeamRooms.Read(rooms => rooms.Where(r => r.ChapterIndex == c.I(0)).Select(r => new
+			{
+				roomId = r.Id, mode = r.ChapterIndex % 10, difficulty = r.ChapterIndex / 100 % 10 - 1, players = JoinPlayers(r), create = Date(r.Created),
+				status = r.Started ? 2 : r.Members.Count >= SocketRelay.MaxMembers ? 1 : 0
+			}).ToArray()));
+			OnPublic("teamBattle/getRoomInfo/", c => TeamRooms.Read(rooms => JoinPlayers(TeamRoom(rooms, c, r => r.Id == c.L(1)))));
+			OnPublic("teamBattle/getRoomByNickName/", c => TeamRooms.Read(rooms => RoomOf(TeamRoom(rooms, c, r => r.Members.Any(m => m.Nickname == WebUtility.UrlDecode(c.S(1)))))));
+			OnPublic("teamBattle/findRoomById/", c => TeamRooms.Read(rooms => RoomOf(TeamRoom(rooms, c, r => r.Id == c.L(1)))));
 			On("teamBattle/checkTeamBattle/", c => new { });
 			On("teamBattle/finishTeamBattle/", c =>
 			{
@@ -206,6 +216,21 @@ namespace GameServer
 				}
 				return new { userStagePotion = c.User.StagePotion, clearType = c.I(0), stageIndex = ((JArray)row[3]).Count > 0 ? (int)row[3][0] : 0, isFirstClear = first ? 1 : 0, mailLists = mails };
 			});
+		}
+
+		private static SocketRelay.Room TeamRoom(IEnumerable<SocketRelay.Room> rooms, Call c, Func<SocketRelay.Room, bool> match)
+		{
+			return rooms.FirstOrDefault(r => r.ChapterIndex == c.I(0) && match(r)) ?? throw new Refused(NotFound, "no room");
+		}
+
+		private static object[] JoinPlayers(SocketRelay.Room room)
+		{
+			return room.Members.Select(m => (object)new { srl = m.SessId, nickName = m.Nickname, level = (int)m.Brief["Level"], playerIndex = (int)m.Brief["Index"], attackPower = (int)m.Brief["AttackPower"] }).ToArray();
+		}
+
+		private static object RoomOf(SocketRelay.Room room)
+		{
+			return new { roomId = room.Id, stageIndex = room.StageIndex };
 		}
 
 		private User Other(Call c)

@@ -42,7 +42,9 @@ namespace GameServer
 			app.MapGet("/notice", () => Results.Content("<html><body>" + string.Join("<br>", Api.BannerTitles()) + "</body></html>", "text/html"));
 
 			app.StartAsync().GetAwaiter().GetResult();
-			app.Lifetime.ApplicationStopping.Register(Relay.Start(new Uri(url).Host).Stop);
+			Relay relay = Relay.Start(new Uri(url).Host);
+			api.TeamRooms = relay.TeamRooms;
+			app.Lifetime.ApplicationStopping.Register(relay.Stop);
 			return app;
 		}
 

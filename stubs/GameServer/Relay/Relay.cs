@@ -12,13 +12,15 @@ namespace GameServer
 		public const int SocketPort = 3000;
 		public const int PvPPort = 4000;
 
+		public readonly SocketRelay TeamRooms;
 		private readonly TcpListener _socketListener;
 		private readonly TcpListener _pvpListener;
 
 		private Relay(IPAddress address)
 		{
 			PvPRelay pvp = new PvPRelay();
-			_socketListener = Listen(new IPEndPoint(address, SocketPort), new SocketRelay(pvp).Serve);
+			TeamRooms = new SocketRelay(pvp);
+			_socketListener = Listen(new IPEndPoint(address, SocketPort), TeamRooms.Serve);
 			_pvpListener = Listen(new IPEndPoint(address, PvPPort), pvp.Serve);
 		}
 

@@ -21,12 +21,12 @@ namespace GameServer
 	public class SocketRelay
 	{
 		// TeamBattleManager.MaxPartyMember; join failures as the game's popups read them.
-		private const int MaxMembers = 3;
+		public const int MaxMembers = 3;
 		private const int NoRoom = 1;
 		private const int FullRoom = 2;
 		private const int StartedRoom = 3;
 
-		private class Member
+		internal class Member
 		{
 			public WebSocket Socket;
 			public Task Sending = Task.CompletedTask;
@@ -40,12 +40,13 @@ namespace GameServer
 			public List<Member> Battle;
 		}
 
-		private class Room
+		internal class Room
 		{
 			public long Id;
 			public int ChapterIndex;
 			public int StageIndex;
 			public bool Started;
+			public DateTime Created = DateTime.Now;
 			public List<Member> Members = new List<Member>();
 		}
 
@@ -196,6 +197,13 @@ namespace GameServer
 			}
 			room.Members.Add(member);
 			Emit(member, "OnResJoin", new JObject { ["data"] = res });
+		}
+
+		// Reads the rooms under the relay's lock (the REST server's room list and search).
+		internal T Read<T>(Func<IEnumerable<Room>, T> read)
+		{
+			lock (_rooms)
+				return read(_rooms.Values);
 		}
 
 		// The sockets of a live PvP match's two players, the sender joining it; null for a match that is over.
