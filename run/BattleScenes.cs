@@ -16,7 +16,7 @@ namespace Run
 		{
 			{ "TargetChange", typeof(UIButtonTarget) }, { "EmojiUI", typeof(UIEmoji) }, { "TeamBattleSurviorPlayTimer", typeof(UITeamBattlePlayTimer) },
 			{ "PopupManagerIngame", typeof(PopupControl) }, { "HPGaugeEnemy2", typeof(HPGaugeOnHead) }, { "EnemyStatusChanger", typeof(EnemyStatusChangers) },
-			{ "Damage", typeof(Damage) },
+			{ "Damage", typeof(Damage) }, { "UIEmojiButton", typeof(UIEmojiButton) },
 		};
 
 		// Inspector values of the battle UI's parts, set before their references are filled.
@@ -29,6 +29,7 @@ namespace Run
 			{ typeof(UIPvPHPGauge), c => c.gameObject.SetActive(false) },
 			{ typeof(UIBattle), c => Serialized((UIBattle)c, "_uiPvPPlayerPrefab", BattlePrefab(Bundles.Battle + "UIPlayerController")) },
 			{ typeof(UIPvPResult), c => ((UIPvPResult)c)._result = ((Component)MakeChild(c.gameObject, "_result", typeof(UnityEngine.UI.Image))).gameObject },
+			{ typeof(UITeamBattleResult), c => ((UITeamBattleResult)c)._result = ((Component)MakeChild(c.gameObject, "_result", typeof(UnityEngine.UI.Image))).gameObject },
 			// The result's grade stars are images the victory lights.
 			{ typeof(UIBattleResult), c => ((UIBattleResult)c).Star = Enumerable.Range(0, 3).Select(i => Child(c.gameObject, "Star" + i).AddComponent<UnityEngine.UI.Image>().gameObject).ToArray() },
 			{ typeof(Damage), c => Serialized((Damage)c, "_fonts", new[] { new Font(), new Font(), new Font(), new Font() }, "_criticalFont", new Font()) },

@@ -156,8 +156,19 @@ namespace Run
 			{ "UIAchievementProgress._stageAchievementRewardPopupPrefab", host => Asset(typeof(StageAchievementRewardPopup)) },
 			{ "UIChapterCatalog._scrollRect", host => Scroll(host) },
 			{ "UIChapter._uiActIconController", host => MakePart(host, "_uiActIconController", typeof(UIActIconController), 1, true, false) }, { "UIActIconController._uiActPrefab", host => Asset(typeof(UIActIcon)) }, { "UIChapterStageList._normalStageButtonPrefab", host => Asset(typeof(UIChapterStageButton)) },
-			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() }
+			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() },
+			{ "UIRoomSelect._roomPrefab", host => Asset(typeof(UITeamBattleRoom)) }, { "UIBattleRoomInfo.Users", host => Enumerable.Range(0, 3).Select(i => RoomUser(host, "Users" + i)).ToArray() }
 		};
+
+		// A player's slot of the room info: its named texts and leader icon.
+		private static GameObject RoomUser(GameObject host, string name)
+		{
+			GameObject slot = Child(host, name);
+			foreach (string text in new[] { "AttackPowerTitle", "AttackPowerValue", "Lv", "PlayerName" })
+				Child(slot, text).AddComponent<Text>();
+			Child(slot, "LeaderIcon").AddComponent<Image>();
+			return slot;
+		}
 
 		// A scroll view with its content.
 		private static ScrollRect Scroll(GameObject host)
