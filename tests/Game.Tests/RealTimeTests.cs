@@ -7,53 +7,96 @@ using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
 using JALRODEX;
-using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// Team battle over the lobby socket and PvP over TCP, the game's client against the stand-in relay; the other
-	// member of a room is a plain socket speaking the relay's framing.
+	// Team battle and PvP between two players, the game's client against the stand-in relay from the lobby; the other
+	// player is a plain socket sending what its game sends, in the relay's framing.
 	public class RealTimeTests
 	{
 		private const int StageIndex = 41010001;
 
+		// Another player's room, as its game made it, is listed on the team battle screen, found by its number and
+		// joined: the room shows that player with the weapon its hero wears.
 		[Fact]
-		public void TeamBattleRoomSeesTheOtherMemberJoinGetReadyAndStart()
+		public void TeamRoomIsListedFoundByNumberAndJoined()
 		{
-			using (TestGame game = new TestGame())
-			using (SocketMember other = BootIntoRoom(game))
+			using (TestGame game = Lobby.Boot())
+			using (SocketMember other = new SocketMember(new Uri(game.Url).Host))
 			{
-				Assert.True(game.RunUntil(() => Sharing.MultiuserParty.Count == 2, 10f));
-				PlayerInfo member = Sharing.MultiuserParty[1];
-				Assert.Equal(77, member.NetworkInfo.SessId);
-				Assert.Equal(2, member.Definition.Index);
+				PlayerInfo otherHero = Sharing.Party[1];
+				other.Emit("data", Join(OtherSrl(game), otherHero, true, 0));
+				Assert.True(game.RunUntil(() => other.Received.Any(packet => (string)packet[0] == "OnResJoin"), 10f));
 
-				other.Emit("data", new JObject { ["command"] = 3 });
-				Assert.True(game.RunUntil(() => member.IsReady, 10f));
-				UITeamBattleRoomPopup.Instance.OnReadyButton();
-				Assert.True(game.RunUntil(() => Sharing.IsFieldBattleMode, 10f));
+				LobbyManager.Instance.TeamBattleMove(true);
+				Lobby.Wait<UILobbyTeamBattle>(game).ModeBtnClicked((int)BattleMode.Boss);
+				UITeamBattleRoom row = null;
+				Assert.True(game.RunUntil(() => (row = UIRoomSelect.Instance.GetComponentsInChildren<UITeamBattleRoom>().FirstOrDefault(r => r.GetRoomInfo() != null)) != null, 10f));
+				Assert.Equal("Other", row.GetRoomInfo().players.Single().nickName);
+				row.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				UIRoomSelect.Instance.GetComponentsInChildren<UnityEngine.UI.InputField>(true).Single(input => input.name == "_roomNumberInput").text = row.GetRoomInfo().roomId.ToString();
+				UIRoomSelect.Instance.OnSearchRoomNumberButton();
+
+				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null && Sharing.MultiuserParty.Count == 2, 10f));
+				Assert.Equal(otherHero.GetItem(ItemType.Weapon).Definition.Index, Sharing.MultiuserMaster.GetItem(ItemType.Weapon).Definition.Index);
 			}
 		}
 
+		// A team battle of two from the lobby: our room, the other player joins and both get ready; in battle the other
+		// game's start messages, an emoji to it, and the boss mode's kill goal beaten, to the result and its reward mail.
 		[Fact]
-		public void BattlePacketsCrossTheRoomBothWays()
+		public void TeamBattleOfTwoPlaysToItsRewardInTheMailbox()
 		{
-			using (TestGame game = new TestGame())
-			using (SocketMember other = BootIntoRoom(game))
+			using (TestGame game = Lobby.Boot())
+			using (SocketMember other = new SocketMember(new Uri(game.Url).Host))
 			{
+				long otherSrl = OtherSrl(game);
+				LobbyManager.Instance.TeamBattleMove(true);
+				Lobby.Wait<UILobbyTeamBattle>(game).ModeBtnClicked((int)BattleMode.Boss);
+				UIRoomSelect.Instance.OnCreateButton();
+				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null, 10f));
+				other.Emit("data", Join(otherSrl, Sharing.Party[1], false, SocketNetwork.RoomId));
 				Assert.True(game.RunUntil(() => Sharing.MultiuserParty.Count == 2, 10f));
-				JArray packet = null;
-				SocketP2PProtocol.SendPlayerDestChanged(Sharing.MultiuserParty[0].NetworkInfo.SessId, new Vector3(1f, 0f, 2f), 0.25f, 1);
-				Assert.True(game.RunUntil(() => other.Received.TryDequeue(out packet) && (string)packet[0] == "InGame", 10f));
-				Assert.Equal((int)SocketP2PProtocol.Command.PlayerDestChanged, (int)packet[1]["command"]);
-				Assert.Equal(2f, (float)packet[1]["destPos"]["z"]);
+				other.Emit("data", new JObject { ["command"] = (int)SocketLobbyProtocol.Command.ReqReady, ["roomId"] = SocketNetwork.RoomId, ["sessId"] = otherSrl });
+				UITeamBattleRoomPopup.Instance.OnReadyButton();
 
-				other.Emit("InGame", new JObject { ["command"] = (int)SocketP2PProtocol.Command.TeamBattlePrepare, ["sessId"] = 77 });
-				Assert.True(game.RunUntil(() => Sharing.MultiuserParty[1].NetworkInfo.IsTeamBattlePrepare, 10f));
+				JObject room = new JObject { ["roomId"] = SocketNetwork.RoomId, ["sessId"] = otherSrl };
+				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.ReadyToStart), 30f));
+				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.ReadyToStart });
+				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.TeamBattlePrepare), 20f));
+				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.TeamBattlePrepare });
+				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 20f));
+				UnityEngine.Object.FindObjectOfType<UIEmoji>().OnClickEmojiBox();
+				UIEmojiButton[] emojis = UnityEngine.Object.FindObjectsOfType<UIEmojiButton>();
+				Assert.Equal(8, emojis.Length);
+				emojis[0].OnClick();
+				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.Emoji), 10f));
+
+				// The other game's kills so far (the room's count), then ours beat the boss mode's goal.
+				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerDeadEnemyCount, ["deadEnemyCount"] = 45 });
+				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.WaveCleared), 120f));
+				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.WaveCleared });
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 30f));
+				Assert.Equal(BattleState.Victory, BattleManager.Instance.State);
+				Assert.Contains("Team battle", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
+		}
+
+		// The other player of a room: a user of the server.
+		private static long OtherSrl(TestGame game)
+		{
+			return (long)Lobby.Api(game, "pub/login/other-player4/4")["user"]["srl"];
+		}
+
+		// The join request SocketLobbyProtocol.SendReqJoin makes for the hero, into a new room or the given one.
+		private static JObject Join(long srl, PlayerInfo hero, bool create, long roomId)
+		{
+			hero.SetNetworkInfo();
+			return new JObject { ["command"] = (int)SocketLobbyProtocol.Command.ReqJoin, ["chapterId"] = StageIndex / 10000, ["stageId"] = StageIndex, ["bCreate"] = create, ["roomId"] = roomId,
+				["srl"] = srl, ["sessId"] = srl, ["brief"] = JObject.FromObject(hero.NetworkInfo), ["nickName"] = "Other", ["level"] = hero.Level, ["playerIndex"] = hero.Definition.Index };
 		}
 
 		// Two players meet in PvP: the other one (a user of the server) waits on the relay with what its game sends, the
@@ -144,43 +187,6 @@ namespace Game.Tests
 				offset += size;
 				count -= size;
 			}
-		}
-
-		private static void BootToLogin(TestGame game)
-		{
-			// Until the login scene's last step: the new player's tutorial party (the socket is up by then).
-			PlayerInfo[] before = Sharing.TutorialParty;
-			game.Boot();
-			Assert.True(game.RunUntil(() => Sharing.TutorialParty != before && SocketNetwork.Instance != null, 60f));
-			// The other player's hero (2) as the lobby shows it: its first costume's unit.
-			GameObject unit = new GameObject("Lobby_Yu01");
-			Run.Scenes.Add<LobbyPlayer>(unit, "_weaponSlot", unit.AddComponent<WeaponSlot>());
-			EngineHost.RegisterResource("Bundles/Units/Lobby_Costume/Yu01", unit);
-		}
-
-		// Boots to login, opens the team battle lobby, creates a room and lets a second member in.
-		private static SocketMember BootIntoRoom(TestGame game)
-		{
-			BootToLogin(game);
-			Make<PopupControl>();
-			Make<UIFadeInOut>();
-			Make<UILobbyTeamBattle>().JoinRoom(0, StageIndex, true);
-			Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null, 10f));
-
-			SocketMember other = new SocketMember(new Uri(game.Url).Host);
-			other.Emit("data", new JObject { ["command"] = 2, ["bCreate"] = false, ["roomId"] = SocketNetwork.RoomId, ["sessId"] = 77, ["nickName"] = "Other",
-				["brief"] = new JObject { ["Index"] = 2, ["Level"] = 1 } });
-			return other;
-		}
-
-		// A scene object holding the component with its inspector's values (name, value pairs), as the scene would.
-		private static T Make<T>(params object[] fields) where T : Component
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			T component = Run.Scenes.Add<T>(go, fields);
-			go.SetActive(true);
-			return component;
 		}
 
 		// Another room member: one WebSocket text message ["name", data] per event, as the relay frames them.
