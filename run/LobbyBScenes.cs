@@ -2,6 +2,7 @@
 // mark, nickname, coupon): the parts a prefab holds beyond the references Fill gives it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using JALRODEX;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,8 +13,9 @@ namespace Run
 	{
 		private static readonly Dictionary<string, Func<GameObject>> _lobbyBPrefabs = new Dictionary<string, Func<GameObject>>
 		{
-			{ Bundles.Scene + "Shop", () => Screen<UIShop>("Shop", "_contentPrefab", Part<UIShopContent>()) },
-			{ Bundles.Scene + "GotchaNew2", () => Screen<Gotcha>("GotchaNew2", "_startEffectNames", Effects("Start"), "_cardFrontEffectNames", Effects("CardFront"),
+			{ Bundles.Scene + "Shop", () => Screen<UIShop>("Shop", "_contentPrefab", ShopCard()) },
+			// The draw's movie events come in time order (its effect at 0.1 s, the boxes' drop, their shadows).
+			{ Bundles.Scene + "GotchaNew2", () => Screen<Gotcha>("GotchaNew2", "_boxShowTime", 1f, "_shadowShowTime", 1.3f, "_startEffectNames", Effects("Start"), "_cardFrontEffectNames", Effects("CardFront"),
 				"_cardBackEffectNames", Effects("CardBack"), "_cardSurfaceEffectNames", Effects("CardSurface"), "_gachaBoxOpenEffectNames", Effects("BoxOpen")) },
 			{ Bundles.Scene + "Friends", () => Screen<UIFriends>("Friends", "_friendItemPrefab", Part<FriendItem>()) },
 			{ Bundles.Popup + "Option", Option },
@@ -46,7 +48,14 @@ namespace Run
 			foreach (string field in new[] { "_cardList", "_cardPositions", "_boxPositions", "_cardEffectFrontPositions", "_cardEffectBackPositions", "_cardEffectSurfacePositions", "_gachaBoxShadowPositions", "_gachaBoxInfo", "_gachaBoxInfo2", "_gachaBoxTransGroup" })
 				LobbyArrays["Gotcha." + field] = 11;
 			for (int grade = 1; grade <= 6; ++grade)
-				_lobbyBPrefabs[Bundles.Gotcha + "GachaBoxNew" + grade] = () => Part<GachaBoxInfo>();
+				_lobbyBPrefabs[Bundles.Gotcha + "GachaBoxNew" + grade] = GachaBox;
+			// The boxes stand in two rows before the movie's camera, which looks at them from behind and above.
+			LobbyFields["Gotcha._boxPositions"] = host => Enumerable.Range(0, 11).Select(i => Placed(host, "_boxPositions" + i, new Vector3((i % 6 - 2.5f) * 1.5f, 0f, i / 6 * 1.5f))).ToArray();
+			LobbyFields["MovieScene._cameraPivot"] = host => Placed(host, "_cameraPivot", new Vector3(0f, 3f, -12f));
+			LobbyFields["MovieScene._cameraTarget"] = host => Placed(host, "_cameraTarget", Vector3.zero);
+			LobbyFields["MovieScene._objects"] = host => new[] { Movie(host).gameObject };
+			LobbyFields["MovieScene._animations"] = host => new[] { Movie(host) };
+			LobbyFields["Gotcha._validateCard"] = host => ((Component)MakePart(host, "_validateCard", typeof(GachaCardInfo), 1, true, false)).gameObject;
 			LobbyFields["Gotcha._poleRoot"] = host => Poles(Child(host, "_poleRoot"));
 			LobbyFields["Gotcha._group2d"] = host => ((Canvas)MakeChild(host, "_group2d", typeof(Canvas))).gameObject;
 			LobbyFields["UIRaidRankInfo._gradientColor"] = host => MakeChild(host, "_gradientColor", typeof(UiEffect.GradientColor));
@@ -92,6 +101,45 @@ namespace Run
 			Child(root, "OnePole");
 			Child(root, "ElevenPole");
 			return root.transform;
+		}
+
+		// A shop card; its price icon holds the prefab's sprite until a price kind sets one (a free draw sets none).
+		private static GameObject ShopCard()
+		{
+			GameObject card = Part<UIShopContent>();
+			card.GetComponent<UIShopContent>().ResTypeIcon.sprite = AppHelper.LoadSprite(string.Empty, "ResTypeIcon");
+			return card;
+		}
+
+		// A draw's box: its model "_box" holds the collider a tap finds on the "Gotcha" layer, and the hook back to the box.
+		private static GameObject GachaBox()
+		{
+			GameObject prefab = Part<GachaBoxInfo>();
+			GachaBoxInfo box = prefab.GetComponent<GachaBoxInfo>();
+			GameObject model = (GameObject)FindField(typeof(GachaBoxInfo), "_box").GetValue(box);
+			model.layer = LayerMask.NameToLayer("Gotcha");
+			model.AddComponent<BoxCollider>();
+			model.AddComponent<GachaBoxInfoHook>()._boxInfo = box;
+			return prefab;
+		}
+
+		// The draw's movie: one animation, "Take 001", that lasts past its boxes' drop and their shadows.
+		private static Animation Movie(GameObject host)
+		{
+			Transform movie = host.transform.Find("Movie");
+			if (movie != null)
+				return movie.GetComponent<Animation>();
+			Animation animation = Child(host, "Movie").AddComponent<Animation>();
+			animation.AddClip(new AnimationClip { name = "Take 001", length = 3f }, "Take 001");
+			return animation;
+		}
+
+		// A point of the scene the inspector places: a child of the host at that local position.
+		private static Transform Placed(GameObject host, string name, Vector3 position)
+		{
+			Transform point = Child(host, name).transform;
+			point.localPosition = position;
+			return point;
 		}
 
 		// The draw's effect names, one for each item grade.

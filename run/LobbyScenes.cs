@@ -46,6 +46,7 @@ namespace Run
 			// The skill screen's hero loads its skills' particles.
 			Managers(typeof(ParticlePool));
 			new GameObject("BannerWebViewRoot", typeof(RectTransform));
+			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			Camera camera = new GameObject("LobbyCamera").AddComponent<Camera>();
 			Add<OffsetFollowCamera>(camera.gameObject);
 			FillParts(new GameObject("LobbyManager").AddComponent<LobbyManager>(), 0);

@@ -1,14 +1,17 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace JALRODEX
 {
 	/// <summary>
 	/// The shop screen. A tab is a shop category (TRShop.CategoryIndex: ShopCategory order, so 2 is gold, 3 crystal,
-	/// 5 honor); each visible row of that category becomes a UIShopContent card. Draws go to the Gotcha scene, goods
-	/// paid with gold, crystal or honor go through CallPurchase, in-app goods through IAPManager.
+	/// 5 honor); each visible row of that category becomes a UIShopContent card. Each time it opens it asks the server
+	/// for the shop (goods, purchase counts, free draws' end times) and makes the cards once that is in
+	/// (ShopTable.ShopDataSync). Draws go to the Gotcha scene, goods paid with gold, crystal or honor go through
+	/// CallPurchase, in-app goods through IAPManager.
 	/// </summary>
 	public class UIShop : MonoBehaviour
 	{
@@ -55,6 +58,18 @@ namespace JALRODEX
 				_tabButtons[i].interactable = (i != tab);
 
 			ClearContents();
+			gameObject.SetActive(true);
+			Tables.Instance.GetShopTable().ShopDataSync = false;
+			HttpManager.Instance.CallShopData(Tables.Instance.GetTableVersion(TableType.Shop));
+			StopAllCoroutines();
+			StartCoroutine(MakeContents(tab));
+		}
+
+		private IEnumerator MakeContents(int tab)
+		{
+			while (!Tables.Instance.GetShopTable().ShopDataSync)
+				yield return null;
+
 			List<TRShop> rows = new List<TRShop>();
 			Table table = Tables.Instance.GetShopTable();
 			for (int i = 0; i < table.Length; i++)
@@ -72,8 +87,6 @@ namespace JALRODEX
 				content.SetShopItem(rows[i]);
 				_contents.Add(content);
 			}
-
-			gameObject.SetActive(true);
 		}
 
 		public void Deactivate()

@@ -35,6 +35,8 @@ namespace GameServer
 			{
 				JArray row = ShopRow(c.I(0));
 				DateTime end;
+				if (!IsFreeGacha(row))
+					throw new Refused(NotAllowed, "not a free gacha");
 				if (c.User.FreeGachaEnd.TryGetValue(c.I(0), out end) && end > DateTime.Now)
 					throw new Refused(NotAllowed, "free gacha not ready");
 				c.User.FreeGachaEnd[c.I(0)] = DateTime.Now.AddSeconds(int.TryParse((string)row[12], out int wait) ? wait : 86400);
@@ -228,8 +230,16 @@ namespace GameServer
 			return _tables.Row("Shop", index) ?? throw new Refused(NotFound, "unknown shop goods " + index);
 		}
 
-		// A gacha draws ItemCount items from the pool of the row's ResultValue (tables/Shop.json "pools"); paid
-		// unless it comes from a gacha mail (mailSrl > 0, used up) or a free gacha (mailSrl -1).
+		// A free gacha row's first event type is ShopEventType.FreeGacha (6); its event value is the wait in seconds
+		// between free draws.
+		private static bool IsFreeGacha(JArray row)
+		{
+			return ((string)row[11]).Split('+')[0] == "6";
+		}
+
+		// A gacha draws ItemCount items from the pool of the row's ResultValue (tables/Shop.json "pools"), the
+		// eleven-draw (ItemCount 10) one more, as the client opens eleven boxes; paid unless it comes from a gacha
+		// mail (mailSrl > 0, used up) or a free gacha (mailSrl -1).
 		private object Gotcha(Call c, JArray row, long mailSrl)
 		{
 			if ((int)row[9] != 7)
@@ -243,7 +253,7 @@ namespace GameServer
 				Pay(c.User, (int)row[6], (int)row[7]);
 			JArray pool = (JArray)_tables.Pools[((int)row[10]).ToString()] ?? throw new Refused(NotFound, "no gacha pool");
 			List<OwnedItem> items = new List<OwnedItem>();
-			for (int i = 0; i < Math.Max(1, (int)row[8]); ++i)
+			for (int i = 0; i < ((int)row[8] == 10 ? 11 : Math.Max(1, (int)row[8])); ++i)
 				items.Add(NewItem(c.User, (int)pool[_random.Next(pool.Count)]));
 			return new { items = items.Select(i => new { srl = i.Srl, index = i.Index, option = i.Option }), userHonorPoint = c.User.HonorPoint, userCrystal = (long)c.User.Crystal, userGold = c.User.Gold };
 		}

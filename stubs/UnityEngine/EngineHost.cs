@@ -52,7 +52,7 @@ namespace UnityEngine
 			Frame._posts.Enqueue(action);
 		}
 
-		// Input for the next frame: a key press, or a click (button 0 down next frame, up the frame after).
+		// Input for the next frame: a key press, or a click or tap (button 0 and finger 0 down next frame, up the frame after).
 		public static void PressKey(KeyCode key)
 		{
 			Input._keyFrames[key] = Time.frameCount + 1;

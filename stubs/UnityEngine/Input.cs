@@ -1,4 +1,5 @@
-// Part of the stand-in for the Unity engine: Input; no touches or keys unless the host gives them.
+// Part of the stand-in for the Unity engine: Input; no touches or keys unless the host gives them (a click is one
+// finger's tap, as on a phone: the touch begins the frame the button goes down and ends the frame it comes up).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,11 +35,15 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static int touchCount { get { return 0; } }
+		public static int touchCount { get { return Time.frameCount == _mouseDownFrame || Time.frameCount == _mouseUpFrame ? 1 : 0; } }
 
 		public static Touch GetTouch(int index)
 		{
-			throw new UnityException("Index out of bounds.");
+			if (index < 0 || index >= touchCount)
+			{
+				throw new UnityException("Index out of bounds.");
+			}
+			return new Touch { fingerId = 0, position = mousePosition, phase = Time.frameCount == _mouseDownFrame ? TouchPhase.Began : TouchPhase.Ended };
 		}
 
 		public static bool GetKeyDown(KeyCode key)

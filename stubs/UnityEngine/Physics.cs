@@ -1,4 +1,5 @@
-// Part of the stand-in for the Unity engine: colliders, rays and NavMesh; no physics is simulated, so queries find nothing.
+// Part of the stand-in for the Unity engine: colliders, rays and NavMesh; no physics is simulated: a ray hits box
+// colliders, other shapes are not known.
 using System;
 
 namespace UnityEngine
@@ -28,6 +29,48 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
+
+		// Where a ray enters this collider's shape, as a distance along it; a shape the stand-in doesn't know is never hit.
+		internal virtual bool Intersect(Ray ray, out float distance)
+		{
+			distance = 0f;
+			return false;
+		}
+	}
+
+	// A box in its transform's space, center and size as the inspector sets them.
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+
+		// The slab test in the box's own space, where it is axis-aligned; the ray's parameter there is still the world distance.
+		internal override bool Intersect(Ray ray, out float distance)
+		{
+			Vector3 origin = transform.InverseTransformPoint(ray.origin) - center;
+			Vector3 direction = transform.InverseTransformPoint(ray.origin + ray.direction) - transform.InverseTransformPoint(ray.origin);
+			float near = 0f;
+			float far = float.PositiveInfinity;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				float half = size[axis] * 0.5f;
+				if (Math.Abs(direction[axis]) < 1e-9f)
+				{
+					if (Math.Abs(origin[axis]) > half)
+					{
+						distance = 0f;
+						return false;
+					}
+					continue;
+				}
+				float enter = (-half - origin[axis]) / direction[axis];
+				float exit = (half - origin[axis]) / direction[axis];
+				near = Math.Max(near, Math.Min(enter, exit));
+				far = Math.Min(far, Math.Max(enter, exit));
+			}
+			distance = near;
+			return near <= far;
+		}
 	}
 
 	public class CapsuleCollider : Collider
@@ -45,16 +88,28 @@ namespace UnityEngine
 
 	public static class Physics
 	{
+		// Every layer but Unity's "Ignore Raycast" (2).
+		private const int DefaultRaycastLayers = ~(1 << 2);
+
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			hitInfo = default(RaycastHit);
-			return false;
+			return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
 		}
 
+		// The nearest enabled collider of an active object on the mask's layers that the ray enters within maxDistance.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = default(RaycastHit);
-			return false;
+			float nearest = maxDistance;
+			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+			{
+				if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0 && collider.Intersect(ray, out float distance) && distance <= nearest)
+				{
+					nearest = distance;
+					hitInfo = new RaycastHit { collider = collider };
+				}
+			}
+			return hitInfo.collider != null;
 		}
 	}
 

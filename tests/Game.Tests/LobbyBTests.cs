@@ -39,6 +39,35 @@ namespace Game.Tests
 			return ((string)login["ticket"], (string)login["user"]["name"]);
 		}
 
+		// The tab of the shop opened, its cards made once the server's shop is in; ordered as the rows' OrderNumber.
+		public static UIShopContent[] ShopCards(TestGame game, ShopCategory tab)
+		{
+			LobbyManager.Instance.ShopMove((int)tab);
+			UIShop shop = Wait<UIShop>(game);
+			Assert.True(game.RunUntil(() => shop.GetComponentInChildren<UIShopContent>() != null, 10f));
+			return shop.GetComponentsInChildren<UIShopContent>();
+		}
+
+		// A tap on the main lobby, its attendance popup closed first: the lobby's own touch handling selects it, as on a
+		// device, and the draw's box touch (Gotcha.ProcessTouch) starts from the finger selected last.
+		public static void TapTheLobby()
+		{
+			Object.FindObjectOfType<UIAttendance>().OnCloseClicked();
+			EngineHost.RunFrames(1);
+			EngineHost.Click(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+			EngineHost.RunFrames(3);
+		}
+
+		// Once the draw's movie has dropped its box, taps it where it stands on the screen; it opens.
+		public static void TapTheBox(TestGame game)
+		{
+			GachaBoxInfoHook box = null;
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<Gotcha>().DoesEndMovie && (box = Object.FindObjectOfType<GachaBoxInfoHook>()) != null, 20f));
+			EngineHost.Click(OffsetFollowCamera.Instance.Camera.WorldToScreenPoint(box.transform.position));
+			EngineHost.RunFrames(3);
+			Assert.True(box._boxInfo.IsOpened);
+		}
+
 		public static int ItemCount()
 		{
 			return Enumerable.Range(0, (int)ItemType.Max).Sum(t => Items.Instance.GetList((ItemType)t).Count);
@@ -60,12 +89,11 @@ namespace Game.Tests
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				LobbyManager.Instance.ShopMove((int)ShopCategory.Gold);
-				UIShop shop = Lobby.Wait<UIShop>(game);
+				UIShopContent goods = Lobby.ShopCards(game, ShopCategory.Gold)[0];
 				long gold = UserGoodsInfo.Gold;
 				long crystal = UserGoodsInfo.Crystal;
 
-				shop.GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				goods.ClickedBuyBtn();
 				CommonPopup.Instance.SecondBtnClicked();
 
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 10000, 10f));
@@ -90,14 +118,14 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => UserGoodsInfo.HonorPoint == 10, 10f));
 				int potions = UserGoodsInfo.StagePotion;
 
-				LobbyManager.Instance.ShopMove((int)ShopCategory.Honor);
-				UIShopContent goods = Lobby.Wait<UIShop>(game).GetComponentInChildren<UIShopContent>();
-				goods.ClickedBuyBtn();
+				Lobby.ShopCards(game, ShopCategory.Honor)[0].ClickedBuyBtn();
 				CommonPopup.Instance.SecondBtnClicked();
 				Assert.True(game.RunUntil(() => UserGoodsInfo.HonorPoint == 0 && UserGoodsInfo.StagePotion == potions + 5, 10f));
 				CommonPopup.Instance.OKBtnClicked();
 
-				Object.FindObjectOfType<UIShop>().GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				UIShopContent again = null;
+				Assert.True(game.RunUntil(() => (again = Object.FindObjectOfType<UIShopContent>()) != null, 10f));
+				again.ClickedBuyBtn();
 				Assert.Null(CommonPopup.Instance);
 			}
 		}
@@ -293,20 +321,77 @@ namespace Game.Tests
 		}
 	
 
+		// A draw for crystals: the box the movie drops opens at a tap; OK goes back to the shop.
 		[Fact]
 		public void GachaDrawGivesAnItemForCrystals()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				LobbyManager.Instance.ShopMove((int)ShopCategory.Gacha);
-				UIShop shop = Lobby.Wait<UIShop>(game);
+				Lobby.TapTheLobby();
+				UIShopContent draw = Lobby.ShopCards(game, ShopCategory.Gacha)[0];
 				long crystal = UserGoodsInfo.Crystal;
 				int items = Lobby.ItemCount();
 
-				shop.GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				draw.ClickedBuyBtn();
 
 				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 1, 20f));
 				Assert.Equal(crystal - 30, UserGoodsInfo.Crystal);
+				Lobby.TapTheBox(game);
+				EngineHost.RunFor(2f);
+				Object.FindObjectOfType<Gotcha>().OnOkButton();
+				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Shop && Object.FindObjectOfType<UIShopContent>() != null, 10f));
+			}
+		}
+
+		// The eleven-draw gives eleven items for its price; its button opens them all at once.
+		[Fact]
+		public void ElevenDrawGivesElevenItems()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				Lobby.TapTheLobby();
+				UIShopContent eleven = Lobby.ShopCards(game, ShopCategory.Gacha)[2];
+				long crystal = UserGoodsInfo.Crystal;
+				int items = Lobby.ItemCount();
+
+				eleven.ClickedBuyBtn();
+
+				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 11 && Object.FindObjectOfType<Gotcha>().DoesEndMovie, 20f));
+				Assert.Equal(crystal - 90, UserGoodsInfo.Crystal);
+				Gotcha gotcha = Object.FindObjectOfType<Gotcha>();
+				gotcha.OnOkButton();
+				Assert.True(game.RunUntil(() => gotcha.IsAllOfGachaBoxOpened(11), 20f));
+			}
+		}
+
+		// The free draw costs nothing; back in the shop its card counts down to the next one, and a draw before then is
+		// no longer free: the shop charges its price.
+		[Fact]
+		public void FreeDrawThenItsTimerRunsAndTheNextIsPaid()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				Lobby.TapTheLobby();
+				long gold = UserGoodsInfo.Gold;
+				int items = Lobby.ItemCount();
+
+				Lobby.ShopCards(game, ShopCategory.Gacha)[1].ClickedBuyBtn();
+
+				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 1, 20f));
+				Assert.Equal(gold, UserGoodsInfo.Gold);
+				Lobby.TapTheBox(game);
+				EngineHost.RunFor(2f);
+				Object.FindObjectOfType<Gotcha>().OnOkButton();
+				UIShopContent free = null;
+				Assert.True(game.RunUntil(() => (free = Object.FindObjectsOfType<UIShopContent>().ElementAtOrDefault(1)) != null, 10f));
+				EngineHost.RunFrames(2);
+				Assert.True(free.FreeGachaDisableObj.activeSelf);
+				Assert.Equal("00d 23h 59m", free.FreeLimitTime.text);
+
+				free.ClickedBuyBtn();
+
+				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 2, 20f));
+				Assert.Equal(gold - 1000, UserGoodsInfo.Gold);
 			}
 		}
 	}
