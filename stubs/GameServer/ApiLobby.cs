@@ -217,7 +217,7 @@ namespace GameServer
 			On("mailBox/GetAllMailContent/t/", c =>
 			{
 				long[] srls = MailSrls(c);
-				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl && m.Status != 2)))
+				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl && m.Status == 0)))
 					throw new Refused(NotFound, "unknown or received mail");
 				List<object> items = new List<object>();
 				foreach (long srl in srls)
@@ -443,17 +443,18 @@ namespace GameServer
 			return c.Args.SelectMany(a => a.Split(',', '|')).Where(a => a.Length > 0).Select(long.Parse).ToArray();
 		}
 
-		// Gives a mail's reward once (status 2 = received). A gacha mail only names its gacha; the gacha call uses it up.
+		// Gives a mail's reward once; the mail is then read (status 1, MailStatus.Read: the client offers to delete it).
+		// A gacha mail only names its gacha; the gacha call uses it up.
 		private OwnedItem ClaimMail(User user, long srl)
 		{
 			Mail mail = user.Mails.FirstOrDefault(m => m.Srl == srl) ?? throw new Refused(NotFound, "unknown mail " + srl);
-			if (mail.Status == 2)
+			if (mail.Status != 0)
 				throw new Refused(NotAllowed, "mail already received");
 			mail.ReadDate = DateTime.Now;
-			if (mail.ResType == 7 || mail.ResType == 99)
+			if (mail.ResType == 7)
 				return null;
-			mail.Status = 2;
-			return Give(user, mail.ResType, mail.ResValue).FirstOrDefault();
+			mail.Status = 1;
+			return mail.ResType == 99 ? null : Give(user, mail.ResType, mail.ResValue).FirstOrDefault();
 		}
 
 		private object MailContent(User user, long srl)

@@ -130,8 +130,9 @@ namespace Game.Tests
 			}
 		}
 
+		// The mail's gold is claimed; opened again, the mail is read and the delete button takes it off the server and the list.
 		[Fact]
-		public void MailIsReadAndItsGoldClaimed()
+		public void MailGoldIsClaimedThenTheReadMailDeleted()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
@@ -139,10 +140,18 @@ namespace Game.Tests
 				LobbyManager.Instance.TopInfo.OpenMailPopup();
 				MailItem mail = null;
 				Assert.True(game.RunUntil(() => (mail = Object.FindObjectOfType<MailItem>()) != null, 10f));
+				long srl = mail.index;
 
 				mail.OnClickGetBnt();
 
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 1000, 10f));
+				UIMail.Instance.OnClickExitBtn();
+				EngineHost.RunFrames(1);
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Any(m => m.ServerIndex == srl && m.Status == (int)MailStatus.Read) && Object.FindObjectOfType<MailItem>() != null, 10f));
+				UIMail.Instance.OnClickDeleteAllBtn();
+				Assert.True(game.RunUntil(() => !Object.FindObjectsOfType<MailItem>().Any(m => m.index == srl), 10f));
+				Assert.DoesNotContain("\"srl\": " + srl + ",", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
 		}
 	
