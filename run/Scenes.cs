@@ -31,6 +31,7 @@ namespace Run
 			RegisterLobby();
 			RegisterLobbyB();
 			RegisterHeroes();
+			RegisterLobbyEntry();
 		}
 
 		private static void Splash()
