@@ -48,12 +48,10 @@ namespace Game.Tests
 			return shop.GetComponentsInChildren<UIShopContent>();
 		}
 
-		// A tap on the main lobby, its attendance popup closed first: the lobby's own touch handling selects it, as on a
-		// device, and the draw's box touch (Gotcha.ProcessTouch) starts from the finger selected last.
+		// A tap on the main lobby: the lobby's own touch handling selects it, as on a device, and the draw's box touch
+		// (Gotcha.ProcessTouch) starts from the finger selected last.
 		public static void TapTheLobby()
 		{
-			Object.FindObjectOfType<UIAttendance>().OnCloseClicked();
-			EngineHost.RunFrames(1);
 			EngineHost.Click(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
 			EngineHost.RunFrames(3);
 		}
