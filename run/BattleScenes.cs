@@ -42,8 +42,14 @@ namespace Run
 			EngineHost.ResourceResolver = path => BattlePrefab(path) ?? next(path);
 			// In the interface's folder, so before any resolver of the lobby's.
 			EngineHost.RegisterResource("Prefabs/UIs/Damage", BattlePrefab("Prefabs/UIs/Damage"));
-			EngineHost.RegisterScene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
+			EngineHost.RegisterScene("Stage_Tutorial", Stage);
 			EngineHost.RegisterScene("Stage_01", Stage);
+		}
+
+		// The start's own run (Main) only: its headless player skips the in-battle lesson.
+		public static void RegisterLessonSkipper()
+		{
+			EngineHost.RegisterScene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
 		}
 
 		private static void Stage()
@@ -109,7 +115,7 @@ namespace Run
 			GameObject model = Child(unit, "Model");
 			model.AddComponent<SkinnedMeshRenderer>().rootBone = Child(model, "Root").transform;
 			Animation animation = model.AddComponent<Animation>();
-			foreach (string clip in new[] { "idle", "run", "attack1", "skill1", "damage", "dead", "victory", "appear", "stun" })
+			foreach (string clip in new[] { "idle", "run", "attack1", "skill1", "skill2", "skill3", "damage", "dead", "victory", "appear", "stun" })
 				animation.AddClip(new AnimationClip { name = clip, length = 1f, wrapMode = clip == "idle" || clip == "run" ? WrapMode.Loop : WrapMode.Once }, clip);
 			Child(unit, "HPGage").transform.localPosition = new Vector3(0f, 2f, 0f);
 			unit.AddComponent<SimpleAnimator>();

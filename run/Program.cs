@@ -30,6 +30,7 @@ namespace Run
 			}
 
 			Boot(server, data, FindResources());
+			Scenes.RegisterLessonSkipper();
 			EngineHost.RunUntil(() => EngineHost.IsQuit, seconds);
 			string popup = JALRODEX.CommonPopup.Instance == null ? "" : "; popup open: " + string.Join(" | ", JALRODEX.CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
 			Debug.Log("Start: stopped in scene \"" + Application.loadedLevelName + "\" after " + Time.time.ToString("0.0") + " s of game time" + popup);

@@ -196,6 +196,8 @@ public class ControlTower : MonoBehaviour{
 		}
 
 		Sharing.MakePlayControlStateTransition();
+		Sharing.MakeTacticsStateTransition();
+		Sharing.MakeGamePlayTimeScaleTransition();
 
 		DontDestroyOnLoad(gameObject);
 		// Scales the drag threshold to the screen, e.g. 5 at 640 high becomes 7.5 on a 960-pixel

@@ -16,6 +16,7 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 120f));
 				Assert.Equal(3, CharActivities.Players.Count);
 				Assert.Equal(2, CharActivities.Enemies.Count);
+				CharacterTests.SkipTheLesson(game);
 
 				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 120f));
 				Assert.Empty(CharActivities.Enemies);

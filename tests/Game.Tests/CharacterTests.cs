@@ -7,11 +7,19 @@ namespace Game.Tests
 {
 	public class CharacterTests
 	{
-		// The tutorial stage's battle, booted as the start plays it.
+		// The tutorial stage's battle, booted as the start plays it: the lesson skipped by its own Skip button.
 		public static void BootToBattle(TestGame game)
 		{
 			game.Boot();
 			Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+			SkipTheLesson(game);
+		}
+
+		internal static void SkipTheLesson(TestGame game)
+		{
+			GameObject skip = null;
+			Assert.True(game.RunUntil(() => (skip = GameObject.Find("SkipButton")) != null, 30f));
+			skip.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		}
 
 		// The least damage and the most the rule gives a hit between a hero and an enemy (no attribute

@@ -7,7 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// What the lobby shows as a user comes in: the lobby tutorial's steps, banners, the daily reward and attendance.
+	// What a user meets on the way in: the first battle's lesson, the lobby tutorial's steps, banners, the daily reward
+	// and attendance.
 	public class LobbyEntryTests
 	{
 		// A new user who has played the first battle (and the given lobby tutorial groups): the second start opens the
@@ -157,6 +158,40 @@ namespace Game.Tests
 				UIDailyRewardListPrefab[] days = UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>();
 				Assert.Equal(1, days.Count(d => d.ClearObj.activeSelf));
 				Assert.Equal("DAY " + first.Index, days.Single(d => d.ClearObj.activeSelf).DayCount.text);
+			}
+		}
+
+		// Taps what the in-battle lesson's step shows: the circle over the button it teaches, and for the change of
+		// hero the game's key for it (a swipe on the hero cards).
+		internal static void PlayTheLesson(TestGame game)
+		{
+			TutorialController lesson = BattleManager.Instance.TutorialController;
+			while (lesson.CurrentState != TutorialStateInGamePlayer.FreePlay)
+			{
+				TutorialStateInGamePlayer step = lesson.CurrentState;
+				Assert.True(game.RunUntil(() => lesson.CurrentState != TutorialStateInGamePlayer.None && GameObject.Find("SkipButton") != null, 30f));
+				step = lesson.CurrentState;
+				if (step == TutorialStateInGamePlayer.WaitChangeSelectPlayer)
+					EngineHost.PressKey(KeyCode.F3);
+				else
+					GameObject.Find("Circle").GetComponent<Button>().onClick.Invoke();
+				Assert.True(game.RunUntil(() => lesson.CurrentState != step, 10f));
+			}
+		}
+
+		[Fact]
+		public void TheFirstBattlesLessonIsPlayedByItsTapsToFreePlayAndVictory()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				EngineHost.RegisterScene("lobby", () => { });
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 120f));
+
+				PlayTheLesson(game);
+
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 120f));
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
 			}
 		}
 	}
