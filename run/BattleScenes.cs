@@ -229,8 +229,9 @@ namespace Run
 		}
 	}
 
-	// The player of the headless start: no one plays the in-battle tutorial's steps, so it taps the tutorial's skip
-	// button when one shows, as a player who skips the lesson would; the party then fights on its own.
+	// The player of the headless start: no one plays the in-battle tutorial's steps nor taps through the battle's
+	// scenario, so it taps the tutorial's skip button when one shows and the scenario's skip while one plays, as a
+	// player who skips them would; the party then fights on its own.
 	public class TutorialSkipper : MonoBehaviour
 	{
 		private void Update()
@@ -238,6 +239,8 @@ namespace Run
 			GameObject skip = GameObject.Find("SkipButton");
 			if (skip != null)
 				skip.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			if (ScenarioManager.Instance != null && !ScenarioManager.Instance.IsCompleted)
+				ScenarioManager.Instance.OnSkipButton();
 		}
 	}
 }

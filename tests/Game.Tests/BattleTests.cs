@@ -13,12 +13,12 @@ namespace Game.Tests
 			{
 				game.Boot();
 				EngineHost.RegisterScene("lobby", () => { });
-				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 120f));
+				Assert.True(LobbyEntryTests.RunSkippingScenarios(game, () => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 120f));
 				Assert.Equal(3, CharActivities.Players.Count);
 				Assert.Equal(2, CharActivities.Enemies.Count);
 				CharacterTests.SkipTheLesson(game);
 
-				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 120f));
+				Assert.True(LobbyEntryTests.RunSkippingScenarios(game, () => Application.loadedLevelName == "lobby", 120f));
 				Assert.Empty(CharActivities.Enemies);
 				Assert.False(Sharing.IsTutorial);
 				// The save's reply comes in the lobby.

@@ -7,11 +7,12 @@ namespace Game.Tests
 {
 	public class CharacterTests
 	{
-		// The tutorial stage's battle, booted as the start plays it: the lesson skipped by its own Skip button.
+		// The tutorial stage's battle, booted as the start plays it: its scenario and lesson skipped by their own Skip
+		// buttons.
 		public static void BootToBattle(TestGame game)
 		{
 			game.Boot();
-			Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+			Assert.True(LobbyEntryTests.RunSkippingScenarios(game, () => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
 			SkipTheLesson(game);
 		}
 

@@ -179,19 +179,76 @@ namespace Game.Tests
 			}
 		}
 
+		// Runs until the condition holds, skipping a scenario that plays on the way by its Skip button.
+		internal static bool RunSkippingScenarios(TestGame game, Func<bool> condition, float seconds)
+		{
+			return game.RunUntil(() =>
+			{
+				if (ScenarioManager.Instance != null && !ScenarioManager.Instance.IsCompleted)
+					ScenarioManager.Instance.OnSkipButton();
+				return condition();
+			}, seconds);
+		}
+
+		// Taps through the scenario of the given table and index as it plays: each line shows, a tap moves on.
+		private static void TapThroughTheScenario(TestGame game, TableType table, int index)
+		{
+			TRBattleScenario scenario = (TRBattleScenario)Tables.Instance[(int)table].Get(index);
+			for (int line = scenario.StartIndex; line <= scenario.EndIndex; ++line)
+			{
+				string dialog = Tables.Instance.GetScenario(line).Dialog;
+				Assert.True(game.RunUntil(() => ScenarioManager.Instance.GetComponentsInChildren<Text>().Any(t => t.text == dialog), 60f));
+				EngineHost.Click(Vector3.zero);
+				game.RunUntil(() => false, 0.1f);
+			}
+			Assert.True(game.RunUntil(() => ScenarioManager.Instance.IsCompleted, 5f));
+		}
+
+		// The first battle: its opening scenario, its lesson and its closing scenario played by their taps.
 		[Fact]
-		public void TheFirstBattlesLessonIsPlayedByItsTapsToFreePlayAndVictory()
+		public void TheFirstBattlesScenariosAndLessonArePlayedByTapsToVictoryAndTheLobby()
 		{
 			using (TestGame game = new TestGame())
 			{
 				game.Boot();
 				EngineHost.RegisterScene("lobby", () => { });
-				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 120f));
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage_Tutorial", 120f));
+				TRStage stage = Sharing.CurrentStageDefinition;
+				TapThroughTheScenario(game, TableType.BattleScenario, stage.ScenarioIndex1);
+				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 10f));
 
 				PlayTheLesson(game);
 
-				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 120f));
+				TapThroughTheScenario(game, TableType.BattleScenario, stage.ScenarioIndex2);
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 30f));
 				Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
+			}
+		}
+
+		// Stage 1-1 entered from the world map plays its lobby scenario first, then the stage; seen once.
+		[Fact]
+		public void AStagesLobbyScenarioPlaysByTapsBeforeTheStageOnce()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				Action enterTheFirstStage = () =>
+				{
+					LobbyManager.Instance.WorldMapMove();
+					Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap != null && LobbyManager.Instance.WorldMap.gameObject.activeInHierarchy, 10f));
+					LobbyManager.Instance.WorldMap.ShowStageDetailFromQuest(11110101);
+					LobbyManager.Instance.WorldMap.StageDetails.OnEnterButton();
+				};
+				enterTheFirstStage();
+				TapThroughTheScenario(game, TableType.LobbyScenario, Tables.Instance.GetStage(11110101).ScenarioIndex1);
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+
+				// The next start: the server kept it as seen, so the stage starts straight away.
+				game.Boot();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+				enterTheFirstStage();
+				Assert.True(game.RunUntil(() => !ScenarioManager.Instance.IsCompleted || (BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle), 60f));
+				Assert.True(ScenarioManager.Instance.IsCompleted);
 			}
 		}
 	}

@@ -22,12 +22,12 @@ namespace Game.Tests
 			return map;
 		}
 
-		// A stage's button in the act's list opens its details, whose enter button starts it.
+		// A stage's button in the act's list opens its details, whose enter button starts it (its scenario skipped).
 		private static void EnterStage(TestGame game, UIWorldMap map, int stageIndex)
 		{
 			map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().First(b => b.StageNum == stageIndex).OnButton();
 			map.StageDetails.OnEnterButton();
-			Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+			Assert.True(LobbyEntryTests.RunSkippingScenarios(game, () => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
 		}
 
 		private static UIBattleResult WaitForResult(TestGame game)
