@@ -26,7 +26,8 @@ namespace Run
 			{ "Pvp", typeof(UIPvP) }, { "LobbyRaid", typeof(UILobbyRaid) }, { "Blacksmith", typeof(UIBlacksmith) },
 			{ "Quest", typeof(UIQuest) }, { "Adventure", typeof(UIAdventure) }, { "UIHelp", typeof(UIHelp) },
 			{ "InfinityDungeon", typeof(UIInfinityDungeon) }, { "HeroInvenChar", typeof(UIHeroInvenCharPrefab) },
-			{ "TogoMailPopup", typeof(TogoMailPopup) }, { "AffinityGiftElement", typeof(UIGiftPrefab) }
+			{ "TogoMailPopup", typeof(TogoMailPopup) }, { "AffinityGiftElement", typeof(UIGiftPrefab) },
+			{ "InfinityLeftDungeon", typeof(UIInfinityMapPrefab) }, { "InfinityRightDungeon", typeof(UIInfinityMapPrefab) }
 		};
 
 		private static void RegisterLobby()
@@ -154,7 +155,7 @@ namespace Run
 			{ "UIChapterCatalog._uiChapterPrefab", host => Asset(typeof(UIChapter)) }, { "UIChapterList._chapterButtonPrefab", host => Asset(typeof(UIChapterButton)) },
 			{ "UIAchievementProgress._achievementNoticePrefab", host => Asset(typeof(UIAchievementNotice)) },
 			{ "UIAchievementProgress._stageAchievementRewardPopupPrefab", host => Asset(typeof(StageAchievementRewardPopup)) },
-			{ "UIChapterCatalog._scrollRect", host => Scroll(host) },
+			{ "UIChapterCatalog._scrollRect", host => Scroll(host) }, { "UIInfinityDungeonInfo._heroPrefab", host => Asset(typeof(UIInfinityDungeonHeroPrefab)) },
 			{ "UIChapter._uiActIconController", host => MakePart(host, "_uiActIconController", typeof(UIActIconController), 1, true, false) }, { "UIActIconController._uiActPrefab", host => Asset(typeof(UIActIcon)) }, { "UIChapterStageList._normalStageButtonPrefab", host => Asset(typeof(UIChapterStageButton)) },
 			{ "UIAffinityCharBtn._face", host => ((Button)MakePart(host, "_face", typeof(Button), 1, false, false)).GetComponent<Image>() }
 		};

@@ -60,7 +60,10 @@ namespace Run
 			GameObject scenario = new GameObject("ScenarioManager");
 			Image back = Child(scenario, "Back").AddComponent<Image>();
 			Add<ScenarioManager>(scenario, "_back", back.GetComponent<RectTransform>() ?? back.gameObject.AddComponent<RectTransform>());
-			Add<ControlTower>(new GameObject("ControlTower"), "_nextLevelName", "lobby", "_fonts", new Font[8]);
+			GameObject tower = new GameObject("ControlTower");
+			Add<ControlTower>(tower, "_nextLevelName", "lobby", "_fonts", new Font[8]);
+			// The infinity dungeon's record, kept across scenes with ControlTower (the lobby's screen and the floor's battle read it).
+			Child(tower, "InfinityDungeonManager").AddComponent<InfinityDungeonManager>();
 		}
 
 		// A prefab the game loads by a path ending in the name of one of its components (Prefabs/UIs/Popup/CommonPopup,

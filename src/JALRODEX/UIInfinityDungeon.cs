@@ -305,8 +305,8 @@ public class InfinityDungeonManager : MonoBehaviour
 	{
 		var currentDungeon = Tables.Instance.GetInfinityDungeon(_currentInfinityDungeonIndex);
 		
-		// Set before the scene load so the dungeon scene starts in field battle mode.
-		JALRODEX.Sharing.IsFieldBattleMode = true;
+		// Set before the scene load so the dungeon scene starts in infinity dungeon mode (the lobby's move here set field battle mode).
+		JALRODEX.Sharing.IsInfinityDungeon = true;
 
 		JALRODEX.UIIndicator.Instance.Show(IndicatorState.Length);
 		UIFadeInOut.Instance.FadeOut(0.3f);

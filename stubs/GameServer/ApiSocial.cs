@@ -162,7 +162,7 @@ namespace GameServer
 						mails.Add(ServerMail(c.User, AddMail(c.User, "teamBattle", "Team battle", "Reward", (int)reward[4][i], (int)reward[4][i] == 6 ? (int)reward[5][i] : (int)reward[6][i])));
 				return new { mailLists = mails, result = c.I(2), resultType = c.I(3), userStagePotion = c.User.StagePotion };
 			});
-			On("infinityDungeon/getMyRank/", c => new { ranking = InfinityRank(c.User), playerIndex = c.User.Team[c.User.MntTeamIndex][0], floor = c.User.InfinityFloor, clearTime = "00:00", rate = (float)InfinityRank(c.User) / _users.All.Count, fatigability = c.User.Fatigability, players = Fatigue(c.User) });
+			On("infinityDungeon/getMyRank/", c => new { ranking = InfinityRank(c.User), playerIndex = c.User.Team[c.User.MntTeamIndex][0], floor = c.User.InfinityFloor, clearTime = c.User.InfinityClearTime, rate = (float)InfinityRank(c.User) / _users.All.Count, fatigability = c.User.Fatigability, players = Fatigue(c.User) });
 			OnPublic("infinityDungeon/getAllRank/", c => InfinityRanking(_users.All, c.I(0)));
 			On("infinityDungeon/getFriendRank/", c => InfinityRanking(_users.All.Where(o => o == c.User || c.User.Friends.Contains(o.Srl)), c.I(0)));
 			On("infinityDungeon/restore/", c =>
@@ -192,11 +192,14 @@ namespace GameServer
 				List<object> mails = new List<object>();
 				if (clear)
 				{
+					if (first)
+						c.User.InfinityClearTime = c.S(3);
 					c.User.InfinityFloor = Math.Max(c.User.InfinityFloor, floor);
+					// The floor's reward (first or repeat): its value is the amount of goods or the item's index, as the result shows it.
 					int k = first ? 5 : 8;
-					mails.Add(ServerMail(c.User, AddMail(c.User, "infinityDungeon", "Floor " + floor, "Reward", (int)row[k], (int)row[k] == 6 ? (int)row[k + 1] : (int)row[k + 2])));
+					mails.Add(ServerMail(c.User, AddMail(c.User, "infinityDungeon", "Floor " + floor, "Reward", (int)row[k], (int)row[k + 1])));
 				}
-				return new { userStagePotion = c.User.StagePotion, clearType = c.I(0), stageIndex = ((JArray)row[3]).Count > 0 ? (int)row[3][0] : 0, isFirstClear = first ? 1 : 0, mailLists = mails };
+				return new { userStagePotion = c.User.StagePotion, clearType = c.I(0), stageIndex = (int)row[0], isFirstClear = first ? 1 : 0, mailLists = mails };
 			});
 		}
 
@@ -320,7 +323,7 @@ namespace GameServer
 			int pages = Math.Max(1, (sorted.Length + 9) / 10);
 			return new
 			{
-				ranking = sorted.Skip(Math.Max(0, page - 1) * 10).Take(10).Select(o => new { rank = InfinityRank(o), name = o.Name, playerIndex = o.Team[o.MntTeamIndex][0], attackPower = o.Heroes.Sum(h => h.AttackPower), floor = o.InfinityFloor, clearTime = "00:00" }),
+				ranking = sorted.Skip(Math.Max(0, page - 1) * 10).Take(10).Select(o => new { rank = InfinityRank(o), name = o.Name, playerIndex = o.Team[o.MntTeamIndex][0], attackPower = o.Heroes.Sum(h => h.AttackPower), floor = o.InfinityFloor, clearTime = o.InfinityClearTime }),
 				totalPage = pages, currentPage = Math.Max(1, page)
 			};
 		}

@@ -126,6 +126,7 @@ namespace GameServer
 		public long PlayingRaid;
 		public int StageVictories;
 		public int InfinityFloor;
+		public string InfinityClearTime = "00:00";
 		public int Fatigability = 100;
 		public long NextSrl = 1;
 

@@ -138,5 +138,36 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 120f));
 			}
 		}
+
+		// The infinity dungeon from the world map: its first floor, started from the floor panel with the leader, is
+		// won as that mode (the finish goes to infinityDungeon), and the floor and time come back as the user's record
+		// and in the ranking.
+		[Fact]
+		public void AnInfinityDungeonFloorIsWonAndRanked()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				LobbyManager.Instance.WorldMapMove();
+				UIWorldMap map = null;
+				Assert.True(game.RunUntil(() => (map = LobbyManager.Instance.WorldMap) != null && map.gameObject.activeInHierarchy, 10f));
+				map.OnInfinityDungeonClicked();
+				UIInfinityDungeon dungeon = null;
+				Assert.True(game.RunUntil(() => (dungeon = LobbyManager.Instance.InfinityDungeon) != null && dungeon.GetComponentInChildren<UIInfinityMapPrefab>() != null, 10f));
+				Assert.Equal(0, InfinityDungeonManager.Instance.Floor);
+
+				dungeon.GetInfinityDungeonInfo.OnClickedStart();
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(GamePlayMode.InfinityDungeon, Sharing.GetCurrentGamePlayMode());
+				UIBattleResult result = WaitForResult(game);
+				result.OnButton((int)BattleResultButtonType.WorldMap);
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && LobbyManager.Instance.InfinityDungeon != null && InfinityDungeonManager.Instance.Floor == 1, 30f));
+				string clearTime = InfinityDungeonManager.Instance.ClearTime;
+				Assert.NotEqual("00:00", clearTime);
+
+				LobbyManager.Instance.InfinityDungeon.OnClickedInfoTap(1);
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == clearTime), 10f));
+			}
+		}
 	}
 }
