@@ -61,6 +61,8 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Server.StopAsync().GetAwaiter().GetResult();
+			// Disposed too, so its configuration's file watchers (inotify instances, a few per user on the machine) don't pile up.
+			Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
 		}
 	}
 }
