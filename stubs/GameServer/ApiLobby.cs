@@ -396,7 +396,8 @@ namespace GameServer
 		}
 
 		// outgame/lobby/(free)produceItem/t/<ticket>/<blacksmithIndex>: up to four materials (index, type, amount)
-		// are used up and the result (index; type 1 item, 5 costume) is made; a free produce spends a free costume count instead.
+		// are used up and the result (index; type 1 item, 5 costume) is made; a free produce spends a free costume count
+		// instead of the materials and the price.
 		private object Blacksmith(Call c, bool free)
 		{
 			JArray row = _tables.Row("Blacksmith", (int)c.L(0)) ?? throw new Refused(NotFound, "unknown recipe");
@@ -404,7 +405,7 @@ namespace GameServer
 			for (int k = 0; k < 4; ++k)
 			{
 				int index = (int)row[2 + 3 * k];
-				if (index == 0)
+				if (index == 0 || free)
 					continue;
 				OwnedItem[] owned = c.User.Items.Where(i => i.Index == index && !c.User.Heroes.Any(h => h.MntItemSrls.Contains(i.Srl))).Take((int)row[4 + 3 * k]).ToArray();
 				if (owned.Length < (int)row[4 + 3 * k])

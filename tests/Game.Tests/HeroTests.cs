@@ -123,5 +123,35 @@ namespace Game.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void CraftTwoCostumesTheFirstFreeTheNextFromItsMaterials()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.BlacksmithMove((int)UIBlacksmith.FactorState.Costume);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance != null && UIBlacksmith.Instance.gameObject.activeInHierarchy, 10f));
+				int ores = Items.Instance.GetItemList(ItemType.Material).Count;
+				System.Func<int> costumes = () => Enumerable.Range(0, Tables.Instance.GetTableLength(TableType.Costume)).Count(i => Sharing.IsExistCostume(Tables.Instance.GetCostumeRow(i).Index));
+				int owned = costumes();
+
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsCreateCompletePopupActiveSelf() && UserGoodsInfo.FreeCostumeCount == 0, 10f));
+				Assert.Equal(ores, Items.Instance.GetItemList(ItemType.Material).Count);
+				Assert.Equal(owned + 1, costumes());
+
+				UIBlacksmith.Instance.InvokeCreateCompletePopupOkButton();
+				long crystal = UserGoodsInfo.Crystal;
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(1);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsCreateCompletePopupActiveSelf() && UserGoodsInfo.Crystal < crystal, 10f));
+				Assert.Equal(ores - 1, Items.Instance.GetItemList(ItemType.Material).Count);
+				Assert.Equal(owned + 2, costumes());
+			}
+		}
 	}
 }
