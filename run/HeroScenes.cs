@@ -20,6 +20,11 @@ namespace Run
 			// The item panel's evolution popup holds its item tile.
 			LobbyScreens["EvolutionPopup"] = typeof(EvolutionPopup);
 			LobbyFields["UIHeroInfo._skillObj"] = host => Enumerable.Range(0, 3).Select(i => SkillSlot(host, "_skillObj" + i)).ToArray();
+			// The cover a gift puts over the affinity screen until the roulette stops: a blank image, no component of the game's.
+			GameObject cover = new GameObject("AffinityBlockLevelPopup", typeof(RectTransform));
+			cover.SetActive(false);
+			cover.AddComponent<Image>();
+			EngineHost.RegisterResource(Bundles.Popup + "AffinityBlockLevelPopup", cover);
 		}
 
 		// An equipment slot of the hero's page: an item tile "Item" and an "Empty" look.

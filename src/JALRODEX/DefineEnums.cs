@@ -574,12 +574,12 @@ namespace JALRODEX
         AFFINITY_GRADE_UP = 0,
     }
 
-    // The quest status number from the server.
+    // The quest status number from the server (UIQuest and the affinity quests: 1 in progress, 2 cleared, 0 done).
     public enum QuestRecordState
     {
-        Progress = 0,
-        Clear = 1,
-        Received = 2,
+        Received = 0,
+        Progress = 1,
+        Clear = 2,
         Deactivate = 3,
     }
 

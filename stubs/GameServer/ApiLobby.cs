@@ -208,6 +208,7 @@ namespace GameServer
 				c.User.Items.Remove(item);
 				bool lucky = _random.Next(100) < (int)gift[3];
 				AffinityUp(hero, (int)gift[1] + (lucky ? (int)gift[4] : 0));
+				CountAffinityQuests(c.User, AffinityPresent);
 				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, advantageNumber = lucky ? _random.Next(2, 5) : 1 };
 			});
 			On("mailBox/GetMailList/t/", c => c.User.Mails.Select(m => ServerMail(c.User, m)));
@@ -427,6 +428,30 @@ namespace GameServer
 			else
 				result = NewItem(c.User, (int)row[14]);
 			return new { result = new { srl = result.Srl, userSrl = c.User.Srl, index = result.Index, level = result.Level, exp = result.Exp, option = result.Option, regdate = Date(DateTime.Now) }, resultType = (int)row[15], materials = used, gold = c.User.Gold, crystal = c.User.Crystal };
+		}
+
+		// PlayRecordType.AffinityPresent: a gift counts for every open affinity quest of that clear type.
+		private const int AffinityPresent = 20;
+
+		// One more of a play record for the affinity quests of its clear type that are open (status 1) and whose hero has
+		// their affinity grade, as AffinityQuestManager counts them; one that reaches its clear value is cleared (status 2).
+		private void CountAffinityQuests(User user, int clearType)
+		{
+			foreach (JArray row in _tables.Rows("AffinityQuest").Cast<JArray>().Where(r => (int)r[7] == clearType))
+			{
+				Progress p = AffinityQuest(user, (int)row[0]);
+				Hero hero = user.Hero((int)row[1]);
+				if (p.Status != 1 || hero == null || hero.Affinity < (int)row[2])
+					continue;
+				if (++p.UserValue >= (int)row[8])
+					p.Status = 2;
+			}
+		}
+
+		// An affinity quest's progress: open (status 1) until it is cleared (2), then received (0).
+		private static Progress AffinityQuest(User user, int index)
+		{
+			return user.AffinityQuests.TryGetValue(index, out Progress p) ? p : user.AffinityQuests[index] = new Progress { Status = 1 };
 		}
 
 		// Affinity exp up to the AffinityGrade row's max exp raises the affinity grade.

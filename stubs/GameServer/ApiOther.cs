@@ -39,7 +39,11 @@ namespace GameServer
 			On("affinityQuest/getReward/", c =>
 			{
 				JArray row = _tables.Row("AffinityQuest", c.I(0)) ?? throw new Refused(NotFound, "unknown affinity quest");
-				Done(c.User.AffinityQuests, c.I(0));
+				Progress quest = AffinityQuest(c.User, c.I(0));
+				if (quest.Status != 2)
+					throw new Refused(NotAllowed, "affinity quest not cleared");
+				quest.Status = 0;
+				quest.LastTime = DateTime.Now;
 				GiveRes(c.User, (int)row[9], (int)row[10], (int)row[11]);
 				Hero hero = Hero(c.User, (int)row[1]);
 				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, questData = AffinityQuestData(c.User) };
@@ -116,7 +120,7 @@ namespace GameServer
 			});
 		}
 
-		// Marks a mission, quest or affinity quest rewarded (status 2), once.
+		// Marks a mission or quest rewarded (status 2), once.
 		private static Progress Done(Dictionary<int, Progress> progress, int index)
 		{
 			Progress p = progress.TryGetValue(index, out p) ? p : progress[index] = new Progress();

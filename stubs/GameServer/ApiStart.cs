@@ -207,7 +207,7 @@ namespace GameServer
 		{
 			return _tables.Rows("AffinityQuest").Cast<JArray>().Select(r =>
 			{
-				Progress p = u.AffinityQuests.TryGetValue((int)r[0], out p) ? p : new Progress();
+				Progress p = AffinityQuest(u, (int)r[0]);
 				return (object)new { userSrl = u.Srl, affinityQuestIndex = (int)r[0], clearType = (int)r[7], clearValue = (int)r[8], resType = (int)r[9], resValue = (int)r[10], resCount = (int)r[11], status = p.Status, userValue = p.UserValue };
 			}).ToArray();
 		}

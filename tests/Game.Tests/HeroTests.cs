@@ -153,5 +153,30 @@ namespace Game.Tests
 				Assert.Equal(owned + 2, costumes());
 			}
 		}
+
+		[Fact]
+		public void AGiftClearsTheAffinityQuestsThenOneIsClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.AffinityMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.AffinityTalk != null && LobbyManager.Instance.AffinityTalk.gameObject.activeInHierarchy, 10f));
+				UIAffinityTalk talk = LobbyManager.Instance.AffinityTalk;
+				Assert.All(Players.Selfs, hero => Assert.Contains(Sharing.AffinityQuestData, q => q.characterIndex == hero.Definition.Index && q.status == (int)QuestRecordState.Progress));
+
+				talk.ClickedTalkOrGift(1);
+				Assert.True(game.RunUntil(() => talk.AffinityGiftWindow.GiftWindowObj.activeSelf && talk.AffinityGiftWindow.SelectedGift != null, 10f));
+				talk.AffinityGiftWindow.GiftButtonClicked();
+				Assert.True(game.RunUntil(() => !talk.isBlockCharacter && PopupControl.Instance.POPUP_ROUTE.transform.Find("AffinityBlockLevelPopup") == null, 20f));
+				talk.ClickedTalkOrGift(0);
+				Assert.True(game.RunUntil(() => talk.AffinityTalkWindow.TalkWindowObj.activeSelf && !talk.WindowSwitching, 10f));
+
+				UIAffinityTalkElement row = talk.AffinityTalkWindow.DialogueList.Single();
+				Assert.Equal((int)QuestRecordState.Clear, row.AffinityQuest.status);
+				talk.AffinityTalkWindow.OnClickedTalkButton(row);
+				talk.AffinityTalkWindow.GetComponentInChildren<UIAffinityQuest>().GetComponentsInChildren<Button>().Single(b => b.name == "_button0").onClick.Invoke();
+				Assert.True(game.RunUntil(() => row == null && talk.AffinityTalkWindow.DialogueList.Single().AffinityQuest.status == (int)QuestRecordState.Received, 10f));
+			}
+		}
 	}
 }
