@@ -20,11 +20,24 @@ namespace Run
 			// The item panel's evolution popup holds its item tile.
 			LobbyScreens["EvolutionPopup"] = typeof(EvolutionPopup);
 			LobbyFields["UIHeroInfo._skillObj"] = host => Enumerable.Range(0, 3).Select(i => SkillSlot(host, "_skillObj" + i)).ToArray();
+			// The top bar's team title panel, hidden until its button opens it: four tabs, three column heads, and a row
+			// prefab with its button.
+			LobbyFields["UITopInfo._teamTitle"] = host => Hidden((Component)MakePart(host, "_teamTitle", typeof(UITeamTitle), 1, true, false));
+			LobbyArrays["UITeamTitle._tabBtnText"] = 4;
+			LobbyArrays["UITeamTitle._tabImage"] = 4;
+			LobbyArrays["UITeamTitle._panelColumnText"] = 3;
+			_lobbyBPrefabs[Bundles.TeamTitlePrefab + "TeamTitleItem"] = () => MakePrefab("TeamTitleItem", typeof(UITeamTitleItem), true);
 			// The cover a gift puts over the affinity screen until the roulette stops: a blank image, no component of the game's.
 			GameObject cover = new GameObject("AffinityBlockLevelPopup", typeof(RectTransform));
 			cover.SetActive(false);
 			cover.AddComponent<Image>();
 			EngineHost.RegisterResource(Bundles.Popup + "AffinityBlockLevelPopup", cover);
+		}
+
+		private static Component Hidden(Component part)
+		{
+			part.gameObject.SetActive(false);
+			return part;
 		}
 
 		// An equipment slot of the hero's page: an item tile "Item" and an "Empty" look.

@@ -56,6 +56,9 @@ namespace JALRODEX
         private Text _title;
 
         [SerializeField]
+        private UITeamTitle _teamTitle;
+
+        [SerializeField]
         private ItemCounter[] _counters;
 
         [SerializeField]
@@ -486,6 +489,12 @@ namespace JALRODEX
         {
             GameObject go = PopupControl.Instance.PopupCreation("UITeamMarkNew");
             LobbyManager.Instance.SetTeamMarkPopup(go.GetComponent<UITeamMarkNew>());
+        }
+
+        public void OnTeamTitleButtonClicked()
+        {
+            _teamTitle.gameObject.SetActive(true);
+            _teamTitle.OnClickTab(0);
         }
 
         public enum ScreenType

@@ -174,12 +174,12 @@ namespace GameServer
 			});
 			On("outgame/title/mount/t/", c =>
 			{
-				if (!c.User.Titles.Contains(c.I(1)))
+				if (!Titles(c.User).Contains(c.I(1)))
 					throw new Refused(NotFound, "title not owned");
 				c.User.MntTitle[c.I(0)] = c.I(1);
 				return new { titleIndex = c.I(1) };
 			});
-			On("outgame/title/list/t/", c => new { titles = c.User.Titles });
+			On("outgame/title/list/t/", c => new { titles = Titles(c.User) });
 			On("outgame/lobby/produceItem/t/", c => Blacksmith(c, false));
 			On("outgame/lobby/freeProduceItem/t/", c => Blacksmith(c, true));
 			On("affinity/startTalk/t/", c =>
@@ -238,6 +238,13 @@ namespace GameServer
 			On("iap/validation/ios/t/", c => Validate(c, 1, null, c.S(0)));
 			On("iap/validation/aos/t/", c => Validate(c, 2, c.S(1), c.S(2)));
 			On("iap/validation/oneStore/t/", c => Validate(c, 3, null, c.S(2)));
+		}
+
+		// The team titles the user has: a TeamTitle row of clear type 0 from the start, of clear type 1 from the team
+		// level of its clear value.
+		private int[] Titles(User user)
+		{
+			return _tables.Rows("TeamTitle").Cast<JArray>().Where(r => (int)r[3] == 0 || ((int)r[3] == 1 && user.Level >= (int)r[4])).Select(r => (int)r[0]).ToArray();
 		}
 
 		// The last count of the hero's contract stones (Player.OpenItemIndex), the ones the game takes; refused when short.

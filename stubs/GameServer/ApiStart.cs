@@ -124,7 +124,7 @@ namespace GameServer
 				stagePotionRegenTime = PotionRegenSeconds,
 				battlePotionRegenTime = PotionRegenSeconds,
 				affinityPotionRegenTime = PotionRegenSeconds,
-				titles = user.Titles,
+				titles = Titles(user),
 				subscriptionIds = new string[0],
 				tutorial = user.Tutorial,
 				dailyEvent = new[] { new { rewardsTable = DailyRewards, isFirstLogin = firstToday ? 1 : 0, userCount = user.AttendanceDays } },

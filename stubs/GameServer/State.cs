@@ -93,7 +93,6 @@ namespace GameServer
 		// The owned mark of each type (TeamMark rows, one per type), and the mark each team wears.
 		public int[] TeamMark = { 0, 10, 20, 30 };
 		public int[] MntTeamMark = new int[4];
-		public int[] Titles = { 1 };
 		public int[] MntTitle = { 1, 1, 1 };
 		public int[] ProfileIcons = { 1, 2, 3 };
 		public int MntProfileIcon = 1;

@@ -178,5 +178,26 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => row == null && talk.AffinityTalkWindow.DialogueList.Single().AffinityQuest.status == (int)QuestRecordState.Received, 10f));
 			}
 		}
+
+		[Fact]
+		public void ChooseATeamTitleButNotOneAboveTheTeamLevel()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.TopInfo.OnTeamTitleButtonClicked();
+				UITeamTitle panel = LobbyManager.Instance.TopInfo.GetComponentInChildren<UITeamTitle>();
+				UITeamTitleItem title = panel._itemList.First(t => t.getIsOpend() && t.getTitleIndex() != UserGoodsInfo.mntTeamTitle[UserGoodsInfo.mntTeamIndex]);
+
+				title.OnClickItem();
+				panel.OnClickChangeBnt();
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.mntTeamTitle[UserGoodsInfo.mntTeamIndex] == title.getTitleIndex(), 10f));
+
+				UITeamTitleItem locked = panel._itemList.Single(t => !t.getIsOpend());
+				locked.OnClickItem();
+				Assert.False(locked._outLine.gameObject.activeSelf);
+				panel.OnClickClose();
+			}
+		}
 	}
 }
