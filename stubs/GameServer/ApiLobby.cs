@@ -176,12 +176,12 @@ namespace GameServer
 			});
 			On("outgame/title/mount/t/", c =>
 			{
-				if (!c.User.Titles.Contains(c.I(1)))
+				if (!Titles(c.User).Contains(c.I(1)))
 					throw new Refused(NotFound, "title not owned");
 				c.User.MntTitle[c.I(0)] = c.I(1);
 				return new { titleIndex = c.I(1) };
 			});
-			On("outgame/title/list/t/", c => new { titles = c.User.Titles });
+			On("outgame/title/list/t/", c => new { titles = Titles(c.User) });
 			On("outgame/lobby/produceItem/t/", c => Blacksmith(c, false));
 			On("outgame/lobby/freeProduceItem/t/", c => Blacksmith(c, true));
 			On("affinity/startTalk/t/", c =>
@@ -210,6 +210,7 @@ namespace GameServer
 				c.User.Items.Remove(item);
 				bool lucky = _random.Next(100) < (int)gift[3];
 				AffinityUp(hero, (int)gift[1] + (lucky ? (int)gift[4] : 0));
+				CountAffinityQuests(c.User, AffinityPresent);
 				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, advantageNumber = lucky ? _random.Next(2, 5) : 1 };
 			});
 			On("mailBox/GetMailList/t/", c => c.User.Mails.Select(m => ServerMail(c.User, m)));
@@ -239,6 +240,13 @@ namespace GameServer
 			On("iap/validation/ios/t/", c => Validate(c, 1, null, c.S(0)));
 			On("iap/validation/aos/t/", c => Validate(c, 2, c.S(1), c.S(2)));
 			On("iap/validation/oneStore/t/", c => Validate(c, 3, null, c.S(2)));
+		}
+
+		// The team titles the user has: a TeamTitle row of clear type 0 from the start, of clear type 1 from the team
+		// level of its clear value.
+		private int[] Titles(User user)
+		{
+			return _tables.Rows("TeamTitle").Cast<JArray>().Where(r => (int)r[3] == 0 || ((int)r[3] == 1 && user.Level >= (int)r[4])).Select(r => (int)r[0]).ToArray();
 		}
 
 		// The last count of the hero's contract stones (Player.OpenItemIndex), the ones the game takes; refused when short.
@@ -406,7 +414,8 @@ namespace GameServer
 		}
 
 		// outgame/lobby/(free)produceItem/t/<ticket>/<blacksmithIndex>: up to four materials (index, type, amount)
-		// are used up and the result (index; type 1 item, 5 costume) is made; a free produce spends a free costume count instead.
+		// are used up and the result (index; type 1 item, 5 costume) is made; a free produce spends a free costume count
+		// instead of the materials and the price.
 		private object Blacksmith(Call c, bool free)
 		{
 			JArray row = _tables.Row("Blacksmith", (int)c.L(0)) ?? throw new Refused(NotFound, "unknown recipe");
@@ -414,7 +423,7 @@ namespace GameServer
 			for (int k = 0; k < 4; ++k)
 			{
 				int index = (int)row[2 + 3 * k];
-				if (index == 0)
+				if (index == 0 || free)
 					continue;
 				OwnedItem[] owned = c.User.Items.Where(i => i.Index == index && !c.User.Heroes.Any(h => h.MntItemSrls.Contains(i.Srl))).Take((int)row[4 + 3 * k]).ToArray();
 				if (owned.Length < (int)row[4 + 3 * k])
@@ -436,6 +445,30 @@ namespace GameServer
 			else
 				result = NewItem(c.User, (int)row[14]);
 			return new { result = new { srl = result.Srl, userSrl = c.User.Srl, index = result.Index, level = result.Level, exp = result.Exp, option = result.Option, regdate = Date(DateTime.Now) }, resultType = (int)row[15], materials = used, gold = c.User.Gold, crystal = c.User.Crystal };
+		}
+
+		// PlayRecordType.AffinityPresent: a gift counts for every open affinity quest of that clear type.
+		private const int AffinityPresent = 20;
+
+		// One more of a play record for the affinity quests of its clear type that are open (status 1) and whose hero has
+		// their affinity grade, as AffinityQuestManager counts them; one that reaches its clear value is cleared (status 2).
+		private void CountAffinityQuests(User user, int clearType)
+		{
+			foreach (JArray row in _tables.Rows("AffinityQuest").Cast<JArray>().Where(r => (int)r[7] == clearType))
+			{
+				Progress p = AffinityQuest(user, (int)row[0]);
+				Hero hero = user.Hero((int)row[1]);
+				if (p.Status != 1 || hero == null || hero.Affinity < (int)row[2])
+					continue;
+				if (++p.UserValue >= (int)row[8])
+					p.Status = 2;
+			}
+		}
+
+		// An affinity quest's progress: open (status 1) until it is cleared (2), then received (0).
+		private static Progress AffinityQuest(User user, int index)
+		{
+			return user.AffinityQuests.TryGetValue(index, out Progress p) ? p : user.AffinityQuests[index] = new Progress { Status = 1 };
 		}
 
 		// Affinity exp up to the AffinityGrade row's max exp raises the affinity grade.
