@@ -37,7 +37,7 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialType.NickNameTutorial] == 10000 && UINickNameInputPopup.Instance == null, 10f));
 				Assert.Equal("Tester", UserGoodsInfo.Nickname);
 				// The lobby's explanation follows; a tap on the cover ends the group's steps.
-				Assert.True(game.RunUntil(() => TutorialRender.Instance.button != null, 5f));
+				Assert.True(game.RunUntil(() => GameObject.Find("TutorialRender") != null, 5f));
 				TutorialRender.Instance.button.onClick.Invoke();
 				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing(), 5f));
 
@@ -179,12 +179,12 @@ namespace Game.Tests
 			}
 		}
 
-		// Runs until the condition holds, skipping a scenario that plays on the way by its Skip button.
+		// Runs until the condition holds, skipping a scenario that plays on the way by its Skip button once it shows a line.
 		internal static bool RunSkippingScenarios(TestGame game, Func<bool> condition, float seconds)
 		{
 			return game.RunUntil(() =>
 			{
-				if (ScenarioManager.Instance != null && !ScenarioManager.Instance.IsCompleted)
+				if (ScenarioManager.Instance != null && !ScenarioManager.Instance.IsCompleted && ScenarioManager.Instance.GetComponentsInChildren<Text>().Any(t => !string.IsNullOrEmpty(t.text)))
 					ScenarioManager.Instance.OnSkipButton();
 				return condition();
 			}, seconds);
@@ -249,6 +249,39 @@ namespace Game.Tests
 				enterTheFirstStage();
 				Assert.True(game.RunUntil(() => !ScenarioManager.Instance.IsCompleted || (BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle), 60f));
 				Assert.True(ScenarioManager.Instance.IsCompleted);
+			}
+		}
+
+		// A new user's first day: the first battle (its scenarios and lesson skipped), the nickname step, and back on
+		// the lobby from another screen the day's popups come: the offers, then the daily reward with today's given.
+		[Fact]
+		public void ANewUsersFirstLobbyShowsTheDailyRewardAfterTheOffers()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				Assert.True(RunSkippingScenarios(game, () => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 120f));
+				CharacterTests.SkipTheLesson(game);
+				Assert.True(RunSkippingScenarios(game, () => UINickNameInputPopup.Instance != null, 120f));
+				UINickNameInputPopup.Instance.GetComponentInChildren<InputField>(true).text = "Tester";
+				UINickNameInputPopup.Instance.OnClickOk();
+				Assert.True(game.RunUntil(() => UINickNameInputPopup.Instance == null && GameObject.Find("TutorialRender") != null, 10f));
+				TutorialRender.Instance.button.onClick.Invoke();
+				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing(), 5f));
+
+				LobbyManager.Instance.MissionMove();
+				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Mission && !UIFadeInOut.Instance.IsFading, 10f));
+				LobbyManager.Instance.LobbyMainMove();
+				foreach (string offer in new[] { "PopupEvent", "PopupEventForSupply" })
+				{
+					PopupEvent popup = null;
+					Assert.True(game.RunUntil(() => (popup = PopupControl.Instance.GetComponentsInChildren<PopupEvent>().FirstOrDefault(p => p.name == offer)) != null, 10f));
+					popup.DestroyPopup();
+				}
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>().Length == 7, 10f));
+				UIDailyRewardListPrefab today = UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>().Single(d => d.ClearObj.activeSelf);
+				Assert.Equal("DAY 1", today.DayCount.text);
+				Assert.False(today.ClearMark.activeSelf);
 			}
 		}
 	}
