@@ -36,10 +36,10 @@ namespace Game.Tests
 				UINickNameInputPopup.Instance.OnClickOk();
 				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialType.NickNameTutorial] == 10000 && UINickNameInputPopup.Instance == null, 10f));
 				Assert.Equal("Tester", UserGoodsInfo.Nickname);
-				// The lobby's explanation follows; a tap on the cover ends the group's steps.
-				Assert.True(game.RunUntil(() => GameObject.Find("TutorialRender") != null, 5f));
-				TutorialRender.Instance.button.onClick.Invoke();
-				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing(), 5f));
+				// The group's next steps lead to the team battle's boss rooms.
+				TapStep(game);
+				TapStep(game);
+				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing() && Sharing.FrameTop() == FrameType.TeamBattleRoom, 5f));
 
 				game.Boot();
 				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
@@ -49,9 +49,10 @@ namespace Game.Tests
 			}
 		}
 
-		// A tap on what the lobby tutorial's step shows: its select effect, else the cover.
+		// A tap on what the lobby tutorial's step shows, once it shows: its select effect, else the cover.
 		private static void TapStep(TestGame game)
 		{
+			Assert.True(game.RunUntil(() => GameObject.Find("TutorialRender") != null, 5f));
 			Button effect = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(button => button.name == "SelectEffect");
 			(effect ?? TutorialRender.Instance.button).onClick.Invoke();
 			game.RunUntil(() => false, 0.5f);
@@ -265,8 +266,9 @@ namespace Game.Tests
 				Assert.True(RunSkippingScenarios(game, () => UINickNameInputPopup.Instance != null, 120f));
 				UINickNameInputPopup.Instance.GetComponentInChildren<InputField>(true).text = "Tester";
 				UINickNameInputPopup.Instance.OnClickOk();
-				Assert.True(game.RunUntil(() => UINickNameInputPopup.Instance == null && GameObject.Find("TutorialRender") != null, 10f));
-				TutorialRender.Instance.button.onClick.Invoke();
+				Assert.True(game.RunUntil(() => UINickNameInputPopup.Instance == null, 10f));
+				TapStep(game);
+				TapStep(game);
 				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing(), 5f));
 
 				LobbyManager.Instance.MissionMove();
