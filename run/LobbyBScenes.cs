@@ -27,6 +27,7 @@ namespace Run
 			{ Bundles.Gotcha + "GachaBoxShadow", () => new GameObject("GachaBoxShadow") },
 			{ Bundles.Popup + "UITeamMarkOptionRecord", () => Part<UITeamMarkRecord>() },
 			{ Bundles.Popup + "TogoMailPopup", () => Screen<TogoMailPopup>("TogoMailPopup") },
+			{ Bundles.Popup + "UserLevelUpPopup", () => Screen<UIUserLevelUp>("UserLevelUpPopup") },
 			{ Bundles.Popup + "Mail", () => Screen<UIMail>("Mail", "_mailItemPrefab", Part<MailItem>()) },
 			{ Bundles.Popup + "SweepPopup", () => Screen<SweepPopup>("SweepPopup", "_resultPrefab", Part<SweepResult>()) },
 		};

@@ -286,6 +286,7 @@ namespace GameServer
 			else if (mailSrl == 0)
 				Pay(c.User, (int)row[6], (int)row[7]);
 			JArray pool = (JArray)_tables.Pools[((int)row[10]).ToString()] ?? throw new Refused(NotFound, "no gacha pool");
+			CountPlay(c.User, 19, 1);
 			List<OwnedItem> items = new List<OwnedItem>();
 			for (int i = 0; i < ((int)row[8] == 10 ? 11 : Math.Max(1, (int)row[8])); ++i)
 				items.Add(NewItem(c.User, (int)pool[_random.Next(pool.Count)]));

@@ -13,7 +13,9 @@ namespace GameServer
 			On("mission/getReward/", c =>
 			{
 				JArray row = _tables.Row("Mission", c.I(0)) ?? throw new Refused(NotFound, "unknown mission");
-				Progress p = Done(c.User.Missions, c.I(0));
+				if (!c.User.Missions.TryGetValue(c.I(0), out Progress played) || played.UserValue < (int)row[7])
+					throw new Refused(NotAllowed, "mission not finished");
+				Done(c.User.Missions, c.I(0));
 				Mail mail = AddMail(c.User, "mission", "Mission", "Reward", (int)row[12], (int)row[13]);
 				int level = c.User.Level;
 				AddExp(c.User, (int)row[15]);
@@ -118,6 +120,18 @@ namespace GameServer
 				Console.Error.WriteLine("client log: " + string.Join(" / ", c.Args));
 				return new { };
 			});
+		}
+
+		// Counts plays of a PlayRecordType (src/JALRODEX/DefineEnums.cs: 0 a stage cleared, 19 a draw) towards each mission
+		// that clears by it, as the client's MissionManager counts them.
+		private void CountPlay(User user, int playRecordType, int count)
+		{
+			foreach (JArray row in _tables.Rows("Mission").Cast<JArray>().Where(r => (int)r[6] == playRecordType))
+			{
+				Progress p = user.Missions.TryGetValue((int)row[0], out p) ? p : user.Missions[(int)row[0]] = new Progress();
+				p.UserValue += count;
+				p.LastTime = DateTime.Now;
+			}
 		}
 
 		// Marks a mission or quest rewarded (status 2), once.

@@ -190,7 +190,8 @@ namespace GameServer
 			return _tables.Rows("Mission").Cast<JArray>().Select(r =>
 			{
 				Progress p = u.Missions.TryGetValue((int)r[0], out p) ? p : new Progress();
-				return (object)new { userSrl = u.Srl, missionIndex = (int)r[0], missionType = (int)r[3], level = (int)r[2], levelType = (int)r[1], playType = (int)r[5], clearType = (int)r[6], clearValue = (int)r[7], characterIndex = (int)r[10], characterLevel = (int)r[11], lastTime = Date(p.LastTime), limitTime = Date(DateTime.Today.AddDays(1)), status = p.Status, userValue = p.UserValue };
+				// The client's MissionManager.ClearState (0) is a received reward, NoClearState (1) one not yet received.
+				return (object)new { userSrl = u.Srl, missionIndex = (int)r[0], missionType = (int)r[3], level = (int)r[2], levelType = (int)r[1], playType = (int)r[5], clearType = (int)r[6], clearValue = (int)r[7], characterIndex = (int)r[10], characterLevel = (int)r[11], lastTime = Date(p.LastTime), limitTime = Date(DateTime.Today.AddDays(1)), status = p.Status == 2 ? 0 : 1, userValue = p.UserValue };
 			}).ToArray();
 		}
 
@@ -318,6 +319,7 @@ namespace GameServer
 			JArray stage = StageRow(u.PlayingStage);
 			int index = u.PlayingStage;
 			u.PlayingStage = 0;
+			CountPlay(u, 0, 1);
 			int[] alive = a.Take(a.Length - 3).Select(int.Parse).ToArray();
 			int grade = Math.Max(1, Math.Min(3, alive.Length));
 			int[] n = { index / 1000000 % 10, index / 100000 % 10, index / 10000 % 10, index / 100 % 100, index % 100 };
@@ -378,6 +380,7 @@ namespace GameServer
 			{
 				c.User.Items.Remove(ticket);
 				TakePotion(c.User);
+				CountPlay(c.User, 0, 1);
 				c.User.Gold += (int)stage[7];
 				AddExp(c.User, (int)stage[6]);
 				JArray items = (JArray)stage[9];

@@ -1,8 +1,10 @@
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using JALRODEX;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -60,10 +62,20 @@ namespace Game.Tests
 		public static void TapTheBox(TestGame game)
 		{
 			GachaBoxInfoHook box = null;
-			Assert.True(game.RunUntil(() => Object.FindObjectOfType<Gotcha>().DoesEndMovie && (box = Object.FindObjectOfType<GachaBoxInfoHook>()) != null, 20f));
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<Gotcha>() is Gotcha gotcha && gotcha.DoesEndMovie && (box = Object.FindObjectOfType<GachaBoxInfoHook>()) != null, 20f));
 			EngineHost.Click(OffsetFollowCamera.Instance.Camera.WorldToScreenPoint(box.transform.position));
 			EngineHost.RunFrames(3);
 			Assert.True(box._boxInfo.IsOpened);
+		}
+
+		// A draw from the gacha tab's card: the movie drops its box, a tap opens it, OK goes back to the shop.
+		public static void Draw(TestGame game, int card)
+		{
+			ShopCards(game, ShopCategory.Gacha)[card].ClickedBuyBtn();
+			TapTheBox(game);
+			EngineHost.RunFor(2f);
+			Object.FindObjectOfType<Gotcha>().OnOkButton();
+			Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Shop && Object.FindObjectOfType<UIShopContent>() != null, 10f));
 		}
 
 		public static int ItemCount()
@@ -185,20 +197,27 @@ namespace Game.Tests
 			}
 		}
 
+		// After a draw, the draw mission's reward is claimed from its button; the stage mission, not played, has its button off.
 		[Fact]
 		public void MissionRewardIsClaimed()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				MissionManager.Instance.IncreasePlayRecordCountAllPeriod(PlayRecordType.AdventureAchievement, 3);
+				Lobby.TapTheLobby();
+				Lobby.Draw(game, 0);
 				LobbyManager.Instance.MissionMove();
-				UIMission mission = Lobby.Wait<UIMission>(game);
-				UIMissionRecord record = null;
-				Assert.True(game.RunUntil(() => (record = Object.FindObjectsOfType<UIMissionRecord>().FirstOrDefault(r => r.MissionIndex == 1)) != null, 10f));
+				Lobby.Wait<UIMission>(game);
+				UIMissionRecord[] records = null;
+				Assert.True(game.RunUntil(() => (records = Object.FindObjectsOfType<UIMissionRecord>()).Length == 2, 10f));
+				System.Func<int, Button> button = index => (Button)typeof(UIMissionRecord).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(records.First(r => r.MissionIndex == index));
+				Assert.False(button(1).interactable);
+				Assert.True(button(2).interactable);
+				Assert.False(MissionManager.Instance.DidMissionClear(2));
 
-				mission.RequestReward(record.MissionIndex);
+				button(2).onClick.Invoke();
 
-				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(1), 10f));
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(2), 10f));
+				Assert.Contains("\"title\": \"Mission\"", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
 		}
 
@@ -347,18 +366,13 @@ namespace Game.Tests
 			using (TestGame game = Lobby.Boot())
 			{
 				Lobby.TapTheLobby();
-				UIShopContent draw = Lobby.ShopCards(game, ShopCategory.Gacha)[0];
 				long crystal = UserGoodsInfo.Crystal;
 				int items = Lobby.ItemCount();
 
-				draw.ClickedBuyBtn();
+				Lobby.Draw(game, 0);
 
-				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 1, 20f));
+				Assert.Equal(items + 1, Lobby.ItemCount());
 				Assert.Equal(crystal - 30, UserGoodsInfo.Crystal);
-				Lobby.TapTheBox(game);
-				EngineHost.RunFor(2f);
-				Object.FindObjectOfType<Gotcha>().OnOkButton();
-				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Shop && Object.FindObjectOfType<UIShopContent>() != null, 10f));
 			}
 		}
 
@@ -394,13 +408,10 @@ namespace Game.Tests
 				long gold = UserGoodsInfo.Gold;
 				int items = Lobby.ItemCount();
 
-				Lobby.ShopCards(game, ShopCategory.Gacha)[1].ClickedBuyBtn();
+				Lobby.Draw(game, 1);
 
-				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 1, 20f));
+				Assert.Equal(items + 1, Lobby.ItemCount());
 				Assert.Equal(gold, UserGoodsInfo.Gold);
-				Lobby.TapTheBox(game);
-				EngineHost.RunFor(2f);
-				Object.FindObjectOfType<Gotcha>().OnOkButton();
 				UIShopContent free = null;
 				Assert.True(game.RunUntil(() => (free = Object.FindObjectsOfType<UIShopContent>().ElementAtOrDefault(1)) != null, 10f));
 				EngineHost.RunFrames(2);
