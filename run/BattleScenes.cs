@@ -29,6 +29,10 @@ namespace Run
 			{ typeof(UIPvPHPGauge), c => c.gameObject.SetActive(false) },
 			{ typeof(UIBattle), c => Serialized((UIBattle)c, "_uiPvPPlayerPrefab", BattlePrefab(Bundles.Battle + "UIPlayerController")) },
 			{ typeof(UIPvPResult), c => ((UIPvPResult)c)._result = ((Component)MakeChild(c.gameObject, "_result", typeof(UnityEngine.UI.Image))).gameObject },
+			// The target gauge's looks, one a mode (boss, named enemy, normal enemy).
+			{ typeof(UITargetHPGauge), c => Serialized((UITargetHPGauge)c, "_backgrounds", new[] { BlankSprite(), BlankSprite(), BlankSprite() }, "_bars", new[] { BlankSprite(), BlankSprite(), BlankSprite() }) },
+			// The raid result's title is an image its animation shows.
+			{ typeof(UIRaidResult), c => Serialized((UIRaidResult)c, "_result", Child(c.gameObject, "_result").AddComponent<UnityEngine.UI.Image>().gameObject) },
 			// The result's grade stars are images the victory lights.
 			{ typeof(UIBattleResult), c => ((UIBattleResult)c).Star = Enumerable.Range(0, 3).Select(i => Child(c.gameObject, "Star" + i).AddComponent<UnityEngine.UI.Image>().gameObject).ToArray() },
 			{ typeof(Damage), c => Serialized((Damage)c, "_fonts", new[] { new Font(), new Font(), new Font(), new Font() }, "_criticalFont", new Font()) },
@@ -121,9 +125,10 @@ namespace Run
 			unit.AddComponent<SimpleAnimator>();
 			unit.AddComponent<NavMeshAgent>();
 			string kind = path.Substring(0, path.IndexOf('/') + 1);
-			System.Type body = kind == "Enemy/" ? typeof(Enemy) : kind == "Boss/" ? typeof(Boss) : (kind == "Player/" || kind == "Costume/") && !path.Contains("_Weapon") ? typeof(Player) : null;
+			System.Type body = kind == "Enemy/" ? typeof(Enemy) : kind == "Boss/" ? typeof(Boss) : kind == "Found_Boss/" ? typeof(FoundRaidBoss) : (kind == "Player/" || kind == "Costume/") && !path.Contains("_Weapon") ? typeof(Player) : null;
+			// A found raid's boss plays its model's clips.
 			if (body != null)
-				Fill(unit.AddComponent(body));
+				Fill(body == typeof(FoundRaidBoss) ? Serialized(unit.AddComponent<FoundRaidBoss>(), "_animation", animation) : unit.AddComponent(body));
 			if (body == typeof(Player))
 				Fill(Serialized(Child(unit, "HPGauge").AddComponent<HPGaugePlayerOnHead>(), "_barSprites", new[] { BlankSprite(), BlankSprite() }));
 			Finish(unit, false);

@@ -75,9 +75,8 @@ namespace GameServer
 				Raid r = RaidOf(c);
 				if (r.BossRemainHp <= 0 || r.Limit <= DateTime.Now)
 					throw new Refused(NotAllowed, "raid over");
-				if (c.User.BattlePotion < 1)
-					throw new Refused(NotEnoughPotion, "no battle potion");
-				c.User.BattlePotion--;
+				// The stage potion the raid's boss popup checks.
+				TakePotion(c.User);
 				c.User.PlayingRaid = r.Srl;
 				return new { };
 			});

@@ -250,38 +250,6 @@ namespace Game.Tests
 		}
 	
 
-		// A raid the user found and beat (its fight is the battle's, called here straight) is listed among the
-		// finished ones and its reward claimed.
-		[Fact]
-		public void ClearedRaidIsListedAndClaimed()
-		{
-			using (TestGame game = Lobby.Boot())
-			{
-				string ticket = HttpManager.Instance.Ticket;
-				HttpManager.Instance.CallTutorialSave((int)TutorialPart.Raid, 10000);
-				string raidSrl = (string)Lobby.Api(game, "outgame/tutorial/raidTutorial/t/" + ticket + "/" + (int)TutorialPart.Raid + "/10000")["onFriendRaid"]["srl"];
-				Lobby.Api(game, "ingame/friendRaid/start/" + raidSrl + "/t/" + ticket);
-				Lobby.Api(game, "ingame/friendRaid/end/" + raidSrl + "/100000000/t/" + ticket);
-				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialPart.Raid] == 10000, 10f));
-				LobbyManager.Instance.RaidMove();
-				UILobbyRaid raids = Lobby.Wait<UILobbyRaid>(game);
-				// The list's replies open the first tab when they come, so the finished tab is opened after them:
-				// once the list's request has shown the indicator and its last reply has hidden it.
-				game.RunUntil(() => UIIndicator.Instance.IsActivated, 2f);
-				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
-
-				raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1).OnButton();
-				UIRaidOngoingPrefab cleared = null;
-				Assert.True(game.RunUntil(() => (cleared = raids.GetComponentInChildren<UIRaidOngoingPrefab>()) != null, 10f));
-				raids.CompletePrefabClicked(cleared.gameObject);
-				raids.RewardButtonClicked();
-
-				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null, 10f));
-				Assert.Contains("\"resValue\": 1000", Lobby.Api(game, "mailBox/GetMailList/t/" + ticket).ToString());
-			}
-		}
-	
-
 		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
 		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen.
 		[Fact]

@@ -50,7 +50,7 @@ namespace Game.Tests
 		}
 
 		// A tap on what the lobby tutorial's step shows: its select effect, else the cover.
-		private static void TapStep(TestGame game)
+		internal static void TapStep(TestGame game)
 		{
 			Button effect = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(button => button.name == "SelectEffect");
 			(effect ?? TutorialRender.Instance.button).onClick.Invoke();

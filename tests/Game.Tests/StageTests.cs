@@ -169,5 +169,47 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == clearTime), 10f));
 			}
 		}
+
+		// A user back after the first battle who has not been to the raids: the raid screen's tutorial finds a raid
+		// (raidTutorial), its steps' taps ready and start it for the stage potion the boss popup checks, the party
+		// beats the boss, the damage and end go to the server, and the cleared raid's reward is claimed to the mailbox.
+		[Fact]
+		public void TheRaidTutorialFindsARaidThatIsBeatenAndClaimed()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
+				for (int group = 0; group < Sharing.Tutorial.Length; ++group)
+					if (group != (int)TutorialPart.Raid && Sharing.Tutorial[group] != 10000)
+						HttpManager.Instance.CallTutorialSave(group, 10000);
+				Assert.True(game.RunUntil(() => Sharing.Tutorial.Where((step, group) => group != (int)TutorialPart.Raid).All(step => step == 10000), 10f));
+				game.Boot();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+				LobbyManager.Instance.RaidMove();
+				UILobbyRaid raids = Lobby.Wait<UILobbyRaid>(game);
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialPart.Raid] == 10000 && raids.GetComponentInChildren<UIRaidOngoingPrefab>() != null, 10f));
+				int potions = UserGoodsInfo.StagePotion;
+				LobbyEntryTests.TapStep(game);
+				LobbyEntryTests.TapStep(game);
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(GamePlayMode.Raid, Sharing.GetCurrentGamePlayMode());
+				Assert.Equal(potions - 1, (int)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
+				Assert.True(game.RunUntil(() => UIRaidResult.Instance != null && UIRaidResult.Instance.gameObject.activeInHierarchy, 120f));
+
+				UIRaidResult.Instance.OnButton((int)RaidResultButtonType.Retry);
+				Assert.True(game.RunUntil(() => (raids = Object.FindObjectOfType<UILobbyRaid>()) != null && !UIFadeInOut.Instance.IsFading, 30f));
+				// The list's replies open the first tab when they come, so the finished tab is opened after them.
+				game.RunUntil(() => UIIndicator.Instance.IsActivated, 2f);
+				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
+				raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1).OnButton();
+				UIRaidOngoingPrefab cleared = null;
+				Assert.True(game.RunUntil(() => (cleared = raids.GetComponentInChildren<UIRaidOngoingPrefab>()) != null, 10f));
+				int mails = UserMailList.m_aMails.Count;
+				raids.CompletePrefabClicked(cleared.gameObject);
+				raids.RewardButtonClicked();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && UserMailList.m_aMails.Count > mails, 10f));
+			}
+		}
 	}
 }
