@@ -199,12 +199,16 @@ namespace Game.Tests
 
 				UIRaidResult.Instance.OnButton((int)RaidResultButtonType.Retry);
 				Assert.True(game.RunUntil(() => (raids = Object.FindObjectOfType<UILobbyRaid>()) != null && !UIFadeInOut.Instance.IsFading, 30f));
-				// The list's replies open the first tab when they come, so the finished tab is opened after them.
-				game.RunUntil(() => UIIndicator.Instance.IsActivated, 2f);
-				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
-				raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1).OnButton();
+				// The list's replies open the first tab when they come (the indicator is up until the last), so the
+				// finished tab is opened once they are in and shows the cleared raid.
+				UITabButton finished = raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1);
 				UIRaidOngoingPrefab cleared = null;
-				Assert.True(game.RunUntil(() => (cleared = raids.GetComponentInChildren<UIRaidOngoingPrefab>()) != null, 10f));
+				Assert.True(game.RunUntil(() =>
+				{
+					if (!UIIndicator.Instance.IsActivated && (cleared = raids.GetComponentInChildren<UIRaidOngoingPrefab>()) == null)
+						finished.OnButton();
+					return cleared != null;
+				}, 10f));
 				int mails = UserMailList.m_aMails.Count;
 				raids.CompletePrefabClicked(cleared.gameObject);
 				raids.RewardButtonClicked();
