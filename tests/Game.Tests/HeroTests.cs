@@ -123,5 +123,81 @@ namespace Game.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void CraftTwoCostumesTheFirstFreeTheNextFromItsMaterials()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.BlacksmithMove((int)UIBlacksmith.FactorState.Costume);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance != null && UIBlacksmith.Instance.gameObject.activeInHierarchy, 10f));
+				int ores = Items.Instance.GetItemList(ItemType.Material).Count;
+				System.Func<int> costumes = () => Enumerable.Range(0, Tables.Instance.GetTableLength(TableType.Costume)).Count(i => Sharing.IsExistCostume(Tables.Instance.GetCostumeRow(i).Index));
+				int owned = costumes();
+
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(0);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsCreateCompletePopupActiveSelf() && UserGoodsInfo.FreeCostumeCount == 0, 10f));
+				Assert.Equal(ores, Items.Instance.GetItemList(ItemType.Material).Count);
+				Assert.Equal(owned + 1, costumes());
+
+				UIBlacksmith.Instance.InvokeCreateCompletePopupOkButton();
+				long crystal = UserGoodsInfo.Crystal;
+				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(1);
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
+				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
+				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsCreateCompletePopupActiveSelf() && UserGoodsInfo.Crystal < crystal, 10f));
+				Assert.Equal(ores - 1, Items.Instance.GetItemList(ItemType.Material).Count);
+				Assert.Equal(owned + 2, costumes());
+			}
+		}
+
+		[Fact]
+		public void AGiftClearsTheAffinityQuestsThenOneIsClaimed()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.AffinityMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.AffinityTalk != null && LobbyManager.Instance.AffinityTalk.gameObject.activeInHierarchy, 10f));
+				UIAffinityTalk talk = LobbyManager.Instance.AffinityTalk;
+				Assert.All(Players.Selfs, hero => Assert.Contains(Sharing.AffinityQuestData, q => q.characterIndex == hero.Definition.Index && q.status == (int)QuestRecordState.Progress));
+
+				talk.ClickedTalkOrGift(1);
+				Assert.True(game.RunUntil(() => talk.AffinityGiftWindow.GiftWindowObj.activeSelf && talk.AffinityGiftWindow.SelectedGift != null, 10f));
+				talk.AffinityGiftWindow.GiftButtonClicked();
+				Assert.True(game.RunUntil(() => !talk.isBlockCharacter && PopupControl.Instance.POPUP_ROUTE.transform.Find("AffinityBlockLevelPopup") == null, 20f));
+				talk.ClickedTalkOrGift(0);
+				Assert.True(game.RunUntil(() => talk.AffinityTalkWindow.TalkWindowObj.activeSelf && !talk.WindowSwitching, 10f));
+
+				UIAffinityTalkElement row = talk.AffinityTalkWindow.DialogueList.Single();
+				Assert.Equal((int)QuestRecordState.Clear, row.AffinityQuest.status);
+				talk.AffinityTalkWindow.OnClickedTalkButton(row);
+				talk.AffinityTalkWindow.GetComponentInChildren<UIAffinityQuest>().GetComponentsInChildren<Button>().Single(b => b.name == "_button0").onClick.Invoke();
+				Assert.True(game.RunUntil(() => row == null && talk.AffinityTalkWindow.DialogueList.Single().AffinityQuest.status == (int)QuestRecordState.Received, 10f));
+			}
+		}
+
+		[Fact]
+		public void ChooseATeamTitleButNotOneAboveTheTeamLevel()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				LobbyManager.Instance.TopInfo.OnTeamTitleButtonClicked();
+				UITeamTitle panel = LobbyManager.Instance.TopInfo.GetComponentInChildren<UITeamTitle>();
+				UITeamTitleItem title = panel._itemList.First(t => t.getIsOpend() && t.getTitleIndex() != UserGoodsInfo.mntTeamTitle[UserGoodsInfo.mntTeamIndex]);
+
+				title.OnClickItem();
+				panel.OnClickChangeBnt();
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => UserGoodsInfo.mntTeamTitle[UserGoodsInfo.mntTeamIndex] == title.getTitleIndex(), 10f));
+
+				UITeamTitleItem locked = panel._itemList.Single(t => !t.getIsOpend());
+				locked.OnClickItem();
+				Assert.False(locked._outLine.gameObject.activeSelf);
+				panel.OnClickClose();
+			}
+		}
 	}
 }
