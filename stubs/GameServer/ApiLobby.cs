@@ -35,6 +35,8 @@ namespace GameServer
 			{
 				JArray row = ShopRow(c.I(0));
 				DateTime end;
+				if (!IsFreeGacha(row))
+					throw new Refused(NotAllowed, "not a free gacha");
 				if (c.User.FreeGachaEnd.TryGetValue(c.I(0), out end) && end > DateTime.Now)
 					throw new Refused(NotAllowed, "free gacha not ready");
 				c.User.FreeGachaEnd[c.I(0)] = DateTime.Now.AddSeconds(int.TryParse((string)row[12], out int wait) ? wait : 86400);
@@ -216,7 +218,7 @@ namespace GameServer
 			On("mailBox/GetAllMailContent/t/", c =>
 			{
 				long[] srls = MailSrls(c);
-				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl && m.Status != 2)))
+				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl && m.Status == 0)))
 					throw new Refused(NotFound, "unknown or received mail");
 				List<object> items = new List<object>();
 				foreach (long srl in srls)
@@ -262,8 +264,16 @@ namespace GameServer
 			return _tables.Row("Shop", index) ?? throw new Refused(NotFound, "unknown shop goods " + index);
 		}
 
-		// A gacha draws ItemCount items from the pool of the row's ResultValue (tables/Shop.json "pools"); paid
-		// unless it comes from a gacha mail (mailSrl > 0, used up) or a free gacha (mailSrl -1).
+		// A free gacha row's first event type is ShopEventType.FreeGacha (6); its event value is the wait in seconds
+		// between free draws.
+		private static bool IsFreeGacha(JArray row)
+		{
+			return ((string)row[11]).Split('+')[0] == "6";
+		}
+
+		// A gacha draws ItemCount items from the pool of the row's ResultValue (tables/Shop.json "pools"), the
+		// eleven-draw (ItemCount 10) one more, as the client opens eleven boxes; paid unless it comes from a gacha
+		// mail (mailSrl > 0, used up) or a free gacha (mailSrl -1).
 		private object Gotcha(Call c, JArray row, long mailSrl)
 		{
 			if ((int)row[9] != 7)
@@ -277,7 +287,7 @@ namespace GameServer
 				Pay(c.User, (int)row[6], (int)row[7]);
 			JArray pool = (JArray)_tables.Pools[((int)row[10]).ToString()] ?? throw new Refused(NotFound, "no gacha pool");
 			List<OwnedItem> items = new List<OwnedItem>();
-			for (int i = 0; i < Math.Max(1, (int)row[8]); ++i)
+			for (int i = 0; i < ((int)row[8] == 10 ? 11 : Math.Max(1, (int)row[8])); ++i)
 				items.Add(NewItem(c.User, (int)pool[_random.Next(pool.Count)]));
 			return new { items = items.Select(i => new { srl = i.Srl, index = i.Index, option = i.Option }), userHonorPoint = c.User.HonorPoint, userCrystal = (long)c.User.Crystal, userGold = c.User.Gold };
 		}
@@ -479,17 +489,18 @@ namespace GameServer
 			return c.Args.SelectMany(a => a.Split(',', '|')).Where(a => a.Length > 0).Select(long.Parse).ToArray();
 		}
 
-		// Gives a mail's reward once (status 2 = received). A gacha mail only names its gacha; the gacha call uses it up.
+		// Gives a mail's reward once; the mail is then read (status 1, MailStatus.Read: the client offers to delete it).
+		// A gacha mail only names its gacha; the gacha call uses it up.
 		private OwnedItem ClaimMail(User user, long srl)
 		{
 			Mail mail = user.Mails.FirstOrDefault(m => m.Srl == srl) ?? throw new Refused(NotFound, "unknown mail " + srl);
-			if (mail.Status == 2)
+			if (mail.Status != 0)
 				throw new Refused(NotAllowed, "mail already received");
 			mail.ReadDate = DateTime.Now;
-			if (mail.ResType == 7 || mail.ResType == 99)
+			if (mail.ResType == 7)
 				return null;
-			mail.Status = 2;
-			return Give(user, mail.ResType, mail.ResValue).FirstOrDefault();
+			mail.Status = 1;
+			return mail.ResType == 99 ? null : Give(user, mail.ResType, mail.ResValue).FirstOrDefault();
 		}
 
 		private object MailContent(User user, long srl)
