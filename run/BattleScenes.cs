@@ -30,6 +30,10 @@ namespace Run
 			{ typeof(UIBattle), c => Serialized((UIBattle)c, "_uiPvPPlayerPrefab", BattlePrefab(Bundles.Battle + "UIPlayerController")) },
 			{ typeof(UIPvPResult), c => ((UIPvPResult)c)._result = ((Component)MakeChild(c.gameObject, "_result", typeof(UnityEngine.UI.Image))).gameObject },
 			{ typeof(UITeamBattleResult), c => ((UITeamBattleResult)c)._result = ((Component)MakeChild(c.gameObject, "_result", typeof(UnityEngine.UI.Image))).gameObject },
+			// The target gauge's looks, one a mode (boss, named enemy, normal enemy).
+			{ typeof(UITargetHPGauge), c => Serialized((UITargetHPGauge)c, "_backgrounds", new[] { BlankSprite(), BlankSprite(), BlankSprite() }, "_bars", new[] { BlankSprite(), BlankSprite(), BlankSprite() }) },
+			// The raid result's title is an image its animation shows.
+			{ typeof(UIRaidResult), c => Serialized((UIRaidResult)c, "_result", Child(c.gameObject, "_result").AddComponent<UnityEngine.UI.Image>().gameObject) },
 			// The result's grade stars are images the victory lights.
 			{ typeof(UIBattleResult), c => ((UIBattleResult)c).Star = Enumerable.Range(0, 3).Select(i => Child(c.gameObject, "Star" + i).AddComponent<UnityEngine.UI.Image>().gameObject).ToArray() },
 			{ typeof(Damage), c => Serialized((Damage)c, "_fonts", new[] { new Font(), new Font(), new Font(), new Font() }, "_criticalFont", new Font()) },
@@ -43,8 +47,14 @@ namespace Run
 			EngineHost.ResourceResolver = path => BattlePrefab(path) ?? next(path);
 			// In the interface's folder, so before any resolver of the lobby's.
 			EngineHost.RegisterResource("Prefabs/UIs/Damage", BattlePrefab("Prefabs/UIs/Damage"));
-			EngineHost.RegisterScene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
+			EngineHost.RegisterScene("Stage_Tutorial", Stage);
 			EngineHost.RegisterScene("Stage_01", Stage);
+		}
+
+		// The start's own run (Main) only: its headless player skips the in-battle lesson.
+		public static void RegisterLessonSkipper()
+		{
+			EngineHost.RegisterScene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
 		}
 
 		private static void Stage()
@@ -110,15 +120,16 @@ namespace Run
 			GameObject model = Child(unit, "Model");
 			model.AddComponent<SkinnedMeshRenderer>().rootBone = Child(model, "Root").transform;
 			Animation animation = model.AddComponent<Animation>();
-			foreach (string clip in new[] { "idle", "run", "attack1", "skill1", "damage", "dead", "victory", "appear", "stun" })
+			foreach (string clip in new[] { "idle", "run", "attack1", "skill1", "skill2", "skill3", "damage", "dead", "victory", "appear", "stun" })
 				animation.AddClip(new AnimationClip { name = clip, length = 1f, wrapMode = clip == "idle" || clip == "run" ? WrapMode.Loop : WrapMode.Once }, clip);
 			Child(unit, "HPGage").transform.localPosition = new Vector3(0f, 2f, 0f);
 			unit.AddComponent<SimpleAnimator>();
 			unit.AddComponent<NavMeshAgent>();
 			string kind = path.Substring(0, path.IndexOf('/') + 1);
-			System.Type body = kind == "Enemy/" ? typeof(Enemy) : kind == "Boss/" ? typeof(Boss) : (kind == "Player/" || kind == "Costume/") && !path.Contains("_Weapon") ? typeof(Player) : null;
+			System.Type body = kind == "Enemy/" ? typeof(Enemy) : kind == "Boss/" ? typeof(Boss) : kind == "Found_Boss/" ? typeof(FoundRaidBoss) : (kind == "Player/" || kind == "Costume/") && !path.Contains("_Weapon") ? typeof(Player) : null;
+			// A found raid's boss plays its model's clips.
 			if (body != null)
-				Fill(unit.AddComponent(body));
+				Fill(body == typeof(FoundRaidBoss) ? Serialized(unit.AddComponent<FoundRaidBoss>(), "_animation", animation) : unit.AddComponent(body));
 			if (body == typeof(Player))
 				Fill(Serialized(Child(unit, "HPGauge").AddComponent<HPGaugePlayerOnHead>(), "_barSprites", new[] { BlankSprite(), BlankSprite() }));
 			Finish(unit, false);
@@ -224,8 +235,9 @@ namespace Run
 		}
 	}
 
-	// The player of the headless start: no one plays the in-battle tutorial's steps, so it taps the tutorial's skip
-	// button when one shows, as a player who skips the lesson would; the party then fights on its own.
+	// The player of the headless start: no one plays the in-battle tutorial's steps nor taps through the battle's
+	// scenario, so it taps the tutorial's skip button when one shows and the scenario's skip while one plays, as a
+	// player who skips them would; the party then fights on its own.
 	public class TutorialSkipper : MonoBehaviour
 	{
 		private void Update()
@@ -233,6 +245,8 @@ namespace Run
 			GameObject skip = GameObject.Find("SkipButton");
 			if (skip != null)
 				skip.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			if (ScenarioManager.Instance != null && !ScenarioManager.Instance.IsCompleted)
+				ScenarioManager.Instance.OnSkipButton();
 		}
 	}
 }

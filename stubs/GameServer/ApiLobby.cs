@@ -35,6 +35,8 @@ namespace GameServer
 			{
 				JArray row = ShopRow(c.I(0));
 				DateTime end;
+				if (!IsFreeGacha(row))
+					throw new Refused(NotAllowed, "not a free gacha");
 				if (c.User.FreeGachaEnd.TryGetValue(c.I(0), out end) && end > DateTime.Now)
 					throw new Refused(NotAllowed, "free gacha not ready");
 				c.User.FreeGachaEnd[c.I(0)] = DateTime.Now.AddSeconds(int.TryParse((string)row[12], out int wait) ? wait : 86400);
@@ -174,12 +176,12 @@ namespace GameServer
 			});
 			On("outgame/title/mount/t/", c =>
 			{
-				if (!c.User.Titles.Contains(c.I(1)))
+				if (!Titles(c.User).Contains(c.I(1)))
 					throw new Refused(NotFound, "title not owned");
 				c.User.MntTitle[c.I(0)] = c.I(1);
 				return new { titleIndex = c.I(1) };
 			});
-			On("outgame/title/list/t/", c => new { titles = c.User.Titles });
+			On("outgame/title/list/t/", c => new { titles = Titles(c.User) });
 			On("outgame/lobby/produceItem/t/", c => Blacksmith(c, false));
 			On("outgame/lobby/freeProduceItem/t/", c => Blacksmith(c, true));
 			On("affinity/startTalk/t/", c =>
@@ -208,6 +210,7 @@ namespace GameServer
 				c.User.Items.Remove(item);
 				bool lucky = _random.Next(100) < (int)gift[3];
 				AffinityUp(hero, (int)gift[1] + (lucky ? (int)gift[4] : 0));
+				CountAffinityQuests(c.User, AffinityPresent);
 				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, advantageNumber = lucky ? _random.Next(2, 5) : 1 };
 			});
 			On("mailBox/GetMailList/t/", c => c.User.Mails.Select(m => ServerMail(c.User, m)));
@@ -215,7 +218,7 @@ namespace GameServer
 			On("mailBox/GetAllMailContent/t/", c =>
 			{
 				long[] srls = MailSrls(c);
-				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl && m.Status != 2)))
+				if (srls.Any(srl => !c.User.Mails.Any(m => m.Srl == srl && m.Status == 0)))
 					throw new Refused(NotFound, "unknown or received mail");
 				List<object> items = new List<object>();
 				foreach (long srl in srls)
@@ -239,6 +242,13 @@ namespace GameServer
 			On("iap/validation/oneStore/t/", c => Validate(c, 3, null, c.S(2)));
 		}
 
+		// The team titles the user has: a TeamTitle row of clear type 0 from the start, of clear type 1 from the team
+		// level of its clear value.
+		private int[] Titles(User user)
+		{
+			return _tables.Rows("TeamTitle").Cast<JArray>().Where(r => (int)r[3] == 0 || ((int)r[3] == 1 && user.Level >= (int)r[4])).Select(r => (int)r[0]).ToArray();
+		}
+
 		// The last count of the hero's contract stones (Player.OpenItemIndex), the ones the game takes; refused when short.
 		private OwnedItem[] Stones(User user, Hero hero, int count)
 		{
@@ -254,8 +264,16 @@ namespace GameServer
 			return _tables.Row("Shop", index) ?? throw new Refused(NotFound, "unknown shop goods " + index);
 		}
 
-		// A gacha draws ItemCount items from the pool of the row's ResultValue (tables/Shop.json "pools"); paid
-		// unless it comes from a gacha mail (mailSrl > 0, used up) or a free gacha (mailSrl -1).
+		// A free gacha row's first event type is ShopEventType.FreeGacha (6); its event value is the wait in seconds
+		// between free draws.
+		private static bool IsFreeGacha(JArray row)
+		{
+			return ((string)row[11]).Split('+')[0] == "6";
+		}
+
+		// A gacha draws ItemCount items from the pool of the row's ResultValue (tables/Shop.json "pools"), the
+		// eleven-draw (ItemCount 10) one more, as the client opens eleven boxes; paid unless it comes from a gacha
+		// mail (mailSrl > 0, used up) or a free gacha (mailSrl -1).
 		private object Gotcha(Call c, JArray row, long mailSrl)
 		{
 			if ((int)row[9] != 7)
@@ -268,8 +286,9 @@ namespace GameServer
 			else if (mailSrl == 0)
 				Pay(c.User, (int)row[6], (int)row[7]);
 			JArray pool = (JArray)_tables.Pools[((int)row[10]).ToString()] ?? throw new Refused(NotFound, "no gacha pool");
+			CountPlay(c.User, 19, 1);
 			List<OwnedItem> items = new List<OwnedItem>();
-			for (int i = 0; i < Math.Max(1, (int)row[8]); ++i)
+			for (int i = 0; i < ((int)row[8] == 10 ? 11 : Math.Max(1, (int)row[8])); ++i)
 				items.Add(NewItem(c.User, (int)pool[_random.Next(pool.Count)]));
 			return new { items = items.Select(i => new { srl = i.Srl, index = i.Index, option = i.Option }), userHonorPoint = c.User.HonorPoint, userCrystal = (long)c.User.Crystal, userGold = c.User.Gold };
 		}
@@ -396,7 +415,8 @@ namespace GameServer
 		}
 
 		// outgame/lobby/(free)produceItem/t/<ticket>/<blacksmithIndex>: up to four materials (index, type, amount)
-		// are used up and the result (index; type 1 item, 5 costume) is made; a free produce spends a free costume count instead.
+		// are used up and the result (index; type 1 item, 5 costume) is made; a free produce spends a free costume count
+		// instead of the materials and the price.
 		private object Blacksmith(Call c, bool free)
 		{
 			JArray row = _tables.Row("Blacksmith", (int)c.L(0)) ?? throw new Refused(NotFound, "unknown recipe");
@@ -404,7 +424,7 @@ namespace GameServer
 			for (int k = 0; k < 4; ++k)
 			{
 				int index = (int)row[2 + 3 * k];
-				if (index == 0)
+				if (index == 0 || free)
 					continue;
 				OwnedItem[] owned = c.User.Items.Where(i => i.Index == index && !c.User.Heroes.Any(h => h.MntItemSrls.Contains(i.Srl))).Take((int)row[4 + 3 * k]).ToArray();
 				if (owned.Length < (int)row[4 + 3 * k])
@@ -428,6 +448,30 @@ namespace GameServer
 			return new { result = new { srl = result.Srl, userSrl = c.User.Srl, index = result.Index, level = result.Level, exp = result.Exp, option = result.Option, regdate = Date(DateTime.Now) }, resultType = (int)row[15], materials = used, gold = c.User.Gold, crystal = c.User.Crystal };
 		}
 
+		// PlayRecordType.AffinityPresent: a gift counts for every open affinity quest of that clear type.
+		private const int AffinityPresent = 20;
+
+		// One more of a play record for the affinity quests of its clear type that are open (status 1) and whose hero has
+		// their affinity grade, as AffinityQuestManager counts them; one that reaches its clear value is cleared (status 2).
+		private void CountAffinityQuests(User user, int clearType)
+		{
+			foreach (JArray row in _tables.Rows("AffinityQuest").Cast<JArray>().Where(r => (int)r[7] == clearType))
+			{
+				Progress p = AffinityQuest(user, (int)row[0]);
+				Hero hero = user.Hero((int)row[1]);
+				if (p.Status != 1 || hero == null || hero.Affinity < (int)row[2])
+					continue;
+				if (++p.UserValue >= (int)row[8])
+					p.Status = 2;
+			}
+		}
+
+		// An affinity quest's progress: open (status 1) until it is cleared (2), then received (0).
+		private static Progress AffinityQuest(User user, int index)
+		{
+			return user.AffinityQuests.TryGetValue(index, out Progress p) ? p : user.AffinityQuests[index] = new Progress { Status = 1 };
+		}
+
 		// Affinity exp up to the AffinityGrade row's max exp raises the affinity grade.
 		private object AffinityUp(Hero hero, int exp)
 		{
@@ -446,17 +490,18 @@ namespace GameServer
 			return c.Args.SelectMany(a => a.Split(',', '|')).Where(a => a.Length > 0).Select(long.Parse).ToArray();
 		}
 
-		// Gives a mail's reward once (status 2 = received). A gacha mail only names its gacha; the gacha call uses it up.
+		// Gives a mail's reward once; the mail is then read (status 1, MailStatus.Read: the client offers to delete it).
+		// A gacha mail only names its gacha; the gacha call uses it up.
 		private OwnedItem ClaimMail(User user, long srl)
 		{
 			Mail mail = user.Mails.FirstOrDefault(m => m.Srl == srl) ?? throw new Refused(NotFound, "unknown mail " + srl);
-			if (mail.Status == 2)
+			if (mail.Status != 0)
 				throw new Refused(NotAllowed, "mail already received");
 			mail.ReadDate = DateTime.Now;
-			if (mail.ResType == 7 || mail.ResType == 99)
+			if (mail.ResType == 7)
 				return null;
-			mail.Status = 2;
-			return Give(user, mail.ResType, mail.ResValue).FirstOrDefault();
+			mail.Status = 1;
+			return mail.ResType == 99 ? null : Give(user, mail.ResType, mail.ResValue).FirstOrDefault();
 		}
 
 		private object MailContent(User user, long srl)

@@ -13,7 +13,9 @@ namespace GameServer
 			On("mission/getReward/", c =>
 			{
 				JArray row = _tables.Row("Mission", c.I(0)) ?? throw new Refused(NotFound, "unknown mission");
-				Progress p = Done(c.User.Missions, c.I(0));
+				if (!c.User.Missions.TryGetValue(c.I(0), out Progress played) || played.UserValue < (int)row[7])
+					throw new Refused(NotAllowed, "mission not finished");
+				Done(c.User.Missions, c.I(0));
 				Mail mail = AddMail(c.User, "mission", "Mission", "Reward", (int)row[12], (int)row[13]);
 				int level = c.User.Level;
 				AddExp(c.User, (int)row[15]);
@@ -39,7 +41,11 @@ namespace GameServer
 			On("affinityQuest/getReward/", c =>
 			{
 				JArray row = _tables.Row("AffinityQuest", c.I(0)) ?? throw new Refused(NotFound, "unknown affinity quest");
-				Done(c.User.AffinityQuests, c.I(0));
+				Progress quest = AffinityQuest(c.User, c.I(0));
+				if (quest.Status != 2)
+					throw new Refused(NotAllowed, "affinity quest not cleared");
+				quest.Status = 0;
+				quest.LastTime = DateTime.Now;
 				GiveRes(c.User, (int)row[9], (int)row[10], (int)row[11]);
 				Hero hero = Hero(c.User, (int)row[1]);
 				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, questData = AffinityQuestData(c.User) };
@@ -116,7 +122,19 @@ namespace GameServer
 			});
 		}
 
-		// Marks a mission, quest or affinity quest rewarded (status 2), once.
+		// Counts plays of a PlayRecordType (src/JALRODEX/DefineEnums.cs: 0 a stage cleared, 19 a draw) towards each mission
+		// that clears by it, as the client's MissionManager counts them.
+		private void CountPlay(User user, int playRecordType, int count)
+		{
+			foreach (JArray row in _tables.Rows("Mission").Cast<JArray>().Where(r => (int)r[6] == playRecordType))
+			{
+				Progress p = user.Missions.TryGetValue((int)row[0], out p) ? p : user.Missions[(int)row[0]] = new Progress();
+				p.UserValue += count;
+				p.LastTime = DateTime.Now;
+			}
+		}
+
+		// Marks a mission or quest rewarded (status 2), once.
 		private static Progress Done(Dictionary<int, Progress> progress, int index)
 		{
 			Progress p = progress.TryGetValue(index, out p) ? p : progress[index] = new Progress();

@@ -124,7 +124,7 @@ namespace GameServer
 				stagePotionRegenTime = PotionRegenSeconds,
 				battlePotionRegenTime = PotionRegenSeconds,
 				affinityPotionRegenTime = PotionRegenSeconds,
-				titles = user.Titles,
+				titles = Titles(user),
 				subscriptionIds = new string[0],
 				tutorial = user.Tutorial,
 				dailyEvent = new[] { new { rewardsTable = DailyRewards, isFirstLogin = firstToday ? 1 : 0, userCount = user.AttendanceDays } },
@@ -190,7 +190,8 @@ namespace GameServer
 			return _tables.Rows("Mission").Cast<JArray>().Select(r =>
 			{
 				Progress p = u.Missions.TryGetValue((int)r[0], out p) ? p : new Progress();
-				return (object)new { userSrl = u.Srl, missionIndex = (int)r[0], missionType = (int)r[3], level = (int)r[2], levelType = (int)r[1], playType = (int)r[5], clearType = (int)r[6], clearValue = (int)r[7], characterIndex = (int)r[10], characterLevel = (int)r[11], lastTime = Date(p.LastTime), limitTime = Date(DateTime.Today.AddDays(1)), status = p.Status, userValue = p.UserValue };
+				// The client's MissionManager.ClearState (0) is a received reward, NoClearState (1) one not yet received.
+				return (object)new { userSrl = u.Srl, missionIndex = (int)r[0], missionType = (int)r[3], level = (int)r[2], levelType = (int)r[1], playType = (int)r[5], clearType = (int)r[6], clearValue = (int)r[7], characterIndex = (int)r[10], characterLevel = (int)r[11], lastTime = Date(p.LastTime), limitTime = Date(DateTime.Today.AddDays(1)), status = p.Status == 2 ? 0 : 1, userValue = p.UserValue };
 			}).ToArray();
 		}
 
@@ -207,7 +208,7 @@ namespace GameServer
 		{
 			return _tables.Rows("AffinityQuest").Cast<JArray>().Select(r =>
 			{
-				Progress p = u.AffinityQuests.TryGetValue((int)r[0], out p) ? p : new Progress();
+				Progress p = AffinityQuest(u, (int)r[0]);
 				return (object)new { userSrl = u.Srl, affinityQuestIndex = (int)r[0], clearType = (int)r[7], clearValue = (int)r[8], resType = (int)r[9], resValue = (int)r[10], resCount = (int)r[11], status = p.Status, userValue = p.UserValue };
 			}).ToArray();
 		}
@@ -240,7 +241,7 @@ namespace GameServer
 				}),
 				history = u.ShopHistory.Select(h => new { shopIndex = h.Key, purchaseCount = h.Value }),
 				version = _tables.Version("Shop"),
-				free = u.FreeGachaEnd.Select(f => new { freeGachaIndex = f.Key, freeGachaEndTime = f.Value })
+				free = _tables.Rows("Shop").Cast<JArray>().Where(IsFreeGacha).Select(r => new { freeGachaIndex = (int)r[0], freeGachaEndTime = u.FreeGachaEnd.TryGetValue((int)r[0], out DateTime end) ? end : DateTime.Now })
 			};
 		}
 
@@ -318,6 +319,7 @@ namespace GameServer
 			JArray stage = StageRow(u.PlayingStage);
 			int index = u.PlayingStage;
 			u.PlayingStage = 0;
+			CountPlay(u, 0, 1);
 			int[] alive = a.Take(a.Length - 3).Select(int.Parse).ToArray();
 			int grade = Math.Max(1, Math.Min(3, alive.Length));
 			int[] n = { index / 1000000 % 10, index / 100000 % 10, index / 10000 % 10, index / 100 % 100, index % 100 };
@@ -378,6 +380,7 @@ namespace GameServer
 			{
 				c.User.Items.Remove(ticket);
 				TakePotion(c.User);
+				CountPlay(c.User, 0, 1);
 				c.User.Gold += (int)stage[7];
 				AddExp(c.User, (int)stage[6]);
 				JArray items = (JArray)stage[9];

@@ -93,7 +93,6 @@ namespace GameServer
 		// The owned mark of each type (TeamMark rows, one per type), and the mark each team wears.
 		public int[] TeamMark = { 0, 10, 20, 30 };
 		public int[] MntTeamMark = new int[4];
-		public int[] Titles = { 1 };
 		public int[] MntTitle = { 1, 1, 1 };
 		public int[] ProfileIcons = { 1, 2, 3 };
 		public int MntProfileIcon = 1;
@@ -126,6 +125,7 @@ namespace GameServer
 		public long PlayingRaid;
 		public int StageVictories;
 		public int InfinityFloor;
+		public string InfinityClearTime = "00:00";
 		public int Fatigability = 100;
 		public long NextSrl = 1;
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using JALRODEX;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -40,6 +41,43 @@ namespace Game.Tests
 			return ((string)login["ticket"], (string)login["user"]["name"]);
 		}
 
+		// The tab of the shop opened, its cards made once the server's shop is in; ordered as the rows' OrderNumber.
+		public static UIShopContent[] ShopCards(TestGame game, ShopCategory tab)
+		{
+			LobbyManager.Instance.ShopMove((int)tab);
+			UIShop shop = Wait<UIShop>(game);
+			Assert.True(game.RunUntil(() => shop.GetComponentInChildren<UIShopContent>() != null, 10f));
+			return shop.GetComponentsInChildren<UIShopContent>();
+		}
+
+		// A tap on the main lobby: the lobby's own touch handling selects it, as on a device, and the draw's box touch
+		// (Gotcha.ProcessTouch) starts from the finger selected last.
+		public static void TapTheLobby()
+		{
+			EngineHost.Click(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+			EngineHost.RunFrames(3);
+		}
+
+		// Once the draw's movie has dropped its box, taps it where it stands on the screen; it opens.
+		public static void TapTheBox(TestGame game)
+		{
+			GachaBoxInfoHook box = null;
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<Gotcha>() is Gotcha gotcha && gotcha.DoesEndMovie && (box = Object.FindObjectOfType<GachaBoxInfoHook>()) != null, 20f));
+			EngineHost.Click(OffsetFollowCamera.Instance.Camera.WorldToScreenPoint(box.transform.position));
+			EngineHost.RunFrames(3);
+			Assert.True(box._boxInfo.IsOpened);
+		}
+
+		// A draw from the gacha tab's card: the movie drops its box, a tap opens it, OK goes back to the shop.
+		public static void Draw(TestGame game, int card)
+		{
+			ShopCards(game, ShopCategory.Gacha)[card].ClickedBuyBtn();
+			TapTheBox(game);
+			EngineHost.RunFor(2f);
+			Object.FindObjectOfType<Gotcha>().OnOkButton();
+			Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Shop && Object.FindObjectOfType<UIShopContent>() != null, 10f));
+		}
+
 		public static int ItemCount()
 		{
 			return Enumerable.Range(0, (int)ItemType.Max).Sum(t => Items.Instance.GetList((ItemType)t).Count);
@@ -61,12 +99,11 @@ namespace Game.Tests
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				LobbyManager.Instance.ShopMove((int)ShopCategory.Gold);
-				UIShop shop = Lobby.Wait<UIShop>(game);
+				UIShopContent goods = Lobby.ShopCards(game, ShopCategory.Gold)[0];
 				long gold = UserGoodsInfo.Gold;
 				long crystal = UserGoodsInfo.Crystal;
 
-				shop.GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				goods.ClickedBuyBtn();
 				CommonPopup.Instance.SecondBtnClicked();
 
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 10000, 10f));
@@ -91,20 +128,21 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => UserGoodsInfo.HonorPoint == 10, 10f));
 				int potions = UserGoodsInfo.StagePotion;
 
-				LobbyManager.Instance.ShopMove((int)ShopCategory.Honor);
-				UIShopContent goods = Lobby.Wait<UIShop>(game).GetComponentInChildren<UIShopContent>();
-				goods.ClickedBuyBtn();
+				Lobby.ShopCards(game, ShopCategory.Honor)[0].ClickedBuyBtn();
 				CommonPopup.Instance.SecondBtnClicked();
 				Assert.True(game.RunUntil(() => UserGoodsInfo.HonorPoint == 0 && UserGoodsInfo.StagePotion == potions + 5, 10f));
 				CommonPopup.Instance.OKBtnClicked();
 
-				Object.FindObjectOfType<UIShop>().GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				UIShopContent again = null;
+				Assert.True(game.RunUntil(() => (again = Object.FindObjectOfType<UIShopContent>()) != null, 10f));
+				again.ClickedBuyBtn();
 				Assert.Null(CommonPopup.Instance);
 			}
 		}
 
+		// The mail's gold is claimed; opened again, the mail is read and the delete button takes it off the server and the list.
 		[Fact]
-		public void MailIsReadAndItsGoldClaimed()
+		public void MailGoldIsClaimedThenTheReadMailDeleted()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
@@ -118,10 +156,18 @@ namespace Game.Tests
 				LobbyManager.Instance.TopInfo.OpenMailPopup();
 				MailItem mail = null;
 				Assert.True(game.RunUntil(() => (mail = Object.FindObjectOfType<MailItem>()) != null, 10f));
+				long srl = mail.index;
 
 				mail.OnClickGetBnt();
 
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 1000, 10f));
+				UIMail.Instance.OnClickExitBtn();
+				EngineHost.RunFrames(1);
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Any(m => m.ServerIndex == srl && m.Status == (int)MailStatus.Read) && Object.FindObjectOfType<MailItem>() != null, 10f));
+				UIMail.Instance.OnClickDeleteAllBtn();
+				Assert.True(game.RunUntil(() => !Object.FindObjectsOfType<MailItem>().Any(m => m.index == srl), 10f));
+				Assert.DoesNotContain("\"srl\": " + srl + ",", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
 		}
 	
@@ -151,20 +197,27 @@ namespace Game.Tests
 			}
 		}
 
+		// After a draw, the draw mission's reward is claimed from its button; the stage mission, not played, has its button off.
 		[Fact]
 		public void MissionRewardIsClaimed()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				MissionManager.Instance.IncreasePlayRecordCountAllPeriod(PlayRecordType.AdventureAchievement, 3);
+				Lobby.TapTheLobby();
+				Lobby.Draw(game, 0);
 				LobbyManager.Instance.MissionMove();
-				UIMission mission = Lobby.Wait<UIMission>(game);
-				UIMissionRecord record = null;
-				Assert.True(game.RunUntil(() => (record = Object.FindObjectsOfType<UIMissionRecord>().FirstOrDefault(r => r.MissionIndex == 1)) != null, 10f));
+				Lobby.Wait<UIMission>(game);
+				UIMissionRecord[] records = null;
+				Assert.True(game.RunUntil(() => (records = Object.FindObjectsOfType<UIMissionRecord>()).Length == 2, 10f));
+				System.Func<int, Button> button = index => (Button)typeof(UIMissionRecord).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(records.First(r => r.MissionIndex == index));
+				Assert.False(button(1).interactable);
+				Assert.True(button(2).interactable);
+				Assert.False(MissionManager.Instance.DidMissionClear(2));
 
-				mission.RequestReward(record.MissionIndex);
+				button(2).onClick.Invoke();
 
-				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(1), 10f));
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(2), 10f));
+				Assert.Contains("\"title\": \"Mission\"", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
 		}
 
@@ -251,38 +304,6 @@ namespace Game.Tests
 		}
 	
 
-		// A raid the user found and beat (its fight is the battle's, called here straight) is listed among the
-		// finished ones and its reward claimed.
-		[Fact]
-		public void ClearedRaidIsListedAndClaimed()
-		{
-			using (TestGame game = Lobby.Boot())
-			{
-				string ticket = HttpManager.Instance.Ticket;
-				HttpManager.Instance.CallTutorialSave((int)TutorialPart.Raid, 10000);
-				string raidSrl = (string)Lobby.Api(game, "outgame/tutorial/raidTutorial/t/" + ticket + "/" + (int)TutorialPart.Raid + "/10000")["onFriendRaid"]["srl"];
-				Lobby.Api(game, "ingame/friendRaid/start/" + raidSrl + "/t/" + ticket);
-				Lobby.Api(game, "ingame/friendRaid/end/" + raidSrl + "/100000000/t/" + ticket);
-				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialPart.Raid] == 10000, 10f));
-				LobbyManager.Instance.RaidMove();
-				UILobbyRaid raids = Lobby.Wait<UILobbyRaid>(game);
-				// The list's replies open the first tab when they come, so the finished tab is opened after them:
-				// once the list's request has shown the indicator and its last reply has hidden it.
-				game.RunUntil(() => UIIndicator.Instance.IsActivated, 2f);
-				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
-
-				raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1).OnButton();
-				UIRaidOngoingPrefab cleared = null;
-				Assert.True(game.RunUntil(() => (cleared = raids.GetComponentInChildren<UIRaidOngoingPrefab>()) != null, 10f));
-				raids.CompletePrefabClicked(cleared.gameObject);
-				raids.RewardButtonClicked();
-
-				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null, 10f));
-				Assert.Contains("\"resValue\": 1000", Lobby.Api(game, "mailBox/GetMailList/t/" + ticket).ToString());
-			}
-		}
-	
-
 		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
 		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen.
 		[Fact]
@@ -327,20 +348,69 @@ namespace Game.Tests
 			}
 		}
 
+		// A draw for crystals: the box the movie drops opens at a tap; OK goes back to the shop.
 		[Fact]
 		public void GachaDrawGivesAnItemForCrystals()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				LobbyManager.Instance.ShopMove((int)ShopCategory.Gacha);
-				UIShop shop = Lobby.Wait<UIShop>(game);
+				Lobby.TapTheLobby();
 				long crystal = UserGoodsInfo.Crystal;
 				int items = Lobby.ItemCount();
 
-				shop.GetComponentInChildren<UIShopContent>().ClickedBuyBtn();
+				Lobby.Draw(game, 0);
 
-				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 1, 20f));
+				Assert.Equal(items + 1, Lobby.ItemCount());
 				Assert.Equal(crystal - 30, UserGoodsInfo.Crystal);
+			}
+		}
+
+		// The eleven-draw gives eleven items for its price; its button opens them all at once.
+		[Fact]
+		public void ElevenDrawGivesElevenItems()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				Lobby.TapTheLobby();
+				UIShopContent eleven = Lobby.ShopCards(game, ShopCategory.Gacha)[2];
+				long crystal = UserGoodsInfo.Crystal;
+				int items = Lobby.ItemCount();
+
+				eleven.ClickedBuyBtn();
+
+				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 11 && Object.FindObjectOfType<Gotcha>().DoesEndMovie, 20f));
+				Assert.Equal(crystal - 90, UserGoodsInfo.Crystal);
+				Gotcha gotcha = Object.FindObjectOfType<Gotcha>();
+				gotcha.OnOkButton();
+				Assert.True(game.RunUntil(() => gotcha.IsAllOfGachaBoxOpened(11), 20f));
+			}
+		}
+
+		// The free draw costs nothing; back in the shop its card counts down to the next one, and a draw before then is
+		// no longer free: the shop charges its price.
+		[Fact]
+		public void FreeDrawThenItsTimerRunsAndTheNextIsPaid()
+		{
+			using (TestGame game = Lobby.Boot())
+			{
+				Lobby.TapTheLobby();
+				long gold = UserGoodsInfo.Gold;
+				int items = Lobby.ItemCount();
+
+				Lobby.Draw(game, 1);
+
+				Assert.Equal(items + 1, Lobby.ItemCount());
+				Assert.Equal(gold, UserGoodsInfo.Gold);
+				UIShopContent free = null;
+				Assert.True(game.RunUntil(() => (free = Object.FindObjectsOfType<UIShopContent>().ElementAtOrDefault(1)) != null, 10f));
+				EngineHost.RunFrames(2);
+				Assert.True(free.FreeGachaDisableObj.activeSelf);
+				Assert.Equal("00d 23h 59m", free.FreeLimitTime.text);
+
+				free.ClickedBuyBtn();
+
+				Assert.True(game.RunUntil(() => Lobby.ItemCount() == items + 2, 20f));
+				Assert.Equal(gold - 1000, UserGoodsInfo.Gold);
 			}
 		}
 	}

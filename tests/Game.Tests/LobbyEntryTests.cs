@@ -7,7 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// What the lobby shows as a user comes in: the lobby tutorial's steps, banners, the daily reward and attendance.
+	// What a user meets on the way in: the first battle's lesson, the lobby tutorial's steps, banners, the daily reward
+	// and attendance.
 	public class LobbyEntryTests
 	{
 		// A new user who has played the first battle (and the given lobby tutorial groups): the second start opens the
@@ -35,10 +36,10 @@ namespace Game.Tests
 				UINickNameInputPopup.Instance.OnClickOk();
 				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialType.NickNameTutorial] == 10000 && UINickNameInputPopup.Instance == null, 10f));
 				Assert.Equal("Tester", UserGoodsInfo.Nickname);
-				// The lobby's explanation follows; a tap on the cover ends the group's steps.
-				Assert.True(game.RunUntil(() => TutorialRender.Instance.button != null, 5f));
-				TutorialRender.Instance.button.onClick.Invoke();
-				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing(), 5f));
+				// The group's next steps lead to the team battle's boss rooms.
+				TapStep(game);
+				TapStep(game);
+				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing() && Sharing.FrameTop() == FrameType.TeamBattleRoom, 5f));
 
 				game.Boot();
 				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
@@ -48,9 +49,10 @@ namespace Game.Tests
 			}
 		}
 
-		// A tap on what the lobby tutorial's step shows: its select effect, else the cover.
-		private static void TapStep(TestGame game)
+		// A tap on what the lobby tutorial's step shows, once it shows: its select effect, else the cover.
+		internal static void TapStep(TestGame game)
 		{
+			Assert.True(game.RunUntil(() => GameObject.Find("TutorialRender") != null, 5f));
 			Button effect = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(button => button.name == "SelectEffect");
 			(effect ?? TutorialRender.Instance.button).onClick.Invoke();
 			game.RunUntil(() => false, 0.5f);
@@ -157,6 +159,131 @@ namespace Game.Tests
 				UIDailyRewardListPrefab[] days = UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>();
 				Assert.Equal(1, days.Count(d => d.ClearObj.activeSelf));
 				Assert.Equal("DAY " + first.Index, days.Single(d => d.ClearObj.activeSelf).DayCount.text);
+			}
+		}
+
+		// Taps what the in-battle lesson's step shows: the circle over the button it teaches, and for the change of
+		// hero the game's key for it (a swipe on the hero cards).
+		internal static void PlayTheLesson(TestGame game)
+		{
+			TutorialController lesson = BattleManager.Instance.TutorialController;
+			while (lesson.CurrentState != TutorialStateInGamePlayer.FreePlay)
+			{
+				TutorialStateInGamePlayer step = lesson.CurrentState;
+				Assert.True(game.RunUntil(() => lesson.CurrentState != TutorialStateInGamePlayer.None && GameObject.Find("SkipButton") != null, 30f));
+				step = lesson.CurrentState;
+				if (step == TutorialStateInGamePlayer.WaitChangeSelectPlayer)
+					EngineHost.PressKey(KeyCode.F3);
+				else
+					GameObject.Find("Circle").GetComponent<Button>().onClick.Invoke();
+				Assert.True(game.RunUntil(() => lesson.CurrentState != step, 10f));
+			}
+		}
+
+		// Runs until the condition holds, skipping a scenario that plays on the way by its Skip button once it shows a line.
+		internal static bool RunSkippingScenarios(TestGame game, Func<bool> condition, float seconds)
+		{
+			return game.RunUntil(() =>
+			{
+				if (ScenarioManager.Instance != null && !ScenarioManager.Instance.IsCompleted && ScenarioManager.Instance.GetComponentsInChildren<Text>().Any(t => !string.IsNullOrEmpty(t.text)))
+					ScenarioManager.Instance.OnSkipButton();
+				return condition();
+			}, seconds);
+		}
+
+		// Taps through the scenario of the given table and index as it plays: each line shows, a tap moves on.
+		private static void TapThroughTheScenario(TestGame game, TableType table, int index)
+		{
+			TRBattleScenario scenario = (TRBattleScenario)Tables.Instance[(int)table].Get(index);
+			for (int line = scenario.StartIndex; line <= scenario.EndIndex; ++line)
+			{
+				string dialog = Tables.Instance.GetScenario(line).Dialog;
+				Assert.True(game.RunUntil(() => ScenarioManager.Instance.GetComponentsInChildren<Text>().Any(t => t.text == dialog), 60f));
+				EngineHost.Click(Vector3.zero);
+				game.RunUntil(() => false, 0.1f);
+			}
+			Assert.True(game.RunUntil(() => ScenarioManager.Instance.IsCompleted, 5f));
+		}
+
+		// The first battle: its opening scenario, its lesson and its closing scenario played by their taps.
+		[Fact]
+		public void TheFirstBattlesScenariosAndLessonArePlayedByTapsToVictoryAndTheLobby()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				EngineHost.RegisterScene("lobby", () => { });
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage_Tutorial", 120f));
+				TRStage stage = Sharing.CurrentStageDefinition;
+				TapThroughTheScenario(game, TableType.BattleScenario, stage.ScenarioIndex1);
+				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 10f));
+
+				PlayTheLesson(game);
+
+				TapThroughTheScenario(game, TableType.BattleScenario, stage.ScenarioIndex2);
+				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 30f));
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
+			}
+		}
+
+		// Stage 1-1 entered from the world map plays its lobby scenario first, then the stage; seen once.
+		[Fact]
+		public void AStagesLobbyScenarioPlaysByTapsBeforeTheStageOnce()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				Action enterTheFirstStage = () =>
+				{
+					LobbyManager.Instance.WorldMapMove();
+					Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap != null && LobbyManager.Instance.WorldMap.gameObject.activeInHierarchy, 10f));
+					LobbyManager.Instance.WorldMap.ShowStageDetailFromQuest(11110101);
+					LobbyManager.Instance.WorldMap.StageDetails.OnEnterButton();
+				};
+				enterTheFirstStage();
+				TapThroughTheScenario(game, TableType.LobbyScenario, Tables.Instance.GetStage(11110101).ScenarioIndex1);
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+
+				// The next start: the server kept it as seen, so the stage starts straight away.
+				game.Boot();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+				enterTheFirstStage();
+				Assert.True(game.RunUntil(() => !ScenarioManager.Instance.IsCompleted || (BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle), 60f));
+				Assert.True(ScenarioManager.Instance.IsCompleted);
+			}
+		}
+
+		// A new user's first day: the first battle (its scenarios and lesson skipped), the nickname step, and back on
+		// the lobby from another screen the day's popups come: the offers, then the daily reward with today's given.
+		[Fact]
+		public void ANewUsersFirstLobbyShowsTheDailyRewardAfterTheOffers()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				Assert.True(RunSkippingScenarios(game, () => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 120f));
+				CharacterTests.SkipTheLesson(game);
+				Assert.True(RunSkippingScenarios(game, () => UINickNameInputPopup.Instance != null, 120f));
+				UINickNameInputPopup.Instance.GetComponentInChildren<InputField>(true).text = "Tester";
+				UINickNameInputPopup.Instance.OnClickOk();
+				Assert.True(game.RunUntil(() => UINickNameInputPopup.Instance == null, 10f));
+				TapStep(game);
+				TapStep(game);
+				Assert.True(game.RunUntil(() => !TutorialInputController.Instance.CheckTutorialing(), 5f));
+
+				LobbyManager.Instance.MissionMove();
+				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Mission && !UIFadeInOut.Instance.IsFading, 10f));
+				LobbyManager.Instance.LobbyMainMove();
+				foreach (string offer in new[] { "PopupEvent", "PopupEventForSupply" })
+				{
+					PopupEvent popup = null;
+					Assert.True(game.RunUntil(() => (popup = PopupControl.Instance.GetComponentsInChildren<PopupEvent>().FirstOrDefault(p => p.name == offer)) != null, 10f));
+					popup.DestroyPopup();
+				}
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>().Length == 7, 10f));
+				UIDailyRewardListPrefab today = UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>().Single(d => d.ClearObj.activeSelf);
+				Assert.Equal("DAY 1", today.DayCount.text);
+				Assert.False(today.ClearMark.activeSelf);
 			}
 		}
 	}

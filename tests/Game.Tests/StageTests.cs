@@ -22,12 +22,12 @@ namespace Game.Tests
 			return map;
 		}
 
-		// A stage's button in the act's list opens its details, whose enter button starts it.
+		// A stage's button in the act's list opens its details, whose enter button starts it (its scenario skipped).
 		private static void EnterStage(TestGame game, UIWorldMap map, int stageIndex)
 		{
 			map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().First(b => b.StageNum == stageIndex).OnButton();
 			map.StageDetails.OnEnterButton();
-			Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+			Assert.True(LobbyEntryTests.RunSkippingScenarios(game, () => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
 		}
 
 		private static UIBattleResult WaitForResult(TestGame game)
@@ -136,6 +136,83 @@ namespace Game.Tests
 				Assert.Equal(GamePlayMode.DailyDungeon, Sharing.GetCurrentGamePlayMode());
 				long gold = UserGoodsInfo.Gold;
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 120f));
+			}
+		}
+
+		// The infinity dungeon from the world map: its first floor, started from the floor panel with the leader, is
+		// won as that mode (the finish goes to infinityDungeon), and the floor and time come back as the user's record
+		// and in the ranking.
+		[Fact]
+		public void AnInfinityDungeonFloorIsWonAndRanked()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				LobbyManager.Instance.WorldMapMove();
+				UIWorldMap map = null;
+				Assert.True(game.RunUntil(() => (map = LobbyManager.Instance.WorldMap) != null && map.gameObject.activeInHierarchy, 10f));
+				map.OnInfinityDungeonClicked();
+				UIInfinityDungeon dungeon = null;
+				Assert.True(game.RunUntil(() => (dungeon = LobbyManager.Instance.InfinityDungeon) != null && dungeon.GetComponentInChildren<UIInfinityMapPrefab>() != null, 10f));
+				Assert.Equal(0, InfinityDungeonManager.Instance.Floor);
+
+				dungeon.GetInfinityDungeonInfo.OnClickedStart();
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(GamePlayMode.InfinityDungeon, Sharing.GetCurrentGamePlayMode());
+				UIBattleResult result = WaitForResult(game);
+				result.OnButton((int)BattleResultButtonType.WorldMap);
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && LobbyManager.Instance.InfinityDungeon != null && InfinityDungeonManager.Instance.Floor == 1, 30f));
+				string clearTime = InfinityDungeonManager.Instance.ClearTime;
+				Assert.NotEqual("00:00", clearTime);
+
+				LobbyManager.Instance.InfinityDungeon.OnClickedInfoTap(1);
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == clearTime), 10f));
+			}
+		}
+
+		// A user back after the first battle who has not been to the raids: the raid screen's tutorial finds a raid
+		// (raidTutorial), its steps' taps ready and start it for the stage potion the boss popup checks, the party
+		// beats the boss, the damage and end go to the server, and the cleared raid's reward is claimed to the mailbox.
+		[Fact]
+		public void TheRaidTutorialFindsARaidThatIsBeatenAndClaimed()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Boot();
+				Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
+				for (int group = 0; group < Sharing.Tutorial.Length; ++group)
+					if (group != (int)TutorialPart.Raid && Sharing.Tutorial[group] != 10000)
+						HttpManager.Instance.CallTutorialSave(group, 10000);
+				Assert.True(game.RunUntil(() => Sharing.Tutorial.Where((step, group) => group != (int)TutorialPart.Raid).All(step => step == 10000), 10f));
+				game.Boot();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
+				LobbyManager.Instance.RaidMove();
+				UILobbyRaid raids = Lobby.Wait<UILobbyRaid>(game);
+				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialPart.Raid] == 10000 && raids.GetComponentInChildren<UIRaidOngoingPrefab>() != null, 10f));
+				int potions = UserGoodsInfo.StagePotion;
+				LobbyEntryTests.TapStep(game);
+				LobbyEntryTests.TapStep(game);
+				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(GamePlayMode.Raid, Sharing.GetCurrentGamePlayMode());
+				Assert.Equal(potions - 1, (int)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
+				Assert.True(game.RunUntil(() => UIRaidResult.Instance != null && UIRaidResult.Instance.gameObject.activeInHierarchy, 120f));
+
+				UIRaidResult.Instance.OnButton((int)RaidResultButtonType.Retry);
+				Assert.True(game.RunUntil(() => (raids = Object.FindObjectOfType<UILobbyRaid>()) != null && !UIFadeInOut.Instance.IsFading, 30f));
+				// The list's replies open the first tab when they come (the indicator is up until the last), so the
+				// finished tab is opened once they are in and shows the cleared raid.
+				UITabButton finished = raids.GetComponentsInChildren<UITabButton>().First(t => t.Index == 1);
+				UIRaidOngoingPrefab cleared = null;
+				Assert.True(game.RunUntil(() =>
+				{
+					if (!UIIndicator.Instance.IsActivated && (cleared = raids.GetComponentInChildren<UIRaidOngoingPrefab>()) == null)
+						finished.OnButton();
+					return cleared != null;
+				}, 10f));
+				int mails = UserMailList.m_aMails.Count;
+				raids.CompletePrefabClicked(cleared.gameObject);
+				raids.RewardButtonClicked();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && UserMailList.m_aMails.Count > mails, 10f));
 			}
 		}
 	}
