@@ -46,7 +46,7 @@ namespace GameServer
 					throw new Refused(NotAllowed, "affinity quest not cleared");
 				quest.Status = 0;
 				quest.LastTime = DateTime.Now;
-				GiveRes(c.User, (int)row[9], (int)row[10], (int)row[11]);
+				GiveRes(c.User, (int)row[9], (int)row[10], QuestRewardAmount(row));
 				Hero hero = Hero(c.User, (int)row[1]);
 				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, questData = AffinityQuestData(c.User) };
 			});
@@ -145,11 +145,23 @@ namespace GameServer
 			return p;
 		}
 
+		// A quest row's reward (ResType 9, ResValue 10, ResCount 11): ResCount of the item or draw ResValue names, else
+		// ResValue of the goods, as the quest screens show it.
+		private static int QuestRewardAmount(JArray row)
+		{
+			int type = (int)row[9];
+			return type == 6 || type == 7 || type == 11 ? (int)row[11] : (int)row[10];
+		}
+
+		// The reward goes to the mailbox, as the game's popup says: the goods in one mail, an item or draw a mail each.
 		private object QuestReward(Call c)
 		{
 			JArray row = _tables.Row("Quest", c.I(0)) ?? throw new Refused(NotFound, "unknown quest");
 			Done(c.User.Quests, c.I(0));
-			GiveRes(c.User, (int)row[9], (int)row[10], (int)row[11]);
+			int type = (int)row[9];
+			bool indexed = type == 6 || type == 7 || type == 11;
+			for (int i = 0; i < (indexed ? QuestRewardAmount(row) : 1); ++i)
+				AddMail(c.User, "quest", "Quest", "Reward", type, indexed ? (int)row[10] : QuestRewardAmount(row));
 			return new { result = "success", questData = QuestData(c.User) };
 		}
 

@@ -236,6 +236,7 @@ namespace Game.Tests
 				quest.OnRewardClicked();
 
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && QuestManager.Instance.DidQuestRewardReceive(1), 10f));
+				Assert.Contains(Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket), m => (string)m["title"] == "Quest" && (int)m["resType"] == 0 && (int)m["resValue"] == 1000);
 			}
 		}
 	
