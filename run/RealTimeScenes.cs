@@ -1,4 +1,5 @@
 // The start's real-time prefabs: the team battle room popup with a slot for each member of a room.
+using System.Linq;
 using JALRODEX;
 using UnityEngine;
 
@@ -6,15 +7,10 @@ namespace Run
 {
 	public static partial class Scenes
 	{
-		private static void RealTime()
+		private static void RegisterRealTime()
 		{
-			GameObject popup = new GameObject("TeamBattleRoomPopup");
-			popup.SetActive(false);
-			UIBattleRoomPlayer[] slots = new UIBattleRoomPlayer[TeamBattleManager.MaxPartyMember];
-			for (int i = 0; i < slots.Length; i++)
-				slots[i] = Add<UIBattleRoomPlayer>(Child(popup, "Player" + (i + 1)), "ThisUserNum", i + 1);
-			Add<UITeamBattleRoomPopup>(popup, "_slots", slots);
-			EngineHost.RegisterResource(Bundles.Popup + popup.name, popup);
+			Components["TeamBattleRoomPopup"] = typeof(UITeamBattleRoomPopup);
+			Fields["UITeamBattleRoomPopup._slots"] = host => Enumerable.Range(1, TeamBattleManager.MaxPartyMember).Select(i => Add<UIBattleRoomPlayer>(Child(host, "Player" + i), "ThisUserNum", i)).ToArray();
 		}
 	}
 }

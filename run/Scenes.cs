@@ -1,6 +1,8 @@
 // The start's scene table: for each scene the game loads by name, the game's own components the scene holds and the
-// values its inspector would set. Unity's scene files are not rebuilt; this is what they would hold.
+// values its inspector would set, and the prefabs the game loads by path. Unity's scene and prefab files are not
+// rebuilt; this is what they would hold.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using JALRODEX;
@@ -13,25 +15,47 @@ namespace Run
 	{
 		public const string ControlTowerScene = "Login";
 
+		// The prefabs the game loads by another name than their component's, and the component each holds.
+		private static readonly Dictionary<string, System.Type> Components = new Dictionary<string, System.Type>();
+
+		// The prefabs made otherwise than from the component their name gives (by path).
+		private static readonly Dictionary<string, Func<GameObject>> Paths = new Dictionary<string, Func<GameObject>>();
+
+		// What is no part of another: the lobby's screens and popups, opened by name, and the bodies (a reference to one is
+		// a target, set as they fight). A reference to one the part doesn't sit in stays empty.
+		private static readonly HashSet<System.Type> Wholes = new HashSet<System.Type> { typeof(SkillUser) };
+
+		// Per type: the components its prefab's root holds beside it (added first), and what its inspector sets before
+		// its references are filled (values, named children).
+		private static readonly Dictionary<System.Type, System.Type[]> Beside = new Dictionary<System.Type, System.Type[]>();
+		private static readonly Dictionary<System.Type, Action<Component>> Types = new Dictionary<System.Type, Action<Component>>();
+
+		// Per field (type.field; a nested type after the one it is declared in): what the inspector puts there (made on
+		// the object the field sits on), and the length of an array where it isn't eight.
+		private static readonly Dictionary<string, Func<GameObject, object>> Fields = new Dictionary<string, Func<GameObject, object>>();
+		private static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
+
 		public static void Register(string server)
 		{
-			EngineHost.ResourceResolver = Prefab;
-			GameObject socket = new GameObject("SocketNetwork");
-			socket.SetActive(false);
-			socket.AddComponent<SocketIO.SocketIOComponent>();
-			socket.AddComponent<SocketNetwork>();
-			EngineHost.RegisterResource("Prefabs/Data/SocketNetwork", socket);
+			EngineHost.ResourceResolver = Resolve;
 			EngineHost.RegisterScene("KakaoBI", Splash);
 			EngineHost.RegisterScene("BI", Splash);
 			EngineHost.RegisterScene("Title", () => Title(server));
 			EngineHost.RegisterScene(ControlTowerScene, Login);
-			RealTime();
-			// The resolvers chain: the one registered last is asked first.
+			Beside[typeof(SocketNetwork)] = new[] { typeof(SocketIO.SocketIOComponent) };
 			RegisterBattle();
 			RegisterLobby();
 			RegisterLobbyB();
 			RegisterHeroes();
 			RegisterLobbyEntry();
+			RegisterRealTime();
+		}
+
+		// Puts a file's presets into one of the tables.
+		private static void Merge<T>(Dictionary<string, T> table, Dictionary<string, T> presets)
+		{
+			foreach (KeyValuePair<string, T> preset in presets)
+				table[preset.Key] = preset.Value;
 		}
 
 		private static void Splash()
@@ -66,59 +90,186 @@ namespace Run
 			Child(tower, "InfinityDungeonManager").AddComponent<InfinityDungeonManager>();
 		}
 
-		// A prefab the game loads by a path ending in the name of one of its components (Prefabs/UIs/Popup/CommonPopup,
-		// Prefabs/Data/DataController ...): an inactive object holding that component, its references filled.
-		private static UnityEngine.Object Prefab(string path)
+		// What Resources.Load finds at a path that is no file: a prefab made by its path; a lobby or affinity screen's
+		// body; a battle's model or effect; else, under Prefabs/, a prefab holding the component its name gives.
+		private static UnityEngine.Object Resolve(string path)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			System.Type type = typeof(HttpManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract);
-			if (!path.StartsWith("Prefabs/") || type == null)
-				return null;
-			GameObject prefab = new GameObject(name);
+			if (Paths.TryGetValue(path, out Func<GameObject> make))
+				return make();
+			if (path.StartsWith("Bundles/Units/Lobby_") || path.StartsWith("Bundles/Units/Affinity_"))
+				return Prefab(name, path.StartsWith("Bundles/Units/Lobby_") ? typeof(LobbyPlayer) : typeof(AffinityPlayer), false);
+			if (path.StartsWith("Bundles/Units/"))
+				return Unit(path.Substring("Bundles/Units/".Length));
+			if (path.StartsWith("Bundles/Effects/"))
+				return Effect(name);
+			System.Type type = path.StartsWith("Prefabs/") ? Component(name) : null;
+			return type == null ? null : Prefab(name, type, true);
+		}
+
+		// The component a prefab's name gives: the one the name map says, else the one of that name or of "UI" and that
+		// name, in any case.
+		private static System.Type Component(string name)
+		{
+			if (Components.TryGetValue(name, out System.Type type))
+				return type;
+			return typeof(HttpManager).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract)
+				.Where(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase) || t.Name.Equals("UI" + name, StringComparison.OrdinalIgnoreCase)).OrderBy(t => t.Name.Length).FirstOrDefault();
+		}
+
+		// A prefab: an inactive object named name holding type (none: an empty one) and what its type's presets put
+		// beside it, its references filled; an interface prefab's root is a rect with an image and a button.
+		private static GameObject Prefab(string name, System.Type type, bool isUI)
+		{
+			GameObject prefab = isUI ? new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button)) : new GameObject(name);
 			prefab.SetActive(false);
-			Fill(prefab.AddComponent(type));
+			return Prefab(prefab, type);
+		}
+
+		private static GameObject Prefab(GameObject prefab, System.Type type)
+		{
+			if (type != null && Beside.TryGetValue(type, out System.Type[] beside))
+				foreach (System.Type component in beside)
+					prefab.AddComponent(component);
+			if (type != null)
+				Fill(prefab.AddComponent(type));
+			Finish(prefab);
 			return prefab;
 		}
 
-		// Gives each empty serialized reference of the engine's kinds (GameObject, Text, Image, Button, Transform ...)
-		// a child object of its own, as the prefab's children would be, and fills [Serializable] classes the same
-		// way; arrays get eight.
-		public static void Fill(Component component)
+		// A prefab a screen's inspector points at (a list's row, a card): made once, kept as an asset, so that its copies
+		// come out active.
+		private static GameObject Asset(System.Type type)
 		{
-			Fill(component, component.gameObject);
+			string path = "Run/" + type.Name;
+			GameObject prefab = Resources.Load(path) as GameObject;
+			if (prefab == null)
+				EngineHost.RegisterResource(path, prefab = Prefab(type.Name, type, true));
+			return prefab;
 		}
 
-		private static void Fill(object target, GameObject host)
+		// Gives each empty serialized field what the prefab would hold there: its field's preset where one is given;
+		// an empty list; the component beside it or in an object it sits in, where one holds the field's type; else an object
+		// of its own: an engine component on a child, a widget (a GameObject, a Button), a part (one of the game's
+		// components on a widget, filled the same way down to three levels; not a whole, a manager nor a
+		// controller), a blank sprite, or one of the game's [Serializable] classes filled the same way. An array
+		// gets eight, or the length its field's preset says. The type's preset comes first.
+		public static void Fill(Component component)
+		{
+			Fill(component, 0);
+			Finish(component.gameObject);
+		}
+
+		private static void Fill(Component component, int depth)
+		{
+			if (Types.TryGetValue(component.GetType(), out Action<Component> preset))
+				preset(component);
+			Fill(component, component.gameObject, depth);
+		}
+
+		private static void Fill(object target, GameObject host, int depth)
 		{
 			for (System.Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					string key = (type.DeclaringType == null ? "" : type.DeclaringType.Name + ".") + type.Name + "." + field.Name;
+					if (Fields.TryGetValue(key, out Func<GameObject, object> make) && IsEmpty(field.GetValue(target)))
+						field.SetValue(target, make(host));
+					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null)
+						continue;
 					System.Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
-					bool isEngine = element == typeof(GameObject) || (typeof(Component).IsAssignableFrom(element) && element.Namespace != null && element.Namespace.StartsWith("UnityEngine") && !element.IsAbstract);
-					bool isSerializable = element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element) && !typeof(Delegate).IsAssignableFrom(element) && element.Assembly == typeof(HttpManager).Assembly;
-					if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.GetValue(target) != null || !(isEngine || isSerializable))
-						continue;
-					if (!field.FieldType.IsArray)
+					Component holder = typeof(Component).IsAssignableFrom(field.FieldType) && IsGame(element) ? Holder(host, field.FieldType) : null;
+					holder = holder == target ? null : holder;
+					if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+						field.SetValue(target, Activator.CreateInstance(field.FieldType));
+					else if (holder != null)
+						field.SetValue(target, holder);
+					else if (IsPart(element, depth) || IsClass(element) || IsEngine(element) || element == typeof(Sprite))
 					{
-						field.SetValue(target, Make(host, field.Name, element, isEngine));
-						continue;
+						Array array = Array.CreateInstance(element, !field.FieldType.IsArray ? 1 : Lengths.TryGetValue(key, out int length) ? length : 8);
+						for (int i = 0; i < array.Length; ++i)
+							array.SetValue(Make(host, field.FieldType.IsArray ? field.Name + i : field.Name, element, depth), i);
+						field.SetValue(target, field.FieldType.IsArray ? array : array.GetValue(0));
 					}
-					Array array = Array.CreateInstance(element, 8);
-					for (int i = 0; i < array.Length; ++i)
-						array.SetValue(Make(host, field.Name + i, element, isEngine), i);
-					field.SetValue(target, array);
 				}
 			}
 		}
 
-		private static object Make(GameObject host, string name, System.Type type, bool isEngine)
+		private static object Make(GameObject host, string name, System.Type type, int depth)
 		{
-			if (isEngine)
-				return MakeChild(host, name, type);
-			object value = Activator.CreateInstance(type);
-			Fill(value, host);
-			return value;
+			if (IsClass(type))
+			{
+				object value = Activator.CreateInstance(type);
+				Fill(value, host, depth);
+				return value;
+			}
+			if (type == typeof(Sprite))
+				return AppHelper.LoadSprite(string.Empty, name);
+			if (type == typeof(GameObject))
+				return Label(Widget(host, name));
+			if (type == typeof(Button))
+				return Widget(host, name).GetComponent<Button>();
+			return IsPart(type, depth) ? Part(host, name, type, depth) : MakeChild(host, name, type);
+		}
+
+		private static bool IsGame(System.Type type)
+		{
+			return type.Assembly == typeof(HttpManager).Assembly;
+		}
+
+		private static bool IsPart(System.Type type, int depth)
+		{
+			return IsGame(type) && typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract && depth < 3 && !Wholes.Any(whole => whole.IsAssignableFrom(type))
+				&& !type.Name.EndsWith("Manager") && !type.Name.EndsWith("Controller");
+		}
+
+		private static bool IsClass(System.Type type)
+		{
+			return IsGame(type) && type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type);
+		}
+
+		private static bool IsEngine(System.Type type)
+		{
+			return type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && type.Namespace != null && type.Namespace.StartsWith("UnityEngine") && !type.IsAbstract);
+		}
+
+		private static bool IsEmpty(object value)
+		{
+			return value == null || (value is System.Collections.ICollection collection && collection.Count == 0);
+		}
+
+		private static Component Holder(GameObject host, System.Type type)
+		{
+			for (Transform at = host.transform; at != null; at = at.parent)
+				if (at.gameObject.GetComponent(type) != null)
+					return at.gameObject.GetComponent(type);
+			return null;
+		}
+
+		// A widget of a screen: a child rect with a button and its image.
+		private static GameObject Widget(GameObject host, string name)
+		{
+			GameObject widget = Child(host, name);
+			widget.AddComponent<RectTransform>();
+			widget.AddComponent<Button>();
+			widget.AddComponent<Image>();
+			return widget;
+		}
+
+		// A widget with its label, the child "Text".
+		private static GameObject Label(GameObject widget)
+		{
+			Child(widget, "Text").AddComponent<Text>();
+			return widget;
+		}
+
+		// A part of a prefab: a widget holding one of the game's components, filled the same way.
+		private static Component Part(GameObject host, string name, System.Type type, int depth)
+		{
+			Component part = Widget(host, name).AddComponent(type);
+			Fill(part, depth + 1);
+			return part;
 		}
 
 		private static object MakeChild(GameObject parent, string name, System.Type type)
@@ -131,15 +282,28 @@ namespace Run
 			return child.GetComponent(type) ?? child.AddComponent(type);
 		}
 
+		// What a filled object's tree carries besides its references: every button shows its image (its target
+		// graphic), every renderer a material.
+		private static void Finish(GameObject go)
+		{
+			foreach (Selectable selectable in go.GetComponentsInChildren<Selectable>(true))
+				if (selectable.targetGraphic == null)
+					selectable.targetGraphic = selectable.GetComponent<Image>() ?? selectable.gameObject.AddComponent<Image>();
+			foreach (Renderer renderer in go.GetComponentsInChildren<Renderer>(true))
+				if (renderer.sharedMaterial == null)
+					renderer.sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+		}
+
 		private static void Managers(params System.Type[] types)
 		{
 			foreach (System.Type type in types)
 				Fill(new GameObject(type.Name).AddComponent(type));
 		}
 
+		// A child object; in an interface (a rect), a rect.
 		private static GameObject Child(GameObject parent, string name)
 		{
-			GameObject child = new GameObject(name);
+			GameObject child = parent.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
 			child.transform.SetParent(parent.transform, false);
 			return child;
 		}

@@ -174,7 +174,7 @@ namespace Game.Tests
 				UIAffinityTalkElement row = talk.AffinityTalkWindow.DialogueList.Single();
 				Assert.Equal((int)QuestRecordState.Clear, row.AffinityQuest.status);
 				talk.AffinityTalkWindow.OnClickedTalkButton(row);
-				talk.AffinityTalkWindow.GetComponentInChildren<UIAffinityQuest>().GetComponentsInChildren<Button>().Single(b => b.name == "_button0").onClick.Invoke();
+				talk.AffinityTalkWindow.GetComponentInChildren<UIAffinityQuest>().GetComponentsInChildren<Button>().Single(b => b.name == "_button").onClick.Invoke();
 				Assert.True(game.RunUntil(() => row == null && talk.AffinityTalkWindow.DialogueList.Single().AffinityQuest.status == (int)QuestRecordState.Received, 10f));
 			}
 		}
