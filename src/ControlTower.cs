@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Linq;
+using GooglePlayGames;
 using JALRODEX;
 
 /// <summary>

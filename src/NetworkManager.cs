@@ -134,9 +134,6 @@ public abstract class NetworkManager : MonoBehaviour
         {
             int recvOffset = _recvBuf.GetOffset();
             int leftSpaceSize = _recvBuf.LeftSpace;
-            // -1 (GetOffset): the buffer is full, there is nowhere to receive into.
-            if (recvOffset < 0)
-                return 0;
 
             recvd = _socket.Receive(_recvBuf.Buffer, recvOffset, leftSpaceSize, SocketFlags.None);
             // A zero-byte read on a readable socket means the peer closed the connection.

@@ -73,9 +73,6 @@ public class SocketNetwork : MonoBehaviour
 		_instance.io.On("OnEvtOut", SocketLobbyAnalyzer.OnEvtOut);
 		_instance.io.On("OnEvtJoin", SocketLobbyAnalyzer.OnEvtJoin);
 		_instance.io.On("OnResHelp", SocketLobbyAnalyzer.OnResHelp);
-		_instance.io.On("OnResUser", SocketLobbyAnalyzer.OnResUser);
-		_instance.io.On("OnEvtOver", SocketLobbyAnalyzer.OnEvtOver);
-		_instance.io.On("OnUnnaturalDisconnect", SocketP2PAnalyzer.OnUnnaturalDisconnect);
 		_instance.io.On("InGame", SocketP2PAnalyzer.OnPacket);
 
 		// The heartbeat starts in Awake, whether or not the socket is connected yet.

@@ -15,7 +15,7 @@ public class Tables
 
   private Dictionary<TableType, string> _tableVersion = new Dictionary<TableType, string>();
 
-  private Tables() { InitializeAdapter(); }
+  private Tables() { }
 
   /// <summary>
   /// Created eagerly with the class; the private constructor means this is the only instance.

@@ -28,8 +28,6 @@ public class UIWindFadeInOut : MonoBehaviour
     private RectTransform _leftTransform = null;
     private RectTransform _rightTransform = null;
     private float _borderSize = 0f;
-    // Units a second the border slides when the caller gives no speed.
-    private const float DefaultSpeed = 3000f;
 
     //--------------------------------------------------------------------------------------------
     // Properties
@@ -118,7 +116,7 @@ public class UIWindFadeInOut : MonoBehaviour
     //--------------------------------------------------------------------------------------------
     // Public methods
 
-    public void FadeOut(float speed = DefaultSpeed)
+    public void FadeOut(float speed = 3000f)
     {
         Vector2 pos = _leftTransform.anchoredPosition;
         // The left image starts entirely off screen: x = -_borderSize with width _borderSize.
@@ -139,7 +137,7 @@ public class UIWindFadeInOut : MonoBehaviour
         StartCoroutine(DoFadeOut(speed));
     }
 
-    public void FadeIn(float speed = DefaultSpeed)
+    public void FadeIn(float speed = 3000f)
     {
         Vector2 pos2 = _rightTransform.anchoredPosition;
         // Starts in the fully covered state that FadeOut ends in, so the screen does not flash

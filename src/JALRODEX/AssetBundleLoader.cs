@@ -177,6 +177,7 @@ namespace JALRODEX
 			{
 				screen.SetDownloadState(UIAssetbundleDownload.DownloadState.Decompression);
 			}
+			Tables.Instance.InitializeAdapter();
 			if (!Tables.Instance.Initialize())
 			{
 				AppHelper.Quit("Failed: Tables.Instance.Initialize()");

@@ -158,9 +158,8 @@ namespace JALRODEX
         }
 
         /// <summary>
-        /// In PvP the callers pass the character's definition index (the PvP telegrams carry it), so
-        /// PvP players are matched by Definition.Index; otherwise by network session id. Every entry
-        /// is cast to Player and dereferenced, so a non-Player entry throws.
+        /// PvP opponents are matched by Definition.Index, local players by network session id;
+        /// every entry is cast to Player and dereferenced, so a non-Player entry throws.
         /// </summary>
         public static Player FindPlayer(int sessId)
         {

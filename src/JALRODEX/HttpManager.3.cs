@@ -198,12 +198,10 @@ namespace JALRODEX
 
 		private static void OnLoginInternal(Login login)
 		{
-			// The session starts here: the inventory, friend and friend-raid lists are made anew for the account.
-			if (!Items.Instance.Initialize() || !Friends.Instance.Initialize() || !Raids.Instance.Initialize())
-			{
-				AppHelper.Quit("Failed: Items/Friends/Raids Initialize");
-				return;
-			}
+			Items.Instance.Initialize();
+			Friends.Instance.Initialize();
+			Raids.Instance.Initialize();
+			Illustrations.Instance.Initialize();
 
 			UserGoodsInfo.SetServerInfo(login.data.user);
 

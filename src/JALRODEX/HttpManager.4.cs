@@ -8,6 +8,7 @@ using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
 
 #if NEW_ANALYTICS
+using Adbrix;
 #endif
 
 namespace JALRODEX

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Newtonsoft.Json;
+using GooglePlayGames;
 
 namespace JALRODEX
 {

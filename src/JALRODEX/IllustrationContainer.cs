@@ -118,7 +118,7 @@ namespace JALRODEX
 
   public class Illustrations
   {
-    private List<Illustration> _container = new List<Illustration>();
+    private List<Illustration> _container;
     
     private Illustrations() { }
     private static Illustrations _instance = new Illustrations();

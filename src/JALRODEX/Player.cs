@@ -202,7 +202,11 @@ namespace JALRODEX
 		public void OnUpdate()
 		{
 			_useSkillWaitTimer.Update();
-			_skills.Update();
+			// Its cool times run from its first use of a skill, which makes the current one.
+			if (_skills.Current != null)
+			{
+				_skills.Update();
+			}
 			if (_stateController != null)
 			{
 				_stateController.Update();

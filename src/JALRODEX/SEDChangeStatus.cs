@@ -224,7 +224,9 @@ namespace JALRODEX
             }
             _immunity = (Infliction)immunity;
 
-            if (!IOHelper.Read(reader, ClassName + "::_bSelfBuff", ref _bSelfBuff))
+            // The self-buff flag is the last value and is read under the "_isPersistent" key
+            // label, the same label as the earlier persistent flag.
+            if (!IOHelper.Read(reader, ClassName + "::_isPersistent", ref _bSelfBuff))
             {
                 return false;
             }

@@ -200,7 +200,10 @@ namespace JALRODEX
                 return false;
             }
 
-            if (!IOHelper.Read(reader, ClassName + "::_activationRatio", ref _activationRatio))
+            // A second value is read under the same key into _statusWeight, so the later value
+            // wins. The data must still contain both entries, or every field after them shifts by
+            // one.
+            if (!IOHelper.Read(reader, ClassName + "::_statusWeight", ref _statusWeight))
             {
                 return false;
             }

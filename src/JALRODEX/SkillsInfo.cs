@@ -212,8 +212,8 @@ namespace JALRODEX
 				}
 				
 				// _current is also one of the entries ticked above; it is only set by Use or
-				// UseEnemy (a player's is null until its first use).
-				if (null != _current) _current.Update();
+				// UseEnemy.
+				_current.Update();
 			}
 		}
 		

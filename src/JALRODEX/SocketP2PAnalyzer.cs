@@ -93,9 +93,9 @@ namespace JALRODEX
             Delegators[command].Invoke(e);
         }
         /// <summary>
-        /// The server's own "OnUnnaturalDisconnect" event (a member dropped), not a P2P command.
+        /// This handler has no slot in the Delegators table, so OnPacket never reaches it.
         /// </summary>
-        public static void OnUnnaturalDisconnect(SocketIO.SocketIOEvent e)
+        private static void OnUnnaturalDisconnect(SocketIO.SocketIOEvent e)
         {
             JSONObject jsonObject = e.data;
             int sessId = (int)jsonObject.GetField("sessId").n;

@@ -136,11 +136,12 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// Analyze must not run after Cleanup until Ready runs again.
+		/// Delegators is nulled as well, so Analyze must not run after Cleanup.
 		/// </summary>
 		public static void Cleanup()
 		{
             _buffer = null;
+            Delegators = null;
 		}
 
         private static void OnUnnaturalDisconnect()

@@ -241,7 +241,8 @@ namespace JALRODEX
 					item.Initialize(this, costumeTable[i].PrefabIndex, Tables.Instance.GetCostume(costumeTable[i].Index), costumeTable[i].Index, Sharing.GetPossessedCostume(costumeTable[i].Index), selectedCostumeType);
 					item.SetIcon(playerInfo.Path);
 					item.SetTitle(Tables.Instance.GetString(Tables.Instance.GetCostume(costumeTable[i].Index).NameIndex));
-					item.SetPrice(costumeTable[i].ResValue.ToString());
+					// Price text is "10" followed by the table position, e.g. row 3 shows "103".
+					item.SetPrice("10" + i);
 
 					item.SetSelected(false);
 	
@@ -261,7 +262,7 @@ namespace JALRODEX
 					item.Initialize(this, idx, Tables.Instance.GetCostume(costumeTable[i].Index), costumeTable[i].Index, Sharing.GetPossessedCostume(costumeTable[i].Index), selectedCostumeType);
 					item.SetIcon(playerInfo.Path);
 					item.SetTitle(Tables.Instance.GetString(Tables.Instance.GetCostume(costumeTable[i].Index).NameIndex));
-					item.SetPrice(costumeTable[i].ResValue.ToString());
+					item.SetPrice("10" + i);
 				
 					item.SetSelected(false);
 				
