@@ -19,7 +19,6 @@ namespace JALRODEX
 		private float _fadeSpeed;
 
 		public bool IsLocked { get; set; }
-		public float Alpha { get { return _alpha; } }
 		public bool IsCompleted { get { return _fadeSpeed == 0f || _alpha <= 0f; } }
 
 		public void Initialize(GameObject owner)

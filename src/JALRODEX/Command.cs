@@ -36,16 +36,13 @@ namespace JALRODEX
 	{
 		public static readonly Command NULL = new NullCommand();
 
-		private InputController _sender;
 		private InputController _receiver;
 
 		protected Command(InputController sender, InputController receiver)
 		{
-			_sender = sender;
 			_receiver = receiver;
 		}
 
-		public InputController Sender { get { return _sender; } }
 		public InputController Receiver { get { return _receiver; } }
 
 		public virtual bool Execute()

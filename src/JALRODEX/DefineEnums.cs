@@ -264,11 +264,6 @@ namespace JALRODEX
         StaticCrystal = 7,
     }
 
-    public enum EquipType
-    {
-        Weapon = 0,
-    }
-
     public enum FieldType
     {
         Gold = 0,
@@ -284,7 +279,6 @@ namespace JALRODEX
 
     public enum Flag
     {
-        No = 0,
         Yes = 1,
     }
 
@@ -373,11 +367,6 @@ namespace JALRODEX
     public enum ItemOption
     {
         STAT = 0,
-    }
-
-    public enum LangType
-    {
-        Korean = 0,
     }
 
     // The level type number of the Mission table.

@@ -184,12 +184,6 @@ public class Message
 	public SquadMessageType Type;
 	public InputController Sender;
 	public InputController Receiver;
-
-	public Message(SquadMessageType type, InputController sender)
-	{
-		Type = type;
-		Sender = sender;
-	}
 }
 public class RunTelegram : Telegram
 {

@@ -57,7 +57,7 @@ namespace JALRODEX
 		public HPGaugePlayerOnHead HpGauge { get { return _hpGauge; } }
 		public PlayerState CurrentState { get { return _stateController == null ? PlayerState.None : _stateController.GetCurrentState(); } }
 		public bool IsNoneState { get { return CurrentState == PlayerState.None; } }
-		public new bool IsDead { get { return _self.IsDead || GetPureStatus(StatusType.Hitpoint) <= 0f; } }
+		public bool IsDead { get { return _self.IsDead || GetPureStatus(StatusType.Hitpoint) <= 0f; } }
 		public bool IsLocalPlayer { get { return !_isRemote && (!Sharing.IsMultiuser || _self == Sharing.MyPlayerSelf); } }
 		public bool IsSelectedPlayer { get { return _squad != null && _squad.SelectedPlayer == this; } }
 		public Player SelectedPlayer { get { return _squad == null ? null : _squad.SelectedPlayer; } }

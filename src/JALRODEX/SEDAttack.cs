@@ -20,7 +20,6 @@ namespace JALRODEX
 		public float AttackWeight { get { return _attackWeight; } }
 		public string HitParticleName { get { return _hitParticleName; } }
 		public string CriticalHitParticleName { get { return _criticalHitParticleName; } }
-		public int HitParticleCacheCount { get { return _hitParticleCacheCount; } }
 		public int PushType { get { return _pushType; } }
 		public float PushSpeed { get { return _pushSpeed; } }
 		public Color HitColor { get { return _hitColor; } }

@@ -12,10 +12,8 @@ namespace JALRODEX
 		public const string ResourcePath = "Definitions/Skills/";
 		public const string LeaderSkillName = "leader";
 
-		private string _path;
 		private Skill[] _skills;
 
-		public string Path { get { return _path; } }
 		public Skill[] Skills { get { return _skills; } }
 
 		public static SkillContainer Load(string path, bool doesSkillResourceLoad)
@@ -26,7 +24,6 @@ namespace JALRODEX
 				return null;
 			}
 			SkillContainer container = new SkillContainer();
-			container._path = path;
 			int count = 0;
 			if (!IOHelper.Read(reader, "SkillContainer::<count>", ref count))
 			{

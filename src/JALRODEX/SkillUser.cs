@@ -94,7 +94,6 @@ namespace JALRODEX
 		public bool IsSkillPlaying { get { return _skillPlaying != null; } }
 
 		public float HitpointRatio { get { return GetPureStatus(StatusType.Hitpoint) / Mathf.Max(1, _maxHitpoint); } }
-		public bool IsDead { get { return GetPureStatus(StatusType.Hitpoint) <= 0f; } }
 
 		public virtual AttributeType Attribute { get { return AttributeType.Life; } }
 		public virtual int ServerIndex { get { return -1; } }

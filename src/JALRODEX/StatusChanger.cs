@@ -86,11 +86,9 @@ namespace JALRODEX
         float _dotLeftTime;
         bool _isPersistent;
         bool _isReusable;
-        int _userIndex;
         ParticleHelper _particle;
 
         public StatusChangerType Type { get { return _type; } }
-        public float Change { get { return _change; } }
         public float LeftTime { get { return _leftTime; } }
         public bool IsPersistent { get { return _isPersistent; } }
         public bool IsReusable { get { return _isReusable; } }
@@ -132,7 +130,6 @@ namespace JALRODEX
             _dotLeftTime = dotInterval;
             _isReusable = isReusable;
             _isPersistent = false;
-            _userIndex = userIndex;
             if (string.IsNullOrEmpty(particleName))
             {
                 particleName = _particleNames[(int)type];

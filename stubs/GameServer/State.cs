@@ -138,11 +138,6 @@ namespace GameServer
 		{
 			return Heroes.FirstOrDefault(h => h.Index == index);
 		}
-
-		public long MaxExp
-		{
-			get { return Level * 100L; }
-		}
 	}
 
 	// The users and what they share (friend raids, team battle rooms, PvP rooms).

@@ -17,17 +17,13 @@ namespace GameServer
 		// Table.Password in src/Table.cs, as it stands.
 		public const string Password = "TABLE_PASSWORD_PLACEHOLDER";
 
-		private readonly string _folder;
 		private readonly Dictionary<string, JObject> _tables = new Dictionary<string, JObject>();
 
 		public TableFiles(string folder)
 		{
-			_folder = folder;
 			foreach (string path in Directory.GetFiles(folder, "*.json"))
 				_tables[Path.GetFileNameWithoutExtension(path)] = JObject.Parse(File.ReadAllText(path));
 		}
-
-		public string Folder { get { return _folder; } }
 
 		public IEnumerable<string> Types { get { return _tables.Keys.OrderBy(k => k); } }
 

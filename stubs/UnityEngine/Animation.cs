@@ -253,7 +253,6 @@ namespace UnityEngine
 		public float startSize { get; set; } = 1f;
 		public float startRotation { get; set; }
 		public int particleCount { get { return 0; } }
-		public bool isPlaying { get { return _playing; } }
 
 		private void Awake()
 		{
@@ -286,10 +285,6 @@ namespace UnityEngine
 			{
 				system._playing = false;
 			}
-		}
-
-		public void Clear()
-		{
 		}
 
 		public void Clear(bool withChildren)

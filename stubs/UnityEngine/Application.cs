@@ -24,9 +24,7 @@ namespace UnityEngine
 
 		public static string persistentDataPath { get { return _persistentDataPath; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string loadedLevelName { get { return Frame._loadedScene; } }
 
 		public static NetworkReachability internetReachability
@@ -74,7 +72,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class SystemInfo
@@ -109,26 +106,5 @@ namespace UnityEngine
 	public static class RenderSettings
 	{
 		public static Color ambientLight { get; set; }
-	}
-}
-
-namespace UnityEngine.SceneManagement
-{
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
-
-	public static class SceneManager
-	{
-		public static void LoadScene(string sceneName)
-		{
-			Frame._pendingScene = sceneName;
-		}
-
-		public static Scene GetActiveScene()
-		{
-			return new Scene { name = Frame._loadedScene };
-		}
 	}
 }

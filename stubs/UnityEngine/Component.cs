@@ -1,7 +1,6 @@
 // Part of the stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke).
 using System;
 using System.Collections;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -30,19 +29,11 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { _gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { _gameObject.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -136,12 +127,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Frame._invokes.Add(new Frame.Invocation { Owner = this, Method = methodName, Due = Time.time + time, Rate = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Frame._invokes.Add(new Frame.Invocation { Owner = this, Method = methodName, Due = Time.time + time, Rate = repeatRate });
+			Frame._invokes.Add(new Frame.Invocation { Owner = this, Method = methodName, Due = Time.time + time });
 		}
 
 		public void CancelInvoke()
@@ -152,16 +138,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Frame._invokes.RemoveAll(i => i.Owner == this && i.Method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Frame._invokes.Any(i => i.Owner == this);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Frame._invokes.Any(i => i.Owner == this && i.Method == methodName);
 		}
 	}
 }

@@ -5,14 +5,11 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
-	public delegate void UnityAction<T0>(T0 arg0);
-
 	public class UnityEvent
 	{
 		private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { _listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
 		public void RemoveAllListeners() { _listeners.Clear(); }
 
 		public void Invoke()
@@ -20,23 +17,6 @@ namespace UnityEngine.Events
 			foreach (UnityAction call in _listeners.ToArray())
 			{
 				call();
-			}
-		}
-	}
-
-	public abstract class UnityEvent<T0>
-	{
-		private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-		public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
-		public void RemoveAllListeners() { _listeners.Clear(); }
-
-		public void Invoke(T0 arg0)
-		{
-			foreach (UnityAction<T0> call in _listeners.ToArray())
-			{
-				call(arg0);
 			}
 		}
 	}

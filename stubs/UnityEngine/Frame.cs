@@ -125,7 +125,6 @@ namespace UnityEngine
 			public MonoBehaviour Owner;
 			public string Method;
 			public float Due;
-			public float Rate;
 		}
 
 		internal static readonly List<GameObject> _gameObjects = new List<GameObject>();
@@ -176,7 +175,6 @@ namespace UnityEngine
 				Guard(action);
 			}
 			Time._unscaledDeltaTime = step;
-			Time._unscaledTime += step;
 			Time._realtime += step;
 			Time._deltaTime = step * Time.timeScale;
 			Time._time += Time._deltaTime;
@@ -215,11 +213,7 @@ namespace UnityEngine
 				}
 				else if (Time.time >= i.Due && _invokes.Contains(i))
 				{
-					if (i.Rate < 0f)
-					{
-						_invokes.Remove(i);
-					}
-					i.Due += Math.Max(i.Rate, 0f);
+					_invokes.Remove(i);
 					Send(i.Owner, i.Method, null);
 				}
 			}

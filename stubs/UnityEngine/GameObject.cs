@@ -158,22 +158,6 @@ namespace UnityEngine
 			return Collect(type, false).Cast<Component>().ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t._parent)
-			{
-				if (t.gameObject.activeInHierarchy)
-				{
-					T found = t.gameObject.GetComponent<T>();
-					if (found != null && (object)found is Component c && c)
-					{
-						return found;
-					}
-				}
-			}
-			return default(T);
-		}
-
 		private List<object> Collect(Type type, bool includeInactive)
 		{
 			List<object> found = new List<object>();
@@ -194,21 +178,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
@@ -222,24 +191,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object value)
-		{
-			BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			foreach (MonoBehaviour c in GetComponentsInChildren<MonoBehaviour>())
-			{
-				Frame.Send(c, methodName, value);
 			}
 		}
 

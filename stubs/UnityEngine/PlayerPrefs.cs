@@ -55,14 +55,6 @@ namespace UnityEngine
 			return _values.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			if (_values.Remove(key))
-			{
-				Save();
-			}
-		}
-
 		public static void DeleteAll()
 		{
 			_values.Clear();

@@ -7,7 +7,6 @@ namespace UnityEngine
 		internal static float _realtime;
 		internal static float _time;
 		internal static float _deltaTime;
-		internal static float _unscaledTime;
 		internal static float _unscaledDeltaTime;
 		internal static float _levelLoadTime;
 		internal static int _frameCount;
@@ -15,7 +14,6 @@ namespace UnityEngine
 
 		public static float time { get { return _time; } }
 		public static float deltaTime { get { return _deltaTime; } }
-		public static float unscaledTime { get { return _unscaledTime; } }
 		public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
 		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
 		public static int frameCount { get { return _frameCount; } }
@@ -30,7 +28,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			_time = _deltaTime = _unscaledTime = _unscaledDeltaTime = _levelLoadTime = 0f;
+			_time = _deltaTime = _unscaledDeltaTime = _levelLoadTime = 0f;
 			_frameCount = 0;
 			_timeScale = 1f;
 			fixedDeltaTime = 0.02f;

@@ -128,11 +128,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Rotate(float x, float y, float z)
-		{
-			Rotate(new Vector3(x, y, z), Space.Self);
-		}
-
 		public void LookAt(Transform target, Vector3 worldUp = default(Vector3))
 		{
 			LookAt(target.position, worldUp == Vector3.zero ? Vector3.up : worldUp);

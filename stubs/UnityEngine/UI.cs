@@ -23,7 +23,6 @@ namespace UnityEngine
 	{
 		public Camera worldCamera { get; set; }
 		public float planeDistance { get; set; } = 100f;
-		public int sortingOrder { get; set; }
 	}
 }
 
@@ -140,7 +139,6 @@ namespace UnityEngine.UI
 	public class Shadow : BaseMeshEffect
 	{
 		public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
-		public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
 	}
 
 	public class Outline : Shadow
@@ -231,52 +229,20 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
-		private bool _isOn;
-
-		public class ToggleEvent : UnityEvent<bool>
-		{
-		}
-
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-		public bool isOn
-		{
-			get { return _isOn; }
-			set
-			{
-				if (_isOn != value)
-				{
-					_isOn = value;
-					onValueChanged.Invoke(value);
-				}
-			}
-		}
+		public bool isOn { get; set; }
 	}
 
 	public class Slider : Selectable
 	{
 		private float _value;
 
-		public class SliderEvent : UnityEvent<float>
-		{
-		}
-
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1f;
 
 		public float value
 		{
 			get { return _value; }
-			set
-			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (_value != v)
-				{
-					_value = v;
-					onValueChanged.Invoke(v);
-				}
-			}
+			set { _value = Mathf.Clamp(value, minValue, maxValue); }
 		}
 	}
 
@@ -284,28 +250,12 @@ namespace UnityEngine.UI
 	{
 		private Vector2 _normalizedPosition;
 
-		public class ScrollRectEvent : UnityEvent<Vector2>
-		{
-		}
-
-		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 		public RectTransform content { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
-		public bool inertia { get; set; } = true;
-		public Vector2 velocity { get; set; }
 
 		public Vector2 normalizedPosition
 		{
 			get { return _normalizedPosition; }
-			set
-			{
-				if (_normalizedPosition != value)
-				{
-					_normalizedPosition = value;
-					onValueChanged.Invoke(value);
-				}
-			}
+			set { _normalizedPosition = value; }
 		}
 
 		public float horizontalNormalizedPosition
@@ -320,9 +270,9 @@ namespace UnityEngine.UI
 			set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
 		}
 
+		// Nothing scrolls on its own here, so there is no movement to stop.
 		public void StopMovement()
 		{
-			velocity = Vector2.zero;
 		}
 	}
 

@@ -1,7 +1,6 @@
-// Part of the stand-in for the Unity engine: WWW and WWWForm over real HTTP, not blocking the frame.
+// Part of the stand-in for the Unity engine: WWW over real HTTP, not blocking the frame; WWWForm, which no call fills.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -18,16 +17,10 @@ namespace UnityEngine
 		private volatile bool _isDone;
 		private byte[] _bytes = new byte[0];
 		private string _error;
-		private Dictionary<string, string> _responseHeaders = new Dictionary<string, string>();
 		private Texture2D _texture;
 
 		public WWW(string url)
 			: this(url, null, null)
-		{
-		}
-
-		public WWW(string url, WWWForm form)
-			: this(url, form.data, form.headers)
 		{
 		}
 
@@ -63,13 +56,6 @@ namespace UnityEngine
 				using (HttpResponseMessage response = await Client.SendAsync(request, _cancel.Token))
 				{
 					_bytes = await response.Content.ReadAsByteArrayAsync();
-					Dictionary<string, string> headers = new Dictionary<string, string>();
-					headers["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
-					{
-						headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					}
-					_responseHeaders = headers;
 					if (!response.IsSuccessStatusCode)
 					{
 						_error = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -88,13 +74,10 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return _isDone; } }
-		public float progress { get { return _isDone ? 1f : 0f; } }
 		public override bool keepWaiting { get { return !_isDone; } }
 		public string error { get { return _isDone ? _error : null; } }
 		public byte[] bytes { get { return _isDone ? _bytes : new byte[0]; } }
 		public string text { get { return _isDone ? Encoding.UTF8.GetString(_bytes) : ""; } }
-		public Dictionary<string, string> responseHeaders { get { return _isDone ? _responseHeaders : new Dictionary<string, string>(); } }
 
 		public Texture2D texture
 		{
@@ -131,23 +114,5 @@ namespace UnityEngine
 
 	public class WWWForm
 	{
-		private readonly StringBuilder _fields = new StringBuilder();
-
-		public void AddField(string fieldName, string value)
-		{
-			_fields.Append(_fields.Length > 0 ? "&" : "").Append(WWW.EscapeURL(fieldName)).Append('=').Append(WWW.EscapeURL(value));
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
-		public byte[] data { get { return Encoding.UTF8.GetBytes(_fields.ToString()); } }
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-		}
 	}
 }

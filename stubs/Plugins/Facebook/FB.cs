@@ -6,11 +6,6 @@ public static class FB
 {
 	public static bool IsInitialized { get; private set; }
 
-	public static bool IsLoggedIn
-	{
-		get { return false; }
-	}
-
 	// The signed-in user's id; empty while nobody is signed in.
 	public static string UserId
 	{

@@ -1,12 +1,10 @@
-// Stand-in for unity-webview's WebViewObject: nothing is shown; it keeps the page address, margins and visibility and logs them.
+// Stand-in for unity-webview's WebViewObject: nothing is shown; it keeps the page address and logs it and the visibility.
 using System;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
 	public string Url { get; private set; }
-	public bool Visibility { get; private set; }
-	public int[] Margins { get; private set; }
 
 	private Action<string> _callback;
 
@@ -23,12 +21,10 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		Margins = new int[] { left, top, right, bottom };
 	}
 
 	public void SetVisibility(bool visibility)
 	{
-		Visibility = visibility;
 		Debug.Log("WebViewObject: " + (visibility ? "shown " : "hidden ") + Url);
 	}
 }
