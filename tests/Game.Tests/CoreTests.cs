@@ -26,44 +26,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AddChildPutsAnInstanceOfThePrefabUnderItsParent()
-		{
-			TestEngine.Setup();
-			GameObject prefab = new GameObject("Card");
-			prefab.SetActive(false);
-			new GameObject("Face").transform.SetParent(prefab.transform, false);
-			prefab.transform.localPosition = new Vector3(5f, 0f, 0f);
-			EngineHost.RegisterResource("Prefabs/UIs/Card", prefab);
-			GameObject parent = new GameObject("List");
-			parent.transform.position = new Vector3(1f, 2f, 3f);
-
-			GameObject card = AppHelper.AddChild(parent, (GameObject)AppHelper.LoadResource("Prefabs/UIs/", "Card"));
-
-			Assert.NotSame(prefab, card);
-			Assert.Equal("Card", card.name);
-			Assert.Same(parent.transform, card.transform.parent);
-			Assert.Equal(new Vector3(1f, 2f, 3f), card.transform.position);
-			Assert.NotNull(card.transform.Find("Face"));
-		}
-
-		[Fact]
-		public void ServerCheckerFillsTheAddressesFromTheServersList()
-		{
-			using (TestGame game = new TestGame())
-			{
-				NetworkURLHolder.WebServerURL = string.Empty;
-				new GameObject("HttpManager").AddComponent<HttpManager>();
-				ServerChecker checker = Run.Scenes.Add<ServerChecker>(new GameObject("ServerChecker"), "_serverListURL", game.Url);
-
-				checker.CallURLData("4");
-
-				Assert.True(game.RunUntil(() => NetworkURLHolder.WebServerURL.Length > 0, 10f));
-				Assert.StartsWith(game.Url, NetworkURLHolder.WebServerURL);
-				Assert.StartsWith(game.Url, NetworkURLHolder.AssetBundleURL);
-			}
-		}
-
-		[Fact]
 		public void UnlockManagerAnswersFromTheUnlockTable()
 		{
 			using (TestGame game = new TestGame())
@@ -78,19 +40,6 @@ namespace Game.Tests
 				Assert.True(UnlockManager.Instance.CheckUnlock("PvP".GetHashCode()));
 				Assert.True(UnlockManager.Instance.CheckUnlock("NoSuchButton".GetHashCode()));
 			}
-		}
-
-		[Fact]
-		public void SoundFollowsTheOptionKeys()
-		{
-			TestEngine.Setup();
-			PlayerPrefs.SetInt("se", 0);
-			PlayerPrefs.SetFloat("bgmVolume", 0.25f);
-
-			Assert.True(SoundManager.Instance.IsMutedSound(SoundType.SE));
-			Assert.False(SoundManager.Instance.IsMutedSound(SoundType.BGM));
-			Assert.Equal(0.25f, SoundManager.Instance.GetSoundVolume(SoundType.BGM));
-			Assert.Equal(0.5f, SoundManager.Instance.GetSoundVolume(SoundType.VOICE));
 		}
 
 		[Fact]

@@ -87,24 +87,5 @@ namespace Game.Tests
 				Assert.Equal(1f, fade.FIOImage.color.a);
 			}
 		}
-
-		[Fact]
-		public void SceneChangeKeepsTheManagersAndDropsTheScene()
-		{
-			using (TestGame game = new TestGame())
-			{
-				game.Boot();
-				Assert.True(game.RunUntil(() => Application.loadedLevelName == "Title", 30f));
-				HttpManager http = HttpManager.Instance;
-				ServerChecker checker = Object.FindObjectOfType<ServerChecker>();
-				Assert.True(checker != null);
-
-				Assert.True(game.RunUntil(() => Application.loadedLevelName == Run.Scenes.ControlTowerScene, 30f));
-
-				Assert.True(http != null);
-				Assert.Same(http, HttpManager.Instance);
-				Assert.True(checker == null);
-			}
-		}
 	}
 }

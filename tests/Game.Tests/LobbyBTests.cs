@@ -82,14 +82,6 @@ namespace Game.Tests
 		{
 			return Enumerable.Range(0, (int)ItemType.Max).Sum(t => Items.Instance.GetList((ItemType)t).Count);
 		}
-
-		// A lobby screen opened the way LobbyManager.MoveScene opens it (SceneCreation, then the frame pushed).
-		public static T Open<T>(string name, FrameType frame) where T : Component
-		{
-			GameObject prefab = AppHelper.LoadResource(Bundles.Scene, name) as GameObject;
-			Sharing.FramePush(frame);
-			return AppHelper.AddChild(LobbyManager.Instance.ROUTECAM_OBJ, prefab).GetComponent<T>();
-		}
 	}
 
 	public class LobbyBTests

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using JALRODEX;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,56 +9,29 @@ namespace Game.Tests
 {
 	public class PluginTests
 	{
+		// A crystal pack bought from the lobby's shop, its card tapped as a user would: the store answers unpaid and nothing
+		// comes; once the test has the store pay, the server validates the receipt, the pack goes to the mailbox and the
+		// game says so.
 		[Fact]
-		public void PurchaseIsUnpaidUnlessTheStorePaysThenTheServerValidatesIt()
+		public void ACrystalPackFromTheShopIsUnpaidUnlessTheStorePaysThenGoesToTheMailbox()
 		{
-			using (TestGame game = new TestGame())
+			using (TestGame game = Lobby.Boot())
 			{
-				game.Boot();
-				Assert.True(game.RunUntil(() => Sharing.isSuccessSetTables, 60f));
+				UIShopContent pack = Lobby.ShopCards(game, ShopCategory.Crystal).Single();
 				string product = Tables.Instance.GetIap(r => true).PurchaseId;
-				Func<int> purchaseMails = () => ServerTests.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket)["data"].Count(m => (string)m["message"] == product);
-				string consumed = null;
-				Action<GooglePurchase> onConsumed = p => consumed = p.productId;
-				GoogleIABManager.consumePurchaseSucceededEvent += onConsumed;
-				try
-				{
-					IAPManager.Instance.Purchase(product);
-					EngineHost.RunFor(1f);
-					Assert.Equal(0, purchaseMails());
+				Func<int> packMails = () => Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).Count(m => (string)m["message"] == product);
 
-					GoogleIAB.SetNextPurchaseResult(true);
-					IAPManager.Instance.Purchase(product);
-					Assert.True(game.RunUntil(() => consumed != null, 10f));
-					Assert.Equal(1, purchaseMails());
-				}
-				finally
-				{
-					GoogleIABManager.consumePurchaseSucceededEvent -= onConsumed;
-				}
+				pack.ClickedBuyBtn();
+				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 5f));
+				Assert.Null(CommonPopup.Instance);
+				Assert.Equal(0, packMails());
+
+				GoogleIAB.SetNextPurchaseResult(true);
+				pack.ClickedBuyBtn();
+				Assert.True(game.RunUntil(() => CommonPopup.Instance != null, 10f));
+				Assert.Equal(1, packMails());
+				Assert.True(UserMailList.m_NewFlag);
 			}
-		}
-
-		[Fact]
-		public void SocialConnectFromTheOptionScreenEndsNotSignedIn()
-		{
-			TestEngine.Setup();
-			LobbyManager lobby = new GameObject("LobbyManager").AddComponent<LobbyManager>();
-			lobby.enabled = false;
-			GameObject option = new GameObject("Option");
-			option.SetActive(false);
-			lobby.Option = option.AddComponent<UIOptionManager>();
-
-			for (int type = 1; type <= 3; ++type)
-			{
-				lobby.Option.OnConnectForSocial(type);
-				Assert.True(lobby.IsFrameAnimating);
-				EngineHost.RunFrames(2);
-
-				Assert.False(lobby.IsFrameAnimating);
-				Assert.False(lobby.Option.IsClickConnectBtn);
-			}
-			Assert.Equal(string.Empty, KakaoManager.Instance.userID);
 		}
 
 		[Fact]

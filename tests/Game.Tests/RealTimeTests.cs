@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Concurrent;
-using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using JALRODEX;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -147,46 +148,69 @@ namespace Game.Tests
 			}
 		}
 
+		// The relay's join reply reaches the PvP screen in two reads, after enough traffic that it crosses the end of the
+		// game's receive ring (NetworkManager's 4096 bytes): NetworkManager.Recv and the ring put it back together. The
+		// test answers on the PvP port in the relay's place, at an address of its own that the real-time address points at.
 		[Fact]
-		public void APacketSplitAcrossReadsAndTheRingsEndIsPutBackTogether()
+		public void AJoinReplySplitAcrossReadsAndTheRingsEndReachesThePvPScreen()
 		{
-			RecvCirBuf buffer = new RecvCirBuf();
-			buffer.Initialize(16, 2);
-			byte[] first = Packet(10);
-			byte[] second = Packet(12);
-			byte[] read = new byte[16];
-
-			Receive(buffer, first, 0, first.Length);
-			Receive(buffer, second, 0, 3);
-			Assert.Equal(10, buffer.ReadCompleteData(read));
-			Assert.Equal(0, buffer.ReadCompleteData(read));
-			Receive(buffer, second, 3, second.Length - 3);
-			Assert.Equal(12, buffer.ReadCompleteData(read));
-			Assert.Equal(second, read[..12]);
-		}
-
-		private static byte[] Packet(int length)
-		{
-			byte[] packet = new byte[length];
-			for (int i = 4; i < length; i++)
-				packet[i] = (byte)(length + i);
-			BitConverterEx.GetBytes(packet, 0, (ushort)length);
-			BitConverterEx.GetBytes(packet, 2, (ushort)SocketP2PProtocol.Command.HeartBeat);
-			return packet;
-		}
-
-		// What NetworkManager.Recv does with each socket read: into the free space from GetOffset, as much as fits.
-		private static void Receive(RecvCirBuf buffer, byte[] bytes, int offset, int count)
-		{
-			while (count > 0)
+			using (TestGame game = Lobby.Boot())
 			{
-				int at = buffer.GetOffset();
-				int size = Math.Min(count, buffer.LeftSpace);
-				Array.Copy(bytes, offset, buffer.Buffer, at, size);
-				buffer.OnReceiveCompleted(size);
-				offset += size;
-				count -= size;
+				long otherSrl = OtherSrl(game);
+				PlayerInfo otherHero = Sharing.Party[1];
+				otherHero.SetNetworkInfo();
+				Func<bool> paired = () => Sharing.MultiuserParty.Any(p => p.NetworkInfo != null && p.NetworkInfo.SessId == otherSrl);
+				TcpListener relay = new TcpListener(IPAddress.Parse("127.0.1." + System.Random.Shared.Next(2, 250)), TCPNetwork.PvPPort);
+				relay.Start();
+				try
+				{
+					NetworkURLHolder.RealTimeServerURL = ((IPEndPoint)relay.LocalEndpoint).Address.ToString();
+					LobbyManager.Instance.PvpMove();
+					Lobby.Wait<UIPvP>(game).OnStartPvP();
+					Task<TcpClient> accepted = relay.AcceptTcpClientAsync();
+					Assert.True(game.RunUntil(() => accepted.IsCompleted, 10f));
+					using (TcpClient client = accepted.Result)
+					{
+						// The game's join request comes first, as the relay reads it.
+						NetworkStream stream = client.GetStream();
+						byte[] request = new byte[TCPProtocol.HEADER_LENGTH];
+						Task reading = stream.ReadExactlyAsync(request).AsTask();
+						Assert.True(game.RunUntil(() => reading.IsCompleted, 10f));
+						Assert.Equal((int)TCPLobbyProtocol.Command.ReqPvPJoin, BitConverterEx.ToUInt16(request, 2));
+						byte[] ready = Frame((ushort)TCPLobbyProtocol.Command.ResPvPReady, new TCPLobbyProtocol.EvtPvPReady { sessId = (int)otherSrl, isReady = true });
+						byte[] join = Frame((ushort)TCPLobbyProtocol.Command.ResPvPJoin, new TCPLobbyProtocol.ResPvPJoin { data = new TCPLobbyProtocol.ResPvPJoin.Data
+						{
+							mySessId = (int)UserGoodsInfo.ServerIndex,
+							user1 = new TCPLobbyProtocol.ResPvPJoin.UserInfo { sessId = (int)otherSrl, brief = otherHero.NetworkInfo },
+						} });
+						for (int sent = 0; sent + ready.Length <= 4096 - join.Length / 2; sent += ready.Length)
+							stream.Write(ready);
+						stream.Write(join, 0, join.Length / 2);
+						EngineHost.RunFor(0.5f);
+						Assert.False(paired());
+
+						stream.Write(join, join.Length / 2, join.Length - join.Length / 2);
+						Assert.True(game.RunUntil(paired, 10f));
+						Assert.Equal(otherHero.GetItem(ItemType.Weapon).Definition.Index, Sharing.MultiuserParty.Single(p => p.NetworkInfo.SessId == otherSrl).GetItem(ItemType.Weapon).Definition.Index);
+					}
+				}
+				finally
+				{
+					relay.Stop();
+				}
 			}
+		}
+
+		// A lobby frame as TCPLobbyProtocol builds it: [UInt16 length][UInt16 command][the body in BSON], little-endian.
+		private static byte[] Frame(ushort command, object body)
+		{
+			BsonHelper.Ready();
+			byte[] bson = body == null ? new byte[0] : BsonHelper.Serialize(body);
+			byte[] frame = new byte[TCPProtocol.HEADER_LENGTH + bson.Length];
+			BitConverterEx.GetBytes(frame, 0, (ushort)frame.Length);
+			BitConverterEx.GetBytes(frame, 2, command);
+			bson.CopyTo(frame, TCPProtocol.HEADER_LENGTH);
+			return frame;
 		}
 
 		// Another room member: one WebSocket text message ["name", data] per event, as the relay frames them.
@@ -246,21 +270,10 @@ namespace Game.Tests
 				_client = new TcpClient(host, TCPNetwork.PvPPort) { ReceiveTimeout = 10000 };
 			}
 
-			// A lobby frame as TCPLobbyProtocol builds it: the game's request object in BSON.
+			// The game's request object, framed as TCPLobbyProtocol frames it.
 			public void Send(ushort command, object body)
 			{
-				BsonHelper.Ready();
-				byte[] bson = body == null ? new byte[0] : BsonHelper.Serialize(body);
-				byte[] frame = new byte[TCPProtocol.HEADER_LENGTH + bson.Length];
-				BitConverterEx.GetBytes(frame, 0, (ushort)frame.Length);
-				BitConverterEx.GetBytes(frame, 2, command);
-				bson.CopyTo(frame, TCPProtocol.HEADER_LENGTH);
-				Write(frame);
-			}
-
-			public void Write(byte[] bytes)
-			{
-				_client.GetStream().Write(bytes);
+				_client.GetStream().Write(Frame(command, body));
 			}
 
 			public void Dispose()

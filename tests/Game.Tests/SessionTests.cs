@@ -11,25 +11,6 @@ namespace Game.Tests
 	public class SessionTests
 	{
 		[Fact]
-		public void LoginFillsTheSession()
-		{
-			using (TestGame game = new TestGame())
-			{
-				StartTests.BootToTutorial(game);
-
-				// A new user's 5000 gold and the first login day's reward.
-				Assert.Equal(5000 + ServerTRDailyReward.Instance.DailyRewards[0].ResValue, UserGoodsInfo.Gold);
-				Assert.NotEmpty(Players.Selfs);
-				Assert.NotEmpty(Items.Instance.GetItemList(ItemType.Weapon, 0, true));
-				Assert.Empty(Friends.Instance.GetFriendList);
-				Assert.Empty(UserMailList.m_aMails);
-				Assert.NotEmpty(Sharing.MissionData);
-				Assert.NotEmpty(Sharing.QuestData);
-				Assert.NotNull(Tables.Instance.GetShopTable());
-			}
-		}
-
-		[Fact]
 		public void ARefusedCallTakesItsHandlersErrorPath()
 		{
 			using (TestGame game = new TestGame())

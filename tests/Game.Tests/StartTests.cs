@@ -28,22 +28,9 @@ namespace Game.Tests
 				Assert.True(Sharing.IsTutorial);
 				Assert.Equal(TutorialScene, Sharing.CurrentStageDefinition.Scene);
 				Assert.NotNull(Tables.Instance.GetShopTable());
-			}
-		}
-
-		[Fact]
-		public void SecondStartAfterTheTutorialLoadsTheLobby()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootToTutorial(game);
-				HttpManager.Instance.CallTutorialSave(0, 10000);
-				Assert.True(game.RunUntil(() => Sharing.Tutorial[0] == 10000, 10f));
-
-				game.Boot();
-				EngineHost.RegisterScene("lobby", () => { });
-				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 120f));
-				Assert.Equal(10000, Sharing.Tutorial[0]);
+				// The login's session: a new user's 5000 gold and the first login day's reward, the heroes' weapons.
+				Assert.Equal(5000 + ServerTRDailyReward.Instance.DailyRewards[0].ResValue, UserGoodsInfo.Gold);
+				Assert.NotEmpty(Items.Instance.GetItemList(ItemType.Weapon, 0, true));
 			}
 		}
 

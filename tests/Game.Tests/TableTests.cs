@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using GameServer;
 using JALRODEX;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,25 +16,20 @@ namespace Game.Tests
 			LangSettings.Current = LangSettings.Lang.English;
 		}
 
-		private static void WriteStageRow(BinaryWriter w, int index, string scene, int exp, int gold)
+		// The project's table files in the data folder, as the start downloads them.
+		private static void DownloadTables()
 		{
-			w.Write(index); w.Write(scene); w.Write(100); w.Write(101); w.Write(102);
-			w.Write(1); w.Write(index * 10);
-			w.Write(exp); w.Write(gold);
-			w.Write(0); w.Write(0); w.Write(0);
-			w.Write(7); w.Write(8);
-			w.Write(2); w.Write(1); w.Write(3);
-			w.Write(4); w.Write(500);
+			TableFiles files = TestEngine.ProjectTables();
+			string folder = Path.Combine(TestEngine.DataPath, "tables");
+			Directory.CreateDirectory(folder);
+			foreach (string name in files.FileNames("en"))
+				File.WriteAllBytes(Path.Combine(folder, name), files.ReadFile(name));
 		}
 
 		[Fact]
 		public void LocalStringTableLoadsFromResources()
 		{
-			TestEngine.WriteTable(Path.Combine(TestEngine.ResourcesRoot, "Definitions/Tables/StringTable_en.bytes"), 2, w =>
-			{
-				TestEngine.WriteStringRow(w, 2001, "Second");
-				TestEngine.WriteStringRow(w, 1001, "Hello~ world\\n");
-			});
+			TestEngine.WriteTable(Path.Combine(TestEngine.ResourcesRoot, "Definitions/Tables"), "String", new JArray(new JArray(2001, "Second"), new JArray(1001, "Hello~ world\\n")));
 
 			Table table = Table.CreateLocal(TableType.String, true);
 
@@ -45,30 +42,16 @@ namespace Game.Tests
 		[Fact]
 		public void InitializeLoadsEveryDownloadedTable()
 		{
-			string folder = Path.Combine(TestEngine.DataPath, "tables");
-			for (int i = 0; i < (int)TableType.Max; ++i)
-			{
-				TableType type = (TableType)i;
-				if (Tables.IsLocalTable(type) && type != TableType.String && type != TableType.Stage && type != TableType.Scenario)
-					TestEngine.WriteTable(Path.Combine(folder, type + "Table.bytes"), 0, null);
-			}
-			TestEngine.WriteTable(Path.Combine(folder, "ScenarioTable_en.bytes"), 0, null);
-			TestEngine.WriteTable(Path.Combine(folder, "StringTable_en.bytes"), 1, w => TestEngine.WriteStringRow(w, 1001, "Stage one"));
-			TestEngine.WriteTable(Path.Combine(folder, "StageTable.bytes"), 2, w =>
-			{
-				WriteStageRow(w, 51020001, "Tutorial", 10, 20);
-				WriteStageRow(w, 51010101, "Stage_1_1", 30, 40);
-			});
+			DownloadTables();
 
 			Assert.True(Tables.Instance.Initialize());
 
-			TRStage stage = Tables.Instance.GetStage(51020001);
-			Assert.Equal("Tutorial", stage.Scene);
-			Assert.Equal(new[] { 510200010 }, stage.Waves);
-			Assert.Equal(10, stage.Exp);
-			Assert.Equal(20, stage.Gold);
-			Assert.Equal(30, Tables.Instance.GetStage(51010101).Exp);
-			Assert.Equal("Stage one", Tables.Instance.GetString(1001));
+			TRStage stage = Tables.Instance.GetStage(11110101);
+			Assert.Equal("Stage_01", stage.Scene);
+			Assert.Equal(new[] { 11110101 }, stage.Waves);
+			Assert.Equal(100, stage.Exp);
+			Assert.Equal(500, stage.Gold);
+			Assert.Equal("Heroes", Tables.Instance.GetString(200));
 			Assert.Equal("No String data", Tables.Instance.GetString(9));
 		}
 
@@ -81,7 +64,9 @@ namespace Game.Tests
 		[Fact]
 		public void ShopTableComesFromTheServerPayload()
 		{
-			TestEngine.WriteTable(Path.Combine(TestEngine.DataPath, "tables/StringTable_en.bytes"), 0, null);
+			DownloadTables();
+			// As the loader of the downloaded tables does.
+			Tables.Instance.InitializeAdapter();
 			Tables.Instance.Initialize();
 			ShopInfo goods = new ShopInfo
 			{

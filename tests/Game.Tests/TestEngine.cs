@@ -1,6 +1,7 @@
 using System;
 using System.IO;
-using RALRAREX;
+using GameServer;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Sets the engine up on fresh folders and writes table files as the game reads them.
+	// Sets the engine up on fresh folders; table files are written by the server's TableFiles.
 	public static class TestEngine
 	{
 		public static string DataPath;
@@ -23,21 +24,22 @@ namespace Game.Tests
 			EngineHost.Setup(DataPath, ResourcesRoot, 1280, 720);
 		}
 
-		public static void WriteTable(string path, int rowCount, Action<BinaryWriter> rows)
+		// The project's tables (stubs/GameServer/tables, copied beside the tests).
+		public static TableFiles ProjectTables()
 		{
-			MemoryStream stream = new MemoryStream();
-			BinaryWriter writer = new BinaryWriter(stream);
-			writer.Write(rowCount);
-			rows?.Invoke(writer);
-			writer.Flush();
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllBytes(path, CryptoUtil.EncryptBinary(Table.Password, stream.ToArray()));
+			return new TableFiles(Path.Combine(AppContext.BaseDirectory, "tables"));
 		}
 
-		public static void WriteStringRow(BinaryWriter writer, int index, string text)
+		// The file of a table into folder, as TableFiles writes it: the project's layout of the type, the given rows.
+		public static void WriteTable(string folder, string type, JArray rows)
 		{
-			writer.Write(index);
-			writer.Write(text);
+			string plain = Path.Combine(Path.GetDirectoryName(DataPath), "plain-" + type);
+			Directory.CreateDirectory(plain);
+			JObject table = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "tables", type + ".json")));
+			table["rows"] = rows;
+			File.WriteAllText(Path.Combine(plain, type + ".json"), table.ToString());
+			Directory.CreateDirectory(folder);
+			File.WriteAllBytes(Path.Combine(folder, TableFiles.FileName(type, "en")), new TableFiles(plain).Write(type));
 		}
 	}
 }
