@@ -50,14 +50,14 @@ namespace Run
 			Fields["StatusChangerCenter._font"] = host => new[] { new Font(), new Font(), new Font(), new Font() };
 			Fields["StatusChangerCenter._notifierPrefab"] = host => Resources.Load(Bundles.Battle + "StatusChangeNotifier");
 			Fields["StatusChangerCenter._effectPrefab"] = host => Resources.Load(Bundles.Battle + "StatusChangerEffect");
-			EngineHost.RegisterScene("Stage_Tutorial", Stage);
-			EngineHost.RegisterScene("Stage_01", Stage);
+			Scene("Stage_Tutorial", Stage);
+			Scene("Stage_01", Stage);
 		}
 
 		// The start's own run (Main) only: its headless player skips the in-battle lesson.
 		public static void RegisterLessonSkipper()
 		{
-			EngineHost.RegisterScene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
+			Scene("Stage_Tutorial", () => { Stage(); new GameObject("TutorialSkipper").AddComponent<TutorialSkipper>(); });
 		}
 
 		private static void Stage()

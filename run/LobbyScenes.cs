@@ -63,7 +63,7 @@ namespace Run
 				{ "UIAffinityCharBtn._face", host => Widget(host, "_face").GetComponent<Image>() },
 				{ "UIRoomSelect._roomPrefab", host => Asset(typeof(UITeamBattleRoom)) }, { "UIBattleRoomInfo.Users", host => Enumerable.Range(0, 3).Select(i => RoomUser(host, "Users" + i)).ToArray() }
 			});
-			EngineHost.RegisterScene("lobby", Lobby);
+			Scene("lobby", Lobby);
 		}
 
 		private static void Lobby()
@@ -75,7 +75,6 @@ namespace Run
 			// The skill screen's hero loads its skills' particles.
 			Managers(typeof(ParticlePool));
 			new GameObject("BannerWebViewRoot", typeof(RectTransform));
-			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			Camera camera = new GameObject("LobbyCamera").AddComponent<Camera>();
 			Add<OffsetFollowCamera>(camera.gameObject);
 			Fill(new GameObject("LobbyManager").AddComponent<LobbyManager>());

@@ -40,8 +40,8 @@ namespace Run
 			EngineHost.ResourceResolver = Resolve;
 			EngineHost.RegisterScene("KakaoBI", Splash);
 			EngineHost.RegisterScene("BI", Splash);
-			EngineHost.RegisterScene("Title", () => Title(server));
-			EngineHost.RegisterScene(ControlTowerScene, Login);
+			Scene("Title", () => Title(server));
+			Scene(ControlTowerScene, Login);
 			Beside[typeof(SocketNetwork)] = new[] { typeof(SocketIO.SocketIOComponent) };
 			RegisterBattle();
 			RegisterLobby();
@@ -49,6 +49,17 @@ namespace Run
 			RegisterHeroes();
 			RegisterLobbyEntry();
 			RegisterRealTime();
+		}
+
+		// A scene of the game's interface, which holds an event system for its input (TouchHelper asks it whether a touch
+		// began on the interface).
+		private static void Scene(string name, Action build)
+		{
+			EngineHost.RegisterScene(name, () =>
+			{
+				build();
+				new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+			});
 		}
 
 		// Puts a file's presets into one of the tables.
