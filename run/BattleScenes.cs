@@ -42,6 +42,13 @@ namespace Run
 			foreach (string field in new[] { "UIPvPResult._result", "UITeamBattleResult._result", "UIRaidResult._result" })
 				Fields[field] = host => ((Component)MakeChild(host, "_result", typeof(Image))).gameObject;
 			Fields["UIBattleResult.Star"] = host => Enumerable.Range(0, 3).Select(i => ((Component)MakeChild(host, "Star" + i, typeof(Image))).gameObject).ToArray();
+			// The result's rows as many as the code writes: its labels (play time, gold, exp) and their values (by
+			// FieldType), a hero's statistics, the stars' looks, and its buttons.
+			Merge(Lengths, new Dictionary<string, int>
+			{
+				{ "UIBattleResult._labels", 3 }, { "UIBattleResult._fields", Enum.GetValues(typeof(FieldType)).Length }, { "UIResultPlayer._recordName", 3 }, { "UIResultPlayer._recordValue", 3 },
+				{ "UIBattleResult.StarBG", 3 }, { "UIBattleResult.StarSpark", 3 }, { "UIBattleResult.StarLight", 3 }, { "UIBattleResult._buttons", 4 }
+			});
 			// The target gauge's looks, one a mode (boss, named enemy, normal enemy).
 			Lengths["UITargetHPGauge._backgrounds"] = 3;
 			Lengths["UITargetHPGauge._bars"] = 3;
