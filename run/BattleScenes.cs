@@ -103,14 +103,19 @@ namespace Run
 			unit.SetActive(false);
 			GameObject model = Child(unit, "Model");
 			model.AddComponent<SkinnedMeshRenderer>().rootBone = Child(model, "Root").transform;
-			Animation animation = model.AddComponent<Animation>();
-			foreach (string clip in new[] { "idle", "run", "attack1", "skill1", "skill2", "skill3", "damage", "dead", "victory", "appear", "stun" })
-				animation.AddClip(new AnimationClip { name = clip, length = 1f, wrapMode = clip == "idle" || clip == "run" ? WrapMode.Loop : WrapMode.Once }, clip);
+			Clips(model.AddComponent<Animation>(), "idle", "run", "attack1", "skill1", "skill2", "skill3", "damage", "dead", "victory", "appear", "stun");
 			Child(unit, "HPGage").transform.localPosition = new Vector3(0f, 2f, 0f);
 			unit.AddComponent<SimpleAnimator>();
 			unit.AddComponent<NavMeshAgent>();
 			string kind = path.Substring(0, path.IndexOf('/') + 1);
 			return Prefab(unit, kind == "Enemy/" ? typeof(Enemy) : kind == "Boss/" ? typeof(Boss) : kind == "Found_Boss/" ? typeof(FoundRaidBoss) : (kind == "Player/" || kind == "Costume/") && !path.Contains("_Weapon") ? typeof(Player) : null);
+		}
+
+		// Blank clips of the given names: the idle and the run loop, the others play once.
+		private static void Clips(Animation animation, params string[] clips)
+		{
+			foreach (string clip in clips)
+				animation.AddClip(new AnimationClip { name = clip, length = 1f, wrapMode = clip == "idle" || clip == "run" ? WrapMode.Loop : WrapMode.Once }, clip);
 		}
 
 		// An effect: a particle system that plays for a second, in the pool's wrapper.

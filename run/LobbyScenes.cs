@@ -63,7 +63,18 @@ namespace Run
 				{ "UIAffinityCharBtn._face", host => Widget(host, "_face").GetComponent<Image>() },
 				{ "UIRoomSelect._roomPrefab", host => Asset(typeof(UITeamBattleRoom)) }, { "UIBattleRoomInfo.Users", host => Enumerable.Range(0, 3).Select(i => RoomUser(host, "Users" + i)).ToArray() }
 			});
+			// The lobby's and the affinity screen's bodies: their animator's clips, its default "idle" and the body's own.
+			Fields["LobbyPlayer._animator"] = host => Animator(host, "idle_extra1", "idle_extra2");
+			Fields["AffinityPlayer._animator"] = host => Animator(host, "affinity_idle", "affinity_head", "affinity_breast");
 			Scene("lobby", Lobby);
+		}
+
+		private static SimpleAnimator Animator(GameObject host, params string[] clips)
+		{
+			SimpleAnimator animator = (SimpleAnimator)Part(host, "_animator", typeof(SimpleAnimator), 0);
+			Clips(animator.Animation, "idle");
+			Clips(animator.Animation, clips);
+			return animator;
 		}
 
 		private static void Lobby()
