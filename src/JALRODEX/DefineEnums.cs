@@ -572,12 +572,12 @@ namespace JALRODEX
         Deactivate = 3,
     }
 
-    // The quest status number from the server.
+    // The quest status number from the server, as QuestRecordState reads it (QuestManager's names).
     public enum QuestStatus
     {
-        Uncomplete = 0,
-        CompleteButnotReceived = 1,
-        Received = 2,
+        Uncomplete = 1,
+        CompleteButnotReceived = 2,
+        Received = 0,
         Locked = 3,
     }
 

@@ -199,7 +199,7 @@ namespace GameServer
 		{
 			return _tables.Rows("Quest").Cast<JArray>().Select(r =>
 			{
-				Progress p = u.Quests.TryGetValue((int)r[0], out p) ? p : new Progress();
+				Progress p = u.Quests.TryGetValue((int)r[0], out p) ? p : new Progress { Status = 1 };
 				return (object)new { userSrl = u.Srl, questIndex = (int)r[0], questType = (int)r[4], num = (int)r[5], playType = (int)r[6], clearType = (int)r[7], clearValue = (int)r[8], resType = (int)r[9], resValue = (int)r[10], characterLevel = 0, resDate = Date(p.LastTime), lastTime = Date(p.LastTime), status = p.Status, userValue = p.UserValue };
 			}).ToArray();
 		}

@@ -218,13 +218,19 @@ namespace Game.Tests
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				QuestManager.Instance.IncreasePlayRecordCount(PlayRecordType.AdventureAchievement, 1);
+				// Quest 1 counts adventures started: one is started from its screen.
+				LobbyManager.Instance.AdventureMove();
+				Assert.True(game.RunUntil(() => LobbyManager.Instance.Adventure != null && LobbyManager.Instance.Adventure.GetComponentInChildren<UIAdventureItem>() != null, 10f));
+				LobbyManager.Instance.Adventure.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				AdventurePopup.Instance.OnOkButtonClicked();
+				Assert.True(game.RunUntil(() => AdventureManager.Instance.AdventureItems[0].Status == AdventureItemStatus.Progress, 10f));
 				LobbyManager.Instance.QuestMove();
 				UIQuest quest = Lobby.Wait<UIQuest>(game);
 				UIQuestRecord record = null;
 				Assert.True(game.RunUntil(() => (record = Object.FindObjectsOfType<UIQuestRecord>().FirstOrDefault(r => r.QuestIndex == 1)) != null, 10f));
 
 				quest.OnQuestRecordClicked(record);
+				Assert.True(record.DidQuestClear());
 				quest.OnRewardClicked();
 
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && QuestManager.Instance.DidQuestRewardReceive(1), 10f));
