@@ -134,13 +134,13 @@ namespace GameServer
 			}
 		}
 
-		// Marks a quest rewarded (status 0, the game's QuestStatus.Received), once.
+		// Marks a mission or quest rewarded (status 2), once.
 		private static Progress Done(Dictionary<int, Progress> progress, int index)
 		{
-			Progress p = progress.TryGetValue(index, out p) ? p : progress[index] = new Progress { Status = 1 };
-			if (p.Status == 0)
+			Progress p = progress.TryGetValue(index, out p) ? p : progress[index] = new Progress();
+			if (p.Status == 2)
 				throw new Refused(NotAllowed, "reward already received");
-			p.Status = 0;
+			p.Status = 2;
 			p.LastTime = DateTime.Now;
 			return p;
 		}

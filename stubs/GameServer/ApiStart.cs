@@ -199,8 +199,9 @@ namespace GameServer
 		{
 			return _tables.Rows("Quest").Cast<JArray>().Select(r =>
 			{
-				Progress p = u.Quests.TryGetValue((int)r[0], out p) ? p : new Progress { Status = 1 };
-				return (object)new { userSrl = u.Srl, questIndex = (int)r[0], questType = (int)r[4], num = (int)r[5], playType = (int)r[6], clearType = (int)r[7], clearValue = (int)r[8], resType = (int)r[9], resValue = (int)r[10], characterLevel = 0, resDate = Date(p.LastTime), lastTime = Date(p.LastTime), status = p.Status, userValue = p.UserValue };
+				Progress p = u.Quests.TryGetValue((int)r[0], out p) ? p : new Progress();
+				// The client's QuestStatus.Received (0) is a rewarded quest, Uncomplete (1) one in progress.
+				return (object)new { userSrl = u.Srl, questIndex = (int)r[0], questType = (int)r[4], num = (int)r[5], playType = (int)r[6], clearType = (int)r[7], clearValue = (int)r[8], resType = (int)r[9], resValue = (int)r[10], characterLevel = 0, resDate = Date(p.LastTime), lastTime = Date(p.LastTime), status = p.Status == 2 ? 0 : 1, userValue = p.UserValue };
 			}).ToArray();
 		}
 
