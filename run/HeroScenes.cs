@@ -21,9 +21,16 @@ namespace Run
 			// The item panel's evolution popup is a popup of its own.
 			Wholes.Add(typeof(EvolutionPopup));
 			Fields["UIHeroInfo._skillObj"] = host => Enumerable.Range(0, 3).Select(i => SkillSlot(host, "_skillObj" + i)).ToArray();
-			// The top bar's team title panel, hidden until its button opens it: four tabs, three column heads, and a row
-			// prefab with its button.
-			Fields["UITopInfo._teamTitle"] = host => Hidden(Part(host, "_teamTitle", typeof(UITeamTitle), 1));
+			// The top bar's team title: a button beside its team mark whose click opens the title panel (hidden until then)
+			// on its first tab, as its inspector sets; the panel's four tabs, three column heads, and a row prefab with its
+			// button.
+			Types[typeof(UITopInfo)] = c =>
+			{
+				UITeamTitle panel = (UITeamTitle)Hidden(Part(c.gameObject, "TeamTitle", typeof(UITeamTitle), 1));
+				Button button = Label(Widget(c.gameObject, "TeamTitleButton")).GetComponent<Button>();
+				EngineHost.AddPersistentListener<bool>(button.onClick, panel.gameObject.SetActive, true);
+				EngineHost.AddPersistentListener<int>(button.onClick, panel.OnClickTab, 0);
+			};
 			Lengths["UITeamTitle._tabBtnText"] = 4;
 			Lengths["UITeamTitle._tabImage"] = 4;
 			Lengths["UITeamTitle._panelColumnText"] = 3;

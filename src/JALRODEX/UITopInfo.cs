@@ -56,9 +56,6 @@ namespace JALRODEX
         private Text _title;
 
         [SerializeField]
-        private UITeamTitle _teamTitle;
-
-        [SerializeField]
         private ItemCounter[] _counters;
 
         [SerializeField]
@@ -489,12 +486,6 @@ namespace JALRODEX
         {
             GameObject go = PopupControl.Instance.PopupCreation("UITeamMarkNew");
             LobbyManager.Instance.SetTeamMarkPopup(go.GetComponent<UITeamMarkNew>());
-        }
-
-        public void OnTeamTitleButtonClicked()
-        {
-            _teamTitle.gameObject.SetActive(true);
-            _teamTitle.OnClickTab(0);
         }
 
         public enum ScreenType

@@ -42,6 +42,12 @@ namespace UnityEngine
 			Resources._registered[path] = asset;
 		}
 
+		// The inspector's part: a call with its argument that the event keeps, as a prefab's button does.
+		public static void AddPersistentListener<T>(Events.UnityEvent unityEvent, Action<T> call, T argument)
+		{
+			unityEvent._persistentCalls.Add(new Events.PersistentCall { _call = call, _argument = argument });
+		}
+
 		public static void LoadScene(string name)
 		{
 			Frame.LoadScene(name);

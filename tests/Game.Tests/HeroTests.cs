@@ -184,7 +184,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				LobbyManager.Instance.TopInfo.OnTeamTitleButtonClicked();
+				LobbyManager.Instance.TopInfo.transform.Find("TeamTitleButton").GetComponent<Button>().onClick.Invoke();
 				UITeamTitle panel = LobbyManager.Instance.TopInfo.GetComponentInChildren<UITeamTitle>();
 				UITeamTitleItem title = panel._itemList.First(t => t.getIsOpend() && t.getTitleIndex() != UserGoodsInfo.mntTeamTitle[UserGoodsInfo.mntTeamIndex]);
 
