@@ -166,7 +166,9 @@ namespace Game.Tests
 				{
 					NetworkURLHolder.RealTimeServerURL = ((IPEndPoint)relay.LocalEndpoint).Address.ToString();
 					LobbyManager.Instance.PvpMove();
-					Lobby.Wait<UIPvP>(game).OnStartPvP();
+					UIPvP pvp = Lobby.Wait<UIPvP>(game);
+					Assert.True(game.RunUntil(() => Sharing.SeasonInfoData != null, 10f));
+					pvp.OnStartPvP();
 					Task<TcpClient> accepted = relay.AcceptTcpClientAsync();
 					Assert.True(game.RunUntil(() => accepted.IsCompleted, 10f));
 					using (TcpClient client = accepted.Result)

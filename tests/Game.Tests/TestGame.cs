@@ -38,6 +38,7 @@ namespace Game.Tests
 			JALRODEX.Sharing.isSuccessSetTables = false;
 			JALRODEX.Sharing.IsMultiuser = JALRODEX.Sharing.IsFieldBattleMode = JALRODEX.Sharing.IsPvPMode = JALRODEX.Sharing.IsPvPAIMode = false;
 			JALRODEX.Sharing.IsTutorial = JALRODEX.Sharing.IsDailyDungeon = JALRODEX.Sharing.IsRaidBattle = JALRODEX.Sharing.IsInfinityDungeon = false;
+			JALRODEX.Sharing.SeasonInfoData = null;
 			JALRODEX.TimeHelper.SetTimeScaleImmediately(1f);
 			Run.Program.Boot(Url, TestEngine.DataPath, ResourcesFolder());
 		}
