@@ -11,25 +11,12 @@ namespace Game.Tests
 	// and attendance.
 	public class LobbyEntryTests
 	{
-		// A new user who has played the first battle (and the given lobby tutorial groups): the second start opens the
-		// lobby with its other tutorial groups to play.
-		private static void BootAfterTheFirstBattle(TestGame game, params int[] played)
-		{
-			game.Boot();
-			Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
-			foreach (int group in played.Append(0))
-				HttpManager.Instance.CallTutorialSave(group, 10000);
-			Assert.True(game.RunUntil(() => played.Append(0).All(group => Sharing.Tutorial[group] == 10000), 10f));
-			game.Boot();
-			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
-		}
-
 		[Fact]
 		public void NewUserNamesTheTeamInTheNicknameTutorialOnce()
 		{
 			using (TestGame game = new TestGame())
 			{
-				BootAfterTheFirstBattle(game);
+				LobbyTests.BootReturning(game, 0);
 				Assert.True(game.RunUntil(() => UINickNameInputPopup.Instance != null, 10f));
 
 				UINickNameInputPopup.Instance.GetComponentInChildren<InputField>(true).text = "Tester";
@@ -63,7 +50,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				BootAfterTheFirstBattle(game, (int)TutorialType.NickNameTutorial);
+				LobbyTests.BootReturning(game, (int)TutorialType.NickNameTutorial);
 				int items = Items.Instance.GetItemList(ItemType.Weapon, 0, false).Count;
 				LobbyManager.Instance.HeroInventoryMove();
 				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroInventory.gameObject.activeInHierarchy, 10f));

@@ -8,17 +8,18 @@ namespace Game.Tests
 {
 	public class LobbyTests
 	{
-		// A user who has finished the tutorials: the first start saves the first battle and each lobby tutorial group as
-		// done (as the battle's end and each group's saving step do), the second start on the same data folder goes to
-		// the lobby, built and open (bodies made, LobbyMain shown).
-		internal static void BootReturning(TestGame game)
+		// A user who has finished the tutorials: the first start saves the first battle and the given lobby tutorial
+		// groups (none given: each group) as done (as the battle's end and each group's saving step do), the second start
+		// on the same data folder goes to the lobby, built and open (bodies made, LobbyMain shown).
+		internal static void BootReturning(TestGame game, params int[] played)
 		{
 			game.Boot();
 			Assert.True(game.RunUntil(() => HttpManager.Instance != null && HttpManager.Instance.IsLogin, 60f));
-			for (int group = 0; group < Sharing.Tutorial.Length; ++group)
+			int[] groups = played.Length == 0 ? Enumerable.Range(0, Sharing.Tutorial.Length).ToArray() : played.Append(0).ToArray();
+			foreach (int group in groups)
 				if (Sharing.Tutorial[group] != 10000)
 					HttpManager.Instance.CallTutorialSave(group, 10000);
-			Assert.True(game.RunUntil(() => Sharing.Tutorial.All(step => step == 10000), 10f));
+			Assert.True(game.RunUntil(() => groups.All(group => Sharing.Tutorial[group] == 10000), 10f));
 			game.Boot();
 			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && Sharing.Party[0].LobbyBody != null && LobbyManager.Instance.LobbyMain.gameObject.activeInHierarchy, 60f));
 		}
