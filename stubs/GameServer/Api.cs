@@ -91,6 +91,8 @@ namespace GameServer
 				}
 				call.Args = args.ToArray();
 				call.Self = self;
+				// The user as the call found it: a refused call puts it back, so it changes nothing.
+				string before = call.User == null ? null : JsonConvert.SerializeObject(call.User);
 				try
 				{
 					if (call.User == null && !_public.Contains(name))
@@ -101,18 +103,27 @@ namespace GameServer
 				}
 				catch (Refused refused)
 				{
+					Restore(call.User, before);
 					return Reply(false, new { type = refused.Type, msg = refused.Message });
 				}
 				catch (FormatException)
 				{
+					Restore(call.User, before);
 					return Reply(false, new { type = NotFound, msg = "bad arguments: " + path });
 				}
 				catch (Exception e)
 				{
+					Restore(call.User, before);
 					Console.Error.WriteLine(path + ": " + e);
 					return Reply(false, new { type = 500, msg = e.Message });
 				}
 			}
+		}
+
+		private static void Restore(User user, string before)
+		{
+			if (user != null)
+				JsonConvert.PopulateObject(before, user, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 		}
 
 		private static string Reply(bool on, object data)

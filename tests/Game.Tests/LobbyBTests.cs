@@ -239,6 +239,7 @@ namespace Game.Tests
 		}
 	
 
+		// A name too long is refused and costs nothing; a good one then takes its crystals.
 		[Fact]
 		public void NicknameIsChangedForCrystals()
 		{
@@ -248,8 +249,12 @@ namespace Game.Tests
 				LobbyManager.Instance.TopInfo.OnProfileButton();
 				ProfilePopup.Instance.OnClickChangeNickName();
 				UINickNameChangePopup popup = UINickNameChangePopup.Instance;
+				InputField input = popup.GetComponentInChildren<InputField>();
+				input.text = "ANameFarTooLong";
+				popup.OnClickOk();
+				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
 
-				popup.GetComponentInChildren<UnityEngine.UI.InputField>().text = "Renamed";
+				input.text = "Renamed";
 				popup.OnClickOk();
 
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Nickname == "Renamed", 10f));
