@@ -113,14 +113,44 @@ namespace GameServer
 				c.User.SocialId = null;
 				return new { };
 			});
-			// No coupon is issued: each is refused as not valid (the game's RESULT_COUPON.VALUE_NOT_VALID, 0).
-			On("coupon/consume/t/", c => throw new Refused(0, "unknown coupon " + c.S(0)));
+			// A coupon of the issued ones mails its reward once to a user, while it has uses left; the refusals are the game's
+			// HttpRes.RESULT_COUPON: 0 no such number, 1 all used, 2 already received by this user.
+			On("coupon/consume/t/", c =>
+			{
+				string number = c.S(0);
+				Coupon coupon = Coupons.FirstOrDefault(k => k.Number == number) ?? throw new Refused(0, "unknown coupon " + number);
+				if (c.User.Coupons.Contains(number))
+					throw new Refused(2, "coupon already received");
+				if (_users.All.Count(u => u.Coupons.Contains(number)) >= coupon.Uses)
+					throw new Refused(1, "coupon used up");
+				c.User.Coupons.Add(number);
+				AddMail(c.User, "coupon", "Coupon", number, coupon.ResType, coupon.ResValue);
+				return new { };
+			});
 			OnPublic("log/insert/", c =>
 			{
 				Console.Error.WriteLine("client log: " + string.Join(" / ", c.Args));
 				return new { };
 			});
 		}
+
+		private class Coupon
+		{
+			public string Number;
+			// A reward as a mail holds it (CommonRewardType; an item's index, else the amount).
+			public int ResType;
+			public int ResValue;
+			// How many users may use it.
+			public int Uses;
+		}
+
+		// The coupons issued.
+		private static readonly Coupon[] Coupons =
+		{
+			new Coupon { Number = "WELCOME", ResType = 1, ResValue = 100, Uses = 1000 },
+			new Coupon { Number = "GOLDRUSH", ResType = 0, ResValue = 5000, Uses = 100 },
+			new Coupon { Number = "FIRSTCOME", ResType = 3, ResValue = 10, Uses = 1 }
+		};
 
 		// Counts plays of a PlayRecordType (src/JALRODEX/DefineEnums.cs: 0 a stage cleared, 19 a draw) towards each mission
 		// that clears by it, as the client's MissionManager counts them.

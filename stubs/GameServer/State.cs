@@ -117,6 +117,7 @@ namespace GameServer
 		public HashSet<long> SentRequests = new HashSet<long>();
 		public Dictionary<long, DateTime> HonorSent = new Dictionary<long, DateTime>();
 		public HashSet<int> BannerRewards = new HashSet<int>();
+		public HashSet<string> Coupons = new HashSet<string>();
 		public int AttendanceDays;
 		public DateTime LastLoginDay;
 		public bool Online;

@@ -263,24 +263,32 @@ namespace Game.Tests
 		}
 	
 
+		// A coupon of the server's mails its reward once; a second use and an unknown number are refused, each with its own
+		// text, the popup staying open for another number.
 		[Fact]
-		public void RefusedCouponIsExplained()
+		public void ACouponMailsItsRewardOnceAndRefusalsAreExplained()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
-				LobbyManager.Instance.TopInfo.OnOptionButton();
-				UIOptionManager option = Lobby.Wait<UIOptionManager>(game);
-				option.OnClickCoupon();
-				UICouponPopup coupon = LobbyManager.Instance.CouponPopup;
+				foreach ((string number, int text) in new[] { ("WELCOME", 31010), ("WELCOME", 32215), ("NOSUCHCOUPON", 32213) })
+				{
+					if (LobbyManager.Instance.CouponPopup == null)
+					{
+						LobbyManager.Instance.TopInfo.OnOptionButton();
+						Lobby.Wait<UIOptionManager>(game).OnClickCoupon();
+					}
+					UICouponPopup coupon = LobbyManager.Instance.CouponPopup;
+					coupon.GetComponentInChildren<InputField>().text = number;
+					coupon.OnOkButton();
 
-				coupon.GetComponentInChildren<UnityEngine.UI.InputField>().text = "NOSUCHCOUPON";
-				coupon.OnOkButton();
-
-				string refused = Tables.Instance.GetString(32213);
-				Assert.True(game.RunUntil(() => CommonPopup.Instance != null && CommonPopup.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == refused), 10f));
+					string said = Tables.Instance.GetString(text);
+					Assert.True(game.RunUntil(() => CommonPopup.Instance != null && CommonPopup.Instance.GetComponentsInChildren<Text>().Any(t => t.text == said), 10f));
+					CommonPopup.Instance.OKBtnClicked();
+					EngineHost.RunFrames(2);
+				}
+				Assert.Single(Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket), m => (string)m["title"] == "Coupon" && (int)m["resValue"] == 100);
 			}
 		}
-	
 
 		// The first mark is upgraded a level (for its gold) and mounted; the next upgrade, past the team level, is
 		// refused by the popup before any call.
