@@ -114,9 +114,9 @@ namespace GameServer
 			On("rank/getInfo/", c => new
 			{
 				season = new { end = Date(DateTime.Today.AddDays(7)), name = "Season 1", rewardId = 1, sid = 1, start = Date(DateTime.Today.AddDays(-7)), status = 1 },
-				userInfo = new { battleCount = c.User.BattleCount, battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, maxWins = c.User.MaxWins, rankInfo = new { Index = RankIndex(c.User), Name = "Rank" + RankIndex(c.User), Point = c.User.RankPoint }, ranking = RankOf(c.User), rankingRatio = (float)RankOf(c.User) / _users.All.Count, pvpStatus = HasSeasonReward(c.User) ? 2 : 1 }
+				userInfo = new { battleCount = c.User.BattleCount, battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, maxWins = c.User.MaxWins, rankInfo = new { Index = RankIndex(c.User), Name = RankName(RankIndex(c.User)), Point = c.User.RankPoint }, ranking = RankOf(c.User), rankingRatio = (float)RankOf(c.User) / _users.All.Count, pvpStatus = HasSeasonReward(c.User) ? 2 : 1 }
 			});
-			OnPublic("rank/getType", c => _tables.Rows("RankType").Cast<JArray>().Select(r => new { Index = (int)r[0], Name = "Rank" + r[0], Point = (int)r[2] }));
+			OnPublic("rank/getType", c => _tables.Rows("RankType").Cast<JArray>().Select(r => new { Index = (int)r[0], Name = RankName((int)r[0]), Point = (int)r[2] }));
 			On("rank/similarList/", c => Ranking(_users.All.OrderBy(o => Math.Abs(o.RankPoint - c.User.RankPoint)).Take(10)));
 			On("rank/friendList/", c => Ranking(_users.All.Where(o => o == c.User || c.User.Friends.Contains(o.Srl))));
 			On("rank/topList/", c => Ranking(_users.All.OrderByDescending(o => o.RankPoint).Take(10)));
@@ -157,7 +157,7 @@ namespace GameServer
 				c.User.MaxWins = Math.Max(c.User.MaxWins, c.User.CurrentWins);
 				c.User.RankPoint = Math.Max(0, c.User.RankPoint + rp);
 				c.User.HonorPoint += hp;
-				return new { battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, rank = RankOf(c.User), rankPoint = c.User.RankPoint, honorPoint = c.User.HonorPoint, appendRankPoint = rp, appendHonorPoint = hp };
+				return new { battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, rank = RankIndex(c.User), rankPoint = c.User.RankPoint, honorPoint = c.User.HonorPoint, appendRankPoint = rp, appendHonorPoint = hp };
 			});
 			// The relay's team rooms: a chapter's list (zero-based difficulty, as the room screen joins by), a room's players, and
 			// the room of a player by nickname or by number.
@@ -258,11 +258,19 @@ namespace GameServer
 			return 1 + _users.All.Count(o => o.RankPoint > u.RankPoint);
 		}
 
-		// The RankType row whose point floor the user's rank points reach (0 when none).
+		// The user's PvP tier: the RankType row whose point floor the user's rank points reach (0 when none).
 		private int RankIndex(User u)
 		{
 			JArray row = _tables.Rows("RankType").Cast<JArray>().LastOrDefault(r => (int)r[2] <= u.RankPoint);
 			return row == null ? 0 : (int)row[0];
+		}
+
+		// A RankType row's name: the String row its Name column holds.
+		private string RankName(int rankIndex)
+		{
+			JArray row = _tables.Row("RankType", rankIndex);
+			JArray name = row == null ? null : _tables.Row("String", (int)row[1]);
+			return name == null ? string.Empty : (string)name[1];
 		}
 
 		// 2 in the season info: the season reward of the user's rank waits to be claimed.

@@ -175,7 +175,7 @@ namespace GameServer
 			{
 				srl = u.Srl, uniqueId = u.DeviceId, name = u.Name, level = u.Level, exp = u.Exp, mntTeamIndex = u.MntTeamIndex, teamMark = u.TeamMark, mntTitle = u.MntTitle,
 				mntTeamMark = u.MntTeamMark, team = u.Team, maxExp = MaxExp(u.Level), gold = u.Gold, crystal = u.Crystal, evolutionStone = u.EvolutionStone,
-				rank = RankOf(u), rankPoint = u.RankPoint, honorPoint = u.HonorPoint, dailyDungeonCount = u.DailyDungeonCount,
+				rank = RankIndex(u), rankPoint = u.RankPoint, honorPoint = u.HonorPoint, dailyDungeonCount = u.DailyDungeonCount,
 				stagePotion = u.StagePotion, stagePotionTime = PotionRegenSeconds, affinityPotion = u.AffinityPotion, affinityPotionTime = PotionRegenSeconds,
 				battlePotion = u.BattlePotion, battlePotionTime = PotionRegenSeconds, maxItemCnt = u.MaxItemCnt, mountCostumeIndex = 0,
 				mntPlayer1Index = u.Team[u.MntTeamIndex][0], mntPlayer2Index = u.Team[u.MntTeamIndex][1], mntPlayer3Index = u.Team[u.MntTeamIndex][2],

@@ -317,19 +317,28 @@ namespace Game.Tests
 	
 
 		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
-		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen.
+		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen. The
+		// user, placed 7th behind six who won a match, is shown its tier's image on the match card.
 		[Fact]
 		public void PvPOpensWithRankingsAndPlaysTheAIToItsResult()
 		{
-			using (TestGame game = Lobby.Boot())
+			using (TestGame game = new TestGame())
 			{
+				for (int i = 0; i < 6; ++i)
+				{
+					string ticket = Lobby.OtherUser(game, "winner" + i).Item1;
+					Lobby.Api(game, "pvp/finishPvP/t/" + ticket + "/1/" + Lobby.Api(game, "pvp/preparePvP/t/" + ticket)["roomId"]);
+				}
+				LobbyTests.BootReturning(game);
 				LobbyManager.Instance.PvpMove();
 				UIPvP pvp = Lobby.Wait<UIPvP>(game);
 				Assert.True(game.RunUntil(() => Sharing.SeasonInfoData != null && pvp.GetComponentInChildren<UIRankingUser>() != null, 10f));
+				Assert.Equal(7, Sharing.SeasonInfoData.userInfo.ranking);
 				int honor = UserGoodsInfo.HonorPoint;
 
 				pvp.OnStartPvP();
 
+				Assert.True(game.RunUntil(() => Object.FindObjectsOfType<Image>().Any(i => i.sprite != null && i.sprite.texture.name == "pvp_rank_bronze"), 15f));
 				Assert.True(game.RunUntil(() => Sharing.IsPvPAIMode && Sharing.PvPUserInfo != null, 15f));
 				Assert.True(game.RunUntil(() => UIPvPResult.Instance != null && UIPvPResult.Instance.gameObject.activeInHierarchy, 120f));
 				Assert.True(UserGoodsInfo.HonorPoint > honor);
