@@ -69,6 +69,7 @@ namespace GameServer
 				if (c.User.Level < (int)row[6])
 					throw new Refused(NotAllowed, "level too low");
 				c.User.Adventures[c.I(0)] = DateTime.Now.AddSeconds((int)row[7]);
+				CountQuests(c.User, AdventureAchievement, 1);
 				return new { leftTime = AdventureLeft(c.User, c.I(0)) };
 			});
 			On("adventure/cost/t/", c =>
@@ -152,8 +153,11 @@ namespace GameServer
 			new Coupon { Number = "FIRSTCOME", ResType = 3, ResValue = 10, Uses = 1 }
 		};
 
+		// PlayRecordType.AdventureAchievement: an adventure started, which the client counts for the quests.
+		private const int AdventureAchievement = 1;
+
 		// Counts plays of a PlayRecordType (src/JALRODEX/DefineEnums.cs: 0 a stage cleared, 19 a draw) towards each mission
-		// that clears by it, as the client's MissionManager counts them.
+		// and quest that clears by it, as the client's MissionManager and QuestManager count them.
 		private void CountPlay(User user, int playRecordType, int count)
 		{
 			foreach (JArray row in _tables.Rows("Mission").Cast<JArray>().Where(r => (int)r[6] == playRecordType))
@@ -161,6 +165,16 @@ namespace GameServer
 				Progress p = user.Missions.TryGetValue((int)row[0], out p) ? p : user.Missions[(int)row[0]] = new Progress();
 				p.UserValue += count;
 				p.LastTime = DateTime.Now;
+			}
+			CountQuests(user, playRecordType, count);
+		}
+
+		private void CountQuests(User user, int playRecordType, int count)
+		{
+			foreach (JArray row in _tables.Rows("Quest").Cast<JArray>().Where(r => (int)r[7] == playRecordType))
+			{
+				Progress p = user.Quests.TryGetValue((int)row[0], out p) ? p : user.Quests[(int)row[0]] = new Progress();
+				p.UserValue += count;
 			}
 		}
 
@@ -187,6 +201,8 @@ namespace GameServer
 		private object QuestReward(Call c)
 		{
 			JArray row = _tables.Row("Quest", c.I(0)) ?? throw new Refused(NotFound, "unknown quest");
+			if (!c.User.Quests.TryGetValue(c.I(0), out Progress played) || played.UserValue < (int)row[8])
+				throw new Refused(NotAllowed, "quest not finished");
 			Done(c.User.Quests, c.I(0));
 			int type = (int)row[9];
 			bool indexed = type == 6 || type == 7 || type == 11;
