@@ -187,12 +187,6 @@ namespace GameServer
 			return made;
 		}
 
-		// A reward given as (type, index, amount): items and gacha take the index, goods the amount.
-		private List<OwnedItem> GiveRes(User user, int resType, int resIndex, int amount)
-		{
-			return resType == 6 || resType == 7 || resType == 11 ? Give(user, resType, resIndex, amount) : Give(user, resType, amount);
-		}
-
 		private OwnedItem NewItem(User user, int index)
 		{
 			if (_tables.Row("Item", index) == null)

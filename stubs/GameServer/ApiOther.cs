@@ -46,7 +46,7 @@ namespace GameServer
 					throw new Refused(NotAllowed, "affinity quest not cleared");
 				quest.Status = 0;
 				quest.LastTime = DateTime.Now;
-				GiveRes(c.User, (int)row[9], (int)row[10], QuestRewardAmount(row));
+				MailQuestReward(c.User, row, "Affinity quest");
 				Hero hero = Hero(c.User, (int)row[1]);
 				return new { affinity = hero.Affinity, affinityExp = (int)hero.AffinityExp, questData = AffinityQuestData(c.User) };
 			});
@@ -92,7 +92,8 @@ namespace GameServer
 					k++;
 				int type = (int)row[10][k];
 				int value = type == 6 ? (int)row[11][k] : (int)row[11][k] * (int)row[9];
-				Give(c.User, type, value);
+				// The screen says the reward went to the mailbox.
+				AddMail(c.User, "adventure", "Adventure", "Reward", type, value);
 				return new { rewardList = new[] { new { resType = type, resValue = value } } };
 			});
 			On("pub/setNickName/t/", c => new { name = Rename(c.User, c.S(0)) });
@@ -197,18 +198,24 @@ namespace GameServer
 			return type == 6 || type == 7 || type == 11 ? (int)row[11] : (int)row[10];
 		}
 
-		// The reward goes to the mailbox, as the game's popup says: the goods in one mail, an item or draw a mail each.
 		private object QuestReward(Call c)
 		{
 			JArray row = _tables.Row("Quest", c.I(0)) ?? throw new Refused(NotFound, "unknown quest");
 			if (!c.User.Quests.TryGetValue(c.I(0), out Progress played) || played.UserValue < (int)row[8])
 				throw new Refused(NotAllowed, "quest not finished");
 			Done(c.User.Quests, c.I(0));
+			MailQuestReward(c.User, row, "Quest");
+			return new { result = "success", questData = QuestData(c.User) };
+		}
+
+		// A quest's or affinity quest's reward goes to the mailbox, as the game says: the goods in one mail, an item or draw
+		// a mail each.
+		private void MailQuestReward(User user, JArray row, string title)
+		{
 			int type = (int)row[9];
 			bool indexed = type == 6 || type == 7 || type == 11;
 			for (int i = 0; i < (indexed ? QuestRewardAmount(row) : 1); ++i)
-				AddMail(c.User, "quest", "Quest", "Reward", type, indexed ? (int)row[10] : QuestRewardAmount(row));
-			return new { result = "success", questData = QuestData(c.User) };
+				AddMail(user, "quest", title, "Reward", type, indexed ? (int)row[10] : QuestRewardAmount(row));
 		}
 
 		private static int AdventureLeft(User u, int index)

@@ -176,6 +176,9 @@ namespace Game.Tests
 				talk.AffinityTalkWindow.OnClickedTalkButton(row);
 				talk.AffinityTalkWindow.GetComponentInChildren<UIAffinityQuest>().GetComponentsInChildren<Button>().Single(b => b.name == "_button").onClick.Invoke();
 				Assert.True(game.RunUntil(() => row == null && talk.AffinityTalkWindow.DialogueList.Single().AffinityQuest.status == (int)QuestRecordState.Received, 10f));
+				LobbyManager.Instance.GoToBackFrame();
+				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.Lobby && !UIFadeInOut.Instance.IsFading, 10f));
+				Lobby.ClaimTheMail(game);
 			}
 		}
 

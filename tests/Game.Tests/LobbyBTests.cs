@@ -34,6 +34,19 @@ namespace Game.Tests
 				return JObject.Parse(client.GetStringAsync(game.Url + "/api/" + path).GetAwaiter().GetResult())["data"];
 		}
 
+		// The mailbox opened and every waiting mail claimed from its button; the client's goods then equal the server's (a
+		// second login of the game's device answers them, so a test's last step).
+		public static void ClaimTheMail(TestGame game)
+		{
+			LobbyManager.Instance.TopInfo.OpenMailPopup();
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<MailItem>() != null, 10f));
+			UIMail.Instance.OnClickGetAllBtn();
+			Assert.True(game.RunUntil(() => UserMailList.m_aMails.All(m => m.Status != (int)MailStatus.Wait), 10f));
+			JToken user = Api(game, "pub/login/" + SystemInfo.deviceUniqueIdentifier + "4/4")["user"];
+			Assert.Equal(new[] { (long)user["gold"], (long)user["crystal"], (long)user["stagePotion"], (long)user["affinityPotion"], (long)user["honorPoint"] },
+				new[] { UserGoodsInfo.Gold, UserGoodsInfo.Crystal, UserGoodsInfo.StagePotion, UserGoodsInfo.AffinityPotion, UserGoodsInfo.HonorPoint });
+		}
+
 		// Another device's user, logged in: (ticket, nickname).
 		public static (string, string) OtherUser(TestGame game, string deviceId)
 		{

@@ -169,6 +169,8 @@ namespace Game.Tests
 				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
 				AdventurePopup.Instance.OnOkButtonClicked();
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
+				TogoMailPopup.Instance.OnOkButton();
+				Lobby.ClaimTheMail(game);
 			}
 		}
 
