@@ -8,8 +8,8 @@ namespace GameServer
 {
 	public partial class Api
 	{
-		// Login-day rewards (resType, resValue, resCount), one a day in a row.
-		private static readonly int[][] DailyRewards = { new[] { 0, 1000, 1 }, new[] { 3, 5, 1 }, new[] { 1, 10, 1 }, new[] { 0, 3000, 1 }, new[] { 6, 1201115001, 1 }, new[] { 5, 5, 1 }, new[] { 1, 50, 1 } };
+		// Login-day rewards (resType, resValue, resCount), one a day in a row, of the types the daily reward popup shows.
+		private static readonly int[][] DailyRewards = { new[] { 0, 1000, 1 }, new[] { 3, 5, 1 }, new[] { 1, 10, 1 }, new[] { 0, 3000, 1 }, new[] { 6, 1201115001, 1 }, new[] { 2, 20, 1 }, new[] { 1, 50, 1 } };
 		private const int PotionMax = 30;
 		// The sweep ticket's Item row, and its ItemType (SweepTicket).
 		private const int SweepTicket = 1701001001;

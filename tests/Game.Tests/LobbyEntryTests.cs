@@ -146,6 +146,7 @@ namespace Game.Tests
 				UIDailyRewardListPrefab[] days = UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>();
 				Assert.Equal(1, days.Count(d => d.ClearObj.activeSelf));
 				Assert.Equal("DAY " + first.Index, days.Single(d => d.ClearObj.activeSelf).DayCount.text);
+				Assert.All(days, d => Assert.False(string.IsNullOrEmpty(d.RewardName.text)));
 			}
 		}
 
