@@ -328,13 +328,18 @@ namespace GameServer
 			u.StageGrades[key] = Math.Max(grade, u.StageGrades.TryGetValue(key, out int old) ? old : 0);
 			int exp = (int)stage[6];
 			int gold = (int)stage[7];
-			u.Gold += gold;
-			AddExp(u, exp);
+			// The running stage events add their share of the base, on a stage of the world map (the result screen shows
+			// them in that mode only).
+			bool events = index / 10000000 == 1;
+			int bonusExp = events ? (int)(exp * EventBonus(StageExpEvent)) : 0;
+			int bonusGold = events ? (int)(gold * EventBonus(StageGoldEvent)) : 0;
+			u.Gold += gold + bonusGold;
+			AddExp(u, exp + bonusExp);
 			foreach (int hero in alive)
 			{
 				Hero h = u.Hero(hero);
 				if (h != null)
-					h.LevelExp += exp;
+					h.LevelExp += exp + bonusExp;
 			}
 			List<OwnedItem> items = new List<OwnedItem>();
 			List<int> drawn;
@@ -353,13 +358,27 @@ namespace GameServer
 			return new
 			{
 				user = new { focusDifficulty = u.Focus[0], focusWorldIndex = u.Focus[1], focusChapterIndex = u.Focus[2], focusActIndex = u.Focus[3], focusStageIndex = u.Focus[4], gold = u.Gold, level = u.Level, exp = u.Exp, maxExp = MaxExp(u.Level), evolutionStone = u.EvolutionStone },
-				stageInfo = new { difficulty = n[0], worldIndex = n[1], chapterIndex = n[2], actIndex = n[3], stageIndex = n[4], grade = grade, stageGold = gold, stageBonusGold = 0, stageExp = exp, stageBonusExp = 0 },
+				stageInfo = new { difficulty = n[0], worldIndex = n[1], chapterIndex = n[2], actIndex = n[3], stageIndex = n[4], grade = grade, stageGold = gold, stageBonusGold = bonusGold, stageExp = exp, stageBonusExp = bonusExp },
 				currentStageGrade = grade,
 				players = alive.Select(u.Hero).Where(h => h != null).Select(h => new { index = h.Index, level = h.Level, levelExp = h.LevelExp }),
 				items = items.Select(i => new { srl = i.Srl, index = i.Index, option = i.Option }),
 				onFriendRaid = VictoryRaid(raid),
 				progressTime = a.Length >= 2 ? int.Parse(a[a.Length - 2]) : 0
 			};
+		}
+
+		// SpecialEventType: the stage gold and stage exp events.
+		private const int StageGoldEvent = 0;
+		private const int StageExpEvent = 1;
+
+		// The share of the base a running Event row of the type adds, as the client's LobbyManager.GetAvailableBonusEvent
+		// finds the row (available, now between its dates) and shows its value (0.5 as "+50%"); 0 when none runs.
+		private float EventBonus(int eventType)
+		{
+			DateTime now = DateTime.Now;
+			Func<JToken, DateTime> date = d => DateTime.ParseExact((string)d, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+			JArray row = _tables.Rows("Event").Cast<JArray>().FirstOrDefault(r => (int)r[1] == eventType && (int)r[5] != 0 && date(r[3]) <= now && date(r[4]) >= now);
+			return row == null ? 0f : (float)row[2];
 		}
 
 		// ingame/stage/sweep/<d>/<w>/<c>/<a>/<s>/t/<ticket>/<count>: plays a 3-star stage count times without battle, each

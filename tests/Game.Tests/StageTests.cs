@@ -51,16 +51,21 @@ namespace Game.Tests
 			return map;
 		}
 
-		// 1-1 won opens 1-2, which is won too.
+		// 1-1 won opens 1-2, which is won too, during the stage exp event (Event row 1, +50%): the result shows the
+		// stage's exp and its bonus, and the team gets both.
 		[Fact]
 		public void AChapterFromTheListAndItsActPlayStages1And2ToVictory()
 		{
 			using (TestGame game = new TestGame())
 			{
 				UIWorldMap map = WinTheFirstStage(game);
+				(int level, long exp) = (UserGoodsInfo.TeamLevel, UserGoodsInfo.TeamExp);
 				EnterStage(game, map, 11110102);
-				WaitForResult(game);
-				Assert.True(game.RunUntil(() => Sharing.GetStageGradeFromStageIndex(11110102) > 0, 10f));
+				UIBattleResult result = WaitForResult(game);
+				Assert.True(game.RunUntil(() => Sharing.GetStageGradeFromStageIndex(11110102) > 0 && UserGoodsInfo.TeamExp != exp, 10f));
+				int stageExp = Tables.Instance.GetStage(11110102).Exp;
+				Assert.Equal("+" + stageExp + "<color=#FFCC00>(+" + stageExp / 2 + ")</color>", result.GetFieldText(FieldType.Exp).text);
+				Assert.Equal((level, exp + stageExp * 3 / 2), (UserGoodsInfo.TeamLevel, UserGoodsInfo.TeamExp));
 			}
 		}
 
