@@ -41,7 +41,13 @@ namespace GameServer
 				Raid raid = NewRaid(c.User, (int)_tables.Rows("Stage").Cast<JArray>().First(r => (int)r[0] / 10000000 == 1)[0]);
 				return new { order = c.I(0), saveIndex = c.I(1), onFriendRaid = VictoryRaid(raid) };
 			});
-			On("ingame/stage/startNew/", c => StageStart(c, Stage(c.I(0), c.I(1), c.I(2), c.I(3), c.I(4))));
+			// A stage's start takes its potion (the game counts one off on the reply); the daily dungeon's takes none, as the
+			// game neither checks nor counts one there.
+			On("ingame/stage/startNew/", c =>
+			{
+				TakePotion(c.User);
+				return StageStart(c, Stage(c.I(0), c.I(1), c.I(2), c.I(3), c.I(4)));
+			});
 			On("ingame/stage/victoryNew/", StageVictory);
 			On("ingame/dailyDungeon/start/", c =>
 			{
@@ -282,10 +288,9 @@ namespace GameServer
 			user.StagePotion--;
 		}
 
-		// Takes a potion, draws the stage's item rewards by weight and hands out a key the victory must bring back.
+		// Draws the stage's item rewards by weight and hands out a key the victory must bring back.
 		private object StageStart(Call c, JArray stage)
 		{
-			TakePotion(c.User);
 			c.User.PlayingStage = (int)stage[0];
 			c.User.PlayKey = Guid.NewGuid().ToString("N");
 			int[] items = ((JArray)stage[9]).Select(v => (int)v).ToArray();

@@ -119,7 +119,8 @@ namespace Game.Tests
 			}
 		}
 
-		// Today's daily dungeon, refused after three plays a day, else entered from its panel and won.
+		// Today's daily dungeon, refused after three plays a day, else entered from its panel and won; it takes no potion,
+		// on the server as in the game.
 		[Fact]
 		public void ADailyDungeonStageOfTodayIsRefusedAfterThreeElseWon()
 		{
@@ -141,6 +142,7 @@ namespace Game.Tests
 				Assert.Equal(GamePlayMode.DailyDungeon, Sharing.GetCurrentGamePlayMode());
 				long gold = UserGoodsInfo.Gold;
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 120f));
+				Assert.Equal(UserGoodsInfo.StagePotion, (long)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
 			}
 		}
 
