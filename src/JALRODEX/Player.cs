@@ -806,9 +806,13 @@ namespace JALRODEX
 			}
 		}
 
+		/// <summary>
+		/// The key of this hero's battle statistics: in a team battle its player's session id, as the team's records are
+		/// kept; else the hero's index.
+		/// </summary>
 		public override int GetThisIndex()
 		{
-			return _self.Definition.Index;
+			return Sharing.GetCurrentGamePlayMode() == GamePlayMode.TeamBattle ? ServerIndex : _self.Definition.Index;
 		}
 
 		public override int ServerIndex

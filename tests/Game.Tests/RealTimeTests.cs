@@ -46,8 +46,10 @@ namespace Game.Tests
 			}
 		}
 
-		// A team battle of two from the lobby: our room, the other player joins and both get ready; in battle the other
-		// game's start messages, an emoji to it, and the boss mode's kill goal beaten, to the result and its reward mail.
+		// A team battle of two from the lobby: our room, the other player joins (with a hero whose index is no member's
+		// session id) and both get ready; in battle the other game's start messages, an emoji to it, the other's hero's
+		// attacks, and the boss mode's kill goal beaten, to the result, each member's card showing its own damage dealt,
+		// and its reward mail.
 		[Fact]
 		public void TeamBattleOfTwoPlaysToItsRewardInTheMailbox()
 		{
@@ -59,7 +61,7 @@ namespace Game.Tests
 				Lobby.Wait<UILobbyTeamBattle>(game).ModeBtnClicked((int)BattleMode.Boss);
 				UIRoomSelect.Instance.OnCreateButton();
 				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null, 10f));
-				other.Emit("data", Join(otherSrl, Sharing.Party[1], false, SocketNetwork.RoomId));
+				other.Emit("data", Join(otherSrl, Sharing.Party[2], false, SocketNetwork.RoomId));
 				Assert.True(game.RunUntil(() => Sharing.MultiuserParty.Count == 2, 10f));
 				other.Emit("data", new JObject { ["command"] = (int)SocketLobbyProtocol.Command.ReqReady, ["roomId"] = SocketNetwork.RoomId, ["sessId"] = otherSrl });
 				UITeamBattleRoomPopup.Instance.OnReadyButton();
@@ -78,12 +80,40 @@ namespace Game.Tests
 
 				// The other game's kills so far (the room's count), then ours beat the boss mode's goal.
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerDeadEnemyCount, ["deadEnemyCount"] = 45 });
-				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.WaveCleared), 120f));
+				float attackAt = 0f;
+				Assert.True(game.RunUntil(() =>
+				{
+					if (Time.time >= attackAt)
+					{
+						attackAt = Time.time + 0.5f;
+						Attack(other, room);
+					}
+					return other.Has(SocketP2PProtocol.Command.WaveCleared);
+				}, 120f));
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.WaveCleared });
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 30f));
 				Assert.Equal(BattleState.Victory, BattleManager.Instance.State);
+				// Each member's card shows its own damage dealt: ours what our game told the other of its hits, the other's
+				// what its attacks did.
+				string[] dealt = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>().ResultPlayer.Take(2)
+					.Select(card => card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == "_recordValue0").text).ToArray();
+				int mine = Sharing.MultiuserParty.IndexOf(Sharing.MyPlayerSelf);
+				Assert.Equal(other.Received.Where(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.EnemyDamage
+					&& (int)packet[1]["userIndex"] == Sharing.MyPlayerSelf.NetworkInfo.SessId).Sum(packet => (int)packet[1]["decrease"]).ToString(), dealt[mine]);
+				Assert.NotEqual("0", dealt[1 - mine]);
 				Assert.Contains("Team battle", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
+		}
+
+		// The other game's hero attacks a live enemy where that enemy stands, as that game sends its attack.
+		private static void Attack(SocketMember other, JObject room)
+		{
+			Enemy enemy = CharActivities.Enemies.OfType<Enemy>().FirstOrDefault(e => e.GetPureStatus(StatusType.Hitpoint) > 0f && !e.IsIgnoreTargetting);
+			if (enemy == null)
+				return;
+			JObject at = new JObject { ["x"] = enemy.transform.position.x, ["y"] = 0f, ["z"] = enemy.transform.position.z };
+			other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerUseSkill, ["bSkill"] = false, ["index"] = 0, ["t"] = at, ["skillTargetPos"] = at,
+				["skillTargetRot"] = new JObject { ["x"] = 0f, ["y"] = 0f, ["z"] = 0f, ["w"] = 1f }, ["targetEnemyIndex"] = enemy.EnemyId, ["playerIndex"] = Sharing.Party[2].Definition.Index });
 		}
 
 		// The other player of a room: a user of the server.
