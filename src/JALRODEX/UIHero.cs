@@ -7,7 +7,8 @@ namespace JALRODEX
 	/// <summary>
 	/// The "Hero" scene of the lobby: the roster (UIHeros), the inventory (UIHeroInventory) and the skill
 	/// page (UIHeroSkill), one shown at a time. The callers push the frame; isFade asks for a fade
-	/// when the switch starts inside the scene (LobbyManager fades by itself and passes false).
+	/// when the switch starts inside the scene (LobbyManager fades by itself and passes false). The
+	/// inventory and the skill page set the top bar's title for the frame on either path.
 	/// </summary>
 	public class UIHero : MonoBehaviour
 	{
@@ -64,6 +65,7 @@ namespace JALRODEX
 
 			ShowPage(_heroInventory.gameObject);
 			_heroInventory.Activate(playerInfo);
+			LobbyManager.Instance.TopInfo.SetFrameTitle();
 		}
 
 		public void ActivateHeroSkill(PlayerInfo playerInfo, bool isFade)
@@ -76,6 +78,7 @@ namespace JALRODEX
 
 			ShowPage(_heroSkill.gameObject);
 			_heroSkill.Activate(playerInfo);
+			LobbyManager.Instance.TopInfo.SetFrameTitle();
 		}
 
 		/// <summary>
@@ -144,7 +147,6 @@ namespace JALRODEX
 				yield return null;
 
 			show();
-			LobbyManager.Instance.TopInfo.SetFrameTitle();
 			UIFadeInOut.Instance.FadeIn(0.3f);
 		}
 	}

@@ -43,6 +43,7 @@ namespace Game.Tests
 				BootReturning(game);
 				LobbyManager.Instance.HeroInventoryMove();
 				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroInventory.gameObject.activeInHierarchy, 10f));
+				ShowsTitle(304);
 				UIHeroInventory inventory = UIHero.Instance.GetUIHeroInventory;
 				PlayerInfo hero = inventory.GetCurrentPlayerInfo;
 
@@ -73,6 +74,7 @@ namespace Game.Tests
 				BootReturning(game);
 				LobbyManager.Instance.HeroSkillMove();
 				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroSkill.gameObject.activeInHierarchy, 10f));
+				ShowsTitle(27007);
 				UIHeroSkill skill = UIHero.Instance.GetUIHeroSkill;
 				PlayerInfo hero = skill.GetCurrentPlayerInfo;
 				long gold = UserGoodsInfo.Gold;
@@ -85,6 +87,13 @@ namespace Game.Tests
 				CommonPopup.Instance.SecondBtnClicked();
 				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 0, 10f));
 			}
+		}
+
+		// The top bar shows the hero screen's own title: LobbyManager's move, the one a quest's Go takes, sets none itself.
+		private static void ShowsTitle(int title)
+		{
+			Assert.True(LobbyManager.Instance.TopInfo.Title.gameObject.activeSelf);
+			Assert.Equal(Tables.Instance.GetString(title), LobbyManager.Instance.TopInfo.Title.text);
 		}
 
 		// A reset with no point spent is refused before any call; the popup says why, in the String table's own words.
