@@ -175,7 +175,7 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// True when the price can be paid; otherwise shows why (gold and crystal offer their shop tab).
+		/// True when the price can be paid; otherwise shows why (gold and crystal offer their shop tab, honor has none).
 		/// </summary>
 		private bool CheckPrice(TRShop item)
 		{
@@ -194,7 +194,11 @@ namespace JALRODEX
 					CommonPopup.Instance.SetTextToType(Tables.Instance.GetString(1003), Tables.Instance.GetString(26108), Tables.Instance.GetString(1016), Tables.Instance.GetString(1000), string.Empty);
 					return false;
 				case ShopGoodsType.Honor:
-					return UserGoodsInfo.HonorPoint >= item.ResValue;
+					if (UserGoodsInfo.HonorPoint >= item.ResValue)
+						return true;
+					PopupControl.Instance.CommonPopupCreation("CommonPopup", CommonPopup.CommonPopupState.SINGLE);
+					CommonPopup.Instance.SetTextToType(Tables.Instance.GetString(1003), Tables.Instance.GetString(26109), Tables.Instance.GetString(1000), string.Empty, string.Empty);
+					return false;
 			}
 			return true;
 		}

@@ -103,7 +103,7 @@ namespace Game.Tests
 			}
 		}
 
-		// A friend's honor (claimed from the mail) buys the honor goods; then too little honor is refused by the shop's own check.
+		// A friend's honor (claimed from the mail) buys the honor goods; then too little honor is refused by the shop's own check, which says why.
 		[Fact]
 		public void HonorGoodsAreBoughtWithAFriendsHonor()
 		{
@@ -128,7 +128,10 @@ namespace Game.Tests
 				UIShopContent again = null;
 				Assert.True(game.RunUntil(() => (again = Object.FindObjectOfType<UIShopContent>()) != null, 10f));
 				again.ClickedBuyBtn();
-				Assert.Null(CommonPopup.Instance);
+				string reason = Tables.Instance.GetString(26109);
+				Assert.NotEqual(TRString.NoStringData, reason);
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == reason);
+				Assert.Equal(0, UserGoodsInfo.HonorPoint);
 			}
 		}
 
