@@ -69,6 +69,8 @@ namespace Run
 			Fields["Gotcha._group2d"] = host => ((Canvas)MakeChild(host, "_group2d", typeof(Canvas))).gameObject;
 			Fields["UIRaidRankInfo._gradientColor"] = host => MakeChild(host, "_gradientColor", typeof(UiEffect.GradientColor));
 			Fields["UILobbyRaid._readyOrRewardBtn"] = host => Label(Widget(host, "_readyOrRewardBtn")).GetComponent<Button>();
+			// The nickname popups' failure notice shows when the server refuses the name.
+			Hiding.UnionWith(new[] { "UINickNameInputPopup._failedNotice", "UINickNameChangePopup._failedNotice" });
 		}
 
 		// The draw's poles: one for a single card, one for eleven.

@@ -32,6 +32,8 @@ namespace Run
 			Beside[typeof(UIAttendance)] = new[] { typeof(AttendanceController) };
 			Fields["UIAttendance._recordPrefab"] = host => Asset(typeof(UIAttendanceRecord));
 			Fields["DailyRewardPopup._rewardListPrefab"] = host => Asset(typeof(UIDailyRewardListPrefab));
+			// A day's claimed mark sits on its cleared look, shown with it (today's, given at this start, hides it).
+			Fields["UIDailyRewardListPrefab.ClearMark"] = host => Child(host.GetComponent<UIDailyRewardListPrefab>().ClearObj, "ClearMark");
 		}
 	}
 }

@@ -63,6 +63,11 @@ namespace Run
 				{ "UIAffinityCharBtn._face", host => Widget(host, "_face").GetComponent<Image>() },
 				{ "UIRoomSelect._roomPrefab", host => Asset(typeof(UITeamBattleRoom)) }, { "UIBattleRoomInfo.Users", host => Enumerable.Range(0, 3).Select(i => RoomUser(host, "Users" + i)).ToArray() }
 			});
+			// What shows only when due: the blacksmith's popup effect (a recipe picked) and a cost event's strikethrough, the
+			// costume's mask under its status info, the chapter reward's background button (a reward popup open), a locked
+			// world's locker, a talk row's quest mark (a quest open or cleared) and its selection.
+			Hiding.UnionWith(new[] { "UIBlacksmith._popupAni", "UIBlacksmithPopup._strikethrough", "UICostume.MaskObject", "UIAchievementProgress._backgroundButton",
+				"UIWorld._locker", "UIAffinityTalkElement._questActiveObj", "UIAffinityTalkElement._selectObj" });
 			// The lobby's and the affinity screen's bodies: their animator's clips, its default "idle" and the body's own.
 			Fields["LobbyPlayer._animator"] = host => Animator(host, "idle_extra1", "idle_extra2");
 			Fields["AffinityPlayer._animator"] = host => Animator(host, "affinity_idle", "affinity_head", "affinity_breast");

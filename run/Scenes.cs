@@ -35,6 +35,10 @@ namespace Run
 		private static readonly Dictionary<string, Func<GameObject, object>> Fields = new Dictionary<string, Func<GameObject, object>>();
 		private static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
 
+		// Per field (the same keys): the parts the prefab holds hidden, which the game's code shows when due (a notice, a
+		// mark, a cover).
+		private static readonly HashSet<string> Hiding = new HashSet<string>();
+
 		public static void Register(string server)
 		{
 			EngineHost.ResourceResolver = Resolve;
@@ -164,7 +168,8 @@ namespace Run
 		// of its own: an engine component on a child, a widget (a GameObject, a Button), a part (one of the game's
 		// components on a widget, filled the same way down to three levels; not a whole, a manager nor a
 		// controller), a blank sprite, or one of the game's [Serializable] classes filled the same way. An array
-		// gets eight, or the length its field's preset says. The type's preset comes first.
+		// gets eight, or the length its field's preset says; an object of its own is hidden where its field's preset
+		// says so. The type's preset comes first.
 		public static void Fill(Component component)
 		{
 			Fill(component, 0);
@@ -200,7 +205,11 @@ namespace Run
 					{
 						Array array = Array.CreateInstance(element, !field.FieldType.IsArray ? 1 : Lengths.TryGetValue(key, out int length) ? length : 8);
 						for (int i = 0; i < array.Length; ++i)
+						{
 							array.SetValue(Make(host, field.FieldType.IsArray ? field.Name + i : field.Name, element, depth), i);
+							if (Hiding.Contains(key))
+								((array.GetValue(i) as GameObject) ?? ((Component)array.GetValue(i)).gameObject).SetActive(false);
+						}
 						field.SetValue(target, field.FieldType.IsArray ? array : array.GetValue(0));
 					}
 				}

@@ -251,6 +251,7 @@ namespace Game.Tests
 				LobbyManager.Instance.TopInfo.OnProfileButton();
 				ProfilePopup.Instance.OnClickChangeNickName();
 				UINickNameChangePopup popup = UINickNameChangePopup.Instance;
+				Assert.False(popup.transform.Find("_failedNotice").gameObject.activeSelf);
 
 				popup.GetComponentInChildren<UnityEngine.UI.InputField>().text = "Renamed";
 				popup.OnClickOk();

@@ -18,6 +18,7 @@ namespace Game.Tests
 			{
 				LobbyTests.BootReturning(game, 0);
 				Assert.True(game.RunUntil(() => UINickNameInputPopup.Instance != null, 10f));
+				Assert.False(UINickNameInputPopup.Instance.transform.Find("_failedNotice").gameObject.activeSelf);
 
 				UINickNameInputPopup.Instance.GetComponentInChildren<InputField>(true).text = "Tester";
 				UINickNameInputPopup.Instance.OnClickOk();
@@ -144,8 +145,9 @@ namespace Game.Tests
 				LobbyManager.Instance.LobbyMain.MoveDailyCheckPopup();
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>().Length == 7, 10f));
 				UIDailyRewardListPrefab[] days = UnityEngine.Object.FindObjectsOfType<UIDailyRewardListPrefab>();
+				// Only the day claimed shows its cleared look and its mark.
 				Assert.Equal(1, days.Count(d => d.ClearObj.activeSelf));
-				Assert.Equal("DAY " + first.Index, days.Single(d => d.ClearObj.activeSelf).DayCount.text);
+				Assert.Equal("DAY " + first.Index, days.Single(d => d.ClearMark.activeInHierarchy).DayCount.text);
 			}
 		}
 
