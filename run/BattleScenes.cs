@@ -49,6 +49,9 @@ namespace Run
 				{ "UIBattleResult._labels", 3 }, { "UIBattleResult._fields", Enum.GetValues(typeof(FieldType)).Length }, { "UIResultPlayer._recordName", 3 }, { "UIResultPlayer._recordValue", 3 },
 				{ "UIBattleResult.StarBG", 3 }, { "UIBattleResult.StarSpark", 3 }, { "UIBattleResult.StarLight", 3 }, { "UIBattleResult._buttons", 4 }
 			});
+			// The gauges whose label the game never writes (it sets their ratios only) have none, so none reads "0 / 0".
+			foreach (string field in new[] { "UIResultPlayer._exp", "UIPlayerSummary._expGauge", "UIPlayerSummary._affinityGauge", "UIRaidListItem._hpGauge", "UIRaid.Desc._hpGauge", "UIRankingMatch._seasonProgress", "UIBattle.LimitBreakGauge" })
+				Fields[field] = host => Unlabelled(host, field.Substring(field.LastIndexOf('.') + 1));
 			// The target gauge's looks, one a mode (boss, named enemy, normal enemy).
 			Lengths["UITargetHPGauge._backgrounds"] = 3;
 			Lengths["UITargetHPGauge._bars"] = 3;
@@ -87,6 +90,15 @@ namespace Run
 		{
 			go.AddComponent<RectTransform>();
 			return go;
+		}
+
+		// A gauge without its label.
+		private static UIFillGauge Unlabelled(GameObject host, string name)
+		{
+			UIFillGauge gauge = (UIFillGauge)Part(host, name, typeof(UIFillGauge), 1);
+			UnityEngine.Object.DestroyImmediate(gauge._text.gameObject);
+			gauge._text = null;
+			return gauge;
 		}
 
 		private static Component Hidden(Component part)

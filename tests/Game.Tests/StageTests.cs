@@ -46,6 +46,9 @@ namespace Game.Tests
 			EnterStage(game, map, 11110101);
 			UIBattleResult result = WaitForResult(game);
 			Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
+			// The heroes' cards fill their exp gauges, which show no number (the game writes none).
+			Assert.True(game.RunUntil(() => result.GetComponentsInChildren<UIResultPlayer>().All(card => card.GetComponentInChildren<UIFillGauge>(true)._bar.fillAmount > 0f), 10f));
+			Assert.DoesNotContain(result.GetComponentsInChildren<UnityEngine.UI.Text>(true), text => text.text == "0 / 0");
 			result.OnButton((int)BattleResultButtonType.WorldMap);
 			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == 11110102), 30f));
 			return map;
