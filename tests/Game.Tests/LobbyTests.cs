@@ -125,28 +125,42 @@ namespace Game.Tests
 			}
 		}
 
+		// With the fourth hero hired, the screen's four hero icons each list that hero's outfits: one is bought (for
+		// gold or crystals, as its row says) and worn, on the client and on the server.
 		[Fact]
-		public void BuyAndWearACostume()
+		public void BuyAndWearACostumeOfEachHero()
 		{
 			using (TestGame game = new TestGame())
 			{
 				BootReturning(game);
+				LobbyManager.Instance.LobbyMain.MoveHeroScene();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeros.gameObject.activeInHierarchy && !UIFadeInOut.Instance.IsFading, 10f));
+				UIHero.Instance.GetUIHeros.OnClickedCharCard(Players.Selfs.First(p => p._serverStatus == 0).Definition.Index);
+				HeroContractPopup.Instance.OnClickContract();
+				Assert.True(game.RunUntil(() => Players.Selfs.All(p => p._serverStatus == 1), 10f));
 				LobbyManager.Instance.CostumeMove();
 				Assert.True(game.RunUntil(() => LobbyManager.Instance.Costume != null && LobbyManager.Instance.Costume.GetComponentsInChildren<UICostumeItem>().Any(c => c.Definition != null), 10f));
 				UICostume screen = LobbyManager.Instance.Costume;
-				UICostumeItem card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c.currentType == UICostumeItem.CostumeItemStatus.Purchase);
-				int costume = card._costumeIndex;
 				long gold = UserGoodsInfo.Gold;
+				long crystal = UserGoodsInfo.Crystal;
+				Assert.Equal(4, screen._characterLists._iconList.Count);
 
-				card.OnClickButton();
-				screen.GetComponentInChildren<UIAlertBox>(true).OnConfirmButton();
-				Assert.True(game.RunUntil(() => Sharing.IsExistCostume(costume), 10f));
-				Assert.True(UserGoodsInfo.Gold < gold);
+				foreach (UICostumeCharaterIcon icon in screen._characterLists._iconList.ToArray())
+				{
+					icon.OnButton();
+					UICostumeItem card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c.currentType == UICostumeItem.CostumeItemStatus.Purchase);
+					int costume = card._costumeIndex;
+					card.OnClickButton();
+					screen.GetComponentInChildren<UIAlertBox>(true).OnConfirmButton();
+					Assert.True(game.RunUntil(() => Sharing.IsExistCostume(costume), 10f));
 
-				card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c._costumeIndex == costume);
-				Assert.Equal(UICostumeItem.CostumeItemStatus.Wearable, card.currentType);
-				card.OnClickButton();
-				Assert.Equal(costume, card._playerSelf.MountCostumeIndex);
+					card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c._costumeIndex == costume);
+					Assert.Equal(UICostumeItem.CostumeItemStatus.Wearable, card.currentType);
+					card.OnClickButton();
+					Assert.Equal(costume, icon._playerSelf.MountCostumeIndex);
+					Assert.True(game.RunUntil(() => Lobby.Api(game, "ingame/inventory/getItemList/t/" + HttpManager.Instance.Ticket)["players"].Any(p => (int)p["mntCostumeSrls"][0] == costume), 10f));
+				}
+				Assert.True(UserGoodsInfo.Gold < gold && UserGoodsInfo.Crystal < crystal);
 			}
 		}
 
