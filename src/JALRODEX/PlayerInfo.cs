@@ -37,7 +37,8 @@ namespace JALRODEX
 		public bool _newFlag;
 		public bool IsDead;
 		public bool IsReady;
-		public NetworkPlayerInfo NetworkInfo;
+		// A hero in no room has a brief too (no session: -1), as a battle's enemies read their target's session id in any mode.
+		public NetworkPlayerInfo NetworkInfo = new NetworkPlayerInfo { SessId = -1 };
 
 		public TRPlayer Definition { get { return _definition; } }
 		public int SlotLength { get { return _items.Length; } }

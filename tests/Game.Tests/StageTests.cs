@@ -37,7 +37,16 @@ namespace Game.Tests
 			return result;
 		}
 
-		// Stage 1-1 won from the chapter's act, then the result's world map button back to the act's stages.
+		// The result's world map button back to the act's stages, which list the given stage.
+		private static UIWorldMap BackToTheAct(TestGame game, UIBattleResult result, int listed)
+		{
+			UIWorldMap map = null;
+			result.OnButton((int)BattleResultButtonType.WorldMap);
+			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == listed), 30f));
+			return map;
+		}
+
+		// Stage 1-1 won from the chapter's act, then back to the act's stages, which list 1-2.
 		private static UIWorldMap WinTheFirstStage(TestGame game)
 		{
 			UIWorldMap map = OpenAct(game);
@@ -46,9 +55,15 @@ namespace Game.Tests
 			EnterStage(game, map, 11110101);
 			UIBattleResult result = WaitForResult(game);
 			Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 10f));
-			result.OnButton((int)BattleResultButtonType.WorldMap);
-			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == 11110102), 30f));
-			return map;
+			return BackToTheAct(game, result, 11110102);
+		}
+
+		// 1-1 won opens 1-2, whose win opens 1-3.
+		private static UIWorldMap WinStages1And2(TestGame game)
+		{
+			UIWorldMap map = WinTheFirstStage(game);
+			EnterStage(game, map, 11110102);
+			return BackToTheAct(game, WaitForResult(game), 11110103);
 		}
 
 		// 1-1 won opens 1-2, which is won too.
@@ -57,10 +72,8 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				UIWorldMap map = WinTheFirstStage(game);
-				EnterStage(game, map, 11110102);
-				WaitForResult(game);
-				Assert.True(game.RunUntil(() => Sharing.GetStageGradeFromStageIndex(11110102) > 0, 10f));
+				WinStages1And2(game);
+				Assert.True(Sharing.GetStageGradeFromStageIndex(11110102) > 0);
 			}
 		}
 
@@ -88,26 +101,25 @@ namespace Game.Tests
 			}
 		}
 
-		// The party killed by the game's own damage path; the fail screen shows, its buttons retry and continue.
+		// Stage 1-3, opened by 1-2's win, is lost by the new party: the fail screen's Continue takes crystals and the
+		// party fights on until it is beaten again, then Retry takes one potion and starts the stage again.
 		[Fact]
-		public void ADeadPartyFailsTheMissionThenRetryTakesOnePotionAndContinueCrystals()
+		public void Stage1To3BeatsANewPartyThenContinueTakesCrystalsAndRetryOnePotion()
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterStage(game, OpenAct(game), 11110101);
-				foreach (Player player in CharActivities.Players.ToArray())
-					player.OnEnergyDown(false, 0, 100000);
-				Assert.True(game.RunUntil(() => BattleManager.Instance.UIMissionFail != null && BattleManager.Instance.UIMissionFail.gameObject.activeInHierarchy, 30f));
+				EnterStage(game, WinStages1And2(game), 11110103);
+				System.Func<bool> failed = () => BattleManager.Instance.UIMissionFail != null && BattleManager.Instance.UIMissionFail.gameObject.activeInHierarchy;
+				Assert.True(game.RunUntil(failed, 120f));
 				long crystal = UserGoodsInfo.Crystal;
 				BattleManager.Instance.UIMissionFail.OnButton((int)MissionFailButtonType.Continue);
-				Assert.True(game.RunUntil(() => UserGoodsInfo.Crystal < crystal && CharActivities.Players.Count == 3, 30f));
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Crystal < crystal && CharActivities.Players.Count == 3 && !failed() && BattleManager.Instance.State == BattleState.Battle, 30f));
 
-				foreach (Player player in CharActivities.Players.ToArray())
-					player.OnEnergyDown(false, 0, 100000);
-				Assert.True(game.RunUntil(() => BattleManager.Instance.UIMissionFail.gameObject.activeInHierarchy, 30f));
+				Assert.True(game.RunUntil(failed, 120f));
 				long potions = UserGoodsInfo.StagePotion;
 				BattleManager.Instance.UIMissionFail.OnButton((int)MissionFailButtonType.Retry);
 				Assert.True(game.RunUntil(() => UserGoodsInfo.StagePotion < potions && BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(11110103, Sharing.CurrentStage);
 				// One potion a retry, on the server as in the game.
 				Assert.Equal(potions - 1, UserGoodsInfo.StagePotion);
 				Assert.Equal(potions - 1, (long)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
