@@ -221,29 +221,5 @@ namespace Game.Tests
 				Assert.True(hero.AffinityExp > exp || hero.Affinity > 1);
 			}
 		}
-
-		[Fact]
-		public void OpenTheWorldMapThenClaimAChapterChestIntoTheMailbox()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootReturning(game);
-				LobbyManager.Instance.WorldMapMove();
-				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.WorldMapWorld, 10f));
-				LobbyManager.Instance.WorldMap.GoToChapter(1111);
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementNotice>() != null, 10f));
-				long gold = UserGoodsInfo.Gold;
-				int mails = UserMailList.m_aMails.Count;
-				LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementProgress>().ShowPopup(0);
-				LobbyManager.Instance.WorldMap.GetComponentInChildren<StageAchievementRewardPopup>().OnRewardButtonClicked();
-				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
-				Assert.True(Sharing.DidAchievementRewardReceive(1, 111, 1111, 1));
-
-				// The box's gold is in the mailbox, not yet in the goods.
-				LobbyManager.Instance.TopInfo.OpenMailPopup();
-				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Count == mails + 1, 10f));
-				Assert.Equal(gold, UserGoodsInfo.Gold);
-			}
-		}
 	}
 }

@@ -66,14 +66,26 @@ namespace Game.Tests
 			return BackToTheAct(game, WaitForResult(game), 11110103);
 		}
 
-		// 1-1 won opens 1-2, which is won too.
+		// 1-1 and 1-2 won with three stars each: the chapter's six stars open its second chest, whose crystals go to
+		// the mailbox, not yet to the goods.
 		[Fact]
-		public void AChapterFromTheListAndItsActPlayStages1And2ToVictory()
+		public void AChapterFromTheListAndItsActPlayStages1And2ToVictoryThenItsSecondChestIsClaimed()
 		{
 			using (TestGame game = new TestGame())
 			{
-				WinStages1And2(game);
-				Assert.True(Sharing.GetStageGradeFromStageIndex(11110102) > 0);
+				UIWorldMap map = WinStages1And2(game);
+				Assert.Equal(6, StageHelper.CalculateChapterAchievementFromChapterIndex(1111));
+				Assert.True(game.RunUntil(() => map.GetComponentInChildren<UIAchievementNotice>() != null, 10f));
+				long crystal = UserGoodsInfo.Crystal;
+				int mails = UserMailList.m_aMails.Count;
+				map.GetComponentInChildren<UIAchievementProgress>().ShowPopup(1);
+				map.GetComponentInChildren<StageAchievementRewardPopup>().OnRewardButtonClicked();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
+				Assert.True(Sharing.DidAchievementRewardReceive(1, 111, 1111, 2));
+
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Count == mails + 1, 10f));
+				Assert.Equal(crystal, UserGoodsInfo.Crystal);
 			}
 		}
 
