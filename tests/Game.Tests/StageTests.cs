@@ -163,11 +163,11 @@ namespace Game.Tests
 			}
 		}
 
-		// The infinity dungeon from the world map: its first floor, started from the floor panel with the leader, is
-		// won as that mode (the finish goes to infinityDungeon), and the floor and time come back as the user's record
-		// and in the ranking.
+		// The infinity dungeon from the world map: floors 1, 2 and 3, each started from the floor panel (which selects the
+		// next floor) with the leader, are won in turn as that mode (the finish goes to infinityDungeon), and floor 3
+		// and its time come back as the user's record and in the ranking.
 		[Fact]
-		public void AnInfinityDungeonFloorIsWonAndRanked()
+		public void InfinityDungeonFloors1To3AreWonInTurnAndRanked()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -176,21 +176,26 @@ namespace Game.Tests
 				UIWorldMap map = null;
 				Assert.True(game.RunUntil(() => (map = LobbyManager.Instance.WorldMap) != null && map.gameObject.activeInHierarchy, 10f));
 				map.OnInfinityDungeonClicked();
-				UIInfinityDungeon dungeon = null;
-				Assert.True(game.RunUntil(() => (dungeon = LobbyManager.Instance.InfinityDungeon) != null && dungeon.GetComponentInChildren<UIInfinityMapPrefab>() != null, 10f));
-				Assert.Equal(0, InfinityDungeonManager.Instance.Floor);
+				for (int floor = 1; floor <= 3; ++floor)
+				{
+					UIInfinityDungeon dungeon = null;
+					Assert.True(game.RunUntil(() => (dungeon = LobbyManager.Instance.InfinityDungeon) != null && dungeon.GetComponentInChildren<UIInfinityMapPrefab>() != null, 10f));
+					Assert.Equal(floor - 1, InfinityDungeonManager.Instance.Floor);
 
-				dungeon.GetInfinityDungeonInfo.OnClickedStart();
-				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
-				Assert.Equal(GamePlayMode.InfinityDungeon, Sharing.GetCurrentGamePlayMode());
-				UIBattleResult result = WaitForResult(game);
-				result.OnButton((int)BattleResultButtonType.WorldMap);
-				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && LobbyManager.Instance.InfinityDungeon != null && InfinityDungeonManager.Instance.Floor == 1, 30f));
+					dungeon.GetInfinityDungeonInfo.OnClickedStart();
+					Assert.Equal(60000000 + floor, InfinityDungeonManager.Instance.CurrentInfinityDungeonIndex);
+					Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+					Assert.Equal(GamePlayMode.InfinityDungeon, Sharing.GetCurrentGamePlayMode());
+					WaitForResult(game).OnButton((int)BattleResultButtonType.WorldMap);
+					Assert.True(game.RunUntil(() => LobbyManager.Instance != null && LobbyManager.Instance.InfinityDungeon != null && InfinityDungeonManager.Instance.Floor == floor, 30f));
+				}
 				string clearTime = InfinityDungeonManager.Instance.ClearTime;
 				Assert.NotEqual("00:00", clearTime);
 
 				LobbyManager.Instance.InfinityDungeon.OnClickedInfoTap(1);
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == clearTime), 10f));
+				UnityEngine.UI.Text[] texts = null;
+				Assert.True(game.RunUntil(() => (texts = LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>()).Any(t => t.text == clearTime), 10f));
+				Assert.Contains(texts, t => t.text == string.Format(Tables.Instance.GetString(745001), 3));
 			}
 		}
 
