@@ -164,7 +164,7 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void FriendRequestIsSentAndAnotherAccepted()
+		public void FriendRequestIsSentAnotherAcceptedThenRemoved()
 		{
 			using (TestGame game = Lobby.Boot())
 			{
@@ -186,6 +186,15 @@ namespace Game.Tests
 				asking.ClickedFriendAccept();
 				Assert.True(game.RunUntil(() => Friends.Instance.GetFriendsCount == 1, 10f));
 				Assert.Contains(UserGoodsInfo.Nickname, Lobby.Api(game, "outgame/friendList/t/" + askingTicket).ToString());
+
+				// The friend's remove button asks with the String table's own question; yes removes the friend.
+				friends.OnClickTab((int)UIFriends.UIFriendType.Friend);
+				Assert.True(game.RunUntil(() => (asking = Object.FindObjectsOfType<FriendItem>().FirstOrDefault(f => f.PlayerName.text == askingName)) != null, 10f));
+				asking.ClickedFriendRemove();
+				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == "Remove this friend?");
+				CommonPopup.Instance.SecondBtnClicked();
+				Assert.True(game.RunUntil(() => Friends.Instance.GetFriendsCount == 0, 10f));
+				Assert.DoesNotContain(UserGoodsInfo.Nickname, Lobby.Api(game, "outgame/friendList/t/" + askingTicket).ToString());
 			}
 		}
 
