@@ -134,28 +134,42 @@ namespace Game.Tests
 			}
 		}
 
+		// With the fourth hero hired, the screen's four hero icons each list that hero's outfits: one is bought (for
+		// gold or crystals, as its row says) and worn, on the client and on the server.
 		[Fact]
-		public void BuyAndWearACostume()
+		public void BuyAndWearACostumeOfEachHero()
 		{
 			using (TestGame game = new TestGame())
 			{
 				BootReturning(game);
+				LobbyManager.Instance.LobbyMain.MoveHeroScene();
+				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeros.gameObject.activeInHierarchy && !UIFadeInOut.Instance.IsFading, 10f));
+				UIHero.Instance.GetUIHeros.OnClickedCharCard(Players.Selfs.First(p => p._serverStatus == 0).Definition.Index);
+				HeroContractPopup.Instance.OnClickContract();
+				Assert.True(game.RunUntil(() => Players.Selfs.All(p => p._serverStatus == 1), 10f));
 				LobbyManager.Instance.CostumeMove();
 				Assert.True(game.RunUntil(() => LobbyManager.Instance.Costume != null && LobbyManager.Instance.Costume.GetComponentsInChildren<UICostumeItem>().Any(c => c.Definition != null), 10f));
 				UICostume screen = LobbyManager.Instance.Costume;
-				UICostumeItem card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c.currentType == UICostumeItem.CostumeItemStatus.Purchase);
-				int costume = card._costumeIndex;
 				long gold = UserGoodsInfo.Gold;
+				long crystal = UserGoodsInfo.Crystal;
+				Assert.Equal(4, screen._characterLists._iconList.Count);
 
-				card.OnClickButton();
-				screen.GetComponentInChildren<UIAlertBox>(true).OnConfirmButton();
-				Assert.True(game.RunUntil(() => Sharing.IsExistCostume(costume), 10f));
-				Assert.True(UserGoodsInfo.Gold < gold);
+				foreach (UICostumeCharaterIcon icon in screen._characterLists._iconList.ToArray())
+				{
+					icon.OnButton();
+					UICostumeItem card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c.currentType == UICostumeItem.CostumeItemStatus.Purchase);
+					int costume = card._costumeIndex;
+					card.OnClickButton();
+					screen.GetComponentInChildren<UIAlertBox>(true).OnConfirmButton();
+					Assert.True(game.RunUntil(() => Sharing.IsExistCostume(costume), 10f));
 
-				card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c.Definition != null && c._costumeIndex == costume);
-				Assert.Equal(UICostumeItem.CostumeItemStatus.Wearable, card.currentType);
-				card.OnClickButton();
-				Assert.Equal(costume, card._playerSelf.MountCostumeIndex);
+					card = screen.GetComponentsInChildren<UICostumeItem>().First(c => c._costumeIndex == costume);
+					Assert.Equal(UICostumeItem.CostumeItemStatus.Wearable, card.currentType);
+					card.OnClickButton();
+					Assert.Equal(costume, icon._playerSelf.MountCostumeIndex);
+					Assert.True(game.RunUntil(() => Lobby.Api(game, "ingame/inventory/getItemList/t/" + HttpManager.Instance.Ticket)["players"].Any(p => (int)p["mntCostumeSrls"][0] == costume), 10f));
+				}
+				Assert.True(UserGoodsInfo.Gold < gold && UserGoodsInfo.Crystal < crystal);
 			}
 		}
 
@@ -216,30 +230,6 @@ namespace Game.Tests
 				talk.AffinityGiftWindow.GiftButtonClicked();
 				Assert.True(game.RunUntil(() => Items.Instance.GetItemList(ItemType.Affinity, 0).Count == 0 && !talk.isBlockCharacter, 20f));
 				Assert.True(hero.AffinityExp > exp || hero.Affinity > 1);
-			}
-		}
-
-		[Fact]
-		public void OpenTheWorldMapThenClaimAChapterChestIntoTheMailbox()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootReturning(game);
-				LobbyManager.Instance.WorldMapMove();
-				Assert.True(game.RunUntil(() => Sharing.FrameTop() == FrameType.WorldMapWorld, 10f));
-				LobbyManager.Instance.WorldMap.GoToChapter(1111);
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementNotice>() != null, 10f));
-				long gold = UserGoodsInfo.Gold;
-				int mails = UserMailList.m_aMails.Count;
-				LobbyManager.Instance.WorldMap.GetComponentInChildren<UIAchievementProgress>().ShowPopup(0);
-				LobbyManager.Instance.WorldMap.GetComponentInChildren<StageAchievementRewardPopup>().OnRewardButtonClicked();
-				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
-				Assert.True(Sharing.DidAchievementRewardReceive(1, 111, 1111, 1));
-
-				// The box's gold is in the mailbox, not yet in the goods.
-				LobbyManager.Instance.TopInfo.OpenMailPopup();
-				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Count == mails + 1, 10f));
-				Assert.Equal(gold, UserGoodsInfo.Gold);
 			}
 		}
 	}

@@ -37,7 +37,16 @@ namespace Game.Tests
 			return result;
 		}
 
-		// Stage 1-1 won from the chapter's act, then the result's world map button back to the act's stages.
+		// The result's world map button back to the act's stages, which list the given stage.
+		private static UIWorldMap BackToTheAct(TestGame game, UIBattleResult result, int listed)
+		{
+			UIWorldMap map = null;
+			result.OnButton((int)BattleResultButtonType.WorldMap);
+			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == listed), 30f));
+			return map;
+		}
+
+		// Stage 1-1 won from the chapter's act, then back to the act's stages, which list 1-2.
 		private static UIWorldMap WinTheFirstStage(TestGame game)
 		{
 			UIWorldMap map = OpenAct(game);
@@ -49,26 +58,44 @@ namespace Game.Tests
 			// The heroes' cards fill their exp gauges, which show no number (the game writes none).
 			Assert.True(game.RunUntil(() => result.GetComponentsInChildren<UIResultPlayer>().All(card => card.GetComponentInChildren<UIFillGauge>(true)._bar.fillAmount > 0f), 10f));
 			Assert.DoesNotContain(result.GetComponentsInChildren<UnityEngine.UI.Text>(true), text => text.text == "0 / 0");
-			result.OnButton((int)BattleResultButtonType.WorldMap);
-			Assert.True(game.RunUntil(() => LobbyManager.Instance != null && (map = LobbyManager.Instance.WorldMap) != null && map.UiStageList.GetComponentsInChildren<UIChapterStageButton>().Any(b => b.StageNum == 11110102), 30f));
-			return map;
+			return BackToTheAct(game, result, 11110102);
 		}
 
-		// 1-1 won opens 1-2, which is won too, during the stage exp event (Event row 1, +50%): the result shows the
-		// stage's exp and its bonus, and the team gets both.
+		// 1-1 won opens 1-2, whose win opens 1-3. 1-2 is won during the stage exp event (Event row 1, +50%): the result
+		// shows the stage's exp and its bonus, and the team gets both.
+		private static UIWorldMap WinStages1And2(TestGame game)
+		{
+			UIWorldMap map = WinTheFirstStage(game);
+			(int level, long exp) = (UserGoodsInfo.TeamLevel, UserGoodsInfo.TeamExp);
+			EnterStage(game, map, 11110102);
+			UIBattleResult result = WaitForResult(game);
+			Assert.True(game.RunUntil(() => Sharing.GetStageGradeFromStageIndex(11110102) > 0 && UserGoodsInfo.TeamExp != exp, 10f));
+			int stageExp = Tables.Instance.GetStage(11110102).Exp;
+			Assert.Equal("+" + stageExp + "<color=#FFCC00>(+" + stageExp / 2 + ")</color>", result.GetFieldText(FieldType.Exp).text);
+			Assert.Equal((level, exp + stageExp * 3 / 2), (UserGoodsInfo.TeamLevel, UserGoodsInfo.TeamExp));
+			return BackToTheAct(game, result, 11110103);
+		}
+
+		// 1-1 and 1-2 won with three stars each: the chapter's six stars open its second chest, whose crystals go to
+		// the mailbox, not yet to the goods.
 		[Fact]
-		public void AChapterFromTheListAndItsActPlayStages1And2ToVictory()
+		public void AChapterFromTheListAndItsActPlayStages1And2ToVictoryThenItsSecondChestIsClaimed()
 		{
 			using (TestGame game = new TestGame())
 			{
-				UIWorldMap map = WinTheFirstStage(game);
-				(int level, long exp) = (UserGoodsInfo.TeamLevel, UserGoodsInfo.TeamExp);
-				EnterStage(game, map, 11110102);
-				UIBattleResult result = WaitForResult(game);
-				Assert.True(game.RunUntil(() => Sharing.GetStageGradeFromStageIndex(11110102) > 0 && UserGoodsInfo.TeamExp != exp, 10f));
-				int stageExp = Tables.Instance.GetStage(11110102).Exp;
-				Assert.Equal("+" + stageExp + "<color=#FFCC00>(+" + stageExp / 2 + ")</color>", result.GetFieldText(FieldType.Exp).text);
-				Assert.Equal((level, exp + stageExp * 3 / 2), (UserGoodsInfo.TeamLevel, UserGoodsInfo.TeamExp));
+				UIWorldMap map = WinStages1And2(game);
+				Assert.Equal(6, StageHelper.CalculateChapterAchievementFromChapterIndex(1111));
+				Assert.True(game.RunUntil(() => map.GetComponentInChildren<UIAchievementNotice>() != null, 10f));
+				long crystal = UserGoodsInfo.Crystal;
+				int mails = UserMailList.m_aMails.Count;
+				map.GetComponentInChildren<UIAchievementProgress>().ShowPopup(1);
+				map.GetComponentInChildren<StageAchievementRewardPopup>().OnRewardButtonClicked();
+				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
+				Assert.True(Sharing.DidAchievementRewardReceive(1, 111, 1111, 2));
+
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Count == mails + 1, 10f));
+				Assert.Equal(crystal, UserGoodsInfo.Crystal);
 			}
 		}
 
@@ -96,26 +123,25 @@ namespace Game.Tests
 			}
 		}
 
-		// The party killed by the game's own damage path; the fail screen shows, its buttons retry and continue.
+		// Stage 1-3, opened by 1-2's win, is lost by the new party: the fail screen's Continue takes crystals and the
+		// party fights on until it is beaten again, then Retry takes one potion and starts the stage again.
 		[Fact]
-		public void ADeadPartyFailsTheMissionThenRetryTakesOnePotionAndContinueCrystals()
+		public void Stage1To3BeatsANewPartyThenContinueTakesCrystalsAndRetryOnePotion()
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterStage(game, OpenAct(game), 11110101);
-				foreach (Player player in CharActivities.Players.ToArray())
-					player.OnEnergyDown(false, 0, 100000);
-				Assert.True(game.RunUntil(() => BattleManager.Instance.UIMissionFail != null && BattleManager.Instance.UIMissionFail.gameObject.activeInHierarchy, 30f));
+				EnterStage(game, WinStages1And2(game), 11110103);
+				System.Func<bool> failed = () => BattleManager.Instance.UIMissionFail != null && BattleManager.Instance.UIMissionFail.gameObject.activeInHierarchy;
+				Assert.True(game.RunUntil(failed, 120f));
 				long crystal = UserGoodsInfo.Crystal;
 				BattleManager.Instance.UIMissionFail.OnButton((int)MissionFailButtonType.Continue);
-				Assert.True(game.RunUntil(() => UserGoodsInfo.Crystal < crystal && CharActivities.Players.Count == 3, 30f));
+				Assert.True(game.RunUntil(() => UserGoodsInfo.Crystal < crystal && CharActivities.Players.Count == 3 && !failed() && BattleManager.Instance.State == BattleState.Battle, 30f));
 
-				foreach (Player player in CharActivities.Players.ToArray())
-					player.OnEnergyDown(false, 0, 100000);
-				Assert.True(game.RunUntil(() => BattleManager.Instance.UIMissionFail.gameObject.activeInHierarchy, 30f));
+				Assert.True(game.RunUntil(failed, 120f));
 				long potions = UserGoodsInfo.StagePotion;
 				BattleManager.Instance.UIMissionFail.OnButton((int)MissionFailButtonType.Retry);
 				Assert.True(game.RunUntil(() => UserGoodsInfo.StagePotion < potions && BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+				Assert.Equal(11110103, Sharing.CurrentStage);
 				// One potion a retry, on the server as in the game.
 				Assert.Equal(potions - 1, UserGoodsInfo.StagePotion);
 				Assert.Equal(potions - 1, (long)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
@@ -149,11 +175,11 @@ namespace Game.Tests
 			}
 		}
 
-		// The infinity dungeon from the world map: its first floor, started from the floor panel with the leader, is
-		// won as that mode (the finish goes to infinityDungeon), and the floor and time come back as the user's record
-		// and in the ranking.
+		// The infinity dungeon from the world map: floors 1, 2 and 3, each started from the floor panel (which selects the
+		// next floor) with the leader, are won in turn as that mode (the finish goes to infinityDungeon), and floor 3
+		// and its time come back as the user's record and in the ranking.
 		[Fact]
-		public void AnInfinityDungeonFloorIsWonAndRanked()
+		public void InfinityDungeonFloors1To3AreWonInTurnAndRanked()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -162,21 +188,26 @@ namespace Game.Tests
 				UIWorldMap map = null;
 				Assert.True(game.RunUntil(() => (map = LobbyManager.Instance.WorldMap) != null && map.gameObject.activeInHierarchy, 10f));
 				map.OnInfinityDungeonClicked();
-				UIInfinityDungeon dungeon = null;
-				Assert.True(game.RunUntil(() => (dungeon = LobbyManager.Instance.InfinityDungeon) != null && dungeon.GetComponentInChildren<UIInfinityMapPrefab>() != null, 10f));
-				Assert.Equal(0, InfinityDungeonManager.Instance.Floor);
+				for (int floor = 1; floor <= 3; ++floor)
+				{
+					UIInfinityDungeon dungeon = null;
+					Assert.True(game.RunUntil(() => (dungeon = LobbyManager.Instance.InfinityDungeon) != null && dungeon.GetComponentInChildren<UIInfinityMapPrefab>() != null, 10f));
+					Assert.Equal(floor - 1, InfinityDungeonManager.Instance.Floor);
 
-				dungeon.GetInfinityDungeonInfo.OnClickedStart();
-				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
-				Assert.Equal(GamePlayMode.InfinityDungeon, Sharing.GetCurrentGamePlayMode());
-				UIBattleResult result = WaitForResult(game);
-				result.OnButton((int)BattleResultButtonType.WorldMap);
-				Assert.True(game.RunUntil(() => LobbyManager.Instance != null && LobbyManager.Instance.InfinityDungeon != null && InfinityDungeonManager.Instance.Floor == 1, 30f));
+					dungeon.GetInfinityDungeonInfo.OnClickedStart();
+					Assert.Equal(60000000 + floor, InfinityDungeonManager.Instance.CurrentInfinityDungeonIndex);
+					Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
+					Assert.Equal(GamePlayMode.InfinityDungeon, Sharing.GetCurrentGamePlayMode());
+					WaitForResult(game).OnButton((int)BattleResultButtonType.WorldMap);
+					Assert.True(game.RunUntil(() => LobbyManager.Instance != null && LobbyManager.Instance.InfinityDungeon != null && InfinityDungeonManager.Instance.Floor == floor, 30f));
+				}
 				string clearTime = InfinityDungeonManager.Instance.ClearTime;
 				Assert.NotEqual("00:00", clearTime);
 
 				LobbyManager.Instance.InfinityDungeon.OnClickedInfoTap(1);
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == clearTime), 10f));
+				UnityEngine.UI.Text[] texts = null;
+				Assert.True(game.RunUntil(() => (texts = LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>()).Any(t => t.text == clearTime), 10f));
+				Assert.Contains(texts, t => t.text == string.Format(Tables.Instance.GetString(745001), 3));
 			}
 		}
 
