@@ -43,6 +43,13 @@ namespace Run
 			Scene("Title", () => Title(server));
 			Scene(ControlTowerScene, Login);
 			Beside[typeof(SocketNetwork)] = new[] { typeof(SocketIO.SocketIOComponent) };
+			// The socket's inspector: the real-time server on the start's server host, connected as the socket starts.
+			Types[typeof(SocketNetwork)] = c =>
+			{
+				SocketIO.SocketIOComponent io = c.GetComponent<SocketIO.SocketIOComponent>();
+				io.url = "ws://" + new Uri(server).Host + ":" + SocketNetwork.Port + "/socket.io/";
+				io.autoConnect = true;
+			};
 			RegisterBattle();
 			RegisterLobby();
 			RegisterLobbyB();

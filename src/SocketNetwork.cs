@@ -11,7 +11,7 @@ using JALRODEX;
 public class SocketNetwork : MonoBehaviour
 {
 	/// <summary>
-	/// The real-time server's Socket.IO port; its host is NetworkURLHolder.RealTimeServerURL.
+	/// The port is not referenced in these files.
 	/// </summary>
 	public const int Port = 3000;
 
@@ -77,7 +77,6 @@ public class SocketNetwork : MonoBehaviour
 
 		// The heartbeat starts in Awake, whether or not the socket is connected yet.
 		StartCoroutine("SendHeartBeat");
-		Connect();
 
 		DontDestroyOnLoad(this);
 	}
@@ -92,7 +91,6 @@ public class SocketNetwork : MonoBehaviour
 	{
 		if (!_instance.io.IsConnected)
 		{
-			_instance.io.url = "ws://" + NetworkURLHolder.RealTimeServerURL + ":" + Port + "/socket.io/";
 			_instance.io.Connect();
 		}
 	}

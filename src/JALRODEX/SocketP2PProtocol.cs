@@ -97,14 +97,14 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// Tells the room this player leaves, then leaves it with SocketLobbyProtocol.SendOver. The
-		/// sessId comes from UserGoodsInfo.ServerIndex, not from a parameter.
+		/// This fills the shared object but does not Emit it. The only thing sent from here is
+		/// whatever SocketLobbyProtocol.SendOver sends. The sessId comes from
+		/// UserGoodsInfo.ServerIndex, not from a parameter.
 		/// </summary>
 		public static void SendDisconnectToTimeOut()
 		{
 			obj.AddField( "command", (int)Command.DisconnectToTimeOut );
 			obj.AddField( "sessId", UserGoodsInfo.ServerIndex );
-			Instance.Emit( obj, NET.RoomStateName.InGame.ToString() );
 			SocketLobbyProtocol.SendOver();
 		}
 

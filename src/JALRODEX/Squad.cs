@@ -1407,7 +1407,7 @@ namespace JALRODEX
 					if(player.Self == Sharing.MyPlayerSelf && _members[i].Self == Sharing.MyPlayerSelf)
 					{
 						_members[i].OnIncreaseAttackToTeamMark(duration, change);
-						SocketP2PProtocol.SendChangeStatus(false, _members[i].Self.NetworkInfo.SessId, StatusChangerType.IncreaseAttack, change, duration);
+						SocketP2PProtocol.SendChangeStatus(false, _members[i].Self.NetworkInfo.SessId, StatusChangerType.IncreaseAttack, duration, change);
 					}
 				}
 				else if(Sharing.GetCurrentGamePlayMode() == GamePlayMode.PvP)
@@ -1415,7 +1415,7 @@ namespace JALRODEX
 					if(player.IsPvPEnemy() == false)
 					{
 						_members[i].OnIncreaseAttackToTeamMark(duration, change);
-						SocketP2PProtocol.SendChangeStatus(false, _members[i].Self.NetworkInfo.SessId, StatusChangerType.IncreaseAttack, change, duration);
+						SocketP2PProtocol.SendChangeStatus(false, _members[i].Self.NetworkInfo.SessId, StatusChangerType.IncreaseAttack, duration, change);
 					}
 				}
 				else
