@@ -121,11 +121,6 @@ namespace JALRODEX
 			RunAction(1);
 		}
 
-		public void ThirdBtnClicked()
-		{
-			RunAction(2);
-		}
-
 		public void DestroyPopup()
 		{
 			if (_instance == this)

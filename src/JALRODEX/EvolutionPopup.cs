@@ -67,11 +67,6 @@ namespace JALRODEX
 			Evolve(WithPotion);
 		}
 
-		public void OnClickExit()
-		{
-			Destroy(gameObject);
-		}
-
 		public void EvolutionCompleted(int resultItemIndex, string resultItemOption)
 		{
 			Items.Instance.RemoveItemOption(_target.ServerIndex, _target.Index);

@@ -65,11 +65,6 @@ namespace JALRODEX
 			HttpManager.Instance.CallReleasePlayer(_player.Definition.Index);
 		}
 
-		public void OnClickExit()
-		{
-			Destroy(gameObject);
-		}
-
 		/// <summary>
 		/// The server has marked the hero owned; the stones it cost leave the inventory here.
 		/// </summary>

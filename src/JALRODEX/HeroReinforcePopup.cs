@@ -92,11 +92,6 @@ namespace JALRODEX
 			Destroy(gameObject);
 		}
 
-		public void OnClickExit()
-		{
-			Destroy(gameObject);
-		}
-
 		/// <summary>
 		/// The server took the gold and crystals (the reply sets them after this); the stones leave the
 		/// inventory here, and the popup shows the next level.

@@ -73,14 +73,6 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// The bar's quest opens the quest screen.
-		/// </summary>
-		public void OnAlarmClicked()
-		{
-			LobbyManager.Instance.QuestMove();
-		}
-
-		/// <summary>
 		/// Draws, items and clear tickets come one entry a unit, as the quest screen gives them.
 		/// </summary>
 		public CommonItem[] GetQuestRewards()

@@ -43,18 +43,6 @@ namespace JALRODEX
 			RequestPage(1);
 		}
 
-		public void OnClickedPrevPage()
-		{
-			if (InfinityDungeonManager.Instance.CurrentRankPage > 1)
-				RequestPage(InfinityDungeonManager.Instance.CurrentRankPage - 1);
-		}
-
-		public void OnClickedNextPage()
-		{
-			if (InfinityDungeonManager.Instance.CurrentRankPage < InfinityDungeonManager.Instance.TotalRankPage)
-				RequestPage(InfinityDungeonManager.Instance.CurrentRankPage + 1);
-		}
-
 		public void ReceiveRankingData(int currentPage, int totalPage, InfinityDungeonRankPlayerInfo[] ranking)
 		{
 			InfinityDungeonManager.Instance.CurrentRankPage = currentPage;

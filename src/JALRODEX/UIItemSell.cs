@@ -82,25 +82,6 @@ namespace JALRODEX
 			ShowTotal();
 		}
 
-		/// <summary>
-		/// Picks every copy of every tile shown.
-		/// </summary>
-		public void OnClickAutoSelect()
-		{
-			List<GameObject> tiles = UIHero.Instance.GetUIHeroInventory.ItemObj;
-			for (int i = 0; i < tiles.Count; i++)
-			{
-				List<Item> copies = GetCopies(tiles[i].GetComponent<UIItem>());
-				for (int j = 0; j < copies.Count; j++)
-				{
-					if (!_sellList.Contains(copies[j].ServerIndex))
-						_sellList.Add(copies[j].ServerIndex);
-				}
-			}
-			UIHero.Instance.GetUIHeroInventory.OnRefresh();
-			ShowTotal();
-		}
-
 		public void OnClickSell()
 		{
 			if (_sellList.Count == 0)
@@ -108,11 +89,6 @@ namespace JALRODEX
 
 			UIIndicator.Instance.Show(IndicatorState.Receiving);
 			HttpManager.Instance.CallSellItems(_sellList.ToArray());
-		}
-
-		public void OnClickExit()
-		{
-			UIHero.Instance.GetUIHeroInventory.OnClickedExitInfo();
 		}
 
 		public void SellCompleted()

@@ -44,10 +44,5 @@ namespace JALRODEX
 			_ranking.text = info.userInfo.ranking.ToString();
 			gameObject.SetActive(true);
 		}
-
-		public void OnCloseButton()
-		{
-			Destroy(gameObject);
-		}
 	}
 }

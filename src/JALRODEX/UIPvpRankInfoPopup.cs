@@ -46,10 +46,5 @@ namespace JALRODEX
 			}
 			gameObject.SetActive(true);
 		}
-
-		public void OnCloseButton()
-		{
-			Destroy(gameObject);
-		}
 	}
 }

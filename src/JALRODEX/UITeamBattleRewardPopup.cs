@@ -51,10 +51,5 @@ namespace JALRODEX
 			}
 			gameObject.SetActive(true);
 		}
-
-		public void OnCloseButton()
-		{
-			Destroy(gameObject);
-		}
 	}
 }

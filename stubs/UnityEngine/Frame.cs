@@ -24,7 +24,6 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction

@@ -181,7 +181,6 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get; set; }
-		public Material[] materials { get; set; } = new Material[0];
 		public int sortingOrder { get; set; }
 
 		// As in Unity, reading material gives this renderer its own copy of the shared one.

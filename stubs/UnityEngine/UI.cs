@@ -64,7 +64,6 @@ namespace UnityEngine.UI
 		private Color _color = Color.white;
 
 		public virtual Color color { get { return _color; } set { _color = value; } }
-		public virtual Material material { get; set; }
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 
 		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
@@ -104,19 +103,6 @@ namespace UnityEngine.UI
 		public int resizeTextMaxSize { get; set; } = 40;
 
 		// Nothing is laid out: an estimate from the text, half a font size a character, wrapped at the rect's width.
-		public float preferredWidth
-		{
-			get
-			{
-				float widest = 0f;
-				foreach (string line in _text.Split('\n'))
-				{
-					widest = Math.Max(widest, line.Length * fontSize * 0.5f);
-				}
-				return widest;
-			}
-		}
-
 		public float preferredHeight
 		{
 			get
