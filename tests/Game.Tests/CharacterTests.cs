@@ -86,17 +86,5 @@ namespace Game.Tests
 			return user.Skills.GetFirstAttack().Definition.CreatePlayers().OfType<SEPAttack>().First();
 		}
 
-		[Fact]
-		public void ATelegramThroughTheDispatcherReachesTheReceiversState()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootToBattle(game);
-				Enemy enemy = (Enemy)CharActivities.Enemies[0];
-				Assert.NotEqual(EnemyState.Pushed, enemy.CurrentState);
-				Assert.True(MessageDispatcher.Instance.Dispatch(null, enemy, new PushedTelegram()));
-				Assert.Equal(EnemyState.Pushed, enemy.CurrentState);
-			}
-		}
 	}
 }

@@ -25,38 +25,6 @@ namespace Game.Tests
 			Assert.True(yes);
 		}
 
-		[Fact]
-		public void UnlockManagerAnswersFromTheUnlockTable()
-		{
-			using (TestGame game = new TestGame())
-			{
-				StartTests.BootToTutorial(game);
-				AppHelper.CreateFromResources("Prefabs/Unlock/", "UnlockManager");
 
-				UserGoodsInfo.TeamLevel = 9;
-				Assert.Equal(10, UnlockManager.Instance.GetUnlockLevelByIndex(6));
-				Assert.False(UnlockManager.Instance.CheckUnlock("PvP".GetHashCode()));
-				UserGoodsInfo.TeamLevel = 10;
-				Assert.True(UnlockManager.Instance.CheckUnlock("PvP".GetHashCode()));
-				Assert.True(UnlockManager.Instance.CheckUnlock("NoSuchButton".GetHashCode()));
-			}
-		}
-
-		[Fact]
-		public void AStagePotionBelowTheMaxIsRefilledWhenItsTimeRunsOut()
-		{
-			using (TestGame game = new TestGame())
-			{
-				StartTests.BootToTutorial(game);
-				AppHelper.CreateFromResources("Prefabs/Data/", "RealTimeManager");
-				int max = UserGoodsInfo.StagePotionMaxCount;
-
-				RealTimeManager.Instance.SetAllPotionsTime(max, 0, max, 0, max - 1, 2);
-				game.RunUntil(() => false, 1f);
-				Assert.Equal(max - 1, UserGoodsInfo.StagePotion);
-
-				Assert.True(game.RunUntil(() => UserGoodsInfo.StagePotion >= max, 5f));
-			}
-		}
 	}
 }

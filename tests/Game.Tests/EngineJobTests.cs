@@ -24,14 +24,8 @@ namespace Game.Tests
 		[Fact]
 		public void PooledEffectIsTakenPlayedAndReturned()
 		{
-			GameObject effect = new GameObject("Hit");
-			effect.SetActive(false);
-			effect.AddComponent<ParticleHelper>();
-			ParticleSystem sparks = new GameObject("Sparks").AddComponent<ParticleSystem>();
-			sparks.transform.SetParent(effect.transform);
-			sparks.playOnAwake = false;
-			sparks.duration = 1f;
-			EngineHost.RegisterResource("Bundles/Effects/Hit", effect);
+			// The start's effects: a particle system that plays for a second.
+			Run.Scenes.Register(string.Empty);
 			ParticlePool pool = new GameObject("ParticlePool").AddComponent<ParticlePool>();
 			Owner owner = new Owner();
 

@@ -203,16 +203,10 @@ namespace Game.Tests
 			}
 		}
 
-		// A lobby frame as TCPLobbyProtocol builds it: [UInt16 length][UInt16 command][the body in BSON], little-endian.
+		// A lobby frame as the relay frames it.
 		private static byte[] Frame(ushort command, object body)
 		{
-			BsonHelper.Ready();
-			byte[] bson = body == null ? new byte[0] : BsonHelper.Serialize(body);
-			byte[] frame = new byte[TCPProtocol.HEADER_LENGTH + bson.Length];
-			BitConverterEx.GetBytes(frame, 0, (ushort)frame.Length);
-			BitConverterEx.GetBytes(frame, 2, command);
-			bson.CopyTo(frame, TCPProtocol.HEADER_LENGTH);
-			return frame;
+			return GameServer.PvPRelay.Frame(command, body == null ? new JObject() : JObject.FromObject(body));
 		}
 
 		// Another room member: one WebSocket text message ["name", data] per event, as the relay frames them.

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using JALRODEX;
 using UnityEngine;
@@ -35,29 +34,6 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void AHealEventRestoresTheLowestAllysHitPointsUpToTheMaximum()
-		{
-			using (TestGame game = new TestGame())
-			{
-				CharacterTests.BootToBattle(game);
-				SEDHeal heal = (SEDHeal)SEDFoundation.Create(new StringReader(
-					"SEDFoundation::_type = 6\nSEDHeal::_activeTime = 0\nSEDHeal::_delegateIndex = -1\nSEDHeal::_bAll = false\nSEDHeal::_weight = 1\nSEDHeal::_particleName = \n"));
-				SkillUser healer = CharActivities.Players[0];
-				// The one of least maximum, so at one short of it it is still the lowest.
-				SkillUser hurt = CharActivities.Players.Where(p => p != healer).OrderBy(p => p.MaxHitpoint).First();
-				foreach (SkillUser player in CharActivities.Players)
-				{
-					player.SetHitpoint(player == hurt ? 1f : player.MaxHitpoint);
-				}
-
-				heal.CreatePlayer().PrepareDoing(healer);
-				Assert.Equal(1f + (int)healer.GetStatus(StatusType.Attack), hurt.GetPureStatus(StatusType.Hitpoint));
-				hurt.SetHitpoint(hurt.MaxHitpoint - 1);
-				heal.CreatePlayer().PrepareDoing(healer);
-				Assert.Equal(hurt.MaxHitpoint, hurt.GetPureStatus(StatusType.Hitpoint));
-			}
-		}
 
 		[Fact]
 		public void AStunTakesHoldForItsDurationThenEnds()

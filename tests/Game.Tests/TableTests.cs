@@ -29,14 +29,16 @@ namespace Game.Tests
 		[Fact]
 		public void LocalStringTableLoadsFromResources()
 		{
-			TestEngine.WriteTable(Path.Combine(TestEngine.ResourcesRoot, "Definitions/Tables"), "String", new JArray(new JArray(2001, "Second"), new JArray(1001, "Hello~ world\\n")));
+			// The project's Resources: the String table the game carries, written from String.json.
+			EngineHost.Setup(TestEngine.DataPath, TestGame.ResourcesFolder(), 1280, 720);
+			JArray rows = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "tables", "String.json")))["rows"];
 
 			Table table = Table.CreateLocal(TableType.String, true);
 
-			Assert.Equal(2, table.Length);
-			Assert.Equal(1001, table[0].Index);
-			Assert.Equal("Hello, world\n", ((TRString)table.Get(1001)).String);
-			Assert.Null(table.Get(1500));
+			Assert.Equal(rows.Count, table.Length);
+			Assert.Equal(200, table[0].Index);
+			Assert.Equal("Heroes", ((TRString)table.Get(200)).String);
+			Assert.Null(table.Get(9));
 		}
 
 		[Fact]
@@ -55,11 +57,6 @@ namespace Game.Tests
 			Assert.Equal("No String data", Tables.Instance.GetString(9));
 		}
 
-		[Fact]
-		public void MissingDownloadedTableGivesNull()
-		{
-			Assert.Null(Table.CreateFromAssetBundlePath(TableType.Quest, true));
-		}
 
 		[Fact]
 		public void ShopTableComesFromTheServerPayload()

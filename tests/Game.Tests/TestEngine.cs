@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using GameServer;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -28,18 +27,6 @@ namespace Game.Tests
 		public static TableFiles ProjectTables()
 		{
 			return new TableFiles(Path.Combine(AppContext.BaseDirectory, "tables"));
-		}
-
-		// The file of a table into folder, as TableFiles writes it: the project's layout of the type, the given rows.
-		public static void WriteTable(string folder, string type, JArray rows)
-		{
-			string plain = Path.Combine(Path.GetDirectoryName(DataPath), "plain-" + type);
-			Directory.CreateDirectory(plain);
-			JObject table = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "tables", type + ".json")));
-			table["rows"] = rows;
-			File.WriteAllText(Path.Combine(plain, type + ".json"), table.ToString());
-			Directory.CreateDirectory(folder);
-			File.WriteAllBytes(Path.Combine(folder, TableFiles.FileName(type, "en")), new TableFiles(plain).Write(type));
 		}
 	}
 }

@@ -136,6 +136,12 @@ namespace GameServer
 
 		private static void Send(Peer peer, ushort command, JObject body)
 		{
+			peer.Client.GetStream().Write(Frame(command, body));
+		}
+
+		// A frame: [UInt16 length][UInt16 command][the body in BSON], little-endian.
+		public static byte[] Frame(ushort command, JObject body)
+		{
 			MemoryStream packet = new MemoryStream();
 			packet.Write(new byte[4]);
 			BsonWriter writer = new BsonWriter(packet);
@@ -144,7 +150,7 @@ namespace GameServer
 			byte[] bytes = packet.ToArray();
 			BinaryPrimitives.WriteUInt16LittleEndian(bytes, (ushort)bytes.Length);
 			BinaryPrimitives.WriteUInt16LittleEndian(bytes.AsSpan(2), command);
-			peer.Client.GetStream().Write(bytes);
+			return bytes;
 		}
 	}
 }
