@@ -12,15 +12,14 @@ namespace Game.Tests
 	public static class TestEngine
 	{
 		public static string DataPath;
-		public static string ResourcesRoot;
 
 		public static void Setup()
 		{
 			string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			DataPath = Path.Combine(root, "data");
-			ResourcesRoot = Path.Combine(root, "Resources");
-			Directory.CreateDirectory(ResourcesRoot);
-			EngineHost.Setup(DataPath, ResourcesRoot, 1280, 720);
+			string resources = Path.Combine(root, "Resources");
+			Directory.CreateDirectory(resources);
+			EngineHost.Setup(DataPath, resources, 1280, 720);
 		}
 
 		// The project's tables (stubs/GameServer/tables, copied beside the tests).
