@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using GameServer;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -13,33 +12,20 @@ namespace Game.Tests
 	public static class TestEngine
 	{
 		public static string DataPath;
-		public static string ResourcesRoot;
 
 		public static void Setup()
 		{
 			string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			DataPath = Path.Combine(root, "data");
-			ResourcesRoot = Path.Combine(root, "Resources");
-			Directory.CreateDirectory(ResourcesRoot);
-			EngineHost.Setup(DataPath, ResourcesRoot, 1280, 720);
+			string resources = Path.Combine(root, "Resources");
+			Directory.CreateDirectory(resources);
+			EngineHost.Setup(DataPath, resources, 1280, 720);
 		}
 
 		// The project's tables (stubs/GameServer/tables, copied beside the tests).
 		public static TableFiles ProjectTables()
 		{
 			return new TableFiles(Path.Combine(AppContext.BaseDirectory, "tables"));
-		}
-
-		// The file of a table into folder, as TableFiles writes it: the project's layout of the type, the given rows.
-		public static void WriteTable(string folder, string type, JArray rows)
-		{
-			string plain = Path.Combine(Path.GetDirectoryName(DataPath), "plain-" + type);
-			Directory.CreateDirectory(plain);
-			JObject table = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "tables", type + ".json")));
-			table["rows"] = rows;
-			File.WriteAllText(Path.Combine(plain, type + ".json"), table.ToString());
-			Directory.CreateDirectory(folder);
-			File.WriteAllBytes(Path.Combine(folder, TableFiles.FileName(type, "en")), new TableFiles(plain).Write(type));
 		}
 	}
 }
