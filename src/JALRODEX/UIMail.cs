@@ -142,6 +142,18 @@ namespace JALRODEX
 			return status == MailStatus.Wait ? _getButtonSprite : _deleteButtonSprite;
 		}
 
+		/// <summary>
+		/// Claims every waiting mail of the tab in one request; draws are left to their own row, as each opens Gotcha.
+		/// </summary>
+		public void OnClickGetAllBtn()
+		{
+			string srls = JoinServerIndexes(MailStatus.Wait);
+			if (srls.Length == 0)
+				return;
+
+			HttpManager.Instance.CallGetAllMails(srls);
+		}
+
 		public void OnClickDeleteAllBtn()
 		{
 			string srls = JoinServerIndexes(MailStatus.Read);
