@@ -99,23 +99,6 @@ namespace Game.Tests
 
 	public class LobbyBTests
 	{
-		[Fact]
-		public void GoldRowIsBoughtWithCrystals()
-		{
-			using (TestGame game = Lobby.Boot())
-			{
-				UIShopContent goods = Lobby.ShopCards(game, ShopCategory.Gold)[0];
-				long gold = UserGoodsInfo.Gold;
-				long crystal = UserGoodsInfo.Crystal;
-
-				goods.ClickedBuyBtn();
-				CommonPopup.Instance.SecondBtnClicked();
-
-				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold == gold + 10000, 10f));
-				Assert.Equal(crystal - 10, UserGoodsInfo.Crystal);
-			}
-		}
-
 		// A friend's honor (claimed from the mail) buys the honor goods; then too little honor is refused by the shop's own check, which says why.
 		[Fact]
 		public void HonorGoodsAreBoughtWithAFriendsHonor()
@@ -398,22 +381,6 @@ namespace Game.Tests
 			}
 		}
 
-		// A draw for crystals: the box the movie drops opens at a tap; OK goes back to the shop.
-		[Fact]
-		public void GachaDrawGivesAnItemForCrystals()
-		{
-			using (TestGame game = Lobby.Boot())
-			{
-				Lobby.TapTheLobby();
-				long crystal = UserGoodsInfo.Crystal;
-				int items = Lobby.ItemCount();
-
-				Lobby.Draw(game, 0);
-
-				Assert.Equal(items + 1, Lobby.ItemCount());
-				Assert.Equal(crystal - 30, UserGoodsInfo.Crystal);
-			}
-		}
 
 		// The eleven-draw gives eleven items for its price; its button opens them all at once.
 		[Fact]

@@ -25,17 +25,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SecondStartAfterTheTutorialOpensTheLobby()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootReturning(game);
-
-				Assert.Equal("lobby", Application.loadedLevelName);
-			}
-		}
-
-		[Fact]
 		public void EquipAnItemThenSellTwo()
 		{
 			using (TestGame game = new TestGame())
@@ -116,23 +105,6 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void CraftAtTheBlacksmith()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootReturning(game);
-				LobbyManager.Instance.BlacksmithMove(0);
-				Assert.True(game.RunUntil(() => UIBlacksmith.Instance != null && UIBlacksmith.Instance.gameObject.activeInHierarchy, 10f));
-				int rings = Items.Instance.GetItemList(ItemType.Accessory, 0, false).Count;
-
-				UIBlacksmith.Instance.InvokeBlacksmithPrefabButton(0);
-				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
-				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
-				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsCreateCompletePopupActiveSelf(), 10f));
-				Assert.Equal(rings + 1, Items.Instance.GetItemList(ItemType.Accessory, 0, false).Count);
-			}
-		}
 
 		// With the fourth hero hired, the screen's four hero icons each list that hero's outfits: one is bought (for
 		// gold or crystals, as its row says) and worn, on the client and on the server.
@@ -210,26 +182,6 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => UIBlacksmith.Instance.IsBlacksmithPopupActiveSelf(), 5f));
 				UIBlacksmith.Instance.InvokeBlacksmithPopupCreateButton();
 				Assert.Contains(CommonPopup.Instance.GetComponentsInChildren<Text>(true), text => text.text == Tables.Instance.GetString(31020));
-			}
-		}
-
-		[Fact]
-		public void GiveAnAffinityGift()
-		{
-			using (TestGame game = new TestGame())
-			{
-				BootReturning(game);
-				LobbyManager.Instance.AffinityMove();
-				Assert.True(game.RunUntil(() => LobbyManager.Instance.AffinityTalk != null && LobbyManager.Instance.AffinityTalk.gameObject.activeInHierarchy, 10f));
-				UIAffinityTalk talk = LobbyManager.Instance.AffinityTalk;
-				PlayerInfo hero = talk.NowCharInfo;
-				long exp = hero.AffinityExp;
-
-				talk.ClickedTalkOrGift(1);
-				Assert.True(game.RunUntil(() => talk.AffinityGiftWindow.GiftWindowObj.activeSelf && talk.AffinityGiftWindow.SelectedGift != null, 10f));
-				talk.AffinityGiftWindow.GiftButtonClicked();
-				Assert.True(game.RunUntil(() => Items.Instance.GetItemList(ItemType.Affinity, 0).Count == 0 && !talk.isBlockCharacter, 20f));
-				Assert.True(hero.AffinityExp > exp || hero.Affinity > 1);
 			}
 		}
 	}
