@@ -68,6 +68,9 @@ namespace Run
 			// world's locker, a talk row's quest mark (a quest open or cleared) and its selection.
 			Hiding.UnionWith(new[] { "UIBlacksmith._popupAni", "UIBlacksmithPopup._strikethrough", "UICostume.MaskObject", "UIAchievementProgress._backgroundButton",
 				"UIWorld._locker", "UIAffinityTalkElement._questActiveObj", "UIAffinityTalkElement._selectObj" });
+			// The infinity dungeon's ranking rows, each holding its rank, name, floor and time (a row hidden hides them).
+			foreach (string field in new[] { "_ranks", "_names", "_floors", "_clearTimes" })
+				Fields["UIInfinityDungeonRankInfo." + field] = host => Enumerable.Range(0, 8).Select(i => (Text)MakeChild(host.transform.Find("_rows" + i).gameObject, field, typeof(Text))).ToArray();
 			// The lobby's and the affinity screen's bodies: their animator's clips, its default "idle" and the body's own.
 			Fields["LobbyPlayer._animator"] = host => Animator(host, "idle_extra1", "idle_extra2");
 			Fields["AffinityPlayer._animator"] = host => Animator(host, "affinity_idle", "affinity_head", "affinity_breast");

@@ -203,11 +203,20 @@ namespace Game.Tests
 				}
 				string clearTime = InfinityDungeonManager.Instance.ClearTime;
 				Assert.NotEqual("00:00", clearTime);
+				// Another player, no friend of the user's, has won floor 1.
+				(string other, _) = Lobby.OtherUser(game, "rankrival");
+				Lobby.Api(game, "infinityDungeon/start/" + other + "/1/1");
+				Lobby.Api(game, "infinityDungeon/finish/" + other + "/1/0/1/01:00");
 
 				LobbyManager.Instance.InfinityDungeon.OnClickedInfoTap(1);
+				UIInfinityDungeonRankInfo rank = LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo;
 				UnityEngine.UI.Text[] texts = null;
-				Assert.True(game.RunUntil(() => (texts = LobbyManager.Instance.InfinityDungeon.GetInfinityDungeonRankInfo.GetComponentsInChildren<UnityEngine.UI.Text>()).Any(t => t.text == clearTime), 10f));
+				Assert.True(game.RunUntil(() => (texts = rank.GetComponentsInChildren<UnityEngine.UI.Text>()).Any(t => t.text == clearTime) && texts.Any(t => t.text == "01:00"), 10f));
 				Assert.Contains(texts, t => t.text == string.Format(Tables.Instance.GetString(745001), 3));
+				// The friends' tab ranks the user alone.
+				rank.OnClickedFriendRank();
+				Assert.True(game.RunUntil(() => !(texts = rank.GetComponentsInChildren<UnityEngine.UI.Text>()).Any(t => t.text == "01:00"), 10f));
+				Assert.Contains(texts, t => t.text == clearTime);
 			}
 		}
 
