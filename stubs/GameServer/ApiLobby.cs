@@ -103,6 +103,7 @@ namespace GameServer
 				int cost = (int)option[15] + (int)((float)option[16] * hero.SkillOptionLevel[slot]);
 				Pay(c.User, 0, cost);
 				hero.SkillOptionLevel[slot]++;
+				CountAffinityQuests(c.User, SkillUpgrade);
 				return new { player = new { index = hero.Index, skillOptionLevel = hero.SkillOptionLevel, gold = (int)c.User.Gold }, gold = (int)c.User.Gold };
 			});
 			On("ingame/lobby/resetPlayerSkill/t/", c =>
@@ -357,6 +358,7 @@ namespace GameServer
 			{
 				c.User.Items.Remove(m);
 				item.Exp += (int)ItemDef(m.Index)[2][Grade(m.Index)] + (m.Level - 1) * (int)ItemDef(m.Index)[3][Grade(m.Index)];
+				CountAffinityQuests(c.User, ItemLevelUp);
 			}
 			while (item.Exp >= (int)def[7][grade])
 			{
@@ -448,8 +450,11 @@ namespace GameServer
 			return new { result = new { srl = result.Srl, userSrl = c.User.Srl, index = result.Index, level = result.Level, exp = result.Exp, option = result.Option, regdate = Date(DateTime.Now) }, resultType = (int)row[15], materials = used, gold = c.User.Gold, crystal = c.User.Crystal };
 		}
 
-		// PlayRecordType.AffinityPresent: a gift counts for every open affinity quest of that clear type.
+		// PlayRecordType.AffinityPresent: a gift counts for every open affinity quest of that clear type; so do a skill's
+		// level (SkillUpgrade) and an upgrade's material (ItemLevelUp).
 		private const int AffinityPresent = 20;
+		private const int SkillUpgrade = 21;
+		private const int ItemLevelUp = 22;
 
 		// One more of a play record for the affinity quests of its clear type that are open (status 1) and whose hero has
 		// their affinity grade, as AffinityQuestManager counts them; one that reaches its clear value is cleared (status 2).

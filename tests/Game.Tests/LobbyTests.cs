@@ -30,7 +30,7 @@ namespace Game.Tests
 			using (TestGame game = new TestGame())
 			{
 				BootReturning(game);
-				LobbyManager.Instance.HeroInventoryMove();
+				GoFromYusQuest(game, LocateType.Inventory);
 				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroInventory.gameObject.activeInHierarchy, 10f));
 				ShowsTitle(304);
 				UIHeroInventory inventory = UIHero.Instance.GetUIHeroInventory;
@@ -61,7 +61,7 @@ namespace Game.Tests
 			using (TestGame game = new TestGame())
 			{
 				BootReturning(game);
-				LobbyManager.Instance.HeroSkillMove();
+				GoFromYusQuest(game, LocateType.SkillUpgrade);
 				Assert.True(game.RunUntil(() => UIHero.Instance != null && UIHero.Instance.GetUIHeroSkill.gameObject.activeInHierarchy, 10f));
 				ShowsTitle(27007);
 				UIHeroSkill skill = UIHero.Instance.GetUIHeroSkill;
@@ -75,7 +75,24 @@ namespace Game.Tests
 				skill.OnClickedInitSkillPoint();
 				CommonPopup.Instance.SecondBtnClicked();
 				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 0, 10f));
+				// The skill's level cleared Yu's skill quest, in the game and on the server.
+				Assert.Equal((int)QuestRecordState.Clear, Sharing.AffinityQuestData.Single(q => q.moveLocation == (int)LocateType.SkillUpgrade).status);
+				Assert.Contains(Lobby.Api(game, "pub/login/" + SystemInfo.deviceUniqueIdentifier + "4/4")["affinityQuestData"], q => (int)q["clearType"] == (int)PlayRecordType.SkillUpgrade && (int)q["status"] == 2);
 			}
+		}
+
+		// Yu's affinity quest whose Go leads to the screen: the affinity screen's hero button, the quest's row in the talk
+		// window, then its Go.
+		private static void GoFromYusQuest(TestGame game, LocateType screen)
+		{
+			LobbyManager.Instance.AffinityMove();
+			UIAffinityTalk talk = null;
+			Assert.True(game.RunUntil(() => (talk = LobbyManager.Instance.AffinityTalk) != null && talk.GetComponentInChildren<UIAffinityCharBtn>() != null, 10f));
+			talk.GetComponentsInChildren<UIAffinityCharBtn>().Single(b => b._playerSelf.Definition.Index == 2).CharBtnClicked();
+			UIAffinityTalkElement row = null;
+			Assert.True(game.RunUntil(() => !talk.WindowSwitching && (row = talk.AffinityTalkWindow.DialogueList.FirstOrDefault(r => r.AffinityQuest.moveLocation == (int)screen)) != null, 10f));
+			talk.AffinityTalkWindow.OnClickedTalkButton(row);
+			talk.AffinityTalkWindow.GetComponentInChildren<UIAffinityQuest>().GetComponentsInChildren<Button>().Single(b => b.name == "_button").onClick.Invoke();
 		}
 
 		// The top bar shows the hero screen's own title: LobbyManager's move, the one a quest's Go takes, sets none itself.
