@@ -16,8 +16,6 @@ namespace JALRODEX
 		[SerializeField]
 		Text _dialog = null;
 
-		int _scenarioIndex;
-
 		public static UIAffinity Instance { get { return _instance; } }
 
 		void Awake()
@@ -33,9 +31,9 @@ namespace JALRODEX
 
 		public void ReceiveAffinityStart(int srl, int startIndex)
 		{
-			_scenarioIndex = startIndex;
 			LobbyManager.Instance.TopInfo.SetCounters();
-			ShowLine();
+			TRScenario line = Tables.Instance.GetScenario(startIndex);
+			_dialog.text = (line == null) ? string.Empty : line.Dialog;
 		}
 
 		/// <summary>
@@ -44,12 +42,6 @@ namespace JALRODEX
 		public void ReceiveAffinityStartError()
 		{
 			_dimmer.SetActive(false);
-		}
-
-		void ShowLine()
-		{
-			TRScenario line = Tables.Instance.GetScenario(_scenarioIndex);
-			_dialog.text = (line == null) ? string.Empty : line.Dialog;
 		}
 	}
 }

@@ -187,6 +187,12 @@ namespace GameServer
 			return made;
 		}
 
+		// A reward type given by an index (an item, a draw) rather than by an amount.
+		private static bool IsIndexed(int resType)
+		{
+			return resType == 6 || resType == 7 || resType == 11;
+		}
+
 		private OwnedItem NewItem(User user, int index)
 		{
 			if (_tables.Row("Item", index) == null)

@@ -190,14 +190,6 @@ namespace GameServer
 			return p;
 		}
 
-		// A quest row's reward (ResType 9, ResValue 10, ResCount 11): ResCount of the item or draw ResValue names, else
-		// ResValue of the goods, as the quest screens show it.
-		private static int QuestRewardAmount(JArray row)
-		{
-			int type = (int)row[9];
-			return type == 6 || type == 7 || type == 11 ? (int)row[11] : (int)row[10];
-		}
-
 		private object QuestReward(Call c)
 		{
 			JArray row = _tables.Row("Quest", c.I(0)) ?? throw new Refused(NotFound, "unknown quest");
@@ -208,14 +200,13 @@ namespace GameServer
 			return new { result = "success", questData = QuestData(c.User) };
 		}
 
-		// A quest's or affinity quest's reward goes to the mailbox, as the game says: the goods in one mail, an item or draw
-		// a mail each.
+		// A quest's or affinity quest's reward (ResType 9, ResValue 10, ResCount 11) goes to the mailbox, as the game says: the
+		// goods (ResValue of them) in one mail, ResCount mails of the item or draw ResValue names.
 		private void MailQuestReward(User user, JArray row, string title)
 		{
 			int type = (int)row[9];
-			bool indexed = type == 6 || type == 7 || type == 11;
-			for (int i = 0; i < (indexed ? QuestRewardAmount(row) : 1); ++i)
-				AddMail(user, "quest", title, "Reward", type, indexed ? (int)row[10] : QuestRewardAmount(row));
+			for (int i = 0; i < (IsIndexed(type) ? (int)row[11] : 1); ++i)
+				AddMail(user, "quest", title, "Reward", type, (int)row[10]);
 		}
 
 		private static int AdventureLeft(User u, int index)

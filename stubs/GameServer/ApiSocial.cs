@@ -129,7 +129,7 @@ namespace GameServer
 				// The rewards go to the mailbox (an item's mail names the item).
 				object[] list = ((JArray)reward[3]).Select((t, i) =>
 				{
-					AddMail(c.User, "pvp", "Season reward", "Rank " + RankIndex(c.User), (int)t, (int)t == 6 || (int)t == 7 || (int)t == 11 ? (int)reward[4][i] : (int)reward[5][i]);
+					AddMail(c.User, "pvp", "Season reward", "Rank " + RankIndex(c.User), (int)t, IsIndexed((int)t) ? (int)reward[4][i] : (int)reward[5][i]);
 					return (object)new { resType = (int)t, resValue = (int)reward[5][i] };
 				}).ToArray();
 				return new { rewardList = list };

@@ -397,8 +397,6 @@ namespace GameServer
 			OwnedItem[] tickets = c.User.Items.Where(i => (int)_tables.Row("Item", i.Index)[4] == SweepTicketType).Take(count).ToArray();
 			if (tickets.Length < count)
 				throw new Refused(NotAllowed, "not enough sweep tickets");
-			if (c.User.StagePotion < count)
-				throw new Refused(NotEnoughPotion, "not enough stage potions");
 			List<object> results = new List<object>();
 			List<object> all = new List<object>();
 			foreach (OwnedItem ticket in tickets)
@@ -432,7 +430,7 @@ namespace GameServer
 			c.User.AchievementRewards.Add(key);
 			// The popup says the reward went to the mailbox: a mail holds it (an item or gacha by its index, goods by the amount).
 			int resType = (int)row[4 * box + 1];
-			AddMail(c.User, "stage", "Chapter reward", "Box " + box, resType, resType == 6 || resType == 7 || resType == 11 ? (int)row[4 * box + 2] : (int)row[4 * box + 3]);
+			AddMail(c.User, "stage", "Chapter reward", "Box " + box, resType, IsIndexed(resType) ? (int)row[4 * box + 2] : (int)row[4 * box + 3]);
 			return new { userSrl = (int)c.User.Srl, difficulty = c.I(0), worldIndex = c.I(1), chapterIndex = c.I(2), resType = (int)row[4 * box + 1], rewardItemIndex = (int)row[4 * box + 2], rewardItemAmount = (int)row[4 * box + 3], boxIndex = box, status = 1 };
 		}
 	}
