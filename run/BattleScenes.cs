@@ -27,8 +27,15 @@ namespace Run
 			Types[typeof(UITargetStatusChangers)] = c => StatusIcons(c);
 			Types[typeof(EnemyStatusChangers)] = c => StatusIcons(c, 10);
 			Types[typeof(UIPvPHPGauge)] = c => c.gameObject.SetActive(false);
-			// A body's gauge over its head; a found raid's boss plays its model's clips.
-			Types[typeof(Player)] = c => Fill(Child(c.gameObject, "HPGauge").AddComponent<HPGaugePlayerOnHead>());
+			// A body's gauge and its emoji (its sprite and the part shown with it) over its head; a found raid's boss plays its
+			// model's clips.
+			Types[typeof(Player)] = c =>
+			{
+				Fill(Child(c.gameObject, "HPGauge").AddComponent<HPGaugePlayerOnHead>());
+				Fill(Child(c.gameObject, "Emoji").AddComponent<SelectedPlayerEmoji>());
+			};
+			Fields["SelectedPlayerEmoji._emoji"] = host => Child(host, "_emoji").AddComponent<SpriteRenderer>().gameObject;
+			Fields["SelectedPlayerEmoji._sub"] = host => Child(host, "_sub");
 			Types[typeof(FoundRaidBoss)] = c => Serialized((FoundRaidBoss)c, "_animation", c.transform.Find("Model").GetComponent<Animation>());
 			Lengths["HPGaugePlayerOnHead._barSprites"] = 2;
 			Lengths["UILoading.Animations._run"] = 3;

@@ -3182,6 +3182,7 @@ namespace JALRODEX {
             switch (Sharing.GetCurrentGamePlayMode()) {
                 case GamePlayMode.TeamBattle:
                     UIIndicator.Instance.Show(IndicatorState.Receiving);
+                    Squad.SendPlayerBattleRecord();
                     int sessId = Sharing.MyPlayerSelf.NetworkInfo.SessId;
                     int result = 1;
                     int resultType = GetTeamBattleResultType();
@@ -3408,6 +3409,7 @@ namespace JALRODEX {
                     break;
                 case GamePlayMode.TeamBattle:
                     UIIndicator.Instance.Show(IndicatorState.Receiving);
+                    Squad.SendPlayerBattleRecord();
                     HttpManager.Instance.CallFinishTeamBattle(
                         StageHelper.GetTeamBattleMode(),
                         Sharing.MultiRoomNo, 0, 0);

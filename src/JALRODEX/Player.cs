@@ -28,6 +28,7 @@ namespace JALRODEX
 		private StateControllerPlayer _stateController;
 		private Squad _squad;
 		private HPGaugePlayerOnHead _hpGauge;
+		private SelectedPlayerEmoji _emoji;
 		private bool _isInputLocked;
 		private bool _nextAttackFlag;
 		private Timer _useSkillWaitTimer = new Timer();
@@ -156,6 +157,7 @@ namespace JALRODEX
 			player._navAgent.speed = self.Definition.Speed;
 			player._navAgent.acceleration = self.Definition.Speed * 10f;
 			player._hpGauge = go.GetComponentInChildren<HPGaugePlayerOnHead>(true);
+			player._emoji = go.GetComponentInChildren<SelectedPlayerEmoji>(true);
 			return player;
 		}
 
@@ -875,7 +877,7 @@ namespace JALRODEX
 
 		public void ShowEmoji(EmojiUIType type)
 		{
-			Debug.Log(Name + ": Emoji_" + type.ToString().ToLower());
+			_emoji.ShowEmoji(type);
 		}
 
 		public void OnSoundPlay(PlayerSoundType type)

@@ -6,11 +6,13 @@ namespace JALRODEX
 {
 	/// <summary>
 	/// The room list of the team battle lobby for the chosen mode and difficulty (GetRoomList). A room's players
-	/// come with GetRoomInfo; a room is joined by a friend's name (FindFriendRoom) or by its number
+	/// come with GetRoomInfo; a room is joined directly, by a friend's name (FindFriendRoom) or by its number
 	/// (FindRoomNumber), or a new one is made. Instance is set only while the list is shown.
 	/// </summary>
 	public class UIRoomSelect : MonoBehaviour
 	{
+		private const int MaxRoomPlayers = 3;
+
 		[SerializeField]
 		private GameObject _roomPrefab;
 		[SerializeField]
@@ -102,6 +104,15 @@ namespace JALRODEX
 				return;
 			SelectedRoom.EditUserCount(players);
 			_roomInfo.ShowSelectRoom(players);
+		}
+
+		public void OnJoinButton()
+		{
+			if (SelectedRoom == null || SelectedRoom.GetRoomInfo().players.Length >= MaxRoomPlayers)
+				return;
+
+			BattleRoom room = SelectedRoom.GetRoomInfo();
+			UILobbyTeamBattle.Instance.JoinRoom(room.roomId, StageHelper.GetTeamBattleStageIndexFromZero(room.difficulty, room.mode), false);
 		}
 
 		public void OnCreateButton()

@@ -20,10 +20,10 @@ namespace Game.Tests
 	{
 		private const int StageIndex = 41010001;
 
-		// Another player's room, as its game made it, is listed on the team battle screen, found by its number and
-		// joined: the room shows that player with the weapon its hero wears.
+		// Another player's room, as its game made it, is listed on the team battle screen, picked and joined with the list's
+		// join button: the room shows that player with the weapon its hero wears.
 		[Fact]
-		public void TeamRoomIsListedFoundByNumberAndJoined()
+		public void TeamRoomIsListedPickedAndJoined()
 		{
 			using (TestGame game = Lobby.Boot())
 			using (SocketMember other = new SocketMember(new Uri(game.Url).Host))
@@ -38,8 +38,7 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => (row = UIRoomSelect.Instance.GetComponentsInChildren<UITeamBattleRoom>().FirstOrDefault(r => r.GetRoomInfo() != null)) != null, 10f));
 				Assert.Equal("Other", row.GetRoomInfo().players.Single().nickName);
 				row.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-				UIRoomSelect.Instance.GetComponentsInChildren<UnityEngine.UI.InputField>(true).Single(input => input.name == "_roomNumberInput").text = row.GetRoomInfo().roomId.ToString();
-				UIRoomSelect.Instance.OnSearchRoomNumberButton();
+				UIRoomSelect.Instance.OnJoinButton();
 
 				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null && Sharing.MultiuserParty.Count == 2, 10f));
 				Assert.Equal(otherHero.GetItem(ItemType.Weapon).Definition.Index, Sharing.MultiuserMaster.GetItem(ItemType.Weapon).Definition.Index);
@@ -47,9 +46,10 @@ namespace Game.Tests
 		}
 
 		// A team battle of two from the lobby: our room, the other player joins (with a hero whose index is no member's
-		// session id) and both get ready; in battle the other game's start messages, an emoji to it, the other's hero's
-		// attacks, and the boss mode's kill goal beaten, to the result, each member's card showing its own damage dealt,
-		// and its reward mail.
+		// session id) and both get ready; in battle the other game's start messages, an emoji to it, the other's emojis
+		// over its hero (the second once the first is done), the other's hero's attacks, and the boss mode's kill goal
+		// beaten, to the result, each member's card showing the damage that member's game counted (as on the other's
+		// cards), and its reward mail.
 		[Fact]
 		public void TeamBattleOfTwoPlaysToItsRewardInTheMailbox()
 		{
@@ -77,6 +77,14 @@ namespace Game.Tests
 				Assert.Equal(8, emojis.Length);
 				emojis[0].OnClick();
 				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.Emoji), 10f));
+				GameObject otherEmoji = BattleManager.Instance.FindPlayerBySessId((int)otherSrl).transform.Find("Emoji/_emoji").gameObject;
+				for (int i = 0; i < 2; i++)
+				{
+					Assert.True(game.RunUntil(() => !otherEmoji.activeSelf, 10f));
+					other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.Emoji, ["playerSessId"] = otherSrl, ["emojiType"] = (int)EmojiUIType.Hi });
+					Assert.True(game.RunUntil(() => otherEmoji.activeSelf, 10f));
+					Assert.Equal("Emoji_hi", otherEmoji.GetComponent<SpriteRenderer>().sprite.name);
+				}
 
 				// The other game's kills so far (the room's count), then ours beat the boss mode's goal.
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerDeadEnemyCount, ["deadEnemyCount"] = 45 });
@@ -91,16 +99,19 @@ namespace Game.Tests
 					return other.Has(SocketP2PProtocol.Command.WaveCleared);
 				}, 120f));
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.WaveCleared });
+				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerBattleRecord, ["userIndex"] = otherSrl, ["totalDamage"] = 4403,
+					["totalAttackedDamage"] = 0, ["totalHeal"] = 0 });
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 30f));
 				Assert.Equal(BattleState.Victory, BattleManager.Instance.State);
-				// Each member's card shows its own damage dealt: ours what our game told the other of its hits, the other's
-				// what its attacks did.
+				// Each member's card shows the damage its own game counted: ours what our game told the other of its hits and
+				// sent it as our record, the other's the record it sent.
 				string[] dealt = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>().ResultPlayer.Take(2)
 					.Select(card => card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == "_recordValue0").text).ToArray();
 				int mine = Sharing.MultiuserParty.IndexOf(Sharing.MyPlayerSelf);
 				Assert.Equal(other.Received.Where(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.EnemyDamage
 					&& (int)packet[1]["userIndex"] == Sharing.MyPlayerSelf.NetworkInfo.SessId).Sum(packet => (int)packet[1]["decrease"]).ToString(), dealt[mine]);
-				Assert.NotEqual("0", dealt[1 - mine]);
+				Assert.Equal(dealt[mine], (string)other.Received.Single(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.PlayerBattleRecord)[1]["totalDamage"]);
+				Assert.Equal("4403", dealt[1 - mine]);
 				Assert.Contains("Team battle", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
 		}
