@@ -21,9 +21,10 @@ namespace Game.Tests
 		private const int StageIndex = 41010001;
 
 		// Another player's room, as its game made it, is listed on the team battle screen, picked and joined with the list's
-		// join button: the room shows that player with the weapon its hero wears.
+		// join button: the room shows that player with the weapon its hero wears; left with its exit, it is found by its
+		// number and joined again.
 		[Fact]
-		public void TeamRoomIsListedPickedAndJoined()
+		public void TeamRoomIsListedPickedJoinedLeftAndFoundByNumber()
 		{
 			using (TestGame game = Lobby.Boot())
 			using (SocketMember other = new SocketMember(new Uri(game.Url).Host))
@@ -42,6 +43,12 @@ namespace Game.Tests
 
 				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null && Sharing.MultiuserParty.Count == 2, 10f));
 				Assert.Equal(otherHero.GetItem(ItemType.Weapon).Definition.Index, Sharing.MultiuserMaster.GetItem(ItemType.Weapon).Definition.Index);
+
+				UITeamBattleRoomPopup.Instance.OnExitButton();
+				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance == null && Sharing.MultiuserParty.Count == 0, 10f));
+				UIRoomSelect.Instance.GetComponentsInChildren<UnityEngine.UI.InputField>(true).Single(input => input.name == "_roomNumberInput").text = row.GetRoomInfo().roomId.ToString();
+				UIRoomSelect.Instance.OnSearchRoomNumberButton();
+				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null && Sharing.MultiuserParty.Count == 2, 10f));
 			}
 		}
 
