@@ -155,7 +155,8 @@ namespace GameServer
 				c.User.BattleWin += win ? 1 : 0;
 				c.User.CurrentWins = win ? c.User.CurrentWins + 1 : 0;
 				c.User.MaxWins = Math.Max(c.User.MaxWins, c.User.CurrentWins);
-				c.User.RankPoint = Math.Max(0, c.User.RankPoint + rp);
+				rp = Math.Max(0, c.User.RankPoint + rp) - c.User.RankPoint;
+				c.User.RankPoint += rp;
 				c.User.HonorPoint += hp;
 				return new { battleWin = c.User.BattleWin, currentWins = c.User.CurrentWins, rank = RankIndex(c.User), rankPoint = c.User.RankPoint, honorPoint = c.User.HonorPoint, appendRankPoint = rp, appendHonorPoint = hp };
 			});
@@ -258,10 +259,12 @@ namespace GameServer
 			return 1 + _users.All.Count(o => o.RankPoint > u.RankPoint);
 		}
 
-		// The user's PvP tier: the RankType row whose point floor the user's rank points reach (0 when none).
+		// The user's PvP tier as the game reads the rows (Sharing.MakeRankTable, a row's Point the first point past its band):
+		// the first row whose Point is above the user's rank points; past the last band, the last row (0 with no rows).
 		private int RankIndex(User u)
 		{
-			JArray row = _tables.Rows("RankType").Cast<JArray>().LastOrDefault(r => (int)r[2] <= u.RankPoint);
+			JArray[] rows = _tables.Rows("RankType").Cast<JArray>().ToArray();
+			JArray row = rows.FirstOrDefault(r => (int)r[2] > u.RankPoint) ?? rows.LastOrDefault();
 			return row == null ? 0 : (int)row[0];
 		}
 

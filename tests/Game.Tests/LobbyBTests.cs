@@ -329,8 +329,9 @@ namespace Game.Tests
 	
 
 		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
-		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen. The
-		// user, placed 7th behind six who won a match, is shown its tier's image on the match card.
+		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen; the loss
+		// at 0 rank points keeps 0 (no -10) in its Bronze band, "0 / 999". The user, placed 7th behind six who won a match,
+		// is shown its tier's image on the match card.
 		[Fact]
 		public void PvPOpensWithRankingsAndPlaysTheAIToItsResult()
 		{
@@ -354,6 +355,9 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Sharing.IsPvPAIMode && Sharing.PvPUserInfo != null, 15f));
 				Assert.True(game.RunUntil(() => UIPvPResult.Instance != null && UIPvPResult.Instance.gameObject.activeInHierarchy, 120f));
 				Assert.True(UserGoodsInfo.HonorPoint > honor);
+				Text[] texts = UIPvPResult.Instance.GetComponentsInChildren<Text>(true);
+				Assert.Contains(texts, t => t.text == "0(0)");
+				Assert.Contains(texts, t => t.text == "0 / 999");
 				UIPvPResult.Instance.OnGoToLobby();
 				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 20f));
 			}
