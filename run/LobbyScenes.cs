@@ -90,7 +90,7 @@ namespace Run
 			foreach (System.Type type in new[] { typeof(UIFadeInOut), typeof(BannerManager), typeof(ListController), typeof(UIHeroBack), typeof(QuestAlarmPopup) })
 				Fill(new GameObject(type.Name).AddComponent(type));
 			GameObject popups = new GameObject("PopupControl");
-			Add<PopupControl>(popups, "POPUP_ROUTE", Child(popups, "Popups"), "SERVER_POPUP_ROUTE", Child(popups, "ServerPopups"), "POPUP_CAM_ROUTE", Child(popups, "CamPopups"));
+			Add<PopupControl>(popups, "POPUP_ROUTE", Child(popups, "Popups"), "POPUP_EVENT_ROUTE", Child(popups, "EventPopups"), "SERVER_POPUP_ROUTE", Child(popups, "ServerPopups"), "POPUP_CAM_ROUTE", Child(popups, "CamPopups"));
 			// The skill screen's hero loads its skills' particles.
 			Managers(typeof(ParticlePool));
 			new GameObject("BannerWebViewRoot", typeof(RectTransform));

@@ -20,8 +20,12 @@ namespace GameServer
 				int level = c.User.Level;
 				AddExp(c.User, (int)row[15]);
 				int levels = c.User.Level - level;
-				c.User.Gold += 1000 * levels;
-				c.User.StagePotion += 5 * levels;
+				// The screen says the level-up's gold and potions went to the mailbox, as the mission's reward.
+				if (levels > 0)
+				{
+					AddMail(c.User, "mission", "Level up", "Reward", 0, 1000 * levels);
+					AddMail(c.User, "mission", "Level up", "Reward", 3, 5 * levels);
+				}
 				return new
 				{
 					result = "success",

@@ -198,6 +198,7 @@ namespace Game.Tests
 		}
 
 		// After a draw, the draw mission's reward is claimed from its button; the stage mission, not played, has its button off.
+		// Its level-up's gold and potions come as mail, claimed to the server's goods.
 		[Fact]
 		public void MissionRewardIsClaimed()
 		{
@@ -217,11 +218,24 @@ namespace Game.Tests
 				button(2).onClick.Invoke();
 
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(2), 10f));
-				Assert.Contains("\"title\": \"Mission\"", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
+				JToken mails = Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket);
+				Assert.Contains(mails, m => (string)m["title"] == "Mission");
+				Assert.Contains(mails, m => (string)m["title"] == "Level up" && (int)m["resType"] == (int)CommonRewardType.Gold && (int)m["resValue"] == 1000);
+				Assert.Contains(mails, m => (string)m["title"] == "Level up" && (int)m["resType"] == (int)CommonRewardType.StagePotion && (int)m["resValue"] == 5);
+				// The level-up's OK; then each back press closes one popup: the lobby's offer (an event popup), then the mail's.
+				UIUserLevelUp.Instance.OnOkButton();
+				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
+				foreach (System.Func<bool> closed in new System.Func<bool>[] { () => PopupControl.Instance.GetComponentInChildren<PopupEvent>(true) == null, () => TogoMailPopup.Instance == null })
+				{
+					EngineHost.PressKey(KeyCode.Escape);
+					EngineHost.RunFrames(2);
+					Assert.True(closed());
+				}
+				Lobby.ClaimTheMail(game);
 			}
 		}
 
-		// Quest 1 is claimed for an adventure started; quest 2 (three adventures) keeps its one, and the server refuses it.
+		// Quest 1 is claimed for an adventure started; quest 2 (three adventures) keeps its one.
 		[Fact]
 		public void QuestRewardIsClaimed()
 		{
