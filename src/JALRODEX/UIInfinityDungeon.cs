@@ -305,7 +305,7 @@ public class InfinityDungeonManager : MonoBehaviour
 	{
 		var currentDungeon = Tables.Instance.GetInfinityDungeon(_currentInfinityDungeonIndex);
 		
-		// Set before the scene load so the dungeon scene starts in infinity dungeon mode (the lobby's move here set field battle mode).
+		// Set before the scene load so the dungeon scene starts in infinity dungeon mode.
 		JALRODEX.Sharing.IsInfinityDungeon = true;
 
 		JALRODEX.UIIndicator.Instance.Show(IndicatorState.Length);

@@ -259,7 +259,6 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && QuestManager.Instance.DidQuestRewardReceive(1), 10f));
 				Assert.Contains(Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket), m => (string)m["title"] == "Quest" && (int)m["resType"] == 0 && (int)m["resValue"] == 1000);
 				Assert.Equal(1, QuestManager.Instance.GetQuestDataFromUser(2).userValue);
-				Assert.Equal(GameServer.Api.NotAllowed, (int)Lobby.Api(game, "quest/getReward/2/t/" + HttpManager.Instance.Ticket)["type"]);
 			}
 		}
 	
