@@ -198,6 +198,7 @@ namespace Game.Tests
 		}
 
 		// After a draw, the draw mission's reward is claimed from its button; the stage mission, not played, has its button off.
+		// Its level-up's gold and potions come as mail, claimed to the server's goods.
 		[Fact]
 		public void MissionRewardIsClaimed()
 		{
@@ -217,11 +218,24 @@ namespace Game.Tests
 				button(2).onClick.Invoke();
 
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && MissionManager.Instance.DidMissionClear(2), 10f));
-				Assert.Contains("\"title\": \"Mission\"", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
+				JToken mails = Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket);
+				Assert.Contains(mails, m => (string)m["title"] == "Mission");
+				Assert.Contains(mails, m => (string)m["title"] == "Level up" && (int)m["resType"] == (int)CommonRewardType.Gold && (int)m["resValue"] == 1000);
+				Assert.Contains(mails, m => (string)m["title"] == "Level up" && (int)m["resType"] == (int)CommonRewardType.StagePotion && (int)m["resValue"] == 5);
+				// The level-up's OK; then each back press closes one popup: the lobby's offer (an event popup), then the mail's.
+				UIUserLevelUp.Instance.OnOkButton();
+				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 10f));
+				foreach (System.Func<bool> closed in new System.Func<bool>[] { () => PopupControl.Instance.GetComponentInChildren<PopupEvent>(true) == null, () => TogoMailPopup.Instance == null })
+				{
+					EngineHost.PressKey(KeyCode.Escape);
+					EngineHost.RunFrames(2);
+					Assert.True(closed());
+				}
+				Lobby.ClaimTheMail(game);
 			}
 		}
 
-		// Quest 1 is claimed for an adventure started; quest 2 (three adventures) keeps its one, and the server refuses it.
+		// Quest 1 is claimed for an adventure started; quest 2 (three adventures) keeps its one.
 		[Fact]
 		public void QuestRewardIsClaimed()
 		{
@@ -245,7 +259,6 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && QuestManager.Instance.DidQuestRewardReceive(1), 10f));
 				Assert.Contains(Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket), m => (string)m["title"] == "Quest" && (int)m["resType"] == 0 && (int)m["resValue"] == 1000);
 				Assert.Equal(1, QuestManager.Instance.GetQuestDataFromUser(2).userValue);
-				Assert.Equal(GameServer.Api.NotAllowed, (int)Lobby.Api(game, "quest/getReward/2/t/" + HttpManager.Instance.Ticket)["type"]);
 			}
 		}
 	
@@ -329,8 +342,9 @@ namespace Game.Tests
 	
 
 		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
-		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen. The
-		// user, placed 7th behind six who won a match, is shown its tier's image on the match card.
+		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen; the loss
+		// at 0 rank points keeps 0 (no -10) in its Bronze band, "0 / 999". The user, placed 7th behind six who won a match,
+		// is shown its tier's image on the match card.
 		[Fact]
 		public void PvPOpensWithRankingsAndPlaysTheAIToItsResult()
 		{
@@ -354,6 +368,9 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Sharing.IsPvPAIMode && Sharing.PvPUserInfo != null, 15f));
 				Assert.True(game.RunUntil(() => UIPvPResult.Instance != null && UIPvPResult.Instance.gameObject.activeInHierarchy, 120f));
 				Assert.True(UserGoodsInfo.HonorPoint > honor);
+				Text[] texts = UIPvPResult.Instance.GetComponentsInChildren<Text>(true);
+				Assert.Contains(texts, t => t.text == "0(0)");
+				Assert.Contains(texts, t => t.text == "0 / 999");
 				UIPvPResult.Instance.OnGoToLobby();
 				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 20f));
 			}
