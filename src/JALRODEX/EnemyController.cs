@@ -396,7 +396,7 @@ public class EnemyController : EnemyInputController
     {
         if( _enemy.GetCurrentState() != EnemyState.Wait )
             return false;
-        if (!_enemy.ChooseAttack (_enemy.Skills.CurrentAttackIndex))
+        if (!_enemy.ChooseAttack (GetAttackIndex((int)(float)array[1])))
             return false;
 
         _enemy.BehaviourAttackOn ();
