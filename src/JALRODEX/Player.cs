@@ -771,6 +771,16 @@ namespace JALRODEX
 		{
 		}
 
+		public override void RecordHeal(int charIndex, int healValue)
+		{
+			BattleStatistics.Instance.AddHealRecord(GetThisIndex(), healValue);
+		}
+
+		public override void RecordAttacked(int damage)
+		{
+			BattleStatistics.Instance.AddAttackedRecord(GetThisIndex(), damage);
+		}
+
 		/// <summary>
 		/// Against another player each hit is counted by the side that deals it: a hit on the other player's hero goes
 		/// to its owner (PlayerDamage, its hero by definition index), and that player's attacks, played here as it sent

@@ -37,6 +37,12 @@ namespace Game.Tests
 			return result;
 		}
 
+		// What each hero's result card shows as its damage taken: the enemies struck when one is above 0.
+		private static int[] DamageTaken(UIBattleResult result)
+		{
+			return result.GetComponentsInChildren<UIResultPlayer>().Select(card => int.Parse(card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == "_recordValue1").text)).ToArray();
+		}
+
 		// The result's world map button back to the act's stages, which list the given stage.
 		private static UIWorldMap BackToTheAct(TestGame game, UIBattleResult result, int listed)
 		{
@@ -46,7 +52,8 @@ namespace Game.Tests
 			return map;
 		}
 
-		// Stage 1-1 won from the chapter's act, then back to the act's stages, which list 1-2.
+		// Stage 1-1 won from the chapter's act, its enemies having struck the party, then back to the act's stages, which
+		// list 1-2.
 		private static UIWorldMap WinTheFirstStage(TestGame game)
 		{
 			UIWorldMap map = OpenAct(game);
@@ -58,6 +65,7 @@ namespace Game.Tests
 			// The heroes' cards fill their exp gauges, which show no number (the game writes none).
 			Assert.True(game.RunUntil(() => result.GetComponentsInChildren<UIResultPlayer>().All(card => card.GetComponentInChildren<UIFillGauge>(true)._bar.fillAmount > 0f), 10f));
 			Assert.DoesNotContain(result.GetComponentsInChildren<UnityEngine.UI.Text>(true), text => text.text == "0 / 0");
+			Assert.Contains(DamageTaken(result), taken => taken > 0);
 			return BackToTheAct(game, result, 11110102);
 		}
 
@@ -148,8 +156,8 @@ namespace Game.Tests
 			}
 		}
 
-		// Today's daily dungeon, refused after three plays a day, else entered from its panel and won; it takes no potion,
-		// on the server as in the game.
+		// Today's daily dungeon, refused after three plays a day, else entered from its panel and won, its enemies having
+		// struck the party; it takes no potion, on the server as in the game.
 		[Fact]
 		public void ADailyDungeonStageOfTodayIsRefusedAfterThreeElseWon()
 		{
@@ -171,6 +179,7 @@ namespace Game.Tests
 				Assert.Equal(GamePlayMode.DailyDungeon, Sharing.GetCurrentGamePlayMode());
 				long gold = UserGoodsInfo.Gold;
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Gold > gold, 120f));
+				Assert.Contains(DamageTaken(WaitForResult(game)), taken => taken > 0);
 				Assert.Equal(UserGoodsInfo.StagePotion, (long)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
 			}
 		}
