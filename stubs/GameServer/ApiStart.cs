@@ -15,6 +15,8 @@ namespace GameServer
 		private const int SweepTicket = 1701001001;
 		private const int SweepTicketType = 15;
 		private const int PotionRegenSeconds = 300;
+		// A continue's crystals, as the game's BattleManager names them for a stage and a team battle.
+		private const int ContinueCrystals = 5;
 
 		private void RegisterStart()
 		{
@@ -65,12 +67,12 @@ namespace GameServer
 			});
 			On("ingame/stage/continue/", c =>
 			{
-				Pay(c.User, 1, 10);
+				Pay(c.User, 1, ContinueCrystals);
 				return new { userCrystal = (long)c.User.Crystal };
 			});
 			On("teamBattle/continue/", c =>
 			{
-				Pay(c.User, 1, 10);
+				Pay(c.User, 1, ContinueCrystals);
 				return new { userCrystal = (long)c.User.Crystal };
 			});
 			// A retry's potion is the one its startNew takes (the game counts one and takes it off on startNew's reply):

@@ -131,8 +131,8 @@ namespace Game.Tests
 			}
 		}
 
-		// Stage 1-3, opened by 1-2's win, is lost by the new party: the fail screen's Continue takes crystals and the
-		// party fights on until it is beaten again, then Retry takes one potion and starts the stage again.
+		// Stage 1-3, opened by 1-2's win, is lost by the new party: the fail screen's Continue takes the game's five crystals
+		// and the party fights on until it is beaten again, then Retry takes one potion and starts the stage again.
 		[Fact]
 		public void Stage1To3BeatsANewPartyThenContinueTakesCrystalsAndRetryOnePotion()
 		{
@@ -144,15 +144,17 @@ namespace Game.Tests
 				long crystal = UserGoodsInfo.Crystal;
 				BattleManager.Instance.UIMissionFail.OnButton((int)MissionFailButtonType.Continue);
 				Assert.True(game.RunUntil(() => UserGoodsInfo.Crystal < crystal && CharActivities.Players.Count == 3 && !failed() && BattleManager.Instance.State == BattleState.Battle, 30f));
+				Assert.Equal(crystal - 5, UserGoodsInfo.Crystal);
 
 				Assert.True(game.RunUntil(failed, 120f));
 				long potions = UserGoodsInfo.StagePotion;
 				BattleManager.Instance.UIMissionFail.OnButton((int)MissionFailButtonType.Retry);
 				Assert.True(game.RunUntil(() => UserGoodsInfo.StagePotion < potions && BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
 				Assert.Equal(11110103, Sharing.CurrentStage);
-				// One potion a retry, on the server as in the game.
+				// One potion a retry, on the server as in the game; the server too took five crystals for the continue.
 				Assert.Equal(potions - 1, UserGoodsInfo.StagePotion);
 				Assert.Equal(potions - 1, (long)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
+				Assert.Equal(crystal - 5, (long)Lobby.Api(game, "pub/login/" + SystemInfo.deviceUniqueIdentifier + "4/4")["user"]["crystal"]);
 			}
 		}
 
