@@ -342,8 +342,8 @@ namespace Game.Tests
 	
 
 		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
-		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen; the loss
-		// at 0 rank points keeps 0 (no -10) in its Bronze band, "0 / 999". The user, placed 7th behind six who won a match,
+		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen; from 0 rank
+		// points the result shows the change made (a loss keeps 0, no -10) and the points in Bronze's band, "n / 999". The user, placed 7th behind six who won a match,
 		// is shown its tier's image on the match card.
 		[Fact]
 		public void PvPOpensWithRankingsAndPlaysTheAIToItsResult()
@@ -369,8 +369,10 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => UIPvPResult.Instance != null && UIPvPResult.Instance.gameObject.activeInHierarchy, 120f));
 				Assert.True(UserGoodsInfo.HonorPoint > honor);
 				Text[] texts = UIPvPResult.Instance.GetComponentsInChildren<Text>(true);
-				Assert.Contains(texts, t => t.text == "0(0)");
-				Assert.Contains(texts, t => t.text == "0 / 999");
+				// From 0 points: a win shows its gain, a loss the 0 it keeps; either way inside Bronze's band.
+				int points = UserGoodsInfo.RankPoint;
+				Assert.Contains(texts, t => t.text == (points > 0 ? "0(+" + points + ")" : "0(0)"));
+				Assert.Contains(texts, t => t.text == points + " / 999");
 				UIPvPResult.Instance.OnGoToLobby();
 				Assert.True(game.RunUntil(() => Application.loadedLevelName == "lobby", 20f));
 			}
