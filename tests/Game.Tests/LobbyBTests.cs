@@ -34,6 +34,12 @@ namespace Game.Tests
 				return JObject.Parse(client.GetStringAsync(game.Url + "/api/" + path).GetAwaiter().GetResult())["data"];
 		}
 
+		// The game's device logged in again: the server's own view of the user (its goods, quests and affinity quests).
+		public static JToken ServerLogin(TestGame game)
+		{
+			return Api(game, "pub/login/" + SystemInfo.deviceUniqueIdentifier + "4/4");
+		}
+
 		// The mailbox opened and every waiting mail claimed from its button; the client's goods then equal the server's (a
 		// second login of the game's device answers them, so a test's last step).
 		public static void ClaimTheMail(TestGame game)
@@ -42,7 +48,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => Object.FindObjectOfType<MailItem>() != null, 10f));
 			UIMail.Instance.OnClickGetAllBtn();
 			Assert.True(game.RunUntil(() => UserMailList.m_aMails.All(m => m.Status != (int)MailStatus.Wait), 10f));
-			JToken user = Api(game, "pub/login/" + SystemInfo.deviceUniqueIdentifier + "4/4")["user"];
+			JToken user = ServerLogin(game)["user"];
 			Assert.Equal(new[] { (long)user["gold"], (long)user["crystal"], (long)user["stagePotion"], (long)user["affinityPotion"], (long)user["honorPoint"] },
 				new[] { UserGoodsInfo.Gold, UserGoodsInfo.Crystal, UserGoodsInfo.StagePotion, UserGoodsInfo.AffinityPotion, UserGoodsInfo.HonorPoint });
 		}
@@ -343,8 +349,8 @@ namespace Game.Tests
 
 		// PvP opens on the season, the rank table and the current ranking; a match nobody joins falls back to the AI,
 		// is fought on the PvP stage to its result, and the server's honor points come back to the result screen; from 0 rank
-		// points the result shows the change made (a loss keeps 0, no -10) and the points in Bronze's band, "n / 999". The user, placed 7th behind six who won a match,
-		// is shown its tier's image on the match card.
+		// points the result shows the change made (a loss keeps 0, no -10) and the points in Bronze's band, "n / 999". The
+		// user, placed 7th behind six who won a match, is shown its tier's image on the match card.
 		[Fact]
 		public void PvPOpensWithRankingsAndPlaysTheAIToItsResult()
 		{

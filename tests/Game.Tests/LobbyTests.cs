@@ -77,7 +77,7 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => hero.SkillOptionLevel.Sum() == 0, 10f));
 				// The skill's level cleared Yu's skill quest, in the game and on the server.
 				Assert.Equal((int)QuestRecordState.Clear, Sharing.AffinityQuestData.Single(q => q.moveLocation == (int)LocateType.SkillUpgrade).status);
-				Assert.Contains(Lobby.Api(game, "pub/login/" + SystemInfo.deviceUniqueIdentifier + "4/4")["affinityQuestData"], q => (int)q["clearType"] == (int)PlayRecordType.SkillUpgrade && (int)q["status"] == 2);
+				Assert.Contains(Lobby.ServerLogin(game)["affinityQuestData"], q => (int)q["clearType"] == (int)PlayRecordType.SkillUpgrade && (int)q["status"] == 2);
 			}
 		}
 

@@ -154,7 +154,7 @@ namespace Game.Tests
 				// One potion a retry, on the server as in the game; the server too took five crystals for the continue.
 				Assert.Equal(potions - 1, UserGoodsInfo.StagePotion);
 				Assert.Equal(potions - 1, (long)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
-				Assert.Equal(crystal - 5, (long)Lobby.Api(game, "pub/login/" + SystemInfo.deviceUniqueIdentifier + "4/4")["user"]["crystal"]);
+				Assert.Equal(crystal - 5, (long)Lobby.ServerLogin(game)["user"]["crystal"]);
 			}
 		}
 
