@@ -77,13 +77,12 @@ namespace GameServer
 					userBp = c.User.BattlePotion
 				};
 			});
+			// The raid's start takes no potion: the game checks one at the boss popup but counts none off.
 			On("ingame/friendRaid/start/", c =>
 			{
 				Raid r = RaidOf(c);
 				if (r.BossRemainHp <= 0 || r.Limit <= DateTime.Now)
 					throw new Refused(NotAllowed, "raid over");
-				// The stage potion the raid's boss popup checks.
-				TakePotion(c.User);
 				c.User.PlayingRaid = r.Srl;
 				return new { };
 			});

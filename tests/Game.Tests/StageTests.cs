@@ -38,7 +38,7 @@ namespace Game.Tests
 		}
 
 		// What each hero's result card shows as its damage taken: the enemies struck when one is above 0.
-		private static int[] DamageTaken(UIBattleResult result)
+		private static int[] DamageTaken(Component result)
 		{
 			return result.GetComponentsInChildren<UIResultPlayer>().Select(card => int.Parse(card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == "_recordValue1").text)).ToArray();
 		}
@@ -232,8 +232,9 @@ namespace Game.Tests
 		}
 
 		// A user back after the first battle who has not been to the raids: the raid screen's tutorial finds a raid
-		// (raidTutorial), its steps' taps ready and start it for the stage potion the boss popup checks, the party
-		// beats the boss, the damage and end go to the server, and the cleared raid's reward is claimed to the mailbox.
+		// (raidTutorial), its steps' taps ready and start it (the boss popup checks for a stage potion, none is taken), the
+		// boss strikes the party and is beaten, the damage and end go to the server, the game's potions are the server's,
+		// and the cleared raid's reward is claimed to the mailbox.
 		[Fact]
 		public void TheRaidTutorialFindsARaidThatIsBeatenAndClaimed()
 		{
@@ -250,13 +251,13 @@ namespace Game.Tests
 				LobbyManager.Instance.RaidMove();
 				UILobbyRaid raids = Lobby.Wait<UILobbyRaid>(game);
 				Assert.True(game.RunUntil(() => Sharing.Tutorial[(int)TutorialPart.Raid] == 10000 && raids.GetComponentInChildren<UIRaidOngoingPrefab>() != null, 10f));
-				int potions = UserGoodsInfo.StagePotion;
 				LobbyEntryTests.TapStep(game);
 				LobbyEntryTests.TapStep(game);
 				Assert.True(game.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.State == BattleState.Battle, 60f));
 				Assert.Equal(GamePlayMode.Raid, Sharing.GetCurrentGamePlayMode());
-				Assert.Equal(potions - 1, (int)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
 				Assert.True(game.RunUntil(() => UIRaidResult.Instance != null && UIRaidResult.Instance.gameObject.activeInHierarchy, 120f));
+				Assert.Contains(DamageTaken(UIRaidResult.Instance), taken => taken > 0);
+				Assert.Equal(UserGoodsInfo.StagePotion, (int)Lobby.Api(game, "user/checkPotion/t/" + HttpManager.Instance.Ticket)["stagePotion"]);
 
 				UIRaidResult.Instance.OnButton((int)RaidResultButtonType.Retry);
 				Assert.True(game.RunUntil(() => (raids = Object.FindObjectOfType<UILobbyRaid>()) != null && !UIFadeInOut.Instance.IsFading, 30f));
