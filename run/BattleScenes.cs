@@ -146,7 +146,8 @@ namespace Run
 			return Prefab(effect, typeof(ParticleHelper));
 		}
 
-		// The icon slots of a status changer row: seven on the screen, or the given count of sprites over an enemy.
+		// The icon slots of a status changer row: seven on the screen (each cover the image its icon's timer drains), or the
+		// given count of sprites over an enemy.
 		private static void StatusIcons(Component c, int sprites = 0)
 		{
 			foreach (string name in new[] { "_icons", "_covers", "_peeks", "_buffIconRectTransforms" })
@@ -158,6 +159,8 @@ namespace Run
 					object slot = MakeChild(c.gameObject, name + i, field.FieldType.GetElementType());
 					if (sprites > 0)
 						((slot as GameObject) ?? ((Component)slot).gameObject).AddComponent<SpriteRenderer>().sprite = BlankSprite();
+					else if (name == "_covers")
+						((Component)slot).gameObject.AddComponent<Image>();
 					array.SetValue(slot, i);
 				}
 				field.SetValue(c, array);

@@ -101,6 +101,7 @@ namespace JALRODEX
 			player.OriginalPartyIndex = index;
 			self.IsDead = false;
 			(isRemote ? CharActivities.PvPPlayers : CharActivities.Players).Add(player);
+			self.Body = player;
 			return player;
 		}
 

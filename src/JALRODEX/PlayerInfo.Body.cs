@@ -9,34 +9,17 @@ namespace JALRODEX
 	public partial class PlayerInfo
 	{
 		private LobbyPlayer _lobbyBody;
+		private Player _body;
 		private GameObject _lobbyPrefab;
 		private Sprite _rankFace;
 
 		public LobbyPlayer LobbyBody { get { return _lobbyBody; } }
 
-		// The Player of this hero in the running battle, if any.
+		// The Player of this hero in the running battle, fallen or not (Player.Create sets it).
 		public Player Body
 		{
-			get
-			{
-				foreach (SkillUser user in CharActivities.Players)
-				{
-					Player player = user as Player;
-					if (player != null && player.Self == this)
-					{
-						return player;
-					}
-				}
-				foreach (SkillUser user in CharActivities.PvPPlayers)
-				{
-					Player player = user as Player;
-					if (player != null && player.Self == this)
-					{
-						return player;
-					}
-				}
-				return null;
-			}
+			get { return _body; }
+			set { _body = value; }
 		}
 
 		/// <summary>

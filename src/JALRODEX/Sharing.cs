@@ -766,8 +766,9 @@ namespace JALRODEX
                 {
                     if(MultiuserParty[inx].NetworkInfo.SessId == playerSessId)
                     {
+                        bool wasDead = MultiuserParty[inx].IsDead;
                         MultiuserParty[inx].IsDead = false;
-                        return true;
+                        return wasDead;
                     }
                 }
             }

@@ -54,9 +54,9 @@ namespace Game.Tests
 
 		// A team battle of two from the lobby: our room, the other player joins (with a hero whose index is no member's
 		// session id) and both get ready; in battle the other game's start messages, an emoji to it, the other's emojis
-		// over its hero (the second once the first is done), the other's hero's attacks, and the boss mode's kill goal
-		// beaten, to the result, each member's card showing the damage that member's game counted (as on the other's
-		// cards), and its reward mail.
+		// over its hero (the second once the first is done), our hero's fall and revive, the other's revive, the other's
+		// hero's attacks, and the boss mode's kill goal beaten, to the result, each member's card showing the damage that
+		// member's game counted (as on the other's cards), and its reward mail.
 		[Fact]
 		public void TeamBattleOfTwoPlaysToItsRewardInTheMailbox()
 		{
@@ -93,8 +93,21 @@ namespace Game.Tests
 					Assert.Equal("Emoji_hi", otherEmoji.GetComponent<SpriteRenderer>().sprite.name);
 				}
 
+				// Our hero, left alone to the slimes, falls: the fail popup fills both members' cards and the play time. Its
+				// revive brings our hero back under a 5-second shield whose icon drains; the other's game revives its hero, which
+				// never fell here: each member's hero is listed once.
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 60f));
+				UITeamBattleResult fail = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>();
+				Assert.Equal(Sharing.MultiuserParty.Select(member => member.NetworkInfo.Nickname), fail.ResultPlayer.Take(2).Select(card => Label(card, "_name")));
+				Assert.NotEqual("", fail.PlayTime.text);
+				fail.RevivalClicked();
+				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 10f));
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>().Any(cover => cover.name.StartsWith("_covers") && cover.fillAmount < 1f), 5f));
+				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerRevival, ["sessId"] = otherSrl, ["resistDuration"] = 5f });
 				// The other game's kills so far (the room's count), then ours beat the boss mode's goal.
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerDeadEnemyCount, ["deadEnemyCount"] = 45 });
+				Assert.True(game.RunUntil(() => Sharing.DeadEnemyCount >= 45, 10f));
+				Assert.All(Sharing.MultiuserParty, member => Assert.Single(CharActivities.Players, hero => ((Player)hero).Self == member));
 				float attackAt = 0f;
 				Assert.True(game.RunUntil(() =>
 				{
@@ -111,16 +124,21 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 30f));
 				Assert.Equal(BattleState.Victory, BattleManager.Instance.State);
 				// Each member's card shows the damage its own game counted: ours what our game told the other of its hits and
-				// sent it as our record, the other's the record it sent.
-				string[] dealt = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>().ResultPlayer.Take(2)
-					.Select(card => card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == "_recordValue0").text).ToArray();
+				// sent it as our last record, the other's the record it sent.
+				string[] dealt = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>().ResultPlayer.Take(2).Select(card => Label(card, "_recordValue0")).ToArray();
 				int mine = Sharing.MultiuserParty.IndexOf(Sharing.MyPlayerSelf);
 				Assert.Equal(other.Received.Where(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.EnemyDamage
 					&& (int)packet[1]["userIndex"] == Sharing.MyPlayerSelf.NetworkInfo.SessId).Sum(packet => (int)packet[1]["decrease"]).ToString(), dealt[mine]);
-				Assert.Equal(dealt[mine], (string)other.Received.Single(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.PlayerBattleRecord)[1]["totalDamage"]);
+				Assert.Equal(dealt[mine], (string)other.Received.Last(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.PlayerBattleRecord)[1]["totalDamage"]);
 				Assert.Equal("4403", dealt[1 - mine]);
 				Assert.Contains("Team battle", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
+		}
+
+		// The text of a result card's label.
+		private static string Label(UIResultPlayer card, string name)
+		{
+			return card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == name).text;
 		}
 
 		// The other game's hero attacks a live enemy where that enemy stands, as that game sends its attack.
