@@ -78,9 +78,14 @@ namespace GameServer
 			});
 			On("adventure/cost/t/", c =>
 			{
-				if (AdventureLeft(c.User, c.I(0)) <= 0)
+				int left = AdventureLeft(c.User, c.I(0));
+				if (left <= 0)
 					throw new Refused(NotAllowed, "adventure not running");
-				Pay(c.User, 1, Math.Max(1, AdventureLeft(c.User, c.I(0)) / 600));
+				JArray row = _tables.Row("Adventure", c.I(0));
+				// The game's price (AdventureManager.GetConsumeItemLeftCount, rounded up as UIAdventure checks it): the
+				// row's whole intervals times its amount, less the intervals gone.
+				int total = (int)row[7] / (int)row[8] * (int)row[9];
+				Pay(c.User, 1, (long)MathF.Ceiling(Math.Clamp(total - ((int)row[7] - left) / (float)(int)row[8], 0f, total)));
 				c.User.Adventures[c.I(0)] = DateTime.Now;
 				return new { userCrystal = (long)c.User.Crystal };
 			});

@@ -175,9 +175,15 @@ namespace Game.Tests
 				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
 				AdventurePopup.Instance.OnOkButtonClicked();
 				Assert.True(game.RunUntil(() => AdventureManager.Instance.AdventureItems[0].Status == AdventureItemStatus.Progress, 10f));
-				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
+				UIAdventureItem item = screen.GetComponentInChildren<UIAdventureItem>();
+				long crystal = UserGoodsInfo.Crystal;
+				int shown = int.Parse(item.transform.Find("_consumeItemCountText").GetComponent<Text>().text);
+				item.OnButtonClicked();
 				AdventurePopup.Instance.OnOkButtonClicked();
 				Assert.True(game.RunUntil(() => AdventureManager.Instance.AdventureItems[0].Status == AdventureItemStatus.Completion, 10f));
+				// The quick finish took the crystals its button showed: the game's count is the server's answer (and the
+				// mail claim's end finds the server's own view equal to the game's).
+				Assert.Equal(crystal - shown, UserGoodsInfo.Crystal);
 				screen.GetComponentInChildren<UIAdventureItem>().OnButtonClicked();
 				AdventurePopup.Instance.OnOkButtonClicked();
 				Assert.True(game.RunUntil(() => TogoMailPopup.Instance != null && TogoMailPopup.Instance.gameObject.activeSelf, 10f));
