@@ -250,7 +250,7 @@ namespace GameServer
 				}),
 				history = u.ShopHistory.Select(h => new { shopIndex = h.Key, purchaseCount = h.Value }),
 				version = _tables.Version("Shop"),
-				free = _tables.Rows("Shop").Cast<JArray>().Where(IsFreeGacha).Select(r => new { freeGachaIndex = (int)r[0], freeGachaEndTime = u.FreeGachaEnd.TryGetValue((int)r[0], out DateTime end) ? end : DateTime.Now })
+				free = _tables.Rows("Shop").Cast<JArray>().Where(IsFreeGacha).Select(r => new { freeGachaIndex = (int)r[0], freeGachaEndTime = u.FreeGachaEnd.TryGetValue((int)r[0], out DateTime end) ? end : DateTime.MinValue })
 			};
 		}
 

@@ -88,9 +88,9 @@ namespace Game.Tests
 		}
 
 		// A draw from the gacha tab's card: the movie drops its box, a tap opens it, OK goes back to the shop.
-		public static void Draw(TestGame game, int card)
+		public static void Draw(TestGame game, UIShopContent card)
 		{
-			ShopCards(game, ShopCategory.Gacha)[card].ClickedBuyBtn();
+			card.ClickedBuyBtn();
 			TapTheBox(game);
 			EngineHost.RunFor(2f);
 			Object.FindObjectOfType<Gotcha>().OnOkButton();
@@ -211,7 +211,7 @@ namespace Game.Tests
 			using (TestGame game = Lobby.Boot())
 			{
 				Lobby.TapTheLobby();
-				Lobby.Draw(game, 0);
+				Lobby.Draw(game, Lobby.ShopCards(game, ShopCategory.Gacha)[0]);
 				LobbyManager.Instance.MissionMove();
 				Lobby.Wait<UIMission>(game);
 				UIMissionRecord[] records = null;
@@ -438,8 +438,15 @@ namespace Game.Tests
 				Lobby.TapTheLobby();
 				long gold = UserGoodsInfo.Gold;
 				int items = Lobby.ItemCount();
+				// The game's clock a second behind the server's, as a slow answer to its date call leaves it: the free card of a
+				// user who never drew free shows free as the shop's data arrives, and draws free.
+				TimeHelper.SetSyncTime(TimeHelper.Now.AddSeconds(-1));
+				UIShopContent card = Lobby.ShopCards(game, ShopCategory.Gacha)[1];
+				Assert.Equal(Tables.Instance.GetString(26171), card.ResValue.text);
+				Assert.False(card.FreeGachaDisableObj.activeSelf);
 
-				Lobby.Draw(game, 1);
+				Lobby.Draw(game, card);
+				TimeHelper.SetSyncTime(TimeHelper.Now.AddSeconds(1));
 
 				Assert.Equal(items + 1, Lobby.ItemCount());
 				Assert.Equal(gold, UserGoodsInfo.Gold);
