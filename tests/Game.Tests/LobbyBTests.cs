@@ -19,6 +19,12 @@ namespace Game.Tests
 			return game;
 		}
 
+		// The text of a result card's label.
+		public static string Label(UIResultPlayer card, string name)
+		{
+			return card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == name).text;
+		}
+
 		// Runs frames until the lobby has moved to the screen T and its fade is done.
 		public static T Wait<T>(TestGame game) where T : Component
 		{

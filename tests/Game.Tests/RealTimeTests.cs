@@ -98,7 +98,7 @@ namespace Game.Tests
 				// never fell here: each member's hero is listed once.
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 60f));
 				UITeamBattleResult fail = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>();
-				Assert.Equal(Sharing.MultiuserParty.Select(member => member.NetworkInfo.Nickname), fail.ResultPlayer.Take(2).Select(card => Label(card, "_name")));
+				Assert.Equal(Sharing.MultiuserParty.Select(member => member.NetworkInfo.Nickname), fail.ResultPlayer.Take(2).Select(card => Lobby.Label(card, "_name")));
 				Assert.NotEqual("", fail.PlayTime.text);
 				fail.RevivalClicked();
 				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 10f));
@@ -125,7 +125,7 @@ namespace Game.Tests
 				Assert.Equal(BattleState.Victory, BattleManager.Instance.State);
 				// Each member's card shows the damage its own game counted: ours what our game told the other of its hits and
 				// sent it as our last record, the other's the record it sent.
-				string[] dealt = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>().ResultPlayer.Take(2).Select(card => Label(card, "_recordValue0")).ToArray();
+				string[] dealt = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>().ResultPlayer.Take(2).Select(card => Lobby.Label(card, "_recordValue0")).ToArray();
 				int mine = Sharing.MultiuserParty.IndexOf(Sharing.MyPlayerSelf);
 				Assert.Equal(other.Received.Where(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.EnemyDamage
 					&& (int)packet[1]["userIndex"] == Sharing.MyPlayerSelf.NetworkInfo.SessId).Sum(packet => (int)packet[1]["decrease"]).ToString(), dealt[mine]);
@@ -133,12 +133,6 @@ namespace Game.Tests
 				Assert.Equal("4403", dealt[1 - mine]);
 				Assert.Contains("Team battle", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
-		}
-
-		// The text of a result card's label.
-		private static string Label(UIResultPlayer card, string name)
-		{
-			return card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == name).text;
 		}
 
 		// The other game's hero attacks a live enemy where that enemy stands, as that game sends its attack.

@@ -40,7 +40,7 @@ namespace Game.Tests
 		// What each hero's result card shows as its damage taken: the enemies struck when one is above 0.
 		private static int[] DamageTaken(Component result)
 		{
-			return result.GetComponentsInChildren<UIResultPlayer>().Select(card => int.Parse(card.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(text => text.name == "_recordValue1").text)).ToArray();
+			return result.GetComponentsInChildren<UIResultPlayer>().Select(card => int.Parse(Lobby.Label(card, "_recordValue1"))).ToArray();
 		}
 
 		// The result's world map button back to the act's stages, which list the given stage.
