@@ -2837,6 +2837,7 @@ namespace JALRODEX {
             // Peers are told of the clear before the state check, so the message can be sent more
             // than once.
             if (Sharing.IsMultiuser) {
+                Squad.SendPlayerBattleRecord();
                 SocketP2PProtocol.SendWaveCleared(Sharing.MyPlayerSelf.NetworkInfo.SessId);
             }
 
@@ -3182,7 +3183,6 @@ namespace JALRODEX {
             switch (Sharing.GetCurrentGamePlayMode()) {
                 case GamePlayMode.TeamBattle:
                     UIIndicator.Instance.Show(IndicatorState.Receiving);
-                    Squad.SendPlayerBattleRecord();
                     int sessId = Sharing.MyPlayerSelf.NetworkInfo.SessId;
                     int result = 1;
                     int resultType = GetTeamBattleResultType();

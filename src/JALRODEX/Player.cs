@@ -619,6 +619,11 @@ namespace JALRODEX
 		protected override void OnDead()
 		{
 			_self.IsDead = true;
+			if (IsLocalPlayer)
+			{
+				// Our own hero's fall reaches the room with the push that felled it.
+				Squad.SendPlayerDead(_self.NetworkInfo.SessId, _pushInfo.Dir, _pushInfo.PushType, _pushInfo.Speed, _pushInfo.Friction, _self.Definition.Index);
+			}
 			ChangeState(PlayerState.Dead);
 		}
 

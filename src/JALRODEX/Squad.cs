@@ -1496,6 +1496,12 @@ namespace JALRODEX
 		}
 		public static void SendPlayerDead(int sessId, Vector3 dir, int pushedType, float speed, float friction, int playerIndex )
 		{
+			if(Sharing.GetCurrentGamePlayMode() != GamePlayMode.TeamBattle)
+			{
+				return;
+			}
+			
+			SocketP2PProtocol.SendPlayerDead(sessId, dir, pushedType, speed, friction, playerIndex);
 		}
 		public static void SendPlayerResist(int sessId, float duration, int playerIndex)
 		{

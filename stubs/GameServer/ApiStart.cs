@@ -365,7 +365,7 @@ namespace GameServer
 			return new
 			{
 				user = new { focusDifficulty = u.Focus[0], focusWorldIndex = u.Focus[1], focusChapterIndex = u.Focus[2], focusActIndex = u.Focus[3], focusStageIndex = u.Focus[4], gold = u.Gold, level = u.Level, exp = u.Exp, maxExp = MaxExp(u.Level), evolutionStone = u.EvolutionStone },
-				stageInfo = new { difficulty = n[0], worldIndex = n[1], chapterIndex = n[2], actIndex = n[3], stageIndex = n[4], grade = grade, stageGold = gold, stageBonusGold = bonusGold, stageExp = exp, stageBonusExp = bonusExp },
+				stageInfo = new { difficulty = n[0], worldIndex = n[1], chapterIndex = n[2], actIndex = n[3], stageIndex = n[4], grade = u.StageGrades[key], stageGold = gold, stageBonusGold = bonusGold, stageExp = exp, stageBonusExp = bonusExp },
 				currentStageGrade = grade,
 				players = alive.Select(u.Hero).Where(h => h != null).Select(h => new { index = h.Index, level = h.Level, levelExp = h.LevelExp }),
 				items = items.Select(i => new { srl = i.Srl, index = i.Index, option = i.Option }),

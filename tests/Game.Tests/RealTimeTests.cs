@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -54,9 +55,9 @@ namespace Game.Tests
 
 		// A team battle of two from the lobby: our room, the other player joins (with a hero whose index is no member's
 		// session id) and both get ready; in battle the other game's start messages, an emoji to it, the other's emojis
-		// over its hero (the second once the first is done), our hero's fall and revive, the other's revive, the other's
-		// hero's attacks, and the boss mode's kill goal beaten, to the result, each member's card showing the damage that
-		// member's game counted (as on the other's cards), and its reward mail.
+		// over its hero (the second once the first is done), our hero's fall (sent to the room) and revive, the other's
+		// revive, the other's hero's attacks, the boss mode's kill goal beaten and the other's hero's fall, to the result,
+		// each member's card showing the damage that member's game counted (as on the other's cards), and its reward mail.
 		[Fact]
 		public void TeamBattleOfTwoPlaysToItsRewardInTheMailbox()
 		{
@@ -93,10 +94,12 @@ namespace Game.Tests
 					Assert.Equal("Emoji_hi", otherEmoji.GetComponent<SpriteRenderer>().sprite.name);
 				}
 
-				// Our hero, left alone to the slimes, falls: the fail popup fills both members' cards and the play time. Its
-				// revive brings our hero back under a 5-second shield whose icon drains; the other's game revives its hero, which
-				// never fell here: each member's hero is listed once.
+				// Our hero, left alone to the slimes, falls, and the room hears it: the fail popup fills both members' cards and
+				// the play time. Its revive brings our hero back under a 5-second shield whose icon drains; the other's game
+				// revives its hero, which never fell here: each member's hero is listed once.
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 60f));
+				JObject fall = (JObject)other.Received.Single(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.PlayerDead)[1];
+				Assert.Equal(Sharing.MyPlayerSelf.NetworkInfo.SessId, (int)fall["sessId"]);
 				UITeamBattleResult fail = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>();
 				Assert.Equal(Sharing.MultiuserParty.Select(member => member.NetworkInfo.Nickname), fail.ResultPlayer.Take(2).Select(card => Lobby.Label(card, "_name")));
 				Assert.NotEqual("", fail.PlayTime.text);
@@ -118,7 +121,11 @@ namespace Game.Tests
 					}
 					return other.Has(SocketP2PProtocol.Command.WaveCleared);
 				}, 120f));
-				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.WaveCleared });
+				// Our record went just before our wave clear. The other's hero then falls and stays down, so our finish doesn't
+				// wait for its wave clear.
+				List<JArray> sent = other.Received.Where(packet => (string)packet[0] == "InGame").ToList();
+				Assert.Equal((int)SocketP2PProtocol.Command.PlayerBattleRecord, (int)sent[sent.FindIndex(packet => (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.WaveCleared) - 1][1]["command"]);
+				other.Emit("InGame", new JObject(fall) { ["roomId"] = SocketNetwork.RoomId, ["sessId"] = otherSrl, ["playerIndex"] = Sharing.Party[2].Definition.Index });
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerBattleRecord, ["userIndex"] = otherSrl, ["totalDamage"] = 4403,
 					["totalAttackedDamage"] = 0, ["totalHeal"] = 0 });
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 30f));
