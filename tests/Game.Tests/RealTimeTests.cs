@@ -98,7 +98,7 @@ namespace Game.Tests
 				// the play time. Its revive brings our hero back under a 5-second shield whose icon drains; the other's game
 				// revives its hero, which never fell here: each member's hero is listed once.
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 60f));
-				JObject fall = (JObject)other.Received.Single(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.PlayerDead)[1];
+				JObject fall = other.InGame(SocketP2PProtocol.Command.PlayerDead).Single();
 				Assert.Equal(Sharing.MyPlayerSelf.NetworkInfo.SessId, (int)fall["sessId"]);
 				UITeamBattleResult fail = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>();
 				Assert.Equal(Sharing.MultiuserParty.Select(member => member.NetworkInfo.Nickname), fail.ResultPlayer.Take(2).Select(card => Lobby.Label(card, "_name")));
@@ -134,9 +134,9 @@ namespace Game.Tests
 				// sent it as our last record, the other's the record it sent.
 				string[] dealt = UnityEngine.Object.FindObjectOfType<UITeamBattleResult>().ResultPlayer.Take(2).Select(card => Lobby.Label(card, "_recordValue0")).ToArray();
 				int mine = Sharing.MultiuserParty.IndexOf(Sharing.MyPlayerSelf);
-				Assert.Equal(other.Received.Where(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.EnemyDamage
-					&& (int)packet[1]["userIndex"] == Sharing.MyPlayerSelf.NetworkInfo.SessId).Sum(packet => (int)packet[1]["decrease"]).ToString(), dealt[mine]);
-				Assert.Equal(dealt[mine], (string)other.Received.Last(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.PlayerBattleRecord)[1]["totalDamage"]);
+				Assert.Equal(other.InGame(SocketP2PProtocol.Command.EnemyDamage).Where(packet => (int)packet["userIndex"] == Sharing.MyPlayerSelf.NetworkInfo.SessId)
+					.Sum(packet => (int)packet["decrease"]).ToString(), dealt[mine]);
+				Assert.Equal(dealt[mine], (string)other.InGame(SocketP2PProtocol.Command.PlayerBattleRecord).Last()["totalDamage"]);
 				Assert.Equal("4403", dealt[1 - mine]);
 				Assert.Contains("Team battle", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
 			}
@@ -288,10 +288,16 @@ namespace Game.Tests
 				ThreadPool.QueueUserWorkItem(_ => Receive());
 			}
 
+			// The data of each InGame packet of the command that has come.
+			public IEnumerable<JObject> InGame(SocketP2PProtocol.Command command)
+			{
+				return Received.Where(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)command).Select(packet => (JObject)packet[1]);
+			}
+
 			// Whether an InGame packet of the command has come.
 			public bool Has(SocketP2PProtocol.Command command)
 			{
-				return Received.Any(packet => (string)packet[0] == "InGame" && (int)packet[1]["command"] == (int)command);
+				return InGame(command).Any();
 			}
 
 			public void Emit(string name, JObject data)
