@@ -612,6 +612,10 @@ namespace JALRODEX
 
 		public void OnPushed(bool isDead, Vector3 dir, int pushedType, float speed, float friction)
 		{
+			if (isDead)
+			{
+				SetHitpoint(0f);
+			}
 			_pushInfo.Set(dir, pushedType, speed, friction);
 			ChangeState(isDead ? PlayerState.Dead : PlayerState.Pushed);
 		}

@@ -121,11 +121,14 @@ namespace Game.Tests
 					}
 					return other.Has(SocketP2PProtocol.Command.WaveCleared);
 				}, 120f));
-				// Our record went just before our wave clear. The other's hero then falls and stays down, so our finish doesn't
-				// wait for its wave clear.
+				// Our record went just before our wave clear. The other's hero then falls, here too with no hit points left, and
+				// stays down, so our finish doesn't wait for its wave clear.
 				List<JArray> sent = other.Received.Where(packet => (string)packet[0] == "InGame").ToList();
 				Assert.Equal((int)SocketP2PProtocol.Command.PlayerBattleRecord, (int)sent[sent.FindIndex(packet => (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.WaveCleared) - 1][1]["command"]);
 				other.Emit("InGame", new JObject(fall) { ["roomId"] = SocketNetwork.RoomId, ["sessId"] = otherSrl, ["playerIndex"] = Sharing.Party[2].Definition.Index });
+				Player otherHero = BattleManager.Instance.FindPlayerBySessId((int)otherSrl);
+				Assert.True(game.RunUntil(() => otherHero.CurrentState == PlayerState.Dead, 10f));
+				Assert.Equal(0f, otherHero.GetPureStatus(StatusType.Hitpoint));
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerBattleRecord, ["userIndex"] = otherSrl, ["totalDamage"] = 4403,
 					["totalAttackedDamage"] = 0, ["totalHeal"] = 0 });
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITeamBattleResult>() != null, 30f));
