@@ -85,7 +85,8 @@ namespace Game.Tests
 				Assert.Equal(8, emojis.Length);
 				emojis[0].OnClick();
 				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.Emoji), 10f));
-				GameObject otherEmoji = BattleManager.Instance.FindPlayerBySessId((int)otherSrl).transform.Find("Emoji/_emoji").gameObject;
+				Player otherHero = BattleManager.Instance.FindPlayerBySessId((int)otherSrl);
+				GameObject otherEmoji = otherHero.transform.Find("Emoji/_emoji").gameObject;
 				for (int i = 0; i < 2; i++)
 				{
 					Assert.True(game.RunUntil(() => !otherEmoji.activeSelf, 10f));
@@ -126,7 +127,6 @@ namespace Game.Tests
 				List<JArray> sent = other.Received.Where(packet => (string)packet[0] == "InGame").ToList();
 				Assert.Equal((int)SocketP2PProtocol.Command.PlayerBattleRecord, (int)sent[sent.FindIndex(packet => (int)packet[1]["command"] == (int)SocketP2PProtocol.Command.WaveCleared) - 1][1]["command"]);
 				other.Emit("InGame", new JObject(fall) { ["roomId"] = SocketNetwork.RoomId, ["sessId"] = otherSrl, ["playerIndex"] = Sharing.Party[2].Definition.Index });
-				Player otherHero = BattleManager.Instance.FindPlayerBySessId((int)otherSrl);
 				Assert.True(game.RunUntil(() => otherHero.CurrentState == PlayerState.Dead, 10f));
 				Assert.Equal(0f, otherHero.GetPureStatus(StatusType.Hitpoint));
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.PlayerBattleRecord, ["userIndex"] = otherSrl, ["totalDamage"] = 4403,
