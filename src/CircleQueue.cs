@@ -38,6 +38,12 @@ public class CircleQueue<T> where T : class
         // Wraps around; with capacity 3 the index goes 0, 1, 2, 0. Capacity must be positive,
         // because zero makes this modulo throw DivideByZeroException.
         _endIndex %= _capacity;
+
+        if (_endIndex == _firstIndex)
+        {
+            _firstIndex++;
+            _firstIndex %= _capacity;
+        }
     }
 
     // Looks at the item at the beginning
