@@ -129,16 +129,16 @@ namespace JALRODEX
         }
 
         /// <summary>
-        /// Elapsed time divided by the interval is counted as used items: TimeLimit 100, leftTime
-        /// 40, interval 30 gives 6 - 2 = 4. Clamping keeps the result in 0..total after the timer
-        /// overshoots.
+        /// Elapsed time divided by the interval, times the amount, is counted as used items: TimeLimit
+        /// 100, leftTime 40, interval 30, amount 2 gives 6 - 4 = 2. Clamping keeps the result in
+        /// 0..total after the timer overshoots.
         /// </summary>
         public float GetConsumeItemLeftCount(float leftTime, int adventureIndex)
         {
             TRAdventure adventureData = Tables.Instance.GetAdventrue(adventureIndex);
 
             float delta = (adventureData.TimeLimit - leftTime);
-            float count = delta / adventureData.TimeInterval;
+            float count = delta / adventureData.TimeInterval * adventureData.ConsumeItemAmount;
             int total = GetComsumeItemTotalCount(adventureIndex);
             float value = total - count;
             value = Mathf.Clamp(value, 0, total);

@@ -83,9 +83,9 @@ namespace GameServer
 					throw new Refused(NotAllowed, "adventure not running");
 				JArray row = _tables.Row("Adventure", c.I(0));
 				// The game's price (AdventureManager.GetConsumeItemLeftCount, rounded up as UIAdventure checks it): the
-				// row's whole intervals times its amount, less the intervals gone.
+				// row's whole intervals times its amount, less the intervals gone times its amount.
 				int total = (int)row[7] / (int)row[8] * (int)row[9];
-				Pay(c.User, 1, (long)MathF.Ceiling(Math.Clamp(total - ((int)row[7] - left) / (float)(int)row[8], 0f, total)));
+				Pay(c.User, 1, (long)MathF.Ceiling(Math.Clamp(total - ((int)row[7] - left) / (float)(int)row[8] * (int)row[9], 0f, total)));
 				c.User.Adventures[c.I(0)] = DateTime.Now;
 				return new { userCrystal = (long)c.User.Crystal };
 			});
