@@ -124,9 +124,9 @@ namespace JALRODEX
         {
             for(int i = 0; i < Sharing.AffinityQuestData.Count; i ++)
             {
-                // && binds tighter than ||, so status 1 passes without the affinity check and only
-                // status 2 needs the grade.
-                if(Sharing.AffinityQuestData[i].status == 1 || Sharing.AffinityQuestData[i].status == 2 && Players.FindSelf(Sharing.AffinityQuestData[i].characterIndex).Affinity >= Sharing.AffinityQuestData[i].affinityGrade)
+                // Both status 1 and status 2 need the character to have reached the required
+                // affinity grade.
+                if((Sharing.AffinityQuestData[i].status == 1 || Sharing.AffinityQuestData[i].status == 2) && Players.FindSelf(Sharing.AffinityQuestData[i].characterIndex).Affinity >= Sharing.AffinityQuestData[i].affinityGrade)
                 {
                     playRecord.DecCharacterCount(Sharing.AffinityQuestData[i].characterIndex, type, point);
                 }
