@@ -37,10 +37,9 @@ namespace JALRODEX
       }
       else
       {
-        // If the current target was removed, it is added back using this call's value as its
-        // threat.
+        // If the current target was removed, this enemy becomes the target.
         if (_enemyDic.ContainsKey(_targetEnemy) == false)
-          _enemyDic.Add(_targetEnemy, aggroValue);
+          _targetEnemy = enemy;
 
         // Strictly greater, so the current target keeps aggro on a tie. For example, current
         // target at 10 and enemy at 10 means no switch.
