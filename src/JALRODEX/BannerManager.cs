@@ -208,9 +208,11 @@ namespace JALRODEX
             {
                 // 지급 버튼을 비활성화한 팝업을 만든다.
                 var popupEvent = CreatePopupEvent(bannerURL);
-                // The popup may be null when no matching event popup exists, and this call would
-                // then throw.
-                popupEvent.DisableSupplyButton();
+                // The popup may be null when no matching event popup exists; then there is no button to disable.
+                if (popupEvent != null)
+                {
+                    popupEvent.DisableSupplyButton();
+                }
             }
             else
             {
