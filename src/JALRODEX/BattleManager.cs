@@ -2060,6 +2060,9 @@ namespace JALRODEX {
 
             // Load Information for party
             _loadInfo.TotalLoad = party.Length;
+            if (Sharing.GetCurrentGamePlayMode() == GamePlayMode.PvP) {
+                _loadInfo.TotalLoad += Sharing.PvPEnemies.Length;
+            }
 
             // Check 'Load Information'
             StartCoroutine(CheckLoading());
@@ -2193,8 +2196,7 @@ namespace JALRODEX {
                 remoteMember.SetStateController();
                 if (i == 0)
                     CharActivities.PvPLeader = remoteMember;
-                // PvP enemies add to LoadCount, but TotalLoad was set to the party length alone
-                // before these loads were counted.
+                // PvP enemies add to LoadCount; TotalLoad already includes them in PvP.
                 _loadInfo.LoadCount++;
 
                 remoteMember.SetSquad(_remoteSquad);
@@ -3914,13 +3916,9 @@ namespace JALRODEX {
             if (Sharing.IsPvPMode)
                 Instance.SendReadyToPvPStart();
             else {
-                // Spins with no yield until Instance is set. If Instance is null at the call, this
-                // blocks the main thread and never ends.
-                while (true) {
-                    if (Instance != null) {
-                        Instance.StartBattle();
-                        break;
-                    }
+                // Ignored when no battle manager instance exists yet.
+                if (Instance != null) {
+                    Instance.StartBattle();
                 }
             }
         }
