@@ -228,7 +228,7 @@ namespace JALRODEX
                         attackIndexList.Add(i);
                         break;
                     }
-                    else
+                    else if (j == _definition.RangeAttackIndices.Length - 1)
                     {
                         _attackDefinitions[i].IsAttackAll = false;
                         attackIndexList.Add(i);
