@@ -339,11 +339,10 @@ namespace JALRODEX
 				// target is dead or absent.
 				SkillUser user = TargetingSystem.SearchNearSkillUser(this, _sqrAwokenRadius);
 
-				if (_doesUsePatientTime)
+				if (_doesUsePatientTime && _target == null && user != null)
 				{
-					// Every search pushes the patience window three seconds ahead, and OnAttacked
-					// will not retarget before that time. If FindTarget runs every frame, that
-					// window keeps moving forward.
+					// Acquiring a first target starts a three-second patience window, and OnAttacked
+					// will not retarget before that time.
 					_patientTime = Time.time + PatientTimeDelta;
 				}
 
@@ -757,6 +756,11 @@ namespace JALRODEX
 	        _spawnDelayTime      = spawnDelayTime;
             _doesUseDestWaitTime = doesUseDestWaitTime;
 	        _isIgnoreTargetting  = isIgnoreTargetting;
+	        _wanderRadius        = wanderRadius;
+	        _wanderTimeMin       = wanderTimeMin;
+	        _wanderTimeMax       = wanderTimeMax;
+	        _wanderWaitTimeMin   = wanderWaitTimeMin;
+	        _wanderWaitTimeMax   = wanderWaitTimeMax;
         	
 	        _initialState        = initialState;
 	        _wayPoints           = wayPoints;
@@ -1183,7 +1187,8 @@ namespace JALRODEX
 
 							if (Sharing.IsMultiuser && Sharing.IsMultiuserMasterToMe)
 							{
-								SocketP2PProtocol.SendEnemyTargetChanged(_enemyId, (_target as Player).Self.NetworkInfo.SessId);
+								Player targetPlayer = _target as Player;
+								SocketP2PProtocol.SendEnemyTargetChanged(_enemyId, targetPlayer == null ? -1 : targetPlayer.Self.NetworkInfo.SessId);
 							}
 				}
 			}
@@ -2178,8 +2183,8 @@ namespace JALRODEX
         private void SetRandomPosition(WaveEnemy enemy)
         {
 	        Vector2 pos = new Vector2(Transform.position.x, Transform.position.z);
-	        // The random seed is reset before each draw.
-	        UnityEngine.Random.seed = 12345;
+	        // The random seed is reset before each draw, offset by the emit count.
+	        UnityEngine.Random.seed = 12345 + _accumulatedEmitCount;
 	        Vector2 randomPos = RandomHelper.GetRandomPositionInsideCircle(pos, _emitRadius);
 	        enemy.Position = new Vector3(randomPos.x, 0f, randomPos.y);
         }
