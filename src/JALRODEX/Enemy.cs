@@ -2171,6 +2171,10 @@ namespace JALRODEX
             SetRandomPosition(_emitEnemies[index]);
 
             Enemy enemy = EnemyManager.Instance.CreateEnemy(_emitEnemies[index]);
+	        if (enemy == null)
+	        {
+		        return false;
+	        }
 	        enemy.StartBattle();
             enemy.InvokeDelaySpawnEffectWithoutSpawnDelay();
 

@@ -117,8 +117,7 @@ namespace JALRODEX
 			TREnemy enemyi = Tables.Instance.GetEnemy(waveEnemy.Index);
 			Enemy enemy = EnemyPool.Instance.GetWithPredicate(e => e.Definition.Index == enemyi.Index);
 
-			// When LoadEnemy returns false, enemy stays null and the Activate call below is
-			// reached with it.
+			// When LoadEnemy returns false, enemy stays null and null is returned.
 			if (enemy == null)
 			{
 				if (EnemyPool.Instance.LoadEnemy(ObjectPoolHelper<Enemy>.CreatePoolTarget.Unit, enemyi.Index, enemyi.Path, 1, enemyi))
@@ -130,6 +129,10 @@ namespace JALRODEX
 						UnityEngine.Debug.Log("no enemy in pool" + enemyi.Name);
 						return null;
 					}
+				}
+				else
+				{
+					return null;
 				}
 			}
 
