@@ -53,9 +53,9 @@ namespace JALRODEX
                 // If the current number is over the existing number in the scene.
                 if ( _enemy.DoesNumberOfSpawnedEnemyRemainWithMax() == false )
                 {
-                    // Execution carries on after this state change, so one more emission still
-                    // happens this frame.
+                    // No further emission happens after this state change.
                     _enemy.setChangeState( EnemyState.Wait );
+                    return;
                 }
 
                 // A zero-based emission index: with EmitCount 3 and CurrentEmitCount 3, 2, 1 this
