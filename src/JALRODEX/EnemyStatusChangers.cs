@@ -101,7 +101,7 @@ namespace JALRODEX
                     if (isRemoved)
                     {
                         // The count is checked before removal: only a list that was full this
-                        // frame pulls one entry from the hidden queue.
+                        // frame pulls entries from the hidden queue.
                         if (_activities.Count == _icons.Length)
                         {
                             isFullStatus = true;
@@ -122,9 +122,12 @@ namespace JALRODEX
                 
                 if (isFullStatus)
                 {
-                    // At most one queued changer is promoted per frame, even if several icons
-                    // expired.
-                    AddStatusChangerIconFromInvisibleList();
+                    // Queued changers are promoted until the freed slots are filled or the queue
+                    // is empty.
+                    for (int n = _activities.Count; n < _icons.Length; n++)
+                    {
+                        AddStatusChangerIconFromInvisibleList();
+                    }
                 }
 
                 for (int i = _notNotifiedChangers.Count - 1; i >= 0; i--)
@@ -232,6 +235,7 @@ namespace JALRODEX
 
                     // Reads the slot position from _buffIconCount before incrementing it; the slot
                     // index passed is the current active count.
+                    icon.SetCoverAndPeekPosition(_covers[_buffIconCount], _peeks[_buffIconCount]);
                     icon.Set(changer.Type, changer.LeftTime, changer.IsPersistent, _activities.Count, pos, true);
                     IncreaseIconCountbyType(changer.Type);
                     _activities.Add(icon);
@@ -422,6 +426,7 @@ namespace JALRODEX
             else
             {
                 RearrangeIcons();
+                AddStatusChangerIconFromInvisibleList();
             }
         }
 

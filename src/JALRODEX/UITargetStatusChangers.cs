@@ -361,6 +361,7 @@ namespace JALRODEX
             {
                 NotNotifiedChanger notNotified = _notNotifiedChangers[0];
                 Vector2 pos = GetStatusIconPosition(notNotified.Type);
+                icon.SetCoverAndPeekPosition(_covers[_buffIconCount], _peeks[_buffIconCount]);
                 icon.Set(notNotified.Type, notNotified.LeftTime, notNotified.IsPersistent, _activities.Count, pos, false);
                 IncreaseIconCountbyType(notNotified.Type);
                 _activities.Add(icon);
