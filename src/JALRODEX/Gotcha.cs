@@ -1029,6 +1029,7 @@ namespace JALRODEX
                     _gachaBoxInfo2[cardIndex].Show();
 
                     _gachaBoxShowQueue.Dequeue();
+                    ++_gachaBoxShowCount;
 
                     // Touch comes back only once the expected number of boxes (1 or 11) has been
                     // shown. _gachaBoxShowCount is reset in ShowBoxes.
@@ -2742,6 +2743,11 @@ namespace JALRODEX
                 case GachaCountType.Eleven:
                     for ( int i = 0; i < _maxCardCount; ++i )
                     {
+                        if ( null == _gachaBoxShadow[i] )
+                        {
+                            continue;
+                        }
+
                         _gachaBoxShadow[i].gameObject.SetActive ( true );
                         _gachaBoxShadowTimer2[i].Init ( _shadowEndScale );
 
@@ -2895,8 +2901,8 @@ namespace JALRODEX
                 
             }
             /// <summary>
-            /// Starts at most one due event per frame. Events are added in time order in
-            /// InitMovieEvents.
+            /// Starts at most one due event per frame. Events are kept in the order InitMovieEvents
+            /// adds them, which need not be time order, so the due event is the one removed.
             /// </summary>
             private void UpdateWaitingEvents()
             {
@@ -2907,7 +2913,7 @@ namespace JALRODEX
                     if ( true == _waitingMovieEvents[i].CheckEventTime ( _counter.Count ) )
                     {
                         _waitingMovieEvents[i].Start();
-                        _waitingMovieEvents.RemoveAt( 0 );
+                        _waitingMovieEvents.RemoveAt( i );
                         break;
                     }
                 }
