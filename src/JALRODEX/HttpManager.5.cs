@@ -723,14 +723,11 @@ namespace JALRODEX
 
             if (severStatus.on)
             {
-                // Versions are compared as integers with the dots removed. For example, "1.2.3"
-                // becomes 123, and a client at 122 gets the new version popup.
-                int _serverVersion = int.Parse(severStatus.data.version.Replace(".", string.Empty));
-                int _clientVersion = int.Parse(GameSettings.Version.Replace(".", string.Empty));
-
+                // Versions are compared component by component as integers. For example, a client
+                // at "1.2.2" against a server at "1.2.3" gets the new version popup.
                 // An outdated client is stopped at the version popup, and the server status is not
                 // checked at all.
-                if (_clientVersion < _serverVersion)
+                if (CompareVersions(GameSettings.Version, severStatus.data.version) < 0)
                 {
                     UITitle.Instance.CreateNewVersionPopup();
                 }
@@ -754,6 +751,22 @@ namespace JALRODEX
                 // fields of the same reply.
                 ServerChecker.Instance.DeniedServer(severStatus.data.start, severStatus.data.end);
             }
+        }
+
+        private static int CompareVersions(string a, string b)
+        {
+            string[] x = a.Split('.');
+            string[] y = b.Split('.');
+            for (int i = 0; i < Math.Max(x.Length, y.Length); i++)
+            {
+                int p = i < x.Length ? int.Parse(x[i]) : 0;
+                int q = i < y.Length ? int.Parse(y[i]) : 0;
+                if (p != q)
+                {
+                    return p.CompareTo(q);
+                }
+            }
+            return 0;
         }
 
         static void OnStartAdventure(string result)
