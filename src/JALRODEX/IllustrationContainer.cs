@@ -480,7 +480,7 @@ namespace JALRODEX
     /// </summary>
     private void Update()
     {
-      if (Input.GetMouseButtonUp(0))
+      if (Input.GetMouseButtonUp(0) && _boxTransform.gameObject.activeSelf)
       {
         // Assumes the list is not empty; SetContent deactivates this object when it empties, which
         // stops Update.
