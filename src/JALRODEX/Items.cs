@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 
 namespace JALRODEX
@@ -1165,11 +1166,11 @@ namespace JALRODEX
 
                     if (isInteger)
                     {
-                        intValue = int.Parse(itemOptionInfo[1]);
+                        intValue = int.Parse(itemOptionInfo[1], CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        floatValue = float.Parse(itemOptionInfo[1]);
+                        floatValue = float.Parse(itemOptionInfo[1], CultureInfo.InvariantCulture);
                     }
 
                     ItemOptionInfo info = new ItemOptionInfo();
