@@ -113,8 +113,8 @@ namespace JALRODEX
         {
             PlayRecordType type = (PlayRecordType)missionData.clearType;
             PeriodType periodType = GetPeriodType(missionData.missionType);
-            // Exact equality, so a count that passed clearValue no longer counts as achieved.
-            bool achieve = this.playRecords[(int)periodType].GetCount(type) == missionData.clearValue;
+            // A count at or past clearValue counts as achieved.
+            bool achieve = this.playRecords[(int)periodType].GetCount(type) >= missionData.clearValue;
 
             return achieve;
         }
@@ -434,9 +434,8 @@ namespace JALRODEX
             if (LevelType.StepLevel != (LevelType)missionData.levelType)
                 return null;
             
-            // Pre-increment writes the next level back into missionData, so this call mutates the
-            // mission even when no next row is found.
-            int nextLevel = ++missionData.level;
+            // The next level is computed without changing missionData.
+            int nextLevel = missionData.level + 1;
             int currentClearType = missionData.clearType;
             int currentCharacterIndex = missionData.characterIndex;
             int currentNum = Tables.Instance.GetMission(missionData.missionIndex).Num;
