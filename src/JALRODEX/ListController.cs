@@ -49,8 +49,8 @@ namespace JALRODEX {
             }
         }
         /// <summary>
-        /// Static, so registrations outlive the component; a second Awake adds each handler again
-        /// and it then runs twice per call.
+        /// Static, so registrations outlive the component; a handler already registered for a type
+        /// is not added again.
         /// </summary>
         private static Dictionary<ListType, ListInfo> _listInfos = new Dictionary<ListType, ListInfo>();
 
@@ -97,6 +97,7 @@ namespace JALRODEX {
 			if (_listInfos.ContainsKey(type))
 			{
 				var info = _listInfos[type];
+				info.RefrashDelegate -= tempEvent;
 				info.RefrashDelegate += tempEvent;
 			}
 			else
@@ -115,6 +116,7 @@ namespace JALRODEX {
             if (_listInfos.ContainsKey(type))
             {
                 var info = _listInfos[type];
+                info.CheckNewFlag -= tempEvent;
                 info.CheckNewFlag += tempEvent;
             }
             else
