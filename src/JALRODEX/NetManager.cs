@@ -29,13 +29,15 @@ namespace JALRODEX
 				public static string RequestHash = string.Empty;
 				public static List<NetRequest> requestList = new List<NetRequest>();
 				/// <summary>
-				/// Contains uses reference equality on NetRequest, and Add always builds a new
-				/// object, so identical requests are never caught as duplicates.
+				/// A request counts as queued when one with the same type, subtype and
+				/// request text is already in the list.
 				/// </summary>
 				private static bool CheckExistRequest (NetRequest req)
 				{
-						if (requestList.Contains (req))
-								return true;
+						foreach (NetRequest r in requestList) {
+								if (r.type == req.type && r.subType == req.subType && r.request == req.request)
+										return true;
+						}
 						return false;
 				}
 				public static void Add (NetRequestType _type, string _reqString, NetRequestSubType _subType = NetRequestSubType.Unknown, string _hashKey = "")
