@@ -519,8 +519,7 @@ namespace JALRODEX
             }
 
             // When no slot matches, the value goes into the first empty slot only if achievement
-            // is nonzero; that slot keeps all-zero keys, so a later lookup finds it only with zero
-            // values.
+            // is nonzero; that slot takes the given stage index, difficulty and achievement as keys.
             if (!checkSame && achievement != 0)
             {
                 for (int i = 0; i < stageRecords.Length; i++)
@@ -528,6 +527,9 @@ namespace JALRODEX
                     if (stageRecords[i].EqualWithValues(0, 0, 0))
                     {
                         stageRecords[i].SetCount(StageRecordType.Achievement, value);
+                        stageRecords[i].stageIndex = stageIndex;
+                        stageRecords[i].difficulty = difficulty;
+                        stageRecords[i].achievement = achievement;
                         break;
                     }
                 }
