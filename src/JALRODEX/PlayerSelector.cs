@@ -22,8 +22,8 @@ namespace JALRODEX
                 if( _transform != null )
                 {
                     // On assignment the marker snaps to the pivot at a fixed height of 0.03 so it
-                    // sits just above the ground; LateUpdate then copies the full pivot position,
-                    // including its height.
+                    // sits just above the ground; LateUpdate then follows the pivot horizontally,
+                    // keeping that same height.
                     _transform.position = new Vector3(_pivot.position.x,0.03f, _pivot.position.z);
                 }
 
@@ -40,7 +40,7 @@ namespace JALRODEX
         {
             if( _transform != null && _pivot != null )
             {
-                _transform.position = _pivot.position;
+                _transform.position = new Vector3(_pivot.position.x,0.03f, _pivot.position.z);
             }
         }
 
