@@ -55,7 +55,10 @@ namespace JALRODEX
                     if (CharActivities.GetOurForces(_player).Count > 0)
                     {
                         _player.Leader = CharActivities.GetOurForces(_player)[0] as Player;
-                        _player.ShowLeaderMark(true);
+                        if (_player.Leader != null)
+                        {
+                            _player.Leader.ShowLeaderMark(true);
+                        }
                     }
                 }
             }
