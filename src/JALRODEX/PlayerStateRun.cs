@@ -186,7 +186,7 @@ namespace JALRODEX
             // After arriving, the follower repositions only if the selected player is neither
             // under manual control nor in RunCollision. Otherwise its destination keeps being
             // resent.
-            if (isArrived && player.SelectedPlayer.RunState != RunState.Manual && player.SelectedPlayer.CurrentState != PlayerState.RunCollision)
+            if (isArrived && player.SelectedPlayer != null && player.SelectedPlayer.RunState != RunState.Manual && player.SelectedPlayer.CurrentState != PlayerState.RunCollision)
             {
                 player.MakePlayerRunToPosition();
             }
