@@ -18,7 +18,7 @@ namespace JALRODEX
             _player.Animator.Play("idle", 0.3f, PlayMode.StopAll);
             _player.LockInput(true);
 
-            _player.SetCurrentState(PlayerState.None);
+            _player.SetCurrentState(this);
         }
 
         public override void OnUpdate()
