@@ -43,11 +43,10 @@ namespace JALRODEX
             if (popup != null)
             {
                 var temp = AppHelper.AddChild(POPUP_ROUTE, popup);
-                // This reads the component on the loaded prefab asset, not on the instance
-                // returned by AddChild.
-                if (popup.GetComponent<CommonPopup>() != null)
+                // This reads the component on the instance returned by AddChild.
+                if (temp.GetComponent<CommonPopup>() != null)
                 {
-                    popup.GetComponent<CommonPopup>().SetMethod(CommonPopup.CommonPopupState.SINGLE);
+                    temp.GetComponent<CommonPopup>().SetMethod(CommonPopup.CommonPopupState.SINGLE);
                 }
 
                 temp.name = name as string;
@@ -79,9 +78,9 @@ namespace JALRODEX
             if (popup != null)
             {
                 var temp = AppHelper.AddChild(POPUP_EVENT_ROUTE, popup);
-                if (popup.GetComponent<CommonPopup>() != null)
+                if (temp.GetComponent<CommonPopup>() != null)
                 {
-                    popup.GetComponent<CommonPopup>().SetMethod(CommonPopup.CommonPopupState.SINGLE);
+                    temp.GetComponent<CommonPopup>().SetMethod(CommonPopup.CommonPopupState.SINGLE);
                 }
 
                 temp.name = name as string;
