@@ -156,7 +156,7 @@ namespace JALRODEX
 
         /// <summary>
         /// The data layout is strict: base, duration, attack flag, status flag, change type, status
-        /// duration, two status weight values, DOT interval, status particle name, count, part
+        /// duration, status weight, activation chance, DOT interval, status particle name, count, part
         /// index, attack weight, delay, hit particle, critical hit particle, hit count, hit color,
         /// zone particle, zone count, then the bounds block.
         /// </summary>
@@ -200,10 +200,10 @@ namespace JALRODEX
                 return false;
             }
 
-            // A second value is read under the same key into _statusWeight, so the later value
-            // wins. The data must still contain both entries, or every field after them shifts by
+            // A second value is read under the same key into _activationRatio. The data must still
+            // contain both entries, or every field after them shifts by
             // one.
-            if (!IOHelper.Read(reader, ClassName + "::_statusWeight", ref _statusWeight))
+            if (!IOHelper.Read(reader, ClassName + "::_statusWeight", ref _activationRatio))
             {
                 return false;
             }
