@@ -1200,7 +1200,7 @@ namespace JALRODEX
 			{
 				// The current target is kept only while it is still inside the arc; otherwise the
 				// nearest enemy in the arc is chosen by squared distance.
-				if( _findTargetRange.IsInBounds( unit.Transform.position, unit.NavAgent.radius ) )
+				if( _findTargetRange.IsInBounds( unit.Transform.position, null != unit.NavAgent ? unit.NavAgent.radius : 0.0f ) )
 					return ( unit );
 				else
 					unit = null;
@@ -1211,7 +1211,7 @@ namespace JALRODEX
 
 			for( int i = 0; i < Enemys.Count; ++i )
 			{
-				if( _findTargetRange.IsInBounds( Enemys[i].Transform.position,  Enemys[i].NavAgent.radius ) )
+				if( _findTargetRange.IsInBounds( Enemys[i].Transform.position,  null != Enemys[i].NavAgent ? Enemys[i].NavAgent.radius : 0.0f ) )
 					EnemysTargetInRange.Add( Enemys[i] );
 			}
 

@@ -416,7 +416,7 @@ namespace JALRODEX
 			{
 				// The current target is kept if it is still in the arc; otherwise the nearest
 				// enemy in the arc is picked.
-				if (_findTargetRange.IsInBounds(target.Transform.position, target.NavAgent.radius))
+				if (_findTargetRange.IsInBounds(target.Transform.position, null != target.NavAgent ? target.NavAgent.radius : 0.0f))
 				{
 					return target;
 				}
@@ -434,7 +434,7 @@ namespace JALRODEX
 			//범위 안에 들어오지 않는 타겟을 제외
 			for (int i = 0; i < oppositeForces.Count; i++)
 			{
-				if (_findTargetRange.IsInBounds(oppositeForces[i].Transform.position, oppositeForces[i].NavAgent.radius))
+				if (_findTargetRange.IsInBounds(oppositeForces[i].Transform.position, null != oppositeForces[i].NavAgent ? oppositeForces[i].NavAgent.radius : 0.0f))
 				{
 					charactersInRange.Add(oppositeForces[i]);
 				}

@@ -78,7 +78,7 @@ namespace JALRODEX
 					else if (targetByList != null) {
 						// The range is extended by the target's radius and squared: a range of 3
 						// and a radius of 0.5 allow a squared distance of up to 12.25.
-						float skillRange2 = skillRange + targetByList.NavAgent.radius;
+						float skillRange2 = skillRange + (null != targetByList.NavAgent ? targetByList.NavAgent.radius : 0.0f);
 						skillRange2 *= skillRange2;
 						if ((user.Transform.position - targetByList.Transform.position).sqrMagnitude <= skillRange2) {
 							AddSelectedTarget (selectedTargets, targetByList);
@@ -148,7 +148,7 @@ namespace JALRODEX
 							continue;
 						}
 						// 判定
-						if (skillBounds.IsInBounds(eF.Transform.position, eF.NavAgent.radius)) {
+						if (skillBounds.IsInBounds(eF.Transform.position, null != eF.NavAgent ? eF.NavAgent.radius : 0.0f)) {
 							if (selectedTargets == null) {
 								return;
 							}
@@ -188,7 +188,7 @@ namespace JALRODEX
 			// 現在のターゲットが候補に存在するならこのままターゲットにする
 			if (skillTarget != null) {
 				// 使用者の射線内にいるかどうか
-				if (_findTargetRange.IsInBounds (skillTarget.Transform.position,skillTarget.NavAgent.radius)) {
+				if (_findTargetRange.IsInBounds (skillTarget.Transform.position,null != skillTarget.NavAgent ? skillTarget.NavAgent.radius : 0.0f)) {
 					return skillTarget;
 				}
 				skillTarget = null;
@@ -200,7 +200,7 @@ namespace JALRODEX
 			// 射線内にいる敵キャラを候補に加える
 			List<SkillUser> tempList = new List<SkillUser>();
 			for (int i = 0; i < enemys.Count; ++i) {
-				if (_findTargetRange.IsInBounds (enemys[i].Transform.position, enemys[i].NavAgent.radius)) {
+				if (_findTargetRange.IsInBounds (enemys[i].Transform.position, null != enemys[i].NavAgent ? enemys[i].NavAgent.radius : 0.0f)) {
 					tempList.Add (enemys [i]);
 				}
 			}
