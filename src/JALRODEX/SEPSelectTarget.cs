@@ -72,7 +72,9 @@ namespace JALRODEX
 					SkillUser targetByList = HasDelegateIndex ? _delegatorEvent.Target : user.Target;
 					// 使用者がボスなら候補を設定
 					if (user == CharActivities.Boss) {
-						AddSelectedTarget (selectedTargets, targetByList);
+						if (targetByList != null) {
+							AddSelectedTarget (selectedTargets, targetByList);
+						}
 					}
 					// 存在するならターゲットが射程範囲内にいるかどうかの判定
 					else if (targetByList != null) {
