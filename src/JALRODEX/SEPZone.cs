@@ -139,7 +139,7 @@ namespace JALRODEX
                     continue;
 
                 // With IsAttack false the list holds allies but nothing is ever hit.
-                if (Definition.IsAttack && _bounds.IsInBounds(_users[i].Transform.position, _users[i].NavAgent.radius))
+                if (Definition.IsAttack && _bounds != null && _bounds.IsInBounds(_users[i].Transform.position, _users[i].NavAgent.radius))
                 {
                     _users[i].OnAttacked(_owner, _sepAttack, false);
                 }
