@@ -1157,9 +1157,8 @@ namespace JALRODEX
             // Cleared first so DidRankTableReceive reports false until every band has been built.
             _didRankTableInitialize = false;
 
-            // The arrays are sized only on the first call. A later call with a longer data array
-            // would index past the end of _rankRange.
-            if (RankTableData == null)
+            // The arrays are sized on the first call and again whenever the number of ranks changes.
+            if (RankTableData == null || _rankRange == null || _rankRange.Length != data.Length)
             {
                 RankTableData = new RankTableData[data.Length];
                 _rankRange = new SimpleRange<int>[data.Length];
