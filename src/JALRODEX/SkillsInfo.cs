@@ -231,12 +231,18 @@ namespace JALRODEX
         }
 		
 		/// <summary>
-		/// The type is stored and the reservation set even when the index is rejected, leaving the
-		/// previous _current and indices in place. A negative index passes the length check and
+		/// A rejected index changes nothing: the type, _current, indices and reservation stay as
+		/// they were. A negative index passes the length check and
 		/// then throws on access.
 		/// </summary>
 		public void Use(UserBattleType type, int index)
 		{
+			SkillInfo[] table = _skills[type == UserBattleType.Attack ? Skill.Attack1 : Skill.Attack2];
+			if(null == table || table.Length <= index)
+			{
+				return;
+			}
+
 			_type = type;
 
 			if (IsAttack)
