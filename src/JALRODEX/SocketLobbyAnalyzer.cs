@@ -16,9 +16,8 @@ namespace JALRODEX
 			var sReceive = e.data.ToString();
 			SocketLobbyProtocol.ResJoin res = JsonConvert.DeserializeObject<SocketLobbyProtocol.ResJoin>(sReceive);
 
-			// The reply is treated as a failure whenever its raw text contains "fail" anywhere, so
-			// any field value holding that word also takes this branch.
-			if (sReceive.Contains("fail") == true)
+			// The reply is treated as a failure when it carries a "fail" object.
+			if (res.fail != null)
 			{
 				// {"fail":{"type":1}}
 				// type  0 : soket server 와의 통신 에러
