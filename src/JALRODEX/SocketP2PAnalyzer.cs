@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -295,9 +296,9 @@ namespace JALRODEX
                 JSONObject jsonObject = e.data;
             int sessId = (int)jsonObject.GetField("sessId").n;
 
-            // The wire field is "resistDuration" with a capital D. float.Parse uses the current
-            // culture, so a locale with a comma decimal separator can misread "1.5".
-            float resistduration = float.Parse(jsonObject.GetField("resistDuration").ToString());
+            // The wire field is "resistDuration" with a capital D. float.Parse uses the invariant
+            // culture, so a dot is always read as the decimal separator.
+            float resistduration = float.Parse(jsonObject.GetField("resistDuration").ToString(), CultureInfo.InvariantCulture);
             BattleManager.OnPlayerRevival(sessId, resistduration);
         }
 
@@ -551,10 +552,10 @@ namespace JALRODEX
         {
             JSONObject jsonObject = e.data;
 
-            // Shield values are parsed as floats with culture-sensitive float.Parse, unlike the
+            // Shield values are parsed as floats with invariant-culture float.Parse, unlike the
             // integer shield in OnBossDamage.
-            float shield = float.Parse(jsonObject.GetField("shield").ToString());
-            float maxshield = float.Parse(jsonObject.GetField("maxShield").ToString());
+            float shield = float.Parse(jsonObject.GetField("shield").ToString(), CultureInfo.InvariantCulture);
+            float maxshield = float.Parse(jsonObject.GetField("maxShield").ToString(), CultureInfo.InvariantCulture);
 
             EnemyManager.OnBossShield(shield, maxshield);
         }
@@ -587,7 +588,7 @@ namespace JALRODEX
             StatusChangerType type = (StatusChangerType)(int)jsonObject.GetField("type").n;
             // change uses float.Parse on the text form, while duration uses the .f accessor. The
             // two fields can therefore react differently to the same formatting.
-            float change = float.Parse(jsonObject.GetField("change").ToString());
+            float change = float.Parse(jsonObject.GetField("change").ToString(), CultureInfo.InvariantCulture);
             float duration = jsonObject.GetField("duration").f;
 
             BattleManager.OnChangeStatus(bEnemy, index, type, change, duration);
