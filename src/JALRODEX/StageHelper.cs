@@ -922,11 +922,11 @@ namespace JALRODEX
  		}		
  
  		/// <summary>
- 		/// 100자리 숫자. 난이도를 찾습니다.
+ 		/// 10자리 숫자. 난이도를 찾습니다.
  		/// </summary>
  		public static int GetWorldDifficulty( int worldIndex )
  		{
-			int value = worldIndex / 100 % 10;
+			int value = worldIndex / 10 % 10;
 			return value;
  		}
 
