@@ -72,6 +72,7 @@ namespace JALRODEX
             OnPvPFinished,
             OnEmoji
         };
+        private static readonly OnWhateverDelegate[] DefaultDelegators = Delegators;
 
         public static byte[] Buffer
         {
@@ -114,6 +115,7 @@ namespace JALRODEX
         public static bool Ready(int bufferSize)
         {
             _buffer = new byte[bufferSize];
+            Delegators = DefaultDelegators;
             if (_buffer == null)
                 return false;
 
@@ -136,7 +138,7 @@ namespace JALRODEX
 		}
 
 		/// <summary>
-		/// Delegators is nulled as well, so Analyze must not run after Cleanup.
+		/// Delegators is nulled as well, so Analyze must not run after Cleanup until Ready is called again.
 		/// </summary>
 		public static void Cleanup()
 		{
