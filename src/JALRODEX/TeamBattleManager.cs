@@ -117,16 +117,16 @@ namespace JALRODEX
 				return;
 
 			int difficulty = StageHelper.GetTeamBattleDifficulty(stageIndex);
-			// The text key depends only on whether the list was empty, not on the battle mode.
+			// The text key depends on the battle mode.
 			if (_noticeList.Count == 0)
 			{
-				string text = GetStringFromTable(27051) + UILobbyTeamBattle.GetDifficultyString(difficulty);
+				string text = GetStringFromTable(type == BattleMode.Boss ? 27051 : 27052) + UILobbyTeamBattle.GetDifficultyString(difficulty);
 				TeamBattleNoticeData data = new TeamBattleNoticeData(nickname, text, type, roomId, stageIndex);
 				_noticeList.Add(data);
 			}
 			else
 			{
-				string text = GetStringFromTable(27052) + UILobbyTeamBattle.GetDifficultyString(difficulty);
+				string text = GetStringFromTable(type == BattleMode.Boss ? 27051 : 27052) + UILobbyTeamBattle.GetDifficultyString(difficulty);
 				TeamBattleNoticeData data = new TeamBattleNoticeData(nickname, text, type, roomId, stageIndex);
 				_noticeList[0] = data;
 			}
