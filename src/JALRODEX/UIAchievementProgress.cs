@@ -443,7 +443,7 @@ namespace JALRODEX
             stageAchievementRewardPopup.SetReceiveReward(RequestReward);
 
             // 보상 상자와 별 보상창 우선순위 조절.
-            stageAchievementRewardPopup.RectTransform.SetSiblingIndex(stageAchievementRewardPopup.RectTransform.childCount - 1);
+            stageAchievementRewardPopup.RectTransform.SetAsLastSibling();
 
             ShowBackgroundButton();
         }

@@ -262,6 +262,11 @@ namespace UnityEngine
 			}
 		}
 
+		public void SetAsLastSibling()
+		{
+			SetSiblingIndex(int.MaxValue);
+		}
+
 		internal void TakeOver(Transform old)
 		{
 			_gameObject = old._gameObject;
