@@ -345,7 +345,11 @@ namespace JALRODEX
 
             // Wraps over the carousel banners only, because the first two are fixed. With 5
             // banners the divisor is 3, so index 2 goes to 3 and then back to 0. With exactly two
-            // banners the divisor is 0 and the modulo throws.
+            // banners there is no carousel banner, so nothing slides.
+            if (maxElementIndex <= 0)
+            {
+                return;
+            }
             _currentElementIndex %= maxElementIndex;
             
             // Forces the circular scroll onto the new index until the next drag ends and clears
