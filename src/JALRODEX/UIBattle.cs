@@ -1395,12 +1395,12 @@ namespace JALRODEX
 
         public void SwitchPlayerAndSkillControllerMoveForwardInPvP()
         {
-            _uiPlayerMan.SwitchPlayerAndSkillControllerMoveForward();
+            _uiPvPPlayerMan.SwitchPlayerAndSkillControllerMoveForward();
         }
 
         public void SwitchPlayerAndSkillControllerMoveBackwardInPvP()
         {
-            _uiPlayerMan.SwitchPlayerAndSkillControllerMoveBackward();
+            _uiPvPPlayerMan.SwitchPlayerAndSkillControllerMoveBackward();
         }
 
         public void SetExtraSkillGaugeRatio(float value)
