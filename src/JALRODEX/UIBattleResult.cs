@@ -1185,10 +1185,10 @@ namespace JALRODEX
                         Random.Range((int)(_exp * 0.01f), (int)(_exp * 0.03f));
                     // Once the target is reached the increment is forced to 0, so later calls add
                     // nothing to the players.
-                    increment = (this._totalExp >= this._current) ? 0 : increment;
+                    increment = (this._totalExp >= this._current) ? 0 : System.Math.Min(increment, this._current - this._totalExp);
                     this._totalExp += increment;
-                    // Clamp so the count never passes the target; with steps of 1 or 2 it can
-                    // overshoot by at most 1.
+                    // Clamp so the count never passes the target; the step above is already
+                    // limited to the remainder.
                     if (this._totalExp > this._current)
                         this._totalExp = this._current;
 
