@@ -74,6 +74,7 @@ namespace JALRODEX
 						_optionTitle.text = Tables.Instance.GetString((int)StringIndex.CreateMaterial_Option);
 						_options.SetActive(true);
 						_costumeDesc.gameObject.SetActive(true);
+						_textGroup.gameObject.SetActive(true);
 						TRCostume costume = Tables.Instance.GetCostume(itemIndex);
 						_costumeDesc.text = Tables.Instance.GetString(costume.DescIndex);
 						_itemName.text = Tables.Instance.GetString(costume.NameIndex);
