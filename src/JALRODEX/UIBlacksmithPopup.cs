@@ -71,9 +71,8 @@ namespace JALRODEX {
         [SerializeField]
         private Image _strikethrough;
         /// <summary>
-        /// Multiplier applied to every material amount. 1 means no discount. It is only changed by
-        /// a material bonus event and is never reset to 1 here, so an earlier event value stays in
-        /// effect for later item popups.
+        /// Multiplier applied to every material amount. 1 means no discount. It is set by a
+        /// material bonus event and reset to 1 when no such event is active.
         /// </summary>
         private float _materialUsageRatio = 1;
         [SerializeField]
@@ -523,10 +522,11 @@ namespace JALRODEX {
             _freeCostumePopup.DestroyPopup();
         }
         /// <summary>
-        /// Cancelling unlocks the buttons, but IsFrameAnimating stays true here.
+        /// Cancelling unlocks the buttons and clears IsFrameAnimating.
         /// </summary>
         private void OnCancelFreeCostume() {
             _freeCostumePopup.DestroyPopup();
+            LobbyManager.Instance.IsFrameAnimating = false;
             CreateBtn.enabled = true;
             CloseBtn.enabled = true;
         }
@@ -613,6 +613,7 @@ namespace JALRODEX {
 
                 _eventText.text = string.Format(GetStringFromTable(600014), discountRatio * 100);
             } else {
+                _materialUsageRatio = 1;
                 _materialEventIcon.gameObject.SetActive(false);
             }
 
@@ -621,8 +622,8 @@ namespace JALRODEX {
                 int originalCost = TargetBlacksmith.BlacksmithCost;
                 int discountedCost = Mathf.CeilToInt(originalCost * eventValue);
 
-                // Without a cost event, the struck-through original price and its line are not
-                // hidden here.
+                // Without a cost event, the struck-through original price and its line are
+                // hidden in the else branch.
                 _originalCostValue.text = originalCost.ToString();
                 CostValue.text = discountedCost.ToString();
 
@@ -633,6 +634,8 @@ namespace JALRODEX {
                 float discountRatio = 1 - trCost.EventValue;
                 _eventText.text = string.Format(GetStringFromTable(600013), discountRatio * 100);
             } else {
+                _originalCostValue.text = string.Empty;
+                _strikethrough.gameObject.SetActive(false);
                 _costEventIcon.gameObject.SetActive(false);
             }
 
@@ -648,6 +651,8 @@ namespace JALRODEX {
         }
 
         private void HideEventFlags() {
+            _originalCostValue.text = string.Empty;
+            _strikethrough.gameObject.SetActive(false);
             _materialEventIcon.gameObject.SetActive(false);
             _costEventIcon.gameObject.SetActive(false);
             _eventFlag.SetActive(false);
