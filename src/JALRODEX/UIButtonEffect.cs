@@ -143,17 +143,18 @@ namespace JALRODEX
 	            return;
 	        }
 			_isBegan = false;
-			_image.sprite = _animSprite[index++];
-			// Resets when reaching Length - 1, so the last sprite is never shown; that resets
-			// before index can run past the array.
-			if (index == _animSprite.Length - 1)
+			// Resets on the call after the last sprite has been shown, before index can run
+			// past the array.
+			if (index >= _animSprite.Length)
 			{
 				index = 0;
 				_image.sprite = _animSprite[index];
 				_isAnimating = false;
 				_isDelay = true;
 				_isLoopComplete = true;
+				return;
 			}
+			_image.sprite = _animSprite[index++];
 		}
 
 		IEnumerator WaitSec(float waitTime)
