@@ -163,9 +163,8 @@ namespace JALRODEX
 
         public void OnRightArrowClicked(UIScrollView scrollView)
         {
-            // The guard lets the index reach _openedChapterCount - 1 and read index + 1, which
-            // equals _openedChapterCount.
-            if (_currentChapterCollectionIndex >= _openedChapterCount)
+            // Already at the last opened chapter, so there is nothing to the right.
+            if (_currentChapterCollectionIndex >= _openedChapterCount - 1)
             {
                 return;
             }
@@ -292,8 +291,8 @@ namespace JALRODEX
                 _chapterScrollRanges = new SimpleRange<float>[openedChapterCount];
             }
 
-            // With one opened chapter this divides by zero and gives infinite bounds.
-            float separatedScrollRange = 1.0f / (openedChapterCount - 1f);
+            // With one opened chapter the step is taken as the whole range.
+            float separatedScrollRange = 1.0f / Mathf.Max(openedChapterCount - 1f, 1f);
             float halfSeparatedScrollRange = separatedScrollRange * 0.5f;
             for (int i = 0; i < openedChapterCount; i++)
             {
@@ -354,7 +353,7 @@ namespace JALRODEX
         /// </summary>
         private float GetChapterPositionFromScroll(int chapterIndex)
         {
-            float separatedScrollRange = 1.0f / (_openedChapterCount - 1f);
+            float separatedScrollRange = 1.0f / Mathf.Max(_openedChapterCount - 1f, 1f);
             float halfSeparatedScrollRange = separatedScrollRange * 0.5f;
 
             int chapterNumber = StageHelper.GetChapterNumberFromPack(chapterIndex) - 1;
