@@ -188,7 +188,7 @@ namespace JALRODEX
             _startSweepButtonName.text = Tables.Instance.GetString(30131);
 
             var stage = Sharing.CurrentStageDefinition;
-            if (stage == null) { DebugText(); }
+            if (stage == null) { DebugText(); return; }
 
 			// Enemy slots beyond the stage's monster count are hidden. Monsters beyond the slot
 			// count are not shown.

@@ -233,6 +233,7 @@ namespace JALRODEX
             if (stage == null )
             {
                 DebugText();                
+                return;
             }
 
             // Title
