@@ -198,7 +198,7 @@ namespace JALRODEX
 
             // Entry 0 holds the highest reached stage, and that stage becomes current. With no
             // entries, the current stage is left unchanged.
-            if ( _stageList != null && 0 < _stageList.Count )
+            if ( _stageList != null && 0 < index )
             {
                 Sharing.SetCurrentStage( _stageList[0].StageNum );
             }
