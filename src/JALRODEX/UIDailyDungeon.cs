@@ -96,6 +96,8 @@ namespace JALRODEX
                     coverObj.SetActive(false);
                 }
             }
+
+            uiDungeon.SetAnotherStage(dayOfTheWeek);
         }
 
         /// <summary>
