@@ -98,7 +98,7 @@ namespace JALRODEX
         }
 
         /// <summary>
-        /// Unlike Start, this leaves attack power texts and button labels as set before.
+        /// Unlike Start, this leaves attack power titles and button labels as set before.
         /// </summary>
         public void SetAnotherStage(int dayNum)
         {
@@ -124,6 +124,7 @@ namespace JALRODEX
 
                 bgImgs[i].sprite = AssetBundleLoader.Instance.LoadSprite(levelFrame[i]);
                 frameImgs[i].sprite = AssetBundleLoader.Instance.LoadSprite("dailyStage_frame_monsterpanel");
+                attackPowerValue[i].text = currentStage.RecommendedAttackPower.ToString();
                 bgImgs[i].SetNativeSize();
                 levelIcons[i].SetNativeSize();
             }
