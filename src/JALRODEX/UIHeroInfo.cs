@@ -222,7 +222,6 @@ namespace JALRODEX
             {
                 this._charName.text = this._charInfo.Definition.Name + " +" + this._charInfo.Reinforce.ToString(); //강화+ 캐릭터 이름 [Ex. 만도 +10]
             }
-            this._charName.text = this._charInfo.Definition.Name; //캐릭터 이름
             this._charLv.text = this._charInfo.Level.ToString(); //캐릭터 레벨
             var status = this._charInfo.GetStatus(StatusModification.All, false);
 
