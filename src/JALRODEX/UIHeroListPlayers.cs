@@ -233,9 +233,9 @@ namespace JALRODEX
                 _cards.Add(card);
             }
 
-            // The width comes from x, the number of cards in the last row, plus a margin of 50 on
-            // each side. The height stays 0.
-            _contentTransform.sizeDelta = new Vector2((HorzGap + HorzWidth) * (x) + HorzFirstGap * 2, 0);
+            // The width comes from the widest row (MaxRow once a row has wrapped, otherwise x),
+            // plus a margin of 50 on each side. The height stays 0.
+            _contentTransform.sizeDelta = new Vector2((HorzGap + HorzWidth) * (y > 0 ? MaxRow : x) + HorzFirstGap * 2, 0);
 
         }
 
