@@ -50,6 +50,8 @@ namespace JALRODEX
 
 		private bool isCoroutineRun;
 
+		private Coroutine _hideRoutine;
+
 		public static UIIndicator Instance
 		{
 			get
@@ -125,7 +127,11 @@ namespace JALRODEX
 		{
 			if (!string.IsNullOrEmpty(state))
 			{
-				StopCoroutine(HideCoroutine());
+				if (_hideRoutine != null)
+				{
+					StopCoroutine(_hideRoutine);
+					_hideRoutine = null;
+				}
 				_circle.SetActive(true);
 				btnRetry.SetActive(false);
 				btnReset.SetActive(false);
@@ -141,7 +147,7 @@ namespace JALRODEX
 			else if (IsActivated && !isCoroutineRun && isLoading)
 			{
 				isCoroutineRun = true;
-				StartCoroutine(HideCoroutine());
+				_hideRoutine = StartCoroutine(HideCoroutine());
 			}
 		}
 
@@ -183,7 +189,7 @@ namespace JALRODEX
 
 		public void Show(IndicatorState state)
 		{
-			if (isLoading = true)
+			if (state == IndicatorState.Length || state == IndicatorState.Fail)
 			{
 				// Length is the hide request; Fail runs the fail sequence instead of looking up a
 				// state string.
@@ -194,7 +200,8 @@ namespace JALRODEX
 				}
 				if (state == IndicatorState.Fail)
 				{
-					if (IsActivated && !isCoroutineRun && isLoading)
+					// Also when nothing was loading: a failed request waits for retry.
+					if (IsActivated && !isCoroutineRun)
 					{
 						isCoroutineRun = true;
 						StartCoroutine(HideWithFailCoroutine());
