@@ -196,7 +196,7 @@ namespace JALRODEX
             {
                 _itemIcon.sprite = _dummySprite;
             }
-            else
+            else if (_item != null)
             {
                 _itemIcon.sprite = AssetBundleLoader.Instance.LoadSprite(_item.Path);
                 nGrade = _item.Definition.Grade;                
