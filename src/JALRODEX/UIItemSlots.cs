@@ -43,13 +43,16 @@ namespace JALRODEX
 				Item item = playerSelf.GetItem((ItemType)i);
 				if (item == null)
 				{
-					// An empty slot leaves its previous sprite as it was; the result of this check
-					// is not used.
+					// An empty slot clears its previous sprite and can only be selected while
+					// an equipable item of its type is left.
 					bool bEuipableItemLeft = Items.Instance.IsEquipableItemLeft((ItemType)i);
+					_slots[i].image.sprite = null;
+					_slots[i].interactable = bEuipableItemLeft;
 				}
 				else
 				{
 					_slots[i].image.sprite = item.SmallIcon;				
+					_slots[i].interactable = true;
 				}
 			}
 
