@@ -239,7 +239,7 @@ namespace JALRODEX
 			// Stage achievement missions count as achieved once userValue reaches 1, whatever
 			// clearValue holds; the growth and plain branches below use the same comparison
 			// against clearValue.
-			if (this._missionMan.IsStageAchievementRelative(this.GetCurrentPlayRecordType()))
+			if (this._missionMan.IsStageAchievementRelative((PlayRecordType)data.clearType))
 			{
 				isAchieve = data.userValue >= StageAchievementClearValue;
 			}
