@@ -48,7 +48,8 @@ namespace JALRODEX
 						return;
 					},
 					false,
-					null);
+					null,
+					ld: (msg) => HideIndicator ());
 
 				// Parents with worldPositionStays false so the view takes local placement under
 				// _contentRoot.

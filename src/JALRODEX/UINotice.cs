@@ -49,7 +49,7 @@ namespace JALRODEX
                 {
                     return;
                 },
-                false, null);
+                false, null, ld: msg => HideIndicator());
                 _webViewObject.transform.SetParent(Rect_Notice, false);
                 gameObject.SetActive(true);
                 // The bottom margin of one eighth of the screen leaves room for BarImage, which is
