@@ -115,6 +115,7 @@ namespace JALRODEX
             }
 
             _faceColorChanger.Update(_face.image.color, this.DefaultColor, 0.5f);
+            _face.image.color = _faceColorChanger.Current;
         }
 
         /// <summary>
@@ -171,6 +172,7 @@ namespace JALRODEX
         public void OnAlive()
         {
             _face.image.color = this.AliveColor;
+            _faceColorChanger.StartChange(this.AliveColor, this.AliveColor, 1);
             _name.color = this.AliveColor;
 
             MakeHPGaugeBeAlive();
@@ -703,10 +705,16 @@ namespace JALRODEX
         {
             private Color _velocity;
             private Color _target;
+            private Color _current;
 
             public Color Target
             {
                 get { return _target; }
+            }
+
+            public Color Current
+            {
+                get { return _current; }
             }
 
             /// <summary>
@@ -761,6 +769,8 @@ namespace JALRODEX
                         this.StartChange(currentColor, resetColor, resetDuration);
                     }
                 }
+
+                _current = currentColor;
             }
         }
     }
