@@ -281,7 +281,8 @@ namespace JALRODEX
 					uiQuestRecord = CreateQuestRecord();
 				}
 				
-				CreateNormalQuest(questData, uiQuestRecord);
+				if(questData.clearType != 25)
+					CreateNormalQuest(questData, uiQuestRecord);
 				
 				if (i == (totalLength - 1))
 				{
