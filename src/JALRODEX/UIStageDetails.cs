@@ -53,8 +53,10 @@ namespace JALRODEX
 
 			public void Set(TRStage stage)
 			{
-				_title.text = stage.Name;
-				_desc.text = stage.Desc;
+				if (_title != null)
+				{ _title.text = stage.Name; }
+				if (_desc != null)
+				{ _desc.text = stage.Desc; }
 			}
 		}
 
