@@ -162,7 +162,15 @@ namespace JALRODEX
                 {
                     // This runs after RearrangeIcons, so the count and positions are already
                     // compacted and the promoted icon takes the next free slot.
-                    AddStatusChangerIconFromInvisibleList();
+                    while (_activities.Count < _icons.Length && _buffIconCount < BuffIconCountLimit)
+                    {
+                        int countBefore = _activities.Count;
+                        AddStatusChangerIconFromInvisibleList();
+                        if (_activities.Count == countBefore)
+                        {
+                            break;
+                        }
+                    }
                 }
 
                 // Queued entries keep counting down while hidden. Any that expire are dropped
@@ -285,8 +293,7 @@ namespace JALRODEX
                 }
             }
 
-            // No queued effect moves up here. Promotion happens only when Update finds an icon
-            // expiring on a full list.
+            // When a visible icon is removed, the oldest queued effect moves into the freed slot.
             if (!bFoundInActivities)
             {
                 if (_notNotifiedChangers == null)
@@ -307,6 +314,7 @@ namespace JALRODEX
             else
             {
                 RearrangeIcons();
+                AddStatusChangerIconFromInvisibleList();
             }
         }
 
