@@ -111,6 +111,7 @@ namespace JALRODEX
                 _topDeco.SetActive(true);
                 _topDecoFail.SetActive(false);
                 HideRevivalInfo();
+                _rewardInfo.SetActive(true);
                 if (doesPartyRankInfoShow)
                 {
                     ShowPartyRankInfo();
