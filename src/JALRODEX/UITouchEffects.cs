@@ -54,6 +54,8 @@ namespace JALRODEX
                 effect.OnCompletedCallback = new OnSimpleMessageDelegate(OnCompleted);
                 _pool.Add(effect);
             }
+
+            TouchHelper.Instance.OnTouchBeganCallback = OnTouchBegan;
         }
 
         void OnDestroy()
