@@ -189,6 +189,7 @@ namespace JALRODEX
 			ClearWorlds();
 			ClearEffects();
 			ClearWorldEffects();
+			Deactive();
 
 			CreateWorlds();
 
