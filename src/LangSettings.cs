@@ -36,11 +36,11 @@ public static class LangSettings
   }
 
   /// <summary>
-  /// Writes the current language, defaulting to Chinese, and never reads the saved value back.
+  /// Loads the saved language, defaulting to Chinese when none was saved.
   /// </summary>
   public static void Initialize()
   {
-    PlayerPrefs.SetInt("Language", (int)_current);
+    _current = (Lang)PlayerPrefs.GetInt("Language", (int)_current);
   }
 
   public static void Save()
