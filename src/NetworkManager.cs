@@ -115,7 +115,17 @@ public abstract class NetworkManager : MonoBehaviour
     /// </summary>
     private void OnConnectCompleted(IAsyncResult ar)
     {
-        _socket.EndConnect(ar); 
+        Socket socket = (Socket)ar.AsyncState;
+        try
+        {
+            socket.EndConnect(ar);
+        }
+        catch (SocketException)
+        {
+        }
+        catch (ObjectDisposedException)
+        {
+        }
     }
   
 
@@ -188,8 +198,13 @@ public abstract class NetworkManager : MonoBehaviour
 
             _socket.NoDelay = true;
 
-            // Name resolution blocks the main thread, and only the first address is tried.
-            IPAddress ipAddr = Dns.GetHostAddresses(_hostName)[0];
+            // Name resolution blocks the main thread, and only the first IPv4 address is tried.
+            IPAddress ipAddr = Array.Find(Dns.GetHostAddresses(_hostName), a => a.AddressFamily == AddressFamily.InterNetwork);
+            if (null == ipAddr)
+            {
+                Disconnect(false);
+                return false;
+            }
             StartCoroutine(CheckConnectingSynchronized(_socket.BeginConnect(ipAddr, _port, new AsyncCallback(OnConnectCompleted), _socket)));
         }
 

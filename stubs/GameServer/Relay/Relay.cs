@@ -24,10 +24,10 @@ namespace GameServer
 			_pvpListener = Listen(new IPEndPoint(address, PvPPort), pvp.Serve);
 		}
 
-		// Listens on the host's first address, as the game's NetworkManager connects to it.
+		// Listens on the host's first IPv4 address, as the game's NetworkManager connects to it.
 		public static Relay Start(string host)
 		{
-			return new Relay(Dns.GetHostAddresses(host)[0]);
+			return new Relay(Array.Find(Dns.GetHostAddresses(host), a => a.AddressFamily == AddressFamily.InterNetwork));
 		}
 
 		public void Stop()
