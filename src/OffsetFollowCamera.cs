@@ -168,6 +168,7 @@ public class OffsetFollowCamera : MonoBehaviour
     private int _darkChangeCullingMask;
 
     private bool _isShaking;
+    private bool _isVectorShaking;
 
     // 튜토리얼 예외처리를 위한 변수.
     private float _positionOffsetValue = 0f;
@@ -535,10 +536,18 @@ public class OffsetFollowCamera : MonoBehaviour
     {
         if (null != _shake.Routine)
         {
-            // Ends the shake early without running its tail, so _isShaking and the level stay as
-            // the stopped routine left them.
+            // Ends the shake early and restores the state its tail would have reset.
             StopCoroutine(_shake.Routine);
             _shake.Routine = null;
+            if (_isVectorShaking)
+            {
+                _isVectorShaking = false;
+                TimeHelper.SetTimeScaleImmediately(1);
+                if (null != BattleManager.Instance)
+                    BattleManager.Instance.SetTimeScaleType(TimeScaleType.PlayingSkillEnd);
+            }
+            _shake.Level = -1;
+            _isShaking = false;
             _shake.offsetX = 0f;
             _shake.offsetY = 0f;
             _shake.offsetZ = 0f;
@@ -619,6 +628,7 @@ public class OffsetFollowCamera : MonoBehaviour
     IEnumerator DoShakeWithVector(float duration, Vector3 range, int level)
     {
         _isShaking = true;
+        _isVectorShaking = true;
 
         float destTime = Time.time + duration;
 
@@ -658,8 +668,8 @@ public class OffsetFollowCamera : MonoBehaviour
 
         }
 
-        // Skill start and end time-scale states are paired around the loop; stopping the coroutine
-        // early skips the end state.
+        // Skill start and end time-scale states are paired around the loop; StopShake sets the end
+        // state when it stops the coroutine early.
         if(null != BattleManager.Instance)
             BattleManager.Instance.SetTimeScaleType(TimeScaleType.PlayingSkillStart);
 
@@ -723,6 +733,7 @@ public class OffsetFollowCamera : MonoBehaviour
             }
         }
 
+        _isVectorShaking = false;
         if (null != BattleManager.Instance)
             BattleManager.Instance.SetTimeScaleType(TimeScaleType.PlayingSkillEnd);
         
