@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Base table record: every text and binary row starts with the Int32 index, and derived readers
@@ -118,8 +119,8 @@ public class TRFoundation
 
 		for (int i = 0; i < result.Length; ++i)
 		{
-			// Uses the current culture's number format.
-			if (!float.TryParse(numStrs[i], out result[i]))
+			// Uses the invariant culture's number format.
+			if (!float.TryParse(numStrs[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result[i]))
 			{
 				return null;
 			}
@@ -142,8 +143,8 @@ public class TRFoundation
 
 		Vector2[] result = new Vector2[2];
 		
-		result[(int)TRValue.TR_MINMAX.MIN] = new Vector2(float.Parse(numStrs[0]), float.Parse(numStrs[1]));
-		result[(int)TRValue.TR_MINMAX.MAX] = new Vector2(float.Parse(numStrs[2]), float.Parse(numStrs[3]));
+		result[(int)TRValue.TR_MINMAX.MIN] = new Vector2(float.Parse(numStrs[0], CultureInfo.InvariantCulture), float.Parse(numStrs[1], CultureInfo.InvariantCulture));
+		result[(int)TRValue.TR_MINMAX.MAX] = new Vector2(float.Parse(numStrs[2], CultureInfo.InvariantCulture), float.Parse(numStrs[3], CultureInfo.InvariantCulture));
 		
 		return result;
 	}
