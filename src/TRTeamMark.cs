@@ -375,8 +375,8 @@ public class TRTeamMark : TRFoundation
         {
             return false;
         }
-        // ParseEnum is not called on this path. The enum fields and the per-slot arrays stay at
-        // their defaults, and the array properties return null, after a text load.
+        // This builds the enums and slot arrays from the fields just read, as ReadBinary does.
+        ParseEnum();
         return true;
     }
 
