@@ -179,9 +179,9 @@ public class Tables
       _tables[(int)TableType.String] = null;
       _tables = null;
     }
-    // Its return value is ignored; a failed string load leaves a null String slot but the array
-    // still exists and loading continues.
-    InitializeOnlyStringTable();
+    // A failed string load leaves a null String slot, so the full load stops here.
+    if (!InitializeOnlyStringTable())
+      return false;
 
     if (_tables == null)
     {
