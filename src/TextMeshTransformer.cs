@@ -115,7 +115,7 @@ public class TextMeshTransformer : MonoBehaviour
                         // 단일 타입 연산이고
                         if ((_current[i].Info.Duration == 0) ||
                         // 해당 타입 연산이 없다면
-                            ((int)type < _bDoings.Length && !_bDoings[(int)type]))
+                            ((int)type >= _bDoings.Length || !_bDoings[(int)type]))
                         {
                             // 연산의 시간이 0이라면
                             if (_current[i].Info.Duration == 0)
@@ -316,10 +316,11 @@ public class TextMeshTransformer : MonoBehaviour
                 _current[i].IsDone = false;
             }
         }
+        // Coroutines still running from an earlier transform are stopped here, and the flags are
+        // cleared for the new transform.
+        StopAllCoroutines();
         for (int i = 0; i < _bDoings.Length; ++i )
         {
-            // Clearing the flags makes any coroutine still running from an earlier transform leave
-            // its loop on its next frame.
             _bDoings[i] = false;
         }
     }
