@@ -155,9 +155,15 @@ public class TouchHelper : MonoBehaviour
         // 초기화
         InitMobile();
 
+        if (_instance != null && _instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+
         DontDestroyOnLoad(gameObject);
 
-        // The instance is set on every Awake, so the last loaded TouchHelper becomes Instance.
+        // The first loaded TouchHelper becomes Instance; later copies are destroyed.
         _instance = this;
     }
 
