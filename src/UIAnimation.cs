@@ -26,9 +26,9 @@ public class UIAnimation : MonoBehaviour
 		// already running.
 		StopCoroutine(SpriteAnimation());
 
-		// The stop point is Count - 1 and the index wraps when it reaches it, so the last sprite
-		// in the list is never shown.
-		AnimationLength = AnimationImage.Count - 1;
+		// The stop point is Count and the index wraps when it reaches it, so every sprite
+		// in the list is shown.
+		AnimationLength = AnimationImage.Count;
 		_spriteAnimationWait = new WaitForSeconds(DelayTime);
 		StartCoroutine(SpriteAnimation());
 	}
