@@ -21,6 +21,8 @@ public class UIFPS : MonoBehaviour
 
     void Start()
     {
+        if (_text != null)
+            StartCoroutine(CalcFPS());
     }
 
     void Update()
