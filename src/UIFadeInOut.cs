@@ -121,6 +121,7 @@ public class UIFadeInOut : MonoBehaviour
         {
             color.a = alpha;
             FadeOutImmediately(color);
+            _fioImage.color = color;
         }
         else
         {
