@@ -125,6 +125,7 @@ public class UIFillGauge : MonoBehaviour
 		{
 			_maximum = value;
 			ImmediateRatio = 1f;
+			SetText(true);
 		}
 	}
 
