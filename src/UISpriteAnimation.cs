@@ -76,11 +76,14 @@ public class UISpriteAnimation : MonoBehaviour
             var frameCount = (int)(_elapsedTime / _spf);
             _elapsedTime -= _spf * frameCount;
             _curIndex += frameCount;
+            if (_isLoop && _sprites.Length > 0)
+            {
+                _curIndex %= _sprites.Length;
+            }
         }
 
         _elapsedTime += Time.deltaTime;
-        // With looping on, the index keeps rising past the array and the image holds the last
-        // sprite shown.
+        // With looping on, the index wraps back to the start of the array.
         if (_curIndex < _sprites.Length)
         {
             _currentSprite.sprite = _sprites[_curIndex];
