@@ -134,6 +134,7 @@ public class UIWindFadeInOut : MonoBehaviour
         // inactive object.
         gameObject.SetActive(true);
 
+        StopAllCoroutines();
         StartCoroutine(DoFadeOut(speed));
     }
 
