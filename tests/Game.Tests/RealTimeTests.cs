@@ -80,6 +80,15 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => other.Has(SocketP2PProtocol.Command.TeamBattlePrepare), 20f));
 				other.Emit("InGame", new JObject(room) { ["command"] = (int)SocketP2PProtocol.Command.TeamBattlePrepare });
 				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 20f));
+				// The nest's slimes come out at points around it, not all at one.
+				Dictionary<Enemy, Vector3> cameOut = new Dictionary<Enemy, Vector3>();
+				Assert.True(game.RunUntil(() =>
+				{
+					foreach (Enemy slime in CharActivities.Enemies.OfType<Enemy>().Where(e => !e.IsIgnoreTargetting && !cameOut.ContainsKey(e)))
+						cameOut[slime] = slime.transform.position;
+					return cameOut.Count >= 3;
+				}, 20f));
+				Assert.Contains(cameOut.Values, at => Vector3.Distance(at, cameOut.Values.First()) > 1f);
 				UnityEngine.Object.FindObjectOfType<UIEmoji>().OnClickEmojiBox();
 				UIEmojiButton[] emojis = UnityEngine.Object.FindObjectsOfType<UIEmojiButton>();
 				Assert.Equal(8, emojis.Length);
