@@ -53,6 +53,27 @@ namespace Game.Tests
 			}
 		}
 
+		// A room whose master's nickname holds the word "fail" is found by its number and joined all the same.
+		[Fact]
+		public void RoomOfAPlayerWhoseNicknameHoldsFailIsJoined()
+		{
+			using (TestGame game = Lobby.Boot())
+			using (SocketMember other = new SocketMember(new Uri(game.Url).Host))
+			{
+				JObject join = Join(OtherSrl(game), Sharing.Party[1], true, 0);
+				join["nickName"] = "Nofail";
+				other.Emit("data", join);
+				JArray reply = null;
+				Assert.True(game.RunUntil(() => (reply = other.Received.FirstOrDefault(packet => (string)packet[0] == "OnResJoin")) != null, 10f));
+
+				LobbyManager.Instance.TeamBattleMove(true);
+				Lobby.Wait<UILobbyTeamBattle>(game).ModeBtnClicked((int)BattleMode.Boss);
+				UIRoomSelect.Instance.GetComponentsInChildren<UnityEngine.UI.InputField>(true).Single(input => input.name == "_roomNumberInput").text = (string)reply[1]["data"]["roomId"];
+				UIRoomSelect.Instance.OnSearchRoomNumberButton();
+				Assert.True(game.RunUntil(() => UITeamBattleRoomPopup.Instance != null && Sharing.MultiuserParty.Count == 2, 10f));
+			}
+		}
+
 		// A team battle of two from the lobby: our room, the other player joins (with a hero whose index is no member's
 		// session id) and both get ready; in battle the other game's start messages, an emoji to it, the other's emojis
 		// over its hero (the second once the first is done), our hero's fall (sent to the room) and revive, the other's
