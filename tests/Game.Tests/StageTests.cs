@@ -84,6 +84,22 @@ namespace Game.Tests
 			return BackToTheAct(game, result, 11110103);
 		}
 
+		// The world map's world button on its world view shows that view again: the world and its chapters, faded in.
+		[Fact]
+		public void TheWorldButtonOnTheWorldViewShowsItAgain()
+		{
+			using (TestGame game = new TestGame())
+			{
+				LobbyTests.BootReturning(game);
+				LobbyManager.Instance.WorldMapMove();
+				UIWorldMap map = null;
+				Assert.True(game.RunUntil(() => (map = LobbyManager.Instance.WorldMap) != null && map.GetComponentInChildren<UIWorld>() != null && !UIFadeInOut.Instance.IsFading, 10f));
+				map.OnWorldBtnClicked();
+				Assert.True(game.RunUntil(() => UIFadeInOut.Instance.IsFadeOut, 10f));
+				Assert.True(game.RunUntil(() => map.GetComponentInChildren<UIWorld>() != null && UIFadeInOut.Instance.IsFadeIn, 10f));
+			}
+		}
+
 		// 1-1 and 1-2 won with three stars each: the chapter's six stars open its second chest, whose crystals go to
 		// the mailbox, not yet to the goods.
 		[Fact]
