@@ -303,6 +303,29 @@ namespace Game.Tests
 			}
 		}
 
+		// The PvP server can't be reached: the refused connect ends on its own thread without taking the game down, and
+		// the game learns of it on its next frames, unconnected.
+		[Fact]
+		public void ARefusedPvPConnectIsReportedUnconnected()
+		{
+			TestEngine.Setup();
+			NetworkURLHolder.RealTimeServerURL = "127.0.1." + System.Random.Shared.Next(2, 250);
+			TCPNetwork network = new GameObject("TCPNetwork").AddComponent<TCPNetwork>();
+			try
+			{
+				bool completed = false;
+				network.Port = TCPNetwork.PvPPort;
+				network.OnConnectingCompletedCallback = () => completed = true;
+				Assert.True(network.Connect());
+				Assert.True(EngineHost.RunUntil(() => completed, 10f));
+				Assert.False(network.Send(new byte[4], 4));
+			}
+			finally
+			{
+				UnityEngine.Object.DestroyImmediate(network.gameObject);
+			}
+		}
+
 		// A lobby frame as the relay frames it.
 		private static byte[] Frame(ushort command, object body)
 		{
