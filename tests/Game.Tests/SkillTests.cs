@@ -54,6 +54,24 @@ namespace Game.Tests
 			}
 		}
 
+		// A stunned hero stays in its stun state with its input locked; its next state, once the stun is over, frees it.
+		[Fact]
+		public void AHerosStunLocksItsInputUntilItsNextState()
+		{
+			using (TestGame game = new TestGame())
+			{
+				CharacterTests.BootToBattle(game);
+				Player player = (Player)CharActivities.Players[0];
+				player.ChangeStatus(StatusChangerType.Stun, 0f, null, default(ChangeStatusParticleOffset), 1f, false, 0f, false);
+				Assert.Equal(PlayerState.Stunned, player.CurrentState);
+				Assert.True(player.IsInputLocked);
+
+				Assert.True(game.RunUntil(() => !player.IsStatusChanged(StatusChangerType.Stun), 10f));
+				player.ChangeState(PlayerState.None);
+				Assert.False(player.IsInputLocked);
+			}
+		}
+
 		[Fact]
 		public void CoolTimeBlocksASecondUseUntilItRunsOut()
 		{
