@@ -205,6 +205,10 @@ namespace Game.Tests
 				EngineHost.RegisterScene("lobby", () => { });
 				Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage_Tutorial", 120f));
 				TRStage stage = Sharing.CurrentStageDefinition;
+				// A tap while the scenario fades in, before its first line shows, skips no line.
+				Assert.True(game.RunUntil(() => ScenarioManager.Instance != null && !ScenarioManager.Instance.IsCompleted, 10f));
+				Assert.DoesNotContain(ScenarioManager.Instance.GetComponentsInChildren<Text>(), t => !string.IsNullOrEmpty(t.text));
+				EngineHost.Click(Vector3.zero);
 				TapThroughTheScenario(game, TableType.BattleScenario, stage.ScenarioIndex1);
 				Assert.True(game.RunUntil(() => BattleManager.Instance.State == BattleState.Battle, 10f));
 
