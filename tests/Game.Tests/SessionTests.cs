@@ -65,5 +65,26 @@ namespace Game.Tests
 				}
 			}
 		}
+
+		// A network error after an earlier load was hidden still offers retry, and a hide that comes in meanwhile keeps it.
+		[Fact]
+		public void ANetworkErrorKeepsItsRetryThroughAHide()
+		{
+			using (TestGame game = new TestGame())
+			{
+				StartTests.BootToTutorial(game);
+				UIIndicator.Instance.Show(IndicatorState.Loading);
+				UIIndicator.Instance.Hide();
+				Assert.True(game.RunUntil(() => !UIIndicator.Instance.IsActivated, 5f));
+				game.Server.StopAsync().GetAwaiter().GetResult();
+
+				HttpManager.Instance.CallGetDate();
+				GameObject retry = UIIndicator.Instance.transform.Find("btnRetry").gameObject;
+				Assert.True(game.RunUntil(() => retry.activeSelf, 10f));
+				UIIndicator.Instance.Hide();
+				game.RunUntil(() => false, 1f);
+				Assert.True(UIIndicator.Instance.IsActivated && retry.activeSelf);
+			}
+		}
 	}
 }
