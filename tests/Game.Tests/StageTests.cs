@@ -7,8 +7,8 @@ namespace Game.Tests
 {
 	public class StageTests
 	{
-		// From a returning user's lobby: the world map's chapter list opens the chapter and the chapter's act icon
-		// lists the act's stages.
+		// From a returning user's lobby: the world map's chapter list opens the chapter (its one opened chapter scrolled
+		// to a number) and the chapter's act icon lists the act's stages.
 		private static UIWorldMap OpenAct(TestGame game)
 		{
 			LobbyTests.BootReturning(game);
@@ -18,6 +18,7 @@ namespace Game.Tests
 			map.UiChapterList.GetComponentInChildren<UIChapterButton>().OnButton();
 			UIActIcon act = null;
 			Assert.True(game.RunUntil(() => (act = map.GetComponentInChildren<UIActIcon>()) != null, 10f));
+			Assert.DoesNotContain(map.GetComponentsInChildren<UnityEngine.UI.ScrollRect>(true), scroll => float.IsNaN(scroll.horizontalNormalizedPosition));
 			act.OnClicked();
 			return map;
 		}
