@@ -13,7 +13,7 @@ namespace JALRODEX
 		public void CallGiveTutorialItem(int group, int saveIndex)
 		{
 			string url = URL;
-			url += APINames[110];
+			url += APINames[(int)HttpManager.REST_API.TutorialGiveItem];
 			// Path layout is ticket/group/saveIndex, for example ticket "abc", group 2, save 5
 			// gives ".../abc/2/5".
 			url = url + _ticket + "/" + group + "/" + saveIndex;
@@ -23,7 +23,7 @@ namespace JALRODEX
 		public void CallTutorialRaid(int group, int saveIndex)
 		{
 			string url = URL;
-			url += APINames[111];
+			url += APINames[(int)HttpManager.REST_API.TutorialRaid];
 			url = url + _ticket + "/" + group + "/" + saveIndex;
 			StartCoroutine(CallAPI(REST_API.TutorialRaid, url));
 		}
@@ -31,7 +31,7 @@ namespace JALRODEX
 		public void CallAffinityQuestReward(int questIndex)
 		{
 			string url = URL;
-			url += APINames[112];
+			url += APINames[(int)HttpManager.REST_API.AffinityQuestReward];
 
 			// This endpoint puts the quest index before the ticket, with a literal "/t/" between
 			// them, unlike the ticket-first layout used by the other calls.
@@ -43,7 +43,7 @@ namespace JALRODEX
 		public void CallAttackPower()
 		{
 			string url = URL;
-			url += APINames[113];
+			url += APINames[(int)HttpManager.REST_API.AttackPower];
 			url += _ticket;
 
 			// One "/index|power" segment per party member, in Players order; the loop bound is
@@ -65,7 +65,7 @@ namespace JALRODEX
 		public void CallKakaoUnlink()
 		{
 			string url = URL;
-			url += APINames[114];
+			url += APINames[(int)HttpManager.REST_API.UnlinkKakao];
 			url += _ticket;
 
 			StartCoroutine(CallAPI(REST_API.UnlinkKakao, url));
@@ -74,7 +74,7 @@ namespace JALRODEX
 		public void CallRequestCoupon( string couponNumber )
 		{
 			string url = URL;
-			url += APINames[115];
+			url += APINames[(int)HttpManager.REST_API.RequestCoupon];
 			// The coupon text is appended without escaping, so it must already be URL-safe.
 			url = url + _ticket + "/" + couponNumber;
 
@@ -87,7 +87,7 @@ namespace JALRODEX
 		public void CallInfinityDungeonInfo()
 		{
 			string url = URL;
-			url += APINames[117];
+			url += APINames[(int)HttpManager.REST_API.InfinityDungeonInfo];
 			url += _ticket;
 			StartCoroutine(CallAPI(REST_API.InfinityDungeonInfo, url));
 		}
@@ -98,7 +98,7 @@ namespace JALRODEX
 		public void CallInfinityDungeonAllRank(int page)
 		{
 			string url = URL;
-			url += APINames[118];
+			url += APINames[(int)HttpManager.REST_API.InfinityDungeonAllRank];
 			// Only the page number is appended here, with no ticket, so the all-rank request is
 			// not tied to the session.
 			url = url + page;
@@ -111,7 +111,7 @@ namespace JALRODEX
 		public void CallInfinityDungeonFriendRank(int page)
 		{
 			string url = URL;
-			url += APINames[119];
+			url += APINames[(int)HttpManager.REST_API.InfinityDungeonFriendRank];
 			url = url + _ticket + "/" + page;
 			StartCoroutine(CallAPI(REST_API.InfinityDungeonFriendRank, url));
 		}
@@ -122,7 +122,7 @@ namespace JALRODEX
 		public void CallBuyFatigability()
 		{
 			string url = URL;
-			url += APINames[120];
+			url += APINames[(int)HttpManager.REST_API.BuyFatigability];
 			url += _ticket;
 
 			StartCoroutine(CallAPI(REST_API.BuyFatigability, url));
@@ -134,7 +134,7 @@ namespace JALRODEX
 		public void CallStartInfinityDungeon(int playerIndex, int floor)
 		{
 			string url = URL;
-			url += APINames[121];
+			url += APINames[(int)HttpManager.REST_API.StartInfinityDungeon];
 			url = url + _ticket + "/" + playerIndex + "/" + floor;
 
 			StartCoroutine(CallAPI(REST_API.StartInfinityDungeon, url));
@@ -146,7 +146,7 @@ namespace JALRODEX
 		public void CallFinishInfinityDungeon(int clearType, int playerIndex, int floor, string playTime, int stageIndex, string inGameHash)
 		{
 			string url = URL;
-			url += APINames[122];
+			url += APINames[(int)HttpManager.REST_API.FinishInfinityDungeon];
 			// The play time is unescaped before being placed in the path, so any reserved
 			// characters it carries land in the URL as-is; stageIndex and inGameHash are accepted
 			// but not sent.

@@ -14,12 +14,12 @@ namespace JALRODEX
         private string URL = String.Empty;
         private string _ticket = string.Empty;
 
-        private static readonly string[] APINames = new string[123];
+        private static readonly string[] APINames = new string[(int)REST_API.Length];
 
         public bool _retryConnect = false;
         public bool IsRequest = false;
 
-        private static readonly OnAPIResultDelegate[] OnAPIResult = new OnAPIResultDelegate[123];
+        private static readonly OnAPIResultDelegate[] OnAPIResult = new OnAPIResultDelegate[(int)REST_API.Length];
 
         public static HttpManager Instance
         {
