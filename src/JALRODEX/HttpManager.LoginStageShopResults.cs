@@ -217,8 +217,6 @@ namespace JALRODEX
 			Items.Instance.SetMaxItemCnt(login.data.user.maxItemCnt);
 			Items.Instance.SetServerInfo(login.data.items);
 
-			int[] serverTesam = new int[3] { login.data.user.mntPlayer1Index, login.data.user.mntPlayer2Index, login.data.user.mntPlayer3Index };
-
 			Players.SetServerInfo(login.data.players);
 
 			// Each daily event overwrites the same shared fields, so with several entries only the
