@@ -206,7 +206,7 @@ namespace JALRODEX
 		{
 			// Every chapter starts closed here, and OpenChapterRegion only ever opens chapters.
 			// Run this first, or chapters that should be closed stay open.
-			TRWorld world = Tables.Instance.GetWorld(111);
+			TRWorld world = Tables.Instance.GetWorld(TRWorld.StartIndex);
 			int chapterIndex = world.StartChapterIndex;
 
 			// Chapter table rows are consecutive from StartChapterIndex, so slot i holds chapter

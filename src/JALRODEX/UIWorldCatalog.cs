@@ -312,7 +312,7 @@ namespace JALRODEX
 
 		private void InitializeWorld(UIWorld uiWorld)
 		{
-			TRWorld world = Tables.Instance.GetWorld(111);
+			TRWorld world = Tables.Instance.GetWorld(TRWorld.StartIndex);
 
 			uiWorld.SetWorldImage(AssetBundleLoader.Instance.LoadSprite(world.Image1));
 			uiWorld.SetWorldImageShadow(AssetBundleLoader.Instance.LoadSprite(world.Image2));
@@ -376,7 +376,7 @@ namespace JALRODEX
 				return;
 			}
 
-			TRWorld world = Tables.Instance.GetWorld(111);
+			TRWorld world = Tables.Instance.GetWorld(TRWorld.StartIndex);
 			
 			string effectName = world.Effect2;
 			var effectPrefab = AssetBundleLoader.Instance.LoadEffect(effectName);
@@ -401,7 +401,7 @@ namespace JALRODEX
 				return;
 			}
 
-			TRWorld world = Tables.Instance.GetWorld(111);
+			TRWorld world = Tables.Instance.GetWorld(TRWorld.StartIndex);
 			TRChapter chapter = Tables.Instance.GetChapter(world.StartChapterIndex);
 
 			string effectPathKey = chapter.SmallEffectRoot;
@@ -434,7 +434,7 @@ namespace JALRODEX
 				return;
 			}
 
-			TRWorld world = Tables.Instance.GetWorld(111);
+			TRWorld world = Tables.Instance.GetWorld(TRWorld.StartIndex);
 			TRChapter chapter = Tables.Instance.GetChapter(world.StartChapterIndex);
 			
 			string effectPathKey = chapter.EffectRoot2;
@@ -472,7 +472,7 @@ namespace JALRODEX
 
 		public void ShowChapterRegionEffect(int collectionIndex)
 		{
-			TRWorld world = Tables.Instance.GetWorld(111);
+			TRWorld world = Tables.Instance.GetWorld(TRWorld.StartIndex);
 			int chapterIndex = world.StartChapterIndex;
 			
 			_chapterRegionEffectRoot.SetActive(true);
@@ -500,7 +500,7 @@ namespace JALRODEX
 
 		public void ShowChapterEffect(int collectionIndex)
 		{
-			TRWorld world = Tables.Instance.GetWorld(111);
+			TRWorld world = Tables.Instance.GetWorld(TRWorld.StartIndex);
 			int chapterIndex = world.StartChapterIndex;
 			
 			_chapterEffectRoot.SetActive(true);
