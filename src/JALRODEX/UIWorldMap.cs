@@ -267,8 +267,8 @@ namespace JALRODEX
             {
                 // EventValue is scaled by 100 before formatting, so a value of 2 is formatted as
                 // 200.
-                strGold = string.Format(GetStringFromTable(600001), goldData.EventValue * 100);
-                strExp  = string.Format(GetStringFromTable(600002), expData.EventValue  * 100);
+                strGold = string.Format(GetStringFromTable(UIWorldMapString.GoldBonus), goldData.EventValue * 100);
+                strExp  = string.Format(GetStringFromTable(UIWorldMapString.ExpBonus), expData.EventValue  * 100);
 
                 strGold = ColorHelper.GetColorMarkup(GoldColor, strGold);
                 strExp  = ColorHelper.GetColorMarkup(ExpColor, strExp);
@@ -277,7 +277,7 @@ namespace JALRODEX
             }
             else if (goldFlag)
             {
-                strGold = string.Format(GetStringFromTable(600001), goldData.EventValue * 100);
+                strGold = string.Format(GetStringFromTable(UIWorldMapString.GoldBonus), goldData.EventValue * 100);
 
                 strGold = ColorHelper.GetColorMarkup(GoldColor, strGold);
 
@@ -287,7 +287,7 @@ namespace JALRODEX
             {
                 // With only the exp event active, its text goes in the first slot (strGold) in the
                 // exp colour. Only one description line is then made visible.
-                strGold = string.Format(GetStringFromTable(600002), expData.EventValue * 100);
+                strGold = string.Format(GetStringFromTable(UIWorldMapString.ExpBonus), expData.EventValue * 100);
 
                 strGold = ColorHelper.GetColorMarkup(ExpColor, strGold);
 
