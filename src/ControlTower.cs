@@ -82,7 +82,7 @@ public class ControlTower : MonoBehaviour{
 				SYSTEM_UI_FLAG_LAYOUT_FULLSCREEN |  
 				SYSTEM_UI_FLAG_HIDE_NAVIGATION |  
 				SYSTEM_UI_FLAG_FULLSCREEN | 
-				4096 );  
+				SYSTEM_UI_FLAG_IMMERSIVE_STICKY );  
 		}
 	}  
 
