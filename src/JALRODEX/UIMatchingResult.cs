@@ -11,9 +11,6 @@ namespace JALRODEX
     /// </summary>
     public class UIMatchingResult : MonoBehaviour
     {
-        /// <summary>
-        /// The same limit of 2 is written as a literal in SetWaitTime.
-        /// </summary>
         private const int CancelAvailableLimitTime = 2;
 
         [SerializeField]
@@ -379,7 +376,7 @@ namespace JALRODEX
             _waitTime.text = waitTimeString;
 
             // Cancel is enabled once the wait reaches 2 and disabled again below that.
-            if (waitTime >= 2)
+            if (waitTime >= CancelAvailableLimitTime)
             {
                 CancelBtn.interactable = true;
             }
