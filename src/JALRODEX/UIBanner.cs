@@ -107,7 +107,7 @@ namespace JALRODEX
         {
             _didBannerBlock = false;
             // Same five-second interval as AutoSlideBannerIntervalTime.
-            _autoSlideBannerTimer.SetTimer(5.0f);
+            _autoSlideBannerTimer.SetTimer(AutoSlideBannerIntervalTime);
         }
 
         public void OnUIBannerButtonClicked(string path)
