@@ -188,7 +188,7 @@ namespace JALRODEX
                 CreateBannerPoint(pointIndex);
                 
                 // Only the first carousel banner (order 2) starts with its dot lit.
-                if( i == 2)
+                if( i == MoveableBannerStartIndex)
                 {                    
                     TurnOnBannerPoint(pointIndex);
                 }else
@@ -199,7 +199,7 @@ namespace JALRODEX
             
             // Same carousel count that SlideBannerToNext wraps on: total banners minus the two
             // fixed ones.
-            _maxElementCount = _bannerMan.GetBannerCount() -2;
+            _maxElementCount = _bannerMan.GetBannerCount() - MoveableBannerStartIndex;
 
             // Shifts the dot row left by half its span so it is centred on the root.
             _bannerPointRoot.localPosition -= GetCenterOffsetOfPoints();
@@ -341,7 +341,7 @@ namespace JALRODEX
             
             _currentElementIndex++;
 
-            int maxElementIndex = _bannerMan.GetBannerCount() - 2;
+            int maxElementIndex = _bannerMan.GetBannerCount() - MoveableBannerStartIndex;
 
             // Wraps over the carousel banners only, because the first two are fixed. With 5
             // banners the divisor is 3, so index 2 goes to 3 and then back to 0. With exactly two
