@@ -449,7 +449,7 @@ namespace JALRODEX
             // Ranks are 1-based. Rank 1 maps to index 0 and rank 6 to index 5; anything else quits
             // the app.
             int index = rank - 1;
-            if (index < 0 || index >= 6)
+            if (index < 0 || index >= MaxRank)
             {
                 AppHelper.Quit("invalid rank index: " + index);
                 return null;

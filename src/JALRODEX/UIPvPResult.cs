@@ -154,7 +154,7 @@ namespace JALRODEX
         public void SetRankImage(int index)
         {
             // Rank indexes outside 1 to 6 are ignored and the current icon is kept.
-            if (index < 1 || index > 6)
+            if (index < 1 || index > UIPvP.MaxRank)
                 return;
 
             _rankIcon.sprite = _rankImages[index - 1];
