@@ -429,7 +429,7 @@ namespace JALRODEX
         /// </summary>
         private Sprite GetRankIcon(int index)
         {
-            if (index < 3)
+            if (index < _maxTop)
             {
                 return _rankIcons[index];
             }
