@@ -29,12 +29,12 @@ namespace JALRODEX
 		void Start()
 		{
 			_bStartAction = false;
-			_currentTime = 1.0f;
+			_currentTime = MaxTime;
 			SetChangeValue(_value);
 		}
 		void Update()
 		{
-			if (_bStartAction && _currentTime > 0.0f)
+			if (_bStartAction && _currentTime > MinTime)
 			{
 				_currentTime -= Time.deltaTime;
 				_currentPos += Time.deltaTime;
@@ -43,7 +43,7 @@ namespace JALRODEX
 				gameObject.transform.localPosition = new Vector3(0.0f, (_currentPos / MaxTime) * MaxPos, 0.0f);
 			}
 
-			if (_currentTime <= 0.0f)
+			if (_currentTime <= MinTime)
 			{
 				DestroyImmediate(gameObject);
 			}
