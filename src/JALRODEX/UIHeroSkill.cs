@@ -155,7 +155,7 @@ namespace JALRODEX
 			bool isSkillPointAddLevel = false;
 			for (int i = 0; i < CheckSPLevel.Length; ++i)
 			{
-				if (CheckSPLevel[i] == _currentPlayerInfo.SkillOptionLevel[(int)_currentSkillOption.SkillArrayIndex] + 1)
+				if (CheckSPLevel[i] == _currentPlayerInfo.SkillOptionLevel[_currentSkillOption.SkillArrayIndex] + 1)
 				{
 					isSkillPointAddLevel = true;
 				}
@@ -289,7 +289,7 @@ namespace JALRODEX
 			// set Select Focus
 			for (int i = 0; i < _skillElement.Length; ++i)
 			{
-				if (skillOption.SkillArrayIndex == (int)i)
+				if (skillOption.SkillArrayIndex == i)
 				{
 					_skillElement[i].SetSelectButton(true);
 				}

@@ -284,7 +284,7 @@ namespace JALRODEX
                 TRItemOption itemOption = Tables.Instance.GetItemOption(itemOptionIndex);
 				if (itemOption == null) continue;
 
-                string name = GetStringFromTable((int)itemOption.NameIndex);
+                string name = GetStringFromTable(itemOption.NameIndex);
                 string desc = Items.Instance.GetItemOptionString(itemSTL, itemIndex, itemOptionSlotIndex, itemOption);
 
                 _optionInfoText[optionIndex].text = Items.GetMarkupItemGradeString(itemOption.Grade, name);

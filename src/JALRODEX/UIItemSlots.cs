@@ -62,7 +62,7 @@ namespace JALRODEX
 		public void OnSlotButton(int index)
 		{
 			if (OnSlotSelected != null)
-				OnSlotSelected((int)index);
+				OnSlotSelected(index);
 		}
 
 		public void OnEquippedButton()
