@@ -620,7 +620,7 @@ namespace JALRODEX
         {
 			// Initialisation rebuilds skills, sprites and gauges on every pool fetch. A false
 			// return reports failure to the pool.
-			OnPoolObjectReturn = (OnPoolObjectReturnDelegate<Enemy>)onPoolObjectReturnCallback;
+			OnPoolObjectReturn = onPoolObjectReturnCallback;
 
 			return Initialize(data as TRCharFoundation, true);
         }
@@ -823,7 +823,7 @@ namespace JALRODEX
 		        {
 			        int types = 0;
 
-			        _status[i] = (float)_definition.GetLevelStatus((StatusType)i, types, level);
+			        _status[i] = _definition.GetLevelStatus((StatusType)i, types, level);
 		        }
 
 		        _bCombat = false;
