@@ -549,7 +549,7 @@ namespace JALRODEX
         /// </summary>
         public void CheckMissionAndQuest(TRStage trStage)
         {
-            long gold = (long)this._stageGold;
+            long gold = this._stageGold;
             MissionManager.Instance.IncreasePlayRecordCountAllPeriod(PlayRecordType.AccumGold, gold);
 
             int stageIndex = trStage.Index;

@@ -108,7 +108,7 @@ namespace JALRODEX
 
             //스테이지 번호 생성
             int stageNum = 20100000;
-            stageNum += 10 * (int)dayNum;
+            stageNum += 10 * dayNum;
             ++stageNum;
 
             //스테이지활성화
