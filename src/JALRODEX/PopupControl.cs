@@ -49,7 +49,7 @@ namespace JALRODEX
                     temp.GetComponent<CommonPopup>().SetMethod(CommonPopup.CommonPopupState.SINGLE);
                 }
 
-                temp.name = name as string;
+                temp.name = name;
                 return temp;
             }
 
@@ -65,7 +65,7 @@ namespace JALRODEX
             if (popup != null)
             {
                 var temp = AppHelper.AddChild(POPUP_CAM_ROUTE, popup);
-                temp.name = name as string;
+                temp.name = name;
             }
         }
 
@@ -83,7 +83,7 @@ namespace JALRODEX
                     temp.GetComponent<CommonPopup>().SetMethod(CommonPopup.CommonPopupState.SINGLE);
                 }
 
-                temp.name = name as string;
+                temp.name = name;
                 return temp;
             }
 
