@@ -209,7 +209,7 @@ namespace JALRODEX
             layoutElement.preferredWidth = _fontWidth;
             layoutElement.preferredHeight = _fontHeight;
 
-            return fontObj.AddComponent<Image>() as Image;
+            return fontObj.AddComponent<Image>();
         }
     }
 }

@@ -56,13 +56,13 @@ public class UIBattleRoomInfo : MonoBehaviour
 
 				Transform rt = Users[i].GetComponent<Transform>();
 
-				((Text)rt.FindChild("AttackPowerTitle").GetComponent<Text>()).text = Tables.Instance.GetString(610);
-				((Text)rt.FindChild("AttackPowerValue").GetComponent<Text>()).text = serverJoinPlayer[i].attackPower.ToString();
+				rt.FindChild("AttackPowerTitle").GetComponent<Text>().text = Tables.Instance.GetString(610);
+				rt.FindChild("AttackPowerValue").GetComponent<Text>().text = serverJoinPlayer[i].attackPower.ToString();
 
-				((Image)rt.FindChild("LeaderIcon").GetComponent<Image>()).sprite = AssetBundleLoader.Instance.LoadSprite("charimage_teambattle_img_" + trPlayer.Path);
+				rt.FindChild("LeaderIcon").GetComponent<Image>().sprite = AssetBundleLoader.Instance.LoadSprite("charimage_teambattle_img_" + trPlayer.Path);
 
-				((Text)rt.FindChild("Lv").GetComponent<Text>()).text         = "Lv. " + serverJoinPlayer[i].level;
-				((Text)rt.FindChild("PlayerName").GetComponent<Text>()).text = serverJoinPlayer[i].nickName;
+				rt.FindChild("Lv").GetComponent<Text>().text         = "Lv. " + serverJoinPlayer[i].level;
+				rt.FindChild("PlayerName").GetComponent<Text>().text = serverJoinPlayer[i].nickName;
 			}
 			else
 			{
