@@ -116,8 +116,8 @@ public class UISmartVertScroll : MonoBehaviour
 			_itemCount = value;
 			// Lines are counted rounding up, so 29 items at 3 per row make 10 lines. With 3 cached
 			// lines, the first shown line can be at most 7.
-			int num = value / _maxRow + ((value % _maxRow > 0) ? 1 : 0);
-			_maxFirstLine = num - _maxCacheLine;
+			int lineCount = value / _maxRow + ((value % _maxRow > 0) ? 1 : 0);
+			_maxFirstLine = lineCount - _maxCacheLine;
 			_maxFirstLine = ((_maxFirstLine >= 0) ? _maxFirstLine : 0);
 		}
 	}
@@ -149,8 +149,8 @@ public class UISmartVertScroll : MonoBehaviour
 			// scrolling up rebuilds once it moves above that line's start.
 			if (_lastPosition.y < anchoredPosition.y && _currentFirstLine < _maxFirstLine)
 			{
-				float num = (float)(_currentFirstLine + 1) * _itemHeight;
-				if (anchoredPosition.y > num)
+				float nextLineY = (float)(_currentFirstLine + 1) * _itemHeight;
+				if (anchoredPosition.y > nextLineY)
 				{
 					CalcFirstLine(anchoredPosition.y);
 					SetItems();
@@ -158,8 +158,8 @@ public class UISmartVertScroll : MonoBehaviour
 			}
 			else if (_currentFirstLine > 0)
 			{
-				float num2 = (float)_currentFirstLine * _itemHeight;
-				if (anchoredPosition.y < num2)
+				float firstLineY = (float)_currentFirstLine * _itemHeight;
+				if (anchoredPosition.y < firstLineY)
 				{
 					CalcFirstLine(anchoredPosition.y);
 					SetItems();
@@ -191,33 +191,33 @@ public class UISmartVertScroll : MonoBehaviour
 
 	private void SetItems()
 	{
-		int num = _currentFirstLine * _maxRow;
-		int num2 = 0;
+		int itemIndex = _currentFirstLine * _maxRow;
+		int column = 0;
 		// Items are placed downward from the first line, so y is negative.
-		Vector2 vector = new Vector2(0f, (float)_currentFirstLine * (0f - _itemHeight));
+		Vector2 position = new Vector2(0f, (float)_currentFirstLine * (0f - _itemHeight));
 		int i = 0;
 		// The loop stops at the last item; the caches left over are hidden below.
-		for (int count = _caches.Count; i < count && num < _itemCount; i++)
+		for (int count = _caches.Count; i < count && itemIndex < _itemCount; i++)
 		{
-			UISmartScrollItem uISmartScrollItem = _caches[i];
-			uISmartScrollItem.SetSmartScrollItem(num, vector);
-			num2++;
-			if (num2 >= _maxRow)
+			UISmartScrollItem item = _caches[i];
+			item.SetSmartScrollItem(itemIndex, position);
+			column++;
+			if (column >= _maxRow)
 			{
-				vector.x = 0f;
-				vector.y -= _itemHeight;
-				num2 = 0;
+				position.x = 0f;
+				position.y -= _itemHeight;
+				column = 0;
 			}
 			else
 			{
-				vector.x += _itemWidth;
+				position.x += _itemWidth;
 			}
 			if (OnSetItem != null)
 			{
-				OnSetItem(uISmartScrollItem);
+				OnSetItem(item);
 			}
-			uISmartScrollItem.gameObject.SetActive(true);
-			num++;
+			item.gameObject.SetActive(true);
+			itemIndex++;
 		}
 		for (; i < _caches.Count; i++)
 		{
@@ -232,7 +232,7 @@ public class UISmartVertScroll : MonoBehaviour
 	public void SetScroll<T>(float itemWidth, float itemHeight, int maxRow, int maxCacheLine, int itemCount, GameObject itemPrefab, OnSetItemDelegate onSetItemCallback) where T : Component
 	{
 		_scrollRect.StopMovement();
-		GameObject gameObject;
+		GameObject go;
 		if (_caches == null)
 		{
 			_caches = new List<UISmartScrollItem>();
@@ -250,23 +250,23 @@ public class UISmartVertScroll : MonoBehaviour
 			}
 			_caches.Clear();
 		}
-		int num = maxRow * maxCacheLine;
-		for (int j = 0; j < num; j++)
+		int cacheCount = maxRow * maxCacheLine;
+		for (int j = 0; j < cacheCount; j++)
 		{
-			gameObject = Object.Instantiate(itemPrefab) as GameObject;
-			if (gameObject == null)
+			go = Object.Instantiate(itemPrefab) as GameObject;
+			if (go == null)
 			{
 				AppHelper.Quit("Failed: go = Instantiate(" + itemPrefab.name + ") as GameObject");
 				return;
 			}
-			UISmartScrollItem uISmartScrollItem = gameObject.GetComponent<T>() as UISmartScrollItem;
-			if (uISmartScrollItem == null)
+			UISmartScrollItem item = go.GetComponent<T>() as UISmartScrollItem;
+			if (item == null)
 			{
 				AppHelper.Quit("Failed: item = go.GetComponent<" + typeof(T).ToString() + ">() as UISmartScrollItem");
 				return;
 			}
-			uISmartScrollItem.Initialize(_contentTransform);
-			_caches.Add(uISmartScrollItem);
+			item.Initialize(_contentTransform);
+			_caches.Add(item);
 		}
 		// The view settings must be set before ItemCount, because its setter divides by _maxRow
 		// and reads _maxCacheLine.
@@ -274,11 +274,11 @@ public class UISmartVertScroll : MonoBehaviour
 		SetView(maxRow, maxCacheLine);
 		ItemCount = itemCount;
 		OnSetItem = onSetItemCallback;
-		int num2 = itemCount / maxRow + ((itemCount % maxRow > 0) ? 1 : 0);
+		int lineCount = itemCount / maxRow + ((itemCount % maxRow > 0) ? 1 : 0);
 		_contentTransform.anchoredPosition = Vector2.zero;
 		// Content height covers every line, so the scroll bar range matches the full list while
 		// only the cached items exist.
-		_contentTransform.sizeDelta = new Vector2(itemWidth * (float)maxRow, itemHeight * (float)num2);
+		_contentTransform.sizeDelta = new Vector2(itemWidth * (float)maxRow, itemHeight * (float)lineCount);
 		_currentFirstLine = 0;
 		base.enabled = true;
 		SetItems();
