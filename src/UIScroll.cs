@@ -149,7 +149,7 @@ public class UISmartVertScroll : MonoBehaviour
 			// scrolling up rebuilds once it moves above that line's start.
 			if (_lastPosition.y < anchoredPosition.y && _currentFirstLine < _maxFirstLine)
 			{
-				float nextLineY = (float)(_currentFirstLine + 1) * _itemHeight;
+				float nextLineY = (_currentFirstLine + 1) * _itemHeight;
 				if (anchoredPosition.y > nextLineY)
 				{
 					CalcFirstLine(anchoredPosition.y);
@@ -158,7 +158,7 @@ public class UISmartVertScroll : MonoBehaviour
 			}
 			else if (_currentFirstLine > 0)
 			{
-				float firstLineY = (float)_currentFirstLine * _itemHeight;
+				float firstLineY = _currentFirstLine * _itemHeight;
 				if (anchoredPosition.y < firstLineY)
 				{
 					CalcFirstLine(anchoredPosition.y);
@@ -194,7 +194,7 @@ public class UISmartVertScroll : MonoBehaviour
 		int itemIndex = _currentFirstLine * _maxRow;
 		int column = 0;
 		// Items are placed downward from the first line, so y is negative.
-		Vector2 position = new Vector2(0f, (float)_currentFirstLine * (0f - _itemHeight));
+		Vector2 position = new Vector2(0f, _currentFirstLine * (0f - _itemHeight));
 		int i = 0;
 		// The loop stops at the last item; the caches left over are hidden below.
 		for (int count = _caches.Count; i < count && itemIndex < _itemCount; i++)
@@ -278,7 +278,7 @@ public class UISmartVertScroll : MonoBehaviour
 		_contentTransform.anchoredPosition = Vector2.zero;
 		// Content height covers every line, so the scroll bar range matches the full list while
 		// only the cached items exist.
-		_contentTransform.sizeDelta = new Vector2(itemWidth * (float)maxRow, itemHeight * (float)lineCount);
+		_contentTransform.sizeDelta = new Vector2(itemWidth * maxRow, itemHeight * lineCount);
 		_currentFirstLine = 0;
 		base.enabled = true;
 		SetItems();
