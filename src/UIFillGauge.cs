@@ -176,34 +176,34 @@ public class UIFillGauge : MonoBehaviour
 			if (_percentageText && _character != null)
 			{
 				// Truncates, so a fill of 0.999 reads 99%, not 100%.
-				int num = (int)(_bar.fillAmount * 100f);
-				if (num != _lastCurrent || bForced)
+				int percent = (int)(_bar.fillAmount * 100f);
+				if (percent != _lastCurrent || bForced)
 				{
 					Vector2 anchoredPosition = _character.GetComponent<RectTransform>().anchoredPosition;
 					// Moves the marker along the bar: at fill 0.5 its x is 0.5 * 640 + 78.8 =
 					// 398.8.
 					anchoredPosition.x = _bar.fillAmount * 640f + 78.8f;
 					_character.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
-					_text.text = num + "%";
-					_lastCurrent = num;
+					_text.text = percent + "%";
+					_lastCurrent = percent;
 				}
 			}
 			else
 			{
 				// Rounds up, so any nonzero fill shows at least 1; with maximum 100 and fill
 				// 0.341, the text reads 35.
-				int num2 = Mathf.CeilToInt(_maximum * _bar.fillAmount);
-				if (num2 != _lastCurrent || bForced)
+				int current = Mathf.CeilToInt(_maximum * _bar.fillAmount);
+				if (current != _lastCurrent || bForced)
 				{
 					if (_displayCurrentOnly)
 					{
-						_text.text = num2.ToString();
+						_text.text = current.ToString();
 					}
 					else
 					{
-						_text.text = num2 + " / " + _maximum;
+						_text.text = current + " / " + _maximum;
 					}
-					_lastCurrent = num2;
+					_lastCurrent = current;
 				}
 			}
 		}
@@ -211,20 +211,20 @@ public class UIFillGauge : MonoBehaviour
 
 	private void OnUpdateSingle()
 	{
-		float num = _bar.fillAmount;
-		if (num != _targetRatio)
+		float fill = _bar.fillAmount;
+		if (fill != _targetRatio)
 		{
-			if (num < _targetRatio)
+			if (fill < _targetRatio)
 			{
-				num += _speed * Time.deltaTime;
-				num = ((!(num > _targetRatio)) ? num : _targetRatio);
+				fill += _speed * Time.deltaTime;
+				fill = ((!(fill > _targetRatio)) ? fill : _targetRatio);
 			}
 			else
 			{
-				num -= _speed * Time.deltaTime;
-				num = ((!(num < _targetRatio)) ? num : _targetRatio);
+				fill -= _speed * Time.deltaTime;
+				fill = ((!(fill < _targetRatio)) ? fill : _targetRatio);
 			}
-			_bar.fillAmount = num;
+			_bar.fillAmount = fill;
 			SetText(false);
 		}
 	}
@@ -235,47 +235,47 @@ public class UIFillGauge : MonoBehaviour
 	/// </summary>
 	private void OnUpdateDual()
 	{
-		float num = _bar.fillAmount;
-		if (num != _targetRatio)
+		float fill = _bar.fillAmount;
+		if (fill != _targetRatio)
 		{
-			if (_targetRatio > num)
+			if (_targetRatio > fill)
 			{
-				num += _firstSpeed * Time.deltaTime;
-				num = ((!(num > _targetRatio)) ? num : _targetRatio);
-				_bar.fillAmount = num;
-				_afterimage.fillAmount = num;
+				fill += _firstSpeed * Time.deltaTime;
+				fill = ((!(fill > _targetRatio)) ? fill : _targetRatio);
+				_bar.fillAmount = fill;
+				_afterimage.fillAmount = fill;
 			}
 			else
 			{
-				num -= _firstSpeed * Time.deltaTime;
-				num = ((!(num < _targetRatio)) ? num : _targetRatio);
-				_bar.fillAmount = num;
+				fill -= _firstSpeed * Time.deltaTime;
+				fill = ((!(fill < _targetRatio)) ? fill : _targetRatio);
+				_bar.fillAmount = fill;
 			}
 			SetText(false);
 		}
 		else
 		{
-			num = _afterimage.fillAmount;
-			if (num > _targetRatio)
+			fill = _afterimage.fillAmount;
+			if (fill > _targetRatio)
 			{
-				float num2 = 0f;
+				float speed = 0f;
 				// The afterimage catches up faster the further it lags: over 0.3 behind it runs at
 				// three times _speed, over 0.2 at half, otherwise at a fifth.
-				if ((double)(num - _targetRatio) > 0.3)
+				if ((double)(fill - _targetRatio) > 0.3)
 				{
-					num2 = _speed * 3f;
+					speed = _speed * 3f;
 				}
-				else if ((double)(num - _targetRatio) > 0.2)
+				else if ((double)(fill - _targetRatio) > 0.2)
 				{
-					num2 = _speed / 2f;
+					speed = _speed / 2f;
 				}
 				else
 				{
-					num2 = _speed / 5f;
+					speed = _speed / 5f;
 				}
-				num -= num2 * Time.deltaTime;
-				num = ((!(num < _targetRatio)) ? num : _targetRatio);
-				_afterimage.fillAmount = num;
+				fill -= speed * Time.deltaTime;
+				fill = ((!(fill < _targetRatio)) ? fill : _targetRatio);
+				_afterimage.fillAmount = fill;
 			}
 		}
 	}
