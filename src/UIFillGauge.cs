@@ -261,11 +261,11 @@ public class UIFillGauge : MonoBehaviour
 				float speed = 0f;
 				// The afterimage catches up faster the further it lags: over 0.3 behind it runs at
 				// three times _speed, over 0.2 at half, otherwise at a fifth.
-				if ((double)(fill - _targetRatio) > 0.3)
+				if (fill - _targetRatio > 0.3)
 				{
 					speed = _speed * 3f;
 				}
-				else if ((double)(fill - _targetRatio) > 0.2)
+				else if (fill - _targetRatio > 0.2)
 				{
 					speed = _speed / 2f;
 				}
