@@ -38,22 +38,22 @@ public class UIRatioFixer : MonoBehaviour
 
 	public void ResetResolution()
 	{
-		CanvasScaler component = _parentObj.parent.GetComponent<CanvasScaler>();
-		if (component == null)
+		CanvasScaler scaler = _parentObj.parent.GetComponent<CanvasScaler>();
+		if (scaler == null)
 		{
 			AppHelper.Quit("Failed: scaler = t.parent.GetComponent<CanvasScaler>()");
 			return;
 		}
-		Vector2 referenceResolution = component.referenceResolution;
-		float num = referenceResolution.x / referenceResolution.y;
+		Vector2 referenceResolution = scaler.referenceResolution;
+		float referenceRatio = referenceResolution.x / referenceResolution.y;
 		Screen.SetResolution(ControlTower.WidthRealPixels, ControlTower.HeightRealPixels, false);
-		float num2 = (float)ControlTower.WidthRealPixels / (float)ControlTower.HeightRealPixels;
+		float screenRatio = (float)ControlTower.WidthRealPixels / (float)ControlTower.HeightRealPixels;
 		// Scale follows the width ratio: with a reference ratio of 16:9 and a screen of 4:3, the
 		// factor is 1.333/1.778 = 0.75. y is set equal to x to keep the scale uniform.
-		if (num != num2)
+		if (referenceRatio != screenRatio)
 		{
 			Vector3 localScale = _parentScale;
-			localScale.x *= num2 / num;
+			localScale.x *= screenRatio / referenceRatio;
 			localScale.y = localScale.x;
 			_parentObj.localScale = localScale;
 			if (_frameCamera != null)
