@@ -179,17 +179,17 @@ public class UITabController : MonoBehaviour
 	{
 		for (int i = 0; i < _uiTabs.Length; i++)
 		{
-			UITabButton uITabButton = _uiTabs[i];
-			if (uITabButton.Index == index)
+			UITabButton tabButton = _uiTabs[i];
+			if (tabButton.Index == index)
 			{
-				uITabButton.Activate();
-				uITabButton.IsSelected = true;
+				tabButton.Activate();
+				tabButton.IsSelected = true;
 				_selectedTabIndex = i;
 			}
 			else
 			{
-				uITabButton.Deactivate();
-				uITabButton.IsSelected = false;
+				tabButton.Deactivate();
+				tabButton.IsSelected = false;
 			}
 		}
 	}
