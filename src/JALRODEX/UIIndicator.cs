@@ -242,14 +242,14 @@ namespace JALRODEX
 
 		public void DestroyAllGameObjects()
 		{
-			GameObject[] array = Object.FindObjectsOfType<GameObject>();
-			foreach (GameObject gameObject in array)
+			GameObject[] objects = Object.FindObjectsOfType<GameObject>();
+			foreach (GameObject go in objects)
 			{
 				// These names are kept across a reset; any object whose name matches or contains
 				// one of them survives.
-				if (!gameObject.name.Equals("UnityFacebookSDKPlugin") && !gameObject.name.Equals("PlayGames_QueueRunner") && !gameObject.name.Equals("GooglePlayService") && !gameObject.name.Contains("StoreKit") && !gameObject.name.Contains("GoogleIAB") && !gameObject.name.Contains("SocketNetwork(Clone)") && !gameObject.name.Contains("ResolutionPanel") && !gameObject.name.Contains("Sharing"))
+				if (!go.name.Equals("UnityFacebookSDKPlugin") && !go.name.Equals("PlayGames_QueueRunner") && !go.name.Equals("GooglePlayService") && !go.name.Contains("StoreKit") && !go.name.Contains("GoogleIAB") && !go.name.Contains("SocketNetwork(Clone)") && !go.name.Contains("ResolutionPanel") && !go.name.Contains("Sharing"))
 				{
-					Object.Destroy(gameObject);
+					Object.Destroy(go);
 				}
 			}
 		}
