@@ -46,7 +46,7 @@ namespace JALRODEX
 
 		private static UIIndicator _instance;
 
-		private float _timeOut = 7f;
+		private float _timeOut = _timeOutTime;
 
 		private bool isCoroutineRun;
 
@@ -137,7 +137,7 @@ namespace JALRODEX
 				btnReset.SetActive(false);
 				_jumpFox.SetActive(true);
 				_downFox.SetActive(false);
-				_timeOut = 7f;
+				_timeOut = _timeOutTime;
 				_state.text = state;
 				_destTime = Time.time + 0.1f;
 				isLoading = true;
@@ -159,7 +159,7 @@ namespace JALRODEX
 			yield return new WaitForSeconds(0.2f);
 			isLoading = false;
 			isCoroutineRun = false;
-			_timeOut = 7f;
+			_timeOut = _timeOutTime;
 			_jumpFox.SetActive(true);
 			_downFox.SetActive(false);
 			base.gameObject.SetActive(false);
@@ -182,7 +182,7 @@ namespace JALRODEX
 			yield return new WaitForSeconds(0.2f);
 			isLoading = false;
 			isCoroutineRun = false;
-			_timeOut = 7f;
+			_timeOut = _timeOutTime;
 			btnRetry.SetActive(true);
 			btnReset.SetActive(true);
 		}
@@ -266,7 +266,7 @@ namespace JALRODEX
 		{
 			isLoading = false;
 			isCoroutineRun = false;
-			_timeOut = 7f;
+			_timeOut = _timeOutTime;
 			_jumpFox.SetActive(true);
 			_downFox.SetActive(false);
 			base.gameObject.SetActive(false);
