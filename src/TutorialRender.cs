@@ -356,15 +356,15 @@ public class TutorialRender : MonoBehaviour {
 			int y = (int)Mathf.Sqrt(radius * radius - x * x);
 			for (int uv = 0; uv <= y; uv++)
 			{
-				int uaa = ox + x;
-				int uab = ox - x;
-				int uac = oy + uv;
-				int uad = oy - uv;
+				int rightX = ox + x;
+				int leftX = ox - x;
+				int upperY = oy + uv;
+				int lowerY = oy - uv;
 
-				setColor(uaa, uac, ref colors, col);
-				setColor(uab, uac, ref colors, col);
-				setColor(uaa, uad, ref colors, col);
-				setColor(uab, uad, ref colors, col);
+				setColor(rightX, upperY, ref colors, col);
+				setColor(leftX, upperY, ref colors, col);
+				setColor(rightX, lowerY, ref colors, col);
+				setColor(leftX, lowerY, ref colors, col);
 			}
 		}
 
