@@ -151,7 +151,7 @@ public class TutorialRender : MonoBehaviour {
 	{
 		Color32 backgroundColor = new Color32 ((byte)0, (byte)0, (byte)0, _instance.backgroundAlpha); 
 		Color32[] originalY = this.texture.GetPixels32();
-		int sizeOfY = (int)originalY.Length;
+		int sizeOfY = originalY.Length;
 
 		for(int i=0; i<sizeOfY; ++i)
 		{ 
