@@ -413,13 +413,13 @@ namespace JALRODEX
         }
         private void ResetIconCoverAndPeek()
         {
-            float pivow = _peekPositionYPivot;
+            float positionYPivot = _peekPositionYPivot;
             for (int i = 0; i < _icons.Length; ++i)
             {
                 HideCover(i);
                 HidePeek(i);
                 Vector2 v = _peeks[i].anchoredPosition;
-                _peeks[i].anchoredPosition = new Vector2(v.x, pivow);
+                _peeks[i].anchoredPosition = new Vector2(v.x, positionYPivot);
             }
         }
         /// <summary>
