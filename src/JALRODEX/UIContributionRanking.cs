@@ -31,8 +31,8 @@ namespace JALRODEX
             int contributionCount = rankList.Count;
             for (int i = 0; i < contributionCount; i++)
             {
-                GameObject rer = AppHelper.LoadResource(Bundles.Battle, "ContributionRankRecord") as GameObject;
-                GameObject obj = AppHelper.AddUIChild(_rankListRoot.gameObject, rer);
+                GameObject recordPrefab = AppHelper.LoadResource(Bundles.Battle, "ContributionRankRecord") as GameObject;
+                GameObject obj = AppHelper.AddUIChild(_rankListRoot.gameObject, recordPrefab);
                 UIContributionRankRecord contributionRankRecord = obj.GetComponent<UIContributionRankRecord>();
                 contributionRankRecord.Initialize(GetRankMarkSprite(i), GetRankText(i), rankList[i].nickName.ToString(), rankList[i].contributionPoint.ToString());
                 _uiContributionRankRecords.Add(contributionRankRecord);
