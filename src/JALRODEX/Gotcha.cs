@@ -630,8 +630,8 @@ namespace JALRODEX
             
             for ( int i = 0; i < _maxCardCount; ++i )
             {
-                GameObject uix = AppHelper.AddChild ( _cardList[i], _smallCardPrefab );
-                _cardInfo[i] = uix.GetComponent<GachaSimpleCardInfo>();
+                GameObject cardAnchor = AppHelper.AddChild ( _cardList[i], _smallCardPrefab );
+                _cardInfo[i] = cardAnchor.GetComponent<GachaSimpleCardInfo>();
                 
                 _cardList[i].GetComponent<RectTransform>().anchoredPosition = _cardPositions[i].anchoredPosition;
             }
