@@ -2304,8 +2304,7 @@ namespace JALRODEX
                 return;
             }
             
-            Item item = oneItem;
-            _cardInfo[0].SetGachaCardItem ( item );
+            _cardInfo[0].SetGachaCardItem ( oneItem );
         }
 
         /// <summary>
@@ -2367,8 +2366,7 @@ namespace JALRODEX
                 return;
             }
 
-            Item itme = item;
-            _gachaBoxInfo2[0].Item = itme;
+            _gachaBoxInfo2[0].Item = item;
         }
 
         public void SettingBoxWithItem(Item [] items )
