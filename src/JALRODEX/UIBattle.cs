@@ -412,17 +412,17 @@ namespace JALRODEX
 
             for (int i = 0; i < PlayerControllers.Length; ++i)
             {
-                GameObject pvlPlayerObj = AppHelper.AddUIChild(_uiPvPPlayerRoot.gameObject, _uiPvPPlayerPrefab);
-                pvlPlayerObj.name += (i + 1).ToString();
-                PlayerControllers[i] = pvlPlayerObj.GetComponent<UIPlayerController>();
+                GameObject pvpPlayerObj = AppHelper.AddUIChild(_uiPvPPlayerRoot.gameObject, _uiPvPPlayerPrefab);
+                pvpPlayerObj.name += (i + 1).ToString();
+                PlayerControllers[i] = pvpPlayerObj.GetComponent<UIPlayerController>();
                 PlayerControllers[i].gameObject.SetActive(true);
             }
 
             for (int i = 0; i < PvPPlayerControllers.Length; ++i)
             {
-                GameObject pvlPlayerObj = AppHelper.AddUIChild(_uiRemotePvPPlayerRoot.gameObject, _uiPvPPlayerPrefab);
-                pvlPlayerObj.name = "Remote" + pvlPlayerObj.name + (i + 1).ToString();
-                PvPPlayerControllers[i] = pvlPlayerObj.GetComponent<UIPlayerController>();
+                GameObject pvpPlayerObj = AppHelper.AddUIChild(_uiRemotePvPPlayerRoot.gameObject, _uiPvPPlayerPrefab);
+                pvpPlayerObj.name = "Remote" + pvpPlayerObj.name + (i + 1).ToString();
+                PvPPlayerControllers[i] = pvpPlayerObj.GetComponent<UIPlayerController>();
                 PvPPlayerControllers[i].gameObject.SetActive(true);
             }
         }              
