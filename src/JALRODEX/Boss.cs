@@ -388,7 +388,7 @@ namespace JALRODEX
         }
         public override float CalculateAttackPointToSizeType(float currentAttack, SkillUser user, SEPAttack attack, bool isCritical)
         {
-            float dt = currentAttack;
+            float total = currentAttack;
             {
                 Player player = user as Player;
                 if (null != player)
@@ -398,7 +398,7 @@ namespace JALRODEX
                     {
                         // The bonus is taken from the incoming value. Example: 100 with an option
                         // of 0.2 becomes 120. Non-positive options are ignored.
-                        currentAttack += dt * optionValue;
+                        currentAttack += total * optionValue;
                     }
                 }
             }
@@ -407,7 +407,7 @@ namespace JALRODEX
         }
         public override float CalculateAttackPointToCharType(float currentAttack, SkillUser user, SEPAttack attack, bool isCritical)
         {
-            float dt = currentAttack;
+            float total = currentAttack;
             {
                 Player player = user as Player;
                 if (null != player)
@@ -415,7 +415,7 @@ namespace JALRODEX
                     float optionValue = player.Self.GetItemOptionValueForType((EnemyType)Definition.EnemyType);
                     if (0 < optionValue)
                     {
-                        currentAttack += dt * optionValue;
+                        currentAttack += total * optionValue;
                     }
                 }
             }
