@@ -278,7 +278,7 @@ namespace JALRODEX
                 float baseDamage = ApplyError(user.GetStatus(StatusType.Attack) * attack.Definition.AttackWeight);
                 TRPlayer trPlayer = (user as Player).Definition;
                 TRBoss trBoss = self.Definition;
-                baseDamage *= Sharing.AgainstValues[trPlayer.AgainstIndex][(int)(trBoss.Size)];
+                baseDamage *= Sharing.AgainstValues[trPlayer.AgainstIndex][trBoss.Size];
 
                 baseDamage *= GetAttributeValue(user, this);
                 baseDamage = bCritical ? baseDamage * 1.3f : baseDamage;
