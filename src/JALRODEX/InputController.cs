@@ -867,7 +867,7 @@ namespace JALRODEX
 			if( navmeshRay )
 			{
 				int			js = 0;
-				int			roat = 9;
+				int			rotationStep = 9;
 
 				// The search rotates the player's forward vector in 10-degree steps, starting at
 				// 100 degrees and wrapping from 350 back to 10, so directions are tried in a fixed
@@ -876,12 +876,12 @@ namespace JALRODEX
 				while( true )
 				{
 					++ js;
-					++roat;
+					++rotationStep;
 
-					if( roat >= 36 )
-						roat = 1;
+					if( rotationStep >= 36 )
+						rotationStep = 1;
 
-					Quaternion	quat = Quaternion.AngleAxis( roat * 10, Vector3.up );
+					Quaternion	quat = Quaternion.AngleAxis( rotationStep * 10, Vector3.up );
 					
 					Vector3		vec = quat * _player.Transform.forward;
 					Vector3		calc = vec.normalized * length + _player.Transform.position;
