@@ -162,14 +162,9 @@ namespace JALRODEX
                 {
                     // This runs after RearrangeIcons, so the count and positions are already
                     // compacted and the promoted icon takes the next free slot.
-                    while (_activities.Count < _icons.Length && _buffIconCount < BuffIconCountLimit)
+                    for (int n = _activities.Count; n < _icons.Length && _buffIconCount < BuffIconCountLimit; n++)
                     {
-                        int countBefore = _activities.Count;
                         AddStatusChangerIconFromInvisibleList();
-                        if (_activities.Count == countBefore)
-                        {
-                            break;
-                        }
                     }
                 }
 
