@@ -118,15 +118,14 @@ namespace JALRODEX
 
 			int difficulty = StageHelper.GetTeamBattleDifficulty(stageIndex);
 			// The text key depends on the battle mode.
+			string text = GetStringFromTable(type == BattleMode.Boss ? 27051 : 27052) + UILobbyTeamBattle.GetDifficultyString(difficulty);
 			if (_noticeList.Count == 0)
 			{
-				string text = GetStringFromTable(type == BattleMode.Boss ? 27051 : 27052) + UILobbyTeamBattle.GetDifficultyString(difficulty);
 				TeamBattleNoticeData data = new TeamBattleNoticeData(nickname, text, type, roomId, stageIndex);
 				_noticeList.Add(data);
 			}
 			else
 			{
-				string text = GetStringFromTable(type == BattleMode.Boss ? 27051 : 27052) + UILobbyTeamBattle.GetDifficultyString(difficulty);
 				TeamBattleNoticeData data = new TeamBattleNoticeData(nickname, text, type, roomId, stageIndex);
 				_noticeList[0] = data;
 			}
