@@ -73,6 +73,7 @@ namespace JALRODEX
 			_user = null;
 			_self = null;
 			_delegatorEvents = null;
+			_targetingTarget = null;
 			_bCreate = false;
 			// The lists are cleared, not replaced, so Initialize must have created them before
 			// Finish runs.
@@ -201,7 +202,7 @@ namespace JALRODEX
 		private bool CheckTargeting()
 		{
 			bool bCheckFinish = false;
-			if (_self.Definition.IsFollowing)
+			if (_self.Definition.IsFollowing && null != _targetingTarget)
 			{
 				bCheckFinish = MoveParticleToFollow();
 			}
