@@ -152,7 +152,7 @@ namespace JALRODEX
 				{
 					CreateSEPAttack();
 				}
-				else if (_self.Definition.IsChangeStatus)
+				if (_self.Definition.IsChangeStatus)
 				{
 					CreateSEPChangeStatus();
 				}
@@ -467,7 +467,7 @@ namespace JALRODEX
 				_self.Definition.ChangeImmunity,
 				_self.Definition.IsInfliction,
 				_self.Definition.IsImmunity,
-				_self.Definition.IsAttack
+				_self.Definition.IsSelfBuff
 				);
 			_sepChangeStatus = new SEPChangeStatus(sedChangeStatus);
 		}
