@@ -74,7 +74,7 @@ namespace JALRODEX
                     UnityEngine.Time.timeScale -= _timeScaleVelocity * _deltaRealTime;
 
                     // 원하는 타임스케일은 넘어갔다
-                    UnityEngine.Time.timeScale = UnityEngine.Time.timeScale > _timeScale ? _timeScale : UnityEngine.Time.timeScale;
+                    UnityEngine.Time.timeScale = UnityEngine.Time.timeScale < _timeScale ? _timeScale : UnityEngine.Time.timeScale;
                 }
                 // # 증가
                 else if (_timeScale > UnityEngine.Time.timeScale)
@@ -82,7 +82,7 @@ namespace JALRODEX
                     UnityEngine.Time.timeScale += _timeScaleVelocity * _deltaRealTime;
 
                     // 원하는 타임스케일이 넘어갔다
-                    UnityEngine.Time.timeScale = UnityEngine.Time.timeScale < _timeScale ? _timeScale : UnityEngine.Time.timeScale;
+                    UnityEngine.Time.timeScale = UnityEngine.Time.timeScale > _timeScale ? _timeScale : UnityEngine.Time.timeScale;
                 }
             }
         }
