@@ -161,13 +161,20 @@ public class TRSkillOption : TRFoundation
 				return false;
 			}
 			
-			// Only the array is allocated here, filled with zeros. No values are read from the
-			// text table, so every element stays 0 on this path. A negative count throws instead
-			// of returning false.
+			// The count is followed by that many values. A negative count throws instead of
+			// returning false.
 			_skillOptionValue = new float[_skillOptionValueCount];
 			if (null == _skillOptionValue)
 			{
 				return false;
+			}
+			
+			for (int i = 0; i < _skillOptionValue.Length; i++)
+			{
+				if (false == IOHelper.Read<float>(reader, "TRSkillOption::_skillOptionValue[" + i + "]", out _skillOptionValue[i]))
+				{
+					return false;
+				}
 			}
 			
 			// The labels passed to IOHelper here and on the next two reads differ from the field
@@ -228,7 +235,7 @@ public class TRSkillOption : TRFoundation
 	
 	/// <summary>
 	/// The binary layout must match the text column order. One difference is that the option values
-	/// are stored as an array right after the count, and here they are actually filled.
+	/// are stored as an array with its own length right after the count.
 	/// </summary>
 	public override bool ReadBinary (BinaryReader reader)
 	{
