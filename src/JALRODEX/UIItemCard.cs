@@ -60,6 +60,7 @@ namespace JALRODEX
 		public void Set(Item item, OnSimpleMessageDelegate onEventCallback)
 		{
 			_icon.sprite = item.LargeIcon;
+			_grade.sprite = Items.GetItemGradeIcon(item.Definition.Grade);
 			_level.text = item.IsMaxUpgraded ? "Lv MAX" : "Lv " + item.Level;
 			_name.text = item.Name;
 			_item = item;
