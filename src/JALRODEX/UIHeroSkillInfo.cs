@@ -267,7 +267,15 @@ namespace JALRODEX
 
 				case SkillOptionType.IncreaseDurationDecreaseCoolTime :
 				{
-					returnValue[0]	= player.GetSkill(skillIndex).GetDamage();
+					PlayingSkill skill = player.GetSkill(skillIndex);
+					for (int i = 0; i < skill.GetPlayerCount(); ++i)
+					{
+						SEDChangeStatus changeStatus = skill.GetSEP(i).Definition as SEDChangeStatus;
+						if (changeStatus != null && changeStatus.ChangeType == skillOption.ChangeStatusTypeEnum)
+						{
+							returnValue[0]	= changeStatus.Duration;
+						}
+					}
 					returnValue[1]	= player.GetSkillArray()[skillOption.SkillArrayIndex].CoolTime;
 				}
 				break;
