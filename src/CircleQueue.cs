@@ -55,8 +55,8 @@ public class CircleQueue<T> where T : class
 
     public T End()
     {
-        // Returns the slot the next Enqueue will write.
-        return _list[_endIndex];
+        // Returns the item the last Enqueue wrote, at the end of the Queue.
+        return _list[(_endIndex + _capacity - 1) % _capacity];
     }
 
     // Gets the item from the beginning 
