@@ -756,11 +756,11 @@ namespace JALRODEX
 
         private static void OnMailDeletes(string result)
         {
-            HttpManager.MailDeletes feedback = JsonConvert.DeserializeObject<HttpManager.MailDeletes>(result);
-
-            int deleteCount = feedback.data.Length;
-            if (feedback.on)
+            HttpManager.Common common = JsonConvert.DeserializeObject<HttpManager.Common>(result);
+            if (common.on)
             {
+                HttpManager.MailDeletes feedback = JsonConvert.DeserializeObject<HttpManager.MailDeletes>(result);
+                int deleteCount = feedback.data.Length;
                 for (int i = 0; i < Sharing.mailItems.Count; i++)
                 {
                     for (int j = 0; j < deleteCount; j++)
@@ -781,6 +781,7 @@ namespace JALRODEX
             {
                 HttpManager.Failed feedback2 = JsonConvert.DeserializeObject<HttpManager.Failed>(result);
                 UserMailList.Instance.IsFailedGet = true;
+                UIIndicator.Instance.Hide();
             }
         }
 

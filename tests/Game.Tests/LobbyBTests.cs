@@ -171,6 +171,23 @@ namespace Game.Tests
 				UIMail.Instance.OnClickDeleteAllBtn();
 				Assert.True(game.RunUntil(() => !Object.FindObjectsOfType<MailItem>().Any(m => m.index == srl), 10f));
 				Assert.DoesNotContain("\"srl\": " + srl + ",", Lobby.Api(game, "mailBox/GetMailList/t/" + HttpManager.Instance.Ticket).ToString());
+
+				// The welcome gift is claimed too; while the screen shows it read, another device deletes it: deleting all
+				// is refused, and the screen hears of the refusal.
+				Lobby.Api(game, "banner/getReward/t/" + HttpManager.Instance.Ticket + "/4");
+				UIMail.Instance.OnClickExitBtn();
+				EngineHost.RunFrames(1);
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				Assert.True(game.RunUntil(() => UserMailList.m_aMails.Any(m => m.Status == (int)MailStatus.Wait) && Object.FindObjectOfType<MailItem>() != null, 10f));
+				UIMail.Instance.OnClickGetAllBtn();
+				Assert.True(game.RunUntil(() => UserMailList.m_aMails.All(m => m.Status != (int)MailStatus.Wait), 10f));
+				UIMail.Instance.OnClickExitBtn();
+				EngineHost.RunFrames(1);
+				LobbyManager.Instance.TopInfo.OpenMailPopup();
+				Assert.True(game.RunUntil(() => (mail = Object.FindObjectOfType<MailItem>()) != null && UserMailList.m_aMails.Any(m => m.ServerIndex == mail.index && m.Status == (int)MailStatus.Read), 10f));
+				Lobby.Api(game, "mailBox/DeleteMail/t/" + HttpManager.Instance.Ticket + "/" + mail.index);
+				UIMail.Instance.OnClickDeleteAllBtn();
+				Assert.True(game.RunUntil(() => UserMailList.Instance.IsFailedGet && !UIIndicator.Instance.IsActivated, 10f));
 			}
 		}
 	
