@@ -300,6 +300,7 @@ namespace JALRODEX
             }
 
             instance._serverIndex = serverInfo.srl;
+            instance._finderName = serverInfo.finder;
             instance._stageIndex = serverInfo.stageIndex;
 
             TRStage trStage = Tables.Instance.GetStage(serverInfo.stageIndex);
@@ -339,6 +340,9 @@ namespace JALRODEX
             // The server's state integer is cast straight to the enum. An unknown value becomes an
             // unnamed RaidState.
             instance._state = (RaidState)serverInfo.state;
+            // The server sends the seconds left; the finish time is the Unix time they end at.
+            instance._finishTime = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds + (int)serverInfo.timeLeft;
+            instance._joiners = serverInfo.joinUsers.Length;
             instance._attributeIndex = trBoss.Attribute;
 
             return instance;
