@@ -3980,10 +3980,11 @@ namespace JALRODEX {
             }
         }
 
-        public static void OnPlayerTargetChanged(int sessId) {
+        public static void OnPlayerTargetChanged(int sessId, int targetSessId) {
             Player p = CharActivities.FindPlayer(sessId);
 
             if (p != null) {
+                p.SetTarget(Sharing.IsPvPMode ? CharActivities.Players.Find(t => t.Definition.Index == targetSessId) : Enemy.FindEnemy(targetSessId));
             }
         }
 

@@ -169,10 +169,8 @@ namespace JALRODEX
                 JSONObject jsonObject = e.data;
             int sessId = (int)jsonObject.GetField("sessId").n;
 
-            // enemyIndex is parsed here but not forwarded, although a malformed value still throws
-            // FormatException before the BattleManager call runs.
             int enemyIndex = int.Parse(jsonObject.GetField("enemyIndex").ToString());
-            BattleManager.OnPlayerTargetChanged(sessId);
+            BattleManager.OnPlayerTargetChanged(sessId, enemyIndex);
         }
 
         private static void OnPlayerUseSkill(SocketIO.SocketIOEvent e)

@@ -211,7 +211,7 @@ namespace JALRODEX
 			int sessId = BitConverterEx.ToInt(_buffer, 4);
             int targetSessId = BitConverterEx.ToInt(_buffer, 8);
 
-			BattleManager.OnPlayerTargetChanged(sessId);
+			BattleManager.OnPlayerTargetChanged(sessId, targetSessId);
 		}
 
 		private static void OnPlayerUseSkill()
