@@ -703,9 +703,7 @@ namespace JALRODEX
 			if (sellItemSrl == 0)
 				return;
 
-			// The stored serial is a long but is cast to int for the lookup. A serial above
-			// int.MaxValue wraps to a different number before it reaches FindByServerIndex.
-			Items.Instance.RemoveItem(Items.Instance.FindByServerIndex((int)sellItemSrl));
+			Items.Instance.RemoveItem(Items.Instance.FindByServerIndex(sellItemSrl));
 			sellItemSrl = 0;
 			UIHero.Instance.GetUIHeroInventory.ShowInventorySize();
 			UIHero.Instance.GetUIHeroInventory.OnClickedExitInfo();
