@@ -134,7 +134,7 @@ public class SocketNetwork : MonoBehaviour
 		// themselves.
 		if (name == "InGame")
 		{
-			json.AddField("roomId", (float)roomId);
+			json.AddField("roomId", roomId);
 		}
 
 		io.Emit(name, json);

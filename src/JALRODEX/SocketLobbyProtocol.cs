@@ -105,13 +105,11 @@ namespace JALRODEX
 			jsonSend.AddField("chapterId", chapterId);
 			jsonSend.AddField("stageId", stageId);
 			jsonSend.AddField("bCreate", bCreate);
-			// JSONObject takes numbers as float, so long ids sent as "roomId", "srl" and "sessId"
-			// lose precision beyond 2^24 (16,777,216).
-			jsonSend.AddField("roomId", (float)RoomId);
-			jsonSend.AddField("srl", (float)userSrl);
+			jsonSend.AddField("roomId", RoomId);
+			jsonSend.AddField("srl", userSrl);
 			// userSrl is sent twice, as the account key "srl" and as the in-room player key
 			// "sessId".
-			jsonSend.AddField("sessId", (float)userSrl);//방에서 플레이어를 구분하는값
+			jsonSend.AddField("sessId", userSrl);//방에서 플레이어를 구분하는값
 			jsonSend.AddField("brief", SerializeObjectToJson(networkPlayerInfo));
 			// The nickname is URL-escaped in UTF-8 so non-ASCII names survive the trip, e.g. a
 			// space becomes "+".
@@ -159,7 +157,7 @@ namespace JALRODEX
 			
 			JSONObject jsonSend = new JSONObject();
 			jsonSend.AddField("command", (int)Command.ReqOut);
-			jsonSend.AddField("roomId", (float)RoomId);
+			jsonSend.AddField("roomId", RoomId);
 			Instance.Emit(jsonSend);
 			
 			// 바로 혼자 나갔으니 처리해줘야함
@@ -173,7 +171,7 @@ namespace JALRODEX
 			JSONObject json = new JSONObject();
 
 			json.AddField("command", (int)Command.ReqOver);
-			json.AddField("roomId", (float)RoomId);
+			json.AddField("roomId", RoomId);
 			UnityEngine.Debug.Log("SendOver : " + json.ToString());
 			Instance.Emit(json);
 
@@ -186,8 +184,8 @@ namespace JALRODEX
 		{
 			JSONObject jsonSend = new JSONObject();
 			jsonSend.AddField("command", (int)Command.ReqReady);
-			jsonSend.AddField("roomId", (float)RoomId);
-			jsonSend.AddField("sessId", (float)userSrl);//방에서 플레이어를 구분하는값
+			jsonSend.AddField("roomId", RoomId);
+			jsonSend.AddField("sessId", userSrl);//방에서 플레이어를 구분하는값
 			// socketId comes from the last successful OnResJoin and is empty before one.
 			jsonSend.AddField("socketId", socketId);
 			jsonSend.AddField("chapterId", ChapterId);
@@ -201,7 +199,7 @@ namespace JALRODEX
 			JSONObject jsonSend = new JSONObject();
 			jsonSend.AddField("command", (int)Command.ReqHelp);
 			jsonSend.AddField("nickname", nickname);
-			jsonSend.AddField("roomId", (float)roomId);
+			jsonSend.AddField("roomId", roomId);
 			jsonSend.AddField("mode", mode);
 			jsonSend.AddField("stageIndex", stageIndex);
 			Instance.Emit(jsonSend);
