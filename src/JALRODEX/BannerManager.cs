@@ -487,8 +487,6 @@ namespace JALRODEX
 				return false;
 			}
 
-			// Only successful downloads are added, so one failed image keeps the counts unequal
-			// and readiness never becomes true.
 			return _bannerInfoList.Count == Sharing.eventBanners.Length;
 		}
 
@@ -555,6 +553,14 @@ namespace JALRODEX
 				// Coroutines finish in any order, so the list is not ordered; use the order
 				// lookups instead of the index.
 				_bannerInfoList.Add(newBannerInfo);
+			}
+			else
+			{
+				// A banner whose image failed is still listed, without a sprite (UIBanner keeps the
+				// prefab's), so the counts meet and the banners show.
+				var failedBannerInfo = new BannerInfo();
+				failedBannerInfo.Initialize(serverEvent, null);
+				_bannerInfoList.Add(failedBannerInfo);
 			}
 		}
 
