@@ -80,8 +80,7 @@ namespace JALRODEX
         {
             if(_isPersistent)
             {
-                // This also deactivates the icon image itself, not only the cover and peek, so a
-                // persistent icon stays hidden each frame.
+                // Only the cover and peek are hidden; the icon itself stays shown.
                 HideCoverAndPeek();
                 return false;
             }
@@ -109,7 +108,6 @@ namespace JALRODEX
         }
         private void HideCoverAndPeek()
         {
-            _transform.gameObject.SetActive(false);
             _coverTransform.gameObject.SetActive(false);
             _peekTransform.gameObject.SetActive(false);
         }
