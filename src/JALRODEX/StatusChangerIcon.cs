@@ -224,7 +224,7 @@ namespace JALRODEX
         {
             _leftTime -= Time.deltaTime;
 
-            return _leftTime <= 0.0f;
+            return !IsPersistent && _leftTime <= 0.0f;
         }
     }
 
