@@ -612,7 +612,6 @@ namespace JALRODEX
 
         /// <summary>
         /// Removes only one entry of the given type, checking visible icons before queued ones.
-        /// Removing a queued entry also decrements _buffIconCount even though it never took a slot.
         /// </summary>
         public void Remove(StatusChangerType type)
         {
@@ -639,7 +638,6 @@ namespace JALRODEX
                     {
                         _notNotifiedChangers.RemoveAt(index);
                         _notNotifiedPool.Return(changer);
-                        DecreaseIconCountbyType(type);
                         break;
                     }
                 }
