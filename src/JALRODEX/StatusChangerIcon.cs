@@ -332,7 +332,10 @@ namespace JALRODEX
 
                 if (shouldInvokeMove)
                 {
-                    AddStatusChangerIconFromInvisibleList();
+                    for (int n = _activities.Count; n < _icons.Length && _buffIconCount < BuffIconCountLimit; n++)
+                    {
+                        AddStatusChangerIconFromInvisibleList();
+                    }
                 }
 
                 // 가시화 되지 않은 아이템들을 처리한다.
@@ -437,8 +440,7 @@ namespace JALRODEX
         }
 
         /// <summary>
-        /// Promotes only the oldest queued effect. It does not increase _buffIconCount, unlike Add,
-        /// so the slot count can drift from the number of active icons.
+        /// Promotes only the oldest queued effect, taking the next slot as Add does.
         /// </summary>
         private void AddStatusChangerIconFromInvisibleList()
         {
@@ -455,6 +457,7 @@ namespace JALRODEX
 
                     //Pvp
                     icon.SetCoverAndPeekPosition(_covers[_buffIconCount], _peeks[_buffIconCount]);
+                    IncreaseIconCountbyType(notNotifiedChange.Type);
 
                     _activities.Add(icon);
 
@@ -644,6 +647,7 @@ namespace JALRODEX
             }else
             {
                 RearrangeIcons();
+                AddStatusChangerIconFromInvisibleList();
             }
         }       
                 
